@@ -1,0 +1,8 @@
+using Microsoft.AspNetCore.Components;
+
+namespace NORDADEX.Client.Pages.Pos;
+
+[Route("/sales/pos/index")]
+public class Index : ComponentBase
+{
+}

@@ -1,0 +1,7 @@
+namespace NORDADEX.Client.Pages.Ticket
+{
+    public partial class Index
+    {
+
+    }
+}

@@ -1,0 +1,161 @@
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Forms;
+using Microsoft.AspNetCore.Components.Rendering;
+using Microsoft.AspNetCore.Components.Web;
+using MudBlazor;
+using MudBlazor.Services;
+using Newtonsoft.Json;
+using NORDADEX.Shared;
+using NORDADEX.Shared.Common;
+using NORDADEX.Shared.DTO;
+using NORDADEX.Shared.Model;
+using NORDADEX.Client.Pages.LeaveManagement.LeaveTypes;
+using Microsoft.AspNetCore.Authorization;
+using NORDADEX.Client.Services;
+using System;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+
+namespace NORDADEX.Client.Pages.LeaveManagement.LeaveTypes
+{
+    [Authorize]
+    public class AddOrUpdate : ComponentBase
+    {
+        [Inject] private HttpClientBase httpContext { get; set; }
+        [Inject] private HttpClientBase httpClient { get; set; }
+
+        [Parameter]
+        public LeaveTypesDto leaveTypesDto { get; set; } = new();
+
+        [Parameter]
+        public SettingsViewModel settingsViewModel { get; set; } = new();
+
+        [CascadingParameter]
+        private MudDialogInstance MudDialog { get; set; }
+
+        bool success = false;
+        bool accountTypeDisable = false;
+
+        protected override void BuildRenderTree(RenderTreeBuilder builder)
+        {
+            builder.OpenComponent<MudDialog>(0);
+            builder.AddAttribute(1, "DialogContent", (RenderFragment)(dialogBuilder =>
+            {
+                dialogBuilder.OpenComponent<EditForm>(2);
+                dialogBuilder.AddAttribute(3, "Model", (object)leaveTypesDto);
+                dialogBuilder.AddAttribute(4, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, OnValidSubmit));
+                dialogBuilder.AddAttribute(5, "ChildContent", (RenderFragment<EditContext>)(context => formBuilder =>
+                {
+                    formBuilder.OpenComponent<DataAnnotationsValidator>(6);
+                    formBuilder.CloseComponent();
+                    formBuilder.AddMarkupContent(7, "\r\n\r\n            ");
+                    formBuilder.OpenComponent<MudGrid>(8);
+                    formBuilder.AddAttribute(9, "ChildContent", (RenderFragment)(gridBuilder =>
+                    {
+                        BuildFieldsItem(gridBuilder);
+                        gridBuilder.AddMarkupContent(41, "\r\n                ");
+                        BuildButtonsItem(gridBuilder);
+                    }));
+                    formBuilder.CloseComponent();
+                }));
+                dialogBuilder.CloseComponent();
+            }));
+            builder.CloseComponent();
+        }
+
+        private void BuildFieldsItem(RenderTreeBuilder gridBuilder)
+        {
+            gridBuilder.OpenComponent<MudItem>(10);
+            gridBuilder.AddAttribute(11, "xs", (object)12);
+            gridBuilder.AddAttribute(12, "sm", (object)12);
+            gridBuilder.AddAttribute(13, "md", (object)12);
+            gridBuilder.AddAttribute(14, "ChildContent", (RenderFragment)(itemBuilder =>
+            {
+                itemBuilder.OpenComponent<MudStack>(15);
+                itemBuilder.AddAttribute(16, "Spacing", (object)0);
+                itemBuilder.AddAttribute(17, "Class", "flex gap-1 flex-col mb-4");
+                itemBuilder.AddAttribute(18, "ChildContent", (RenderFragment)(stackBuilder =>
+                {
+                    stackBuilder.OpenComponent<MudHidden>(19);
+                    stackBuilder.AddAttribute(20, "T", "long");
+                    stackBuilder.AddAttribute(21, "Value", (object)leaveTypesDto.Id);
+                    stackBuilder.AddAttribute(22, "ValueChanged", EventCallback.Factory.Create<long>(this, value => leaveTypesDto.Id = value));
+                    stackBuilder.CloseComponent();
+                    stackBuilder.AddMarkupContent(23, "\r\n                        ");
+
+                    stackBuilder.OpenComponent<MudTextField<string>>(24);
+                    stackBuilder.AddAttribute(25, "Margin", (object)Margin.Dense);
+                    stackBuilder.AddAttribute(26, "Label", "LeaveType");
+                    stackBuilder.AddAttribute(27, "Variant", (object)Variant.Outlined);
+                    stackBuilder.AddAttribute(28, "Value", (object)leaveTypesDto.LeaveType);
+                    stackBuilder.AddAttribute(29, "ValueChanged", EventCallback.Factory.Create<string>(this, value => leaveTypesDto.LeaveType = value));
+                    stackBuilder.CloseComponent();
+                    stackBuilder.AddMarkupContent(30, "\r\n                        ");
+
+                    stackBuilder.OpenComponent<ValidationMessage<string>>(31);
+                    stackBuilder.AddAttribute(32, "For", (Expression<Func<string>>)(() => leaveTypesDto.LeaveType));
+                    stackBuilder.AddAttribute(33, "style", "color:red");
+                    stackBuilder.CloseComponent();
+                    stackBuilder.AddMarkupContent(34, "\r\n                        ");
+
+                    stackBuilder.OpenComponent<MudSwitch<bool>>(35);
+                    stackBuilder.AddAttribute(36, "Label", "Active");
+                    stackBuilder.AddAttribute(37, "Color", (object)Color.Success);
+                    stackBuilder.AddAttribute(38, "UnCheckedColor", (object)Color.Error);
+                    stackBuilder.AddAttribute(39, "Checked", (object)leaveTypesDto.IsActive);
+                    stackBuilder.AddAttribute(40, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => leaveTypesDto.IsActive = value));
+                    stackBuilder.CloseComponent();
+                }));
+                itemBuilder.CloseComponent();
+            }));
+            gridBuilder.CloseComponent();
+        }
+
+        private void BuildButtonsItem(RenderTreeBuilder gridBuilder)
+        {
+            gridBuilder.OpenComponent<MudItem>(42);
+            gridBuilder.AddAttribute(43, "xs", (object)12);
+            gridBuilder.AddAttribute(44, "sm", (object)12);
+            gridBuilder.AddAttribute(45, "md", (object)12);
+            gridBuilder.AddAttribute(46, "Class", "d-flex justify-center mb-2");
+            gridBuilder.AddAttribute(47, "ChildContent", (RenderFragment)(itemBuilder =>
+            {
+                itemBuilder.OpenComponent<MudButton>(48);
+                itemBuilder.AddAttribute(49, "Size", (object)Size.Small);
+                itemBuilder.AddAttribute(50, "Variant", (object)Variant.Filled);
+                itemBuilder.AddAttribute(51, "Color", (object)Color.Secondary);
+                itemBuilder.AddAttribute(52, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, Cancel));
+                itemBuilder.AddAttribute(53, "ChildContent", (RenderFragment)(buttonBuilder => buttonBuilder.AddContent(54, "Cancel")));
+                itemBuilder.CloseComponent();
+                itemBuilder.AddMarkupContent(55, "\r\n                    ");
+
+                itemBuilder.OpenComponent<MudButton>(56);
+                itemBuilder.AddAttribute(57, "Size", (object)Size.Small);
+                itemBuilder.AddAttribute(58, "Variant", (object)Variant.Filled);
+                itemBuilder.AddAttribute(59, "Color", (object)Color.Primary);
+                itemBuilder.AddAttribute(60, "ButtonType", (object)ButtonType.Submit);
+                itemBuilder.AddAttribute(61, "ChildContent", (RenderFragment)(buttonBuilder => buttonBuilder.AddContent(62, "Ok")));
+                itemBuilder.CloseComponent();
+            }));
+            gridBuilder.CloseComponent();
+        }
+
+        private void Cancel()
+        {
+            MudDialog.Cancel();
+        }
+
+        private void OnValidSubmit(EditContext context)
+        {
+            success = true;
+            StateHasChanged();
+            MudDialog.Close(MudBlazor.DialogResult.Ok(leaveTypesDto));
+        }
+
+        protected override async Task OnInitializedAsync()
+        {
+            _ = leaveTypesDto.Id;
+        }
+
+    }
+}
