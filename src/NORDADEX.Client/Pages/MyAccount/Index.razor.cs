@@ -14,7 +14,6 @@ namespace NORDADEX.Client.Pages.MyAccount
     using System.Threading.Tasks;
     using NORDADEX.Client.Services;
     using NORDADEX.Shared.Models;
-    using static MudBlazor.CategoryTypes;
 
     [Route("/myaccount/index")]
     [Authorize]
@@ -170,7 +169,7 @@ namespace NORDADEX.Client.Pages.MyAccount
                 button.OpenComponent<MudButton>(0);
                 button.AddAttribute(1, "Disabled", true);
                 button.AddAttribute(2, "Variant", Variant.Filled);
-                button.AddAttribute(3, "DisableElevation", true);
+                button.AddAttribute(3, "DropShadow", false);
                 button.AddAttribute(4, "Color", Color.Primary);
                 button.AddAttribute(5, "Size", Size.Large);
                 button.AddAttribute(6, "Class", "mt-8");
@@ -307,14 +306,14 @@ namespace NORDADEX.Client.Pages.MyAccount
 
         private static RenderFragment FeatureList(params string[] features) => builder =>
         {
-            builder.OpenComponent<MudList>(0);
+            builder.OpenComponent<MudList<string>>(0);
             builder.AddAttribute(1, "Class", "mx-auto mt-4");
             builder.AddAttribute(2, "Style", "width:300px;");
             builder.AddAttribute(3, "ChildContent", (RenderFragment)(list =>
             {
                 foreach (var feature in features)
                 {
-                    list.OpenComponent<MudListItem>(0);
+                    list.OpenComponent<MudListItem<string>>(0);
                     list.AddAttribute(1, "Icon", CheckIcon);
                     list.AddAttribute(2, "ChildContent", (RenderFragment)(text => text.AddContent(0, feature)));
                     list.CloseComponent();

@@ -301,7 +301,7 @@ namespace NORDADEX.Client.Pages.Upgrade
                                     buttonItem.OpenComponent<MudButton>(250);
                                     buttonItem.AddAttribute(251, "Disabled", true);
                                     buttonItem.AddAttribute(252, "Variant", Variant.Filled);
-                                    buttonItem.AddAttribute(253, "DisableElevation", true);
+                                    buttonItem.AddAttribute(253, "DropShadow", false);
                                     buttonItem.AddAttribute(254, "Color", Color.Primary);
                                     buttonItem.AddAttribute(255, "Size", Size.Large);
                                     buttonItem.AddAttribute(256, "Class", "mt-8");
@@ -448,14 +448,14 @@ namespace NORDADEX.Client.Pages.Upgrade
 
         private static void AddFeatureList(RenderTreeBuilder builder, int sequence, string[] features)
         {
-            builder.OpenComponent<MudList>(sequence);
+            builder.OpenComponent<MudList<string>>(sequence);
             builder.AddAttribute(sequence + 1, "Class", "mx-auto mt-4");
             builder.AddAttribute(sequence + 2, "Style", "width:300px;");
             builder.AddAttribute(sequence + 3, "ChildContent", (RenderFragment)(list =>
             {
                 foreach (var feature in features)
                 {
-                    list.OpenComponent<MudListItem>(0);
+                    list.OpenComponent<MudListItem<string>>(0);
                     list.AddAttribute(1, "Icon", CheckIcon);
                     list.AddAttribute(2, "ChildContent", (RenderFragment)(item => item.AddContent(3, feature)));
                     list.CloseComponent();

@@ -1,0 +1,11 @@
+using System.Net;
+
+namespace NORDADEX.Shared.DTO
+{
+    public class HttpFileDTO
+    {
+        public string FileName { get; set; }
+        public byte[] FileData { get; set; }
+        public HttpStatusCode StatusCode { get; set; } = HttpStatusCode.OK;
+    }
+}

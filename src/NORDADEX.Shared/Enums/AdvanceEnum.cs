@@ -1,0 +1,7 @@
+namespace NORDADEX.Shared.Enums
+{
+    public enum AdvanceEnum
+    {
+        CAV
+    }
+}

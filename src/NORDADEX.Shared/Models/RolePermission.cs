@@ -1,0 +1,8 @@
+namespace NORDADEX.Shared.Models
+{
+    // What the signed-in user's role may do: one flag a page or action.
+    public class RolePermission
+    {
+        public long Id { get; set; }
+    }
+}
