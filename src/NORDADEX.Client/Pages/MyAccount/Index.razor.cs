@@ -136,7 +136,7 @@ namespace NORDADEX.Client.Pages.MyAccount
             }));
             builder.CloseComponent();
 
-            if (accountDetails.ExpiredTime.Value.AddDays(-10) <= DateTime.Now)
+            if (accountDetails.ExpiredTime.HasValue && accountDetails.ExpiredTime.Value.AddDays(-10) <= DateTime.Now)
             {
                 builder.OpenComponent<MudButton>(8);
                 builder.AddAttribute(9, "ChildContent", (RenderFragment)(text => text.AddContent(0, "Pay Now")));

@@ -1,0 +1,77 @@
+// Stand-in: the dashboard's figures and the invoice balances, computed from the stored records.
+using System.Text.Json.Nodes;
+using NORDADEX.Shared.DTO;
+
+namespace NORDADEX.Server
+{
+    public static class DashboardRoutes
+    {
+        private static decimal Number(JsonObject record, string field) =>
+            record[field] is JsonValue value && decimal.TryParse(value.ToString(), out var number) ? number : 0;
+
+        private static bool IsToday(JsonObject record, string field) =>
+            record[field] is JsonValue value && DateTime.TryParse(value.ToString(), out var date) && date.Date == DateTime.Today;
+
+        public static void MapDashboardRoutes(this WebApplication app)
+        {
+            app.MapGet("api/Dashboard/GetDashboardDetails", (Store store) =>
+            {
+                var customers = store.List("CustomerDetails");
+                var advances = store.List("CustomerAdvance");
+                var cash = advances
+                    .GroupBy(a => (long)Number(a, "CustomerId"))
+                    .Select(g =>
+                    {
+                        var customer = customers.FirstOrDefault(c => Store.IdOf(c) == g.Key);
+                        return new CustomerBalanceDTO
+                        {
+                            CustomerName = customer?["CustomerName"]?.ToString(),
+                            CustomerNumber = customer?["ContactNumber"]?.ToString(),
+                            Balance = g.Sum(a => a["InOut"]?.ToString() == "Out" ? -Number(a, "Amount") : Number(a, "Amount"))
+                        };
+                    }).ToList();
+                var sites = store.List("SiteLocations");
+                var outwards = store.List("OutwardTransaction");
+                var invoices = outwards.Select(o =>
+                {
+                    var due = DateTime.TryParse(o["DueDate"]?.ToString(), out var date) ? date : DateTime.Today;
+                    var customer = customers.FirstOrDefault(c => Store.IdOf(c) == (long)Number(o, "CustomerId"));
+                    var site = sites.FirstOrDefault(s => Store.IdOf(s) == (long)Number(o, "SiteLocationId"));
+                    return new DashboardInvoiceDTO
+                    {
+                        OutwardId = Store.IdOf(o),
+                        CenteringInvoiceId = (long)Number(o, "CenteringInvoiceId"),
+                        CustomerId = (long)Number(o, "CustomerId"),
+                        SiteLocationId = (long)Number(o, "SiteLocationId"),
+                        DueDate = due,
+                        Success = due >= DateTime.Today,
+                        CustomerInfo = $"{customer?["CustomerName"]} - {site?["SiteName"]}",
+                        AlertMsg = due >= DateTime.Today ? $" due on {due:dd/MM/yyyy}" : $" overdue since {due:dd/MM/yyyy}",
+                        OutwardButton = true,
+                        InwardButton = true,
+                        AdvanceButton = true
+                    };
+                }).ToList();
+                return new DashboardDTO
+                {
+                    CustomerCount = customers.Count,
+                    VendorCount = store.List("Vendor").Count,
+                    SalesCount = store.List("Sales").Count,
+                    PurchaseCount = store.List("Purchase").Count,
+                    TodayCustomerAdvance = advances.Where(a => IsToday(a, "AdvanceDate") && a["InOut"]?.ToString() != "Out").Sum(a => Number(a, "Amount")),
+                    TodayCustomerDiscount = store.List("CustomerDiscounts").Where(a => IsToday(a, "AdvanceDate")).Sum(a => Number(a, "Amount")),
+                    TodayOutwards = outwards.Count(o => IsToday(o, "OutwardDate")),
+                    InvoiceDTOs = invoices,
+                    CashAcBalance = cash,
+                    TotalCashAcBalance = cash.Sum(c => c.Balance)
+                };
+            });
+
+            // The open invoices of a customer's site, as "invoice | balance" for the advance dialog.
+            app.MapGet("api/CentringInvoice/customer/{customerId:long}/siteLocation/{siteLocationId:long}", (long customerId, long siteLocationId, Store store) =>
+                store.List("CentringInvoice")
+                    .Where(i => Number(i, "CustomerId") == customerId && Number(i, "CustomerSiteId") == siteLocationId && Number(i, "TotalBalance") > 0)
+                    .Select(i => new DropDownDTO { Value = Store.IdOf(i), Text = $"{Store.IdOf(i)} | {Number(i, "TotalBalance")}" }));
+        }
+    }
+}

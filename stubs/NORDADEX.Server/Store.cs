@@ -1,0 +1,66 @@
+// Stand-in for the real NORDADEX back end's database: an in-memory store of JSON records,
+// one list a controller name, each record keyed by its Id.
+using System.Text.Json;
+using System.Text.Json.Nodes;
+
+namespace NORDADEX.Server
+{
+    public class Store
+    {
+        public static readonly JsonSerializerOptions Json = new(JsonSerializerDefaults.Web);
+        public readonly DateTime Started = DateTime.Now;
+        private static readonly JsonNodeOptions NodeOptions = new() { PropertyNameCaseInsensitive = true };
+        private readonly Dictionary<string, List<JsonObject>> _tables = new(StringComparer.OrdinalIgnoreCase);
+        private readonly object _lock = new();
+
+        public static JsonObject Parse(string json) => (JsonObject)JsonNode.Parse(json, NodeOptions);
+
+        public static long IdOf(JsonObject record) => record["Id"] is JsonValue v && v.TryGetValue(out long id) ? id : 0;
+
+        private List<JsonObject> Table(string name)
+        {
+            if (!_tables.TryGetValue(name, out var table))
+                _tables[name] = table = new List<JsonObject>();
+            return table;
+        }
+
+        public List<JsonObject> List(string name)
+        {
+            lock (_lock) return Table(name).Select(r => (JsonObject)r.DeepClone()).ToList();
+        }
+
+        public List<T> List<T>(string name) => List(name).Select(r => r.Deserialize<T>(Json)).ToList();
+
+        public JsonObject Get(string name, long id) => List(name).FirstOrDefault(r => IdOf(r) == id);
+
+        public JsonObject Add(string name, JsonObject record)
+        {
+            lock (_lock)
+            {
+                var table = Table(name);
+                record["Id"] = table.Count == 0 ? 1 : table.Max(IdOf) + 1;
+                table.Add(record);
+                return (JsonObject)record.DeepClone();
+            }
+        }
+
+        public JsonObject Add<T>(string name, T item) => Add(name, Parse(JsonSerializer.Serialize(item, Json)));
+
+        public bool Update(string name, JsonObject record)
+        {
+            lock (_lock)
+            {
+                var table = Table(name);
+                var index = table.FindIndex(r => IdOf(r) == IdOf(record));
+                if (index < 0) return false;
+                table[index] = record;
+                return true;
+            }
+        }
+
+        public bool Delete(string name, long id)
+        {
+            lock (_lock) return Table(name).RemoveAll(r => IdOf(r) == id) > 0;
+        }
+    }
+}

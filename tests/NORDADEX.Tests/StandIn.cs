@@ -1,0 +1,64 @@
+using System.Net.Http.Json;
+using Bunit;
+using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Components.Authorization;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.AspNetCore.TestHost;
+using Microsoft.Extensions.DependencyInjection;
+using MudBlazor.Services;
+using NORDADEX.Client.Services;
+using NORDADEX.Helper.Utilities;
+using NORDADEX.Server;
+using Xunit;
+
+namespace NORDADEX.Tests
+{
+    // The stand-in server in process, signed in as the configured user.
+    public class StandIn : WebApplicationFactory<Program>
+    {
+        private string _token;
+
+        public Store Store => Services.GetRequiredService<Store>();
+
+        public string Token => _token ??= CreateClient().PostAsJsonAsync("api/Account/Login", new { UserName = "admin", Password = "admin123" })
+            .Result.Content.ReadFromJsonAsync<string>().Result;
+
+        protected override void ConfigureWebHost(IWebHostBuilder builder) => builder.UseSolutionRelativeContentRoot("stubs/NORDADEX.Server");
+    }
+
+    // A page rendered with the program's own services, its HttpClient pointed at the stand-in.
+    public abstract class PageTest : BunitContext, IClassFixture<StandIn>, IAsyncLifetime
+    {
+        protected readonly StandIn StandIn;
+
+        protected PageTest(StandIn standIn, bool signedIn = true)
+        {
+            StandIn = standIn;
+            JSInterop.Mode = JSRuntimeMode.Loose;
+            Services.AddMudServices();
+            Services.AddMemoryCache();
+            Services.AddAuthorizationCore();
+            Services.AddSingleton<IAuthorizationService, DefaultAuthorizationService>();
+            Services.AddSingleton<IAuthorizationPolicyProvider, DefaultAuthorizationPolicyProvider>();
+            Services.AddSingleton(standIn.CreateClient());
+            Services.AddScoped<ILocalStorage, LocalStorage>();
+            Services.AddScoped<AuthenticationStateProvider, TokenAuthenticationStateProvider>();
+            Services.AddScoped<HttpClientBase>();
+            if (signedIn)
+                JSInterop.Setup<string>("localStorage.getItem", "authToken").SetResult(standIn.Token);
+        }
+
+        public Task InitializeAsync() => Task.CompletedTask;
+
+        // MudBlazor's services dispose only asynchronously.
+        Task IAsyncLifetime.DisposeAsync() => DisposeAsync().AsTask();
+
+        // The providers MainLayout holds, so dialogs, popovers and snackbars render.
+        protected IRenderedComponent<MudBlazor.MudDialogProvider> RenderProviders()
+        {
+            Render<MudBlazor.MudPopoverProvider>();
+            return Render<MudBlazor.MudDialogProvider>();
+        }
+    }
+}
