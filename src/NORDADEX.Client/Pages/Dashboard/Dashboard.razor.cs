@@ -69,7 +69,7 @@ namespace NORDADEX.Client.Pages.Dashboard
             }
             if (settingsViewModel.VendorEligible)
             {
-                AddSummaryCard(builder, 1, "/master/vendors/index", Color.Warning, SubscriptionsIcon, "Vendor", dashboardDTO.VendorCount);
+                AddSummaryCard(builder, 1, "/masters/Vendor/index", Color.Warning, SubscriptionsIcon, "Vendor", dashboardDTO.VendorCount);
             }
             if (settingsViewModel.SalesEligible)
             {
