@@ -38,6 +38,7 @@ app.Use(async (context, next) =>
 
 app.MapAccountRoutes(sessions);
 app.MapDashboardRoutes();
+app.MapProductRoutes();
 
 // The generic controller routes: one store table a controller.
 app.MapPost("api/{controller}/AddAsync", async (string controller, HttpRequest request, Store store) =>
@@ -82,5 +83,5 @@ public partial class Program
 
 public class ChatHub : Hub
 {
-    public Task SendMessage(string user, string message) => Clients.All.SendAsync("ReceiveMessage", user, message);
+    public Task SendMessage() => Clients.All.SendAsync("ReceiveMessage");
 }

@@ -39,6 +39,8 @@ namespace NORDADEX.Server
             {
                 var table = Table(name);
                 record["Id"] = table.Count == 0 ? 1 : table.Max(IdOf) + 1;
+                if (!(record["CreatedAt"] is JsonValue created && created.GetValue<DateTime>() > DateTime.MinValue))
+                    record["CreatedAt"] = DateTime.Now;
                 table.Add(record);
                 return (JsonObject)record.DeepClone();
             }

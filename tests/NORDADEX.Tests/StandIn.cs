@@ -55,9 +55,12 @@ namespace NORDADEX.Tests
         Task IAsyncLifetime.DisposeAsync() => DisposeAsync().AsTask();
 
         // The providers MainLayout holds, so dialogs, popovers and snackbars render.
+        protected IRenderedComponent<MudBlazor.MudSnackbarProvider> Snackbars;
+
         protected IRenderedComponent<MudBlazor.MudDialogProvider> RenderProviders()
         {
             Render<MudBlazor.MudPopoverProvider>();
+            Snackbars = Render<MudBlazor.MudSnackbarProvider>();
             return Render<MudBlazor.MudDialogProvider>();
         }
     }

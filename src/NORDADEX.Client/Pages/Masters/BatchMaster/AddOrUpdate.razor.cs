@@ -100,8 +100,8 @@ namespace NORDADEX.Client.Pages.Masters.BatchMaster
                                 stackBuilder.AddAttribute(36, "Label", "Active");
                                 stackBuilder.AddAttribute(37, "Color", Color.Success);
                                 stackBuilder.AddAttribute(38, "UnCheckedColor", Color.Error);
-                                stackBuilder.AddAttribute(39, "Checked", batchMasterDto.IsActive);
-                                stackBuilder.AddAttribute(40, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => batchMasterDto.IsActive = value));
+                                stackBuilder.AddAttribute(39, "Value", batchMasterDto.IsActive);
+                                stackBuilder.AddAttribute(40, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => batchMasterDto.IsActive = value));
                                 stackBuilder.CloseComponent();
                             }));
                             itemBuilder.CloseComponent();

@@ -123,8 +123,8 @@ namespace NORDADEX.Client.Pages.Masters.CategoryMaster
             builder.AddAttribute(1, "Label", label);
             builder.AddAttribute(2, "Color", (object)Color.Success);
             builder.AddAttribute(3, "UnCheckedColor", (object)Color.Error);
-            builder.AddAttribute(4, "Checked", isChecked);
-            builder.AddAttribute(5, "CheckedChanged", EventCallback.Factory.Create<bool>(this, setChecked));
+            builder.AddAttribute(4, "Value", isChecked);
+            builder.AddAttribute(5, "ValueChanged", EventCallback.Factory.Create<bool>(this, setChecked));
             builder.CloseComponent();
             builder.CloseRegion();
         }

@@ -177,8 +177,8 @@ namespace NORDADEX.Client.Pages.Masters.CategoryMaster
                 cell.OpenComponent<MudSwitch<bool>>(5);
                 cell.AddAttribute(6, "Color", Color.Success);
                 cell.AddAttribute(7, "UncheckedColor", Color.Error);
-                cell.AddAttribute(8, "Checked", getValue(context.Item));
-                cell.AddAttribute(9, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => setValue(context.Item, value)));
+                cell.AddAttribute(8, "Value", getValue(context.Item));
+                cell.AddAttribute(9, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => setValue(context.Item, value)));
                 cell.CloseComponent();
             }));
             builder.CloseComponent();
@@ -194,7 +194,7 @@ namespace NORDADEX.Client.Pages.Masters.CategoryMaster
             builder.AddAttribute(3, "Color", color);
             builder.AddAttribute(4, "Variant", Variant.Filled);
             builder.AddAttribute(5, "Icon", icon);
-            builder.AddAttribute(6, "DisableElevation", true);
+            builder.AddAttribute(6, "DropShadow", false);
             builder.AddAttribute(7, "Class", "my-auto");
             builder.CloseComponent();
             builder.CloseRegion();

@@ -135,8 +135,8 @@ namespace NORDADEX.Client.Pages.Masters.ExpensesCategory
                 statusBuilder.OpenComponent<MudSwitch<bool>>(56);
                 statusBuilder.AddAttribute(57, "Color", Color.Success);
                 statusBuilder.AddAttribute(58, "UnCheckedColor", Color.Error);
-                statusBuilder.AddAttribute(59, "Checked", statusContext.Item.IsActive);
-                statusBuilder.AddAttribute(60, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => statusContext.Item.IsActive = value));
+                statusBuilder.AddAttribute(59, "Value", statusContext.Item.IsActive);
+                statusBuilder.AddAttribute(60, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => statusContext.Item.IsActive = value));
                 statusBuilder.CloseComponent();
             }));
             builder.CloseComponent();
@@ -188,7 +188,7 @@ namespace NORDADEX.Client.Pages.Masters.ExpensesCategory
                         buttonBuilder.AddAttribute(91, "Color", Color.Success);
                         buttonBuilder.AddAttribute(92, "Variant", Variant.Filled);
                         buttonBuilder.AddAttribute(93, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M3 17.25V21h3.75L17.81 9.94l-3.75-3.75L3 17.25zM20.71 7.04c.39-.39.39-1.02 0-1.41l-2.34-2.34c-.39-.39-1.02-.39-1.41 0l-1.83 1.83 3.75 3.75 1.83-1.83z\"/>");
-                        buttonBuilder.AddAttribute(94, "DisableElevation", true);
+                        buttonBuilder.AddAttribute(94, "DropShadow", false);
                         buttonBuilder.AddAttribute(95, "Class", "my-auto");
                         buttonBuilder.CloseComponent();
                     }
@@ -200,7 +200,7 @@ namespace NORDADEX.Client.Pages.Masters.ExpensesCategory
                         buttonBuilder.AddAttribute(99, "Color", Color.Error);
                         buttonBuilder.AddAttribute(100, "Variant", Variant.Filled);
                         buttonBuilder.AddAttribute(101, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M6 19c0 1.1.9 2 2 2h8c1.1 0 2-.9 2-2V7H6v12zM19 4h-3.5l-1-1h-5l-1 1H5v2h14V4z\"/>");
-                        buttonBuilder.AddAttribute(102, "DisableElevation", true);
+                        buttonBuilder.AddAttribute(102, "DropShadow", false);
                         buttonBuilder.AddAttribute(103, "Class", "my-auto");
                         buttonBuilder.CloseComponent();
                     }

@@ -102,8 +102,8 @@ public class AddOrUpdate : ComponentBase
                 stack.AddAttribute(27, "Label", "Active");
                 stack.AddAttribute(28, "Color", Color.Success);
                 stack.AddAttribute(29, "UnCheckedColor", Color.Error);
-                stack.AddAttribute(30, "Checked", ItemCategoryDto.IsActive);
-                stack.AddAttribute(31, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => ItemCategoryDto.IsActive = value));
+                stack.AddAttribute(30, "Value", ItemCategoryDto.IsActive);
+                stack.AddAttribute(31, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => ItemCategoryDto.IsActive = value));
                 stack.CloseComponent();
             }));
             item.CloseComponent();

@@ -8,11 +8,8 @@ using Microsoft.AspNetCore.SignalR.Client;
 using MudBlazor;
 using NORDADEX.Client.Components;
 using NORDADEX.Client.Services;
-using NORDADEX.Client.Utils;
-using NORDADEX.Shared.Constants.Role;
 using NORDADEX.Shared.DTO;
 using NORDADEX.Shared.Models;
-using NORDADEX.Shared.Utils;
 
 namespace NORDADEX.Client.Pages.ProductsServices.ProductServiceCategory;
 
@@ -155,8 +152,8 @@ public class Index : ComponentBase
 			cell.OpenComponent<MudSwitch<bool>>(63);
 			cell.AddAttribute(64, "Color", Color.Success);
 			cell.AddAttribute(65, "UnCheckedColor", Color.Error);
-			cell.AddAttribute(66, "Checked", context.Item.IsActive);
-			cell.AddAttribute(67, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => { context.Item.IsActive = value; }));
+			cell.AddAttribute(66, "Value", context.Item.IsActive);
+			cell.AddAttribute(67, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => { context.Item.IsActive = value; }));
 			cell.CloseComponent();
 		}));
 		builder.CloseComponent();
@@ -185,7 +182,7 @@ public class Index : ComponentBase
 					buttons.AddAttribute(85, "Size", Size.Small);
 					buttons.AddAttribute(86, "Variant", Variant.Filled);
 					buttons.AddAttribute(87, "Color", Color.Success);
-					buttons.AddAttribute(88, "DisableElevation", true);
+					buttons.AddAttribute(88, "DropShadow", false);
 					buttons.AddAttribute(89, "Icon", EditIcon);
 					buttons.AddAttribute(90, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => UpdateAsync(context.Item)));
 					buttons.AddAttribute(91, "Class", "my-auto");
@@ -194,7 +191,7 @@ public class Index : ComponentBase
 					buttons.AddAttribute(94, "Size", Size.Small);
 					buttons.AddAttribute(95, "Variant", Variant.Filled);
 					buttons.AddAttribute(96, "Color", Color.Error);
-					buttons.AddAttribute(97, "DisableElevation", true);
+					buttons.AddAttribute(97, "DropShadow", false);
 					buttons.AddAttribute(98, "Icon", DeleteIcon);
 					buttons.AddAttribute(99, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => DeleteAsync(context.Item)));
 					buttons.AddAttribute(100, "Class", "my-auto");
@@ -285,6 +282,7 @@ public class Index : ComponentBase
 			CallLoadData();
 			StateHasChanged();
 		});
+		_ = hubConnection.StartAsync();
 		await LoadData();
 	}
 	void CallLoadData()
@@ -292,6 +290,7 @@ public class Index : ComponentBase
 		_ = Task.Run(async () =>
 		  {
 			  await LoadData();
+			  await InvokeAsync(StateHasChanged);
 		  });
 	}
 

@@ -9,7 +9,6 @@ using MudBlazor;
 using NORDADEX.Client.Services;
 using NORDADEX.Shared.DTO;
 using NORDADEX.Shared.Models;
-using static MudBlazor.CategoryTypes;
 using System.Text.Json;
 using Newtonsoft.Json;
 using System.Net.Http.Headers;
@@ -84,8 +83,8 @@ namespace NORDADEX.Client.Pages.ProductsServices.ProductsServices
             fields.CloseComponent();
 
             fields.OpenComponent<MudRadioGroup<string>>(4);
-            fields.AddAttribute(5, "SelectedOption", itemDetailsDto.ProductOrService);
-            fields.AddAttribute(6, "SelectedOptionChanged", EventCallback.Factory.Create<string>(this, OnSelectedOptionChanged));
+            fields.AddAttribute(5, "Value", itemDetailsDto.ProductOrService);
+            fields.AddAttribute(6, "ValueChanged", EventCallback.Factory.Create<string>(this, OnSelectedOptionChanged));
             fields.AddAttribute(7, "ChildContent", (RenderFragment)(radios =>
             {
                 AddRadio(radios, 0, "P", Color.Primary, "Products");
@@ -171,7 +170,7 @@ namespace NORDADEX.Client.Pages.ProductsServices.ProductsServices
         {
             builder.OpenRegion(sequence);
             builder.OpenComponent<MudRadio<string>>(0);
-            builder.AddAttribute(1, "Option", option);
+            builder.AddAttribute(1, "Value", option);
             builder.AddAttribute(2, "Color", color);
             builder.AddAttribute(3, "ChildContent", (RenderFragment)(content => content.AddContent(0, text)));
             builder.CloseComponent();
@@ -191,7 +190,7 @@ namespace NORDADEX.Client.Pages.ProductsServices.ProductsServices
             builder.AddAttribute(6, "Label", label);
             builder.AddAttribute(7, "Value", value);
             builder.AddAttribute(8, "ValueChanged", EventCallback.Factory.Create<T>(this, valueChanged));
-            builder.AddAttribute(9, "SearchFunc", search);
+            builder.AddAttribute(9, "SearchFunc", (Func<string, CancellationToken, Task<IEnumerable<T>>>)((value, token) => search(value)));
             builder.AddAttribute(10, "ToStringFunc", toString);
             builder.AddAttribute(11, "Strict", false);
             builder.AddAttribute(12, "Clearable", true);
@@ -220,8 +219,8 @@ namespace NORDADEX.Client.Pages.ProductsServices.ProductsServices
             builder.AddAttribute(1, "Label", label);
             builder.AddAttribute(2, "Color", Color.Success);
             builder.AddAttribute(3, "UnCheckedColor", Color.Error);
-            builder.AddAttribute(4, "Checked", value);
-            builder.AddAttribute(5, "CheckedChanged", EventCallback.Factory.Create<bool>(this, setValue));
+            builder.AddAttribute(4, "Value", value);
+            builder.AddAttribute(5, "ValueChanged", EventCallback.Factory.Create<bool>(this, setValue));
             builder.CloseComponent();
             builder.CloseRegion();
         }

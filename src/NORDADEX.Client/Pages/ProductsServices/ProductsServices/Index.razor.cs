@@ -146,8 +146,8 @@ public class Index : ComponentBase
             switchBuilder.OpenComponent<MudSwitch<bool>>(106);
             switchBuilder.AddAttribute(107, "Color", Color.Success);
             switchBuilder.AddAttribute(108, "UnCheckedColor", Color.Error);
-            switchBuilder.AddAttribute(109, "Checked", context.Item.IsActive);
-            switchBuilder.AddAttribute(110, "CheckedChanged", EventCallback.Factory.Create<bool>(this, (bool value) => { context.Item.IsActive = value; }));
+            switchBuilder.AddAttribute(109, "Value", context.Item.IsActive);
+            switchBuilder.AddAttribute(110, "ValueChanged", EventCallback.Factory.Create<bool>(this, (bool value) => { context.Item.IsActive = value; }));
             switchBuilder.CloseComponent();
         }));
         builder.CloseComponent();
@@ -180,7 +180,7 @@ public class Index : ComponentBase
                     buttonBuilder.AddAttribute(141, "Color", Color.Success);
                     buttonBuilder.AddAttribute(142, "Variant", Variant.Filled);
                     buttonBuilder.AddAttribute(143, "Icon", EditIcon);
-                    buttonBuilder.AddAttribute(144, "DisableElevation", true);
+                    buttonBuilder.AddAttribute(144, "DropShadow", false);
                     buttonBuilder.AddAttribute(145, "Class", "my-auto");
                     buttonBuilder.CloseComponent();
 
@@ -190,7 +190,7 @@ public class Index : ComponentBase
                     buttonBuilder.AddAttribute(150, "Color", Color.Error);
                     buttonBuilder.AddAttribute(151, "Variant", Variant.Filled);
                     buttonBuilder.AddAttribute(152, "Icon", DeleteIcon);
-                    buttonBuilder.AddAttribute(153, "DisableElevation", true);
+                    buttonBuilder.AddAttribute(153, "DropShadow", false);
                     buttonBuilder.AddAttribute(154, "Class", "my-auto");
                     buttonBuilder.CloseComponent();
                 }));

@@ -1,0 +1,8 @@
+namespace NORDADEX.Shared.Models
+{
+    public class Taxs
+    {
+        public long Id { get; set; }
+        public string TaxName { get; set; }
+    }
+}
