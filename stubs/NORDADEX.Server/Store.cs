@@ -17,6 +17,10 @@ namespace NORDADEX.Server
 
         public static long IdOf(JsonObject record) => record["Id"] is JsonValue v && v.TryGetValue(out long id) ? id : 0;
 
+        // The audit field the real back end sets when a record is first stored.
+        private static bool HasCreatedAt(JsonObject record) =>
+            record["CreatedAt"] is JsonValue created && created.TryGetValue(out DateTime date) && date > DateTime.MinValue;
+
         private List<JsonObject> Table(string name)
         {
             if (!_tables.TryGetValue(name, out var table))
@@ -39,7 +43,7 @@ namespace NORDADEX.Server
             {
                 var table = Table(name);
                 record["Id"] = table.Count == 0 ? 1 : table.Max(IdOf) + 1;
-                if (!(record["CreatedAt"] is JsonValue created && created.GetValue<DateTime>() > DateTime.MinValue))
+                if (!HasCreatedAt(record))
                     record["CreatedAt"] = DateTime.Now;
                 table.Add(record);
                 return (JsonObject)record.DeepClone();
@@ -55,6 +59,8 @@ namespace NORDADEX.Server
                 var table = Table(name);
                 var index = table.FindIndex(r => IdOf(r) == IdOf(record));
                 if (index < 0) return false;
+                if (!HasCreatedAt(record))
+                    record["CreatedAt"] = table[index]["CreatedAt"]?.DeepClone();
                 table[index] = record;
                 return true;
             }
