@@ -14,6 +14,16 @@ namespace NORDADEX.Shared.DTO
         public bool OutwardsEligible { get; set; }
         public bool DiscountEligible { get; set; }
         public bool CreditNoteEligible { get; set; }
+        public bool CustomerTypeDDVisible { get; set; }
+        public bool ProjectCostVisible { get; set; }
+        public bool TaxEligible { get; set; }
+        public bool MaterialMasterGroupName { get; set; }
+        public bool MaterialMasterShowTypeOfMaterialDropDown { get; set; }
+        public bool MaterialMasterFeetInputBoxVisible { get; set; }
+        public bool MaterialMasterShowTimeFix { get; set; }
+        public bool MaterialMasterEstimateValueInputBox { get; set; }
+        public bool MaterialMasterLoadingChargesInputBox { get; set; }
+        public bool MaterialMasterUnLoadingChargesInputBox { get; set; }
     }
 
     public class CacheViewModel

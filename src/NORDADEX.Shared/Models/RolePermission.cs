@@ -4,5 +4,24 @@ namespace NORDADEX.Shared.Models
     public class RolePermission
     {
         public long Id { get; set; }
+        public bool Customers { get; set; }
+        public bool CustomerEdit { get; set; }
+        public bool CustomerSites { get; set; }
+        public bool CustomerDelete { get; set; }
+        public bool Vendors { get; set; }
+        public bool VendorEdit { get; set; }
+        public bool VendorDelete { get; set; }
+        public bool ItemAdd { get; set; }
+        public bool ItemEdit { get; set; }
+        public bool ItemDelete { get; set; }
+        public bool GodownAdd { get; set; }
+        public bool GodownEdit { get; set; }
+        public bool GodownDelete { get; set; }
+        public bool SupplierAdd { get; set; }
+        public bool SupplierEdit { get; set; }
+        public bool SupplierDelete { get; set; }
+        public bool SiteLocationAdd { get; set; }
+        public bool SiteLocationEdit { get; set; }
+        public bool SiteLocationDelete { get; set; }
     }
 }

@@ -89,9 +89,6 @@ namespace NORDADEX.Client.Pages.Masters.Customers
         private void BuildFields(RenderTreeBuilder builder)
         {
             builder.OpenComponent<MudHidden>(0);
-            builder.AddAttribute(1, "T", "long");
-            builder.AddAttribute(2, "Value", customerDetailsDto.id);
-            builder.AddAttribute(3, "ValueChanged", EventCallback.Factory.Create<long>(this, value => customerDetailsDto.id = value));
             builder.CloseComponent();
 
             AddSwitch(builder, 10, "All Branch", customerDetailsDto.IsAllBranch, value => customerDetailsDto.IsAllBranch = value);
@@ -131,7 +128,6 @@ namespace NORDADEX.Client.Pages.Masters.Customers
                 builder.OpenComponent<MudNumericField<decimal>>(70);
                 builder.AddAttribute(71, "Margin", Margin.Dense);
                 builder.AddAttribute(72, "Label", "Project Cost");
-                builder.AddAttribute(73, "MultiSelection", "false");
                 builder.AddAttribute(74, "Variant", Variant.Outlined);
                 builder.AddAttribute(75, "Adornment", Adornment.End);
                 builder.AddAttribute(76, "AdornmentIcon", "<path d=\"M0 0h24v24H0V0z\" fill=\"none\"/><path d=\"M5 8h2v8H5zm7 0H9c-.55 0-1 .45-1 1v6c0 .55.45 1 1 1h3c.55 0 1-.45 1-1V9c0-.55-.45-1-1-1zm-1 6h-1v-4h1v4zm7-6h-3c-.55 0-1 .45-1 1v6c0 .55.45 1 1 1h3c.55 0 1-.45 1-1V9c0-.55-.45-1-1-1zm-1 6h-1v-4h1v4z\"/><path d=\"M4 6h16v12H4z\" fill=\"none\"/><path d=\"M2 4v16h20V4H2zm2 14V6h16v12H4z\"/>");
@@ -180,8 +176,8 @@ namespace NORDADEX.Client.Pages.Masters.Customers
             builder.AddAttribute(1, "Label", label);
             builder.AddAttribute(2, "Color", Color.Success);
             builder.AddAttribute(3, "UnCheckedColor", Color.Error);
-            builder.AddAttribute(4, "Checked", isChecked);
-            builder.AddAttribute(5, "CheckedChanged", EventCallback.Factory.Create<bool>(this, checkedChanged));
+            builder.AddAttribute(4, "Value", isChecked);
+            builder.AddAttribute(5, "ValueChanged", EventCallback.Factory.Create<bool>(this, checkedChanged));
             builder.CloseComponent();
             builder.CloseRegion();
         }

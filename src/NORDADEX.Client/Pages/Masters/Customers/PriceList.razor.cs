@@ -4,7 +4,6 @@ using MudBlazor;
 using Newtonsoft.Json;
 using NORDADEX.Client.Components;
 using NORDADEX.Shared.DTO;
-using NORDADEX.Shared.Requests;
 using NORDADEX.Client.Services;
 using NORDADEX.Shared.Models;
 using System.Reflection.Emit;

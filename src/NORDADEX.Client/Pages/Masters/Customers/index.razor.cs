@@ -7,7 +7,6 @@ using Microsoft.JSInterop;
 using MudBlazor;
 using System.Text.Json;
 using NORDADEX.Client.Components;
-using NORDADEX.Client.Helpers;
 using NORDADEX.Client.Services;
 using NORDADEX.Shared;
 using NORDADEX.Shared.DTO;
@@ -177,8 +176,8 @@ namespace NORDADEX.Client.Pages.Masters.Customers
                 cellBuilder.OpenComponent<MudSwitch<bool>>(77);
                 cellBuilder.AddAttribute(78, "Color", Color.Success);
                 cellBuilder.AddAttribute(79, "UnCheckedColor", Color.Error);
-                cellBuilder.AddAttribute(80, "Checked", context.Item.IsActive);
-                cellBuilder.AddAttribute(81, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsActive = value));
+                cellBuilder.AddAttribute(80, "Value", context.Item.IsActive);
+                cellBuilder.AddAttribute(81, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsActive = value));
                 cellBuilder.CloseComponent();
             }));
             builder.CloseComponent();
@@ -193,8 +192,8 @@ namespace NORDADEX.Client.Pages.Masters.Customers
                 cellBuilder.AddAttribute(89, "Color", Color.Success);
                 cellBuilder.AddAttribute(90, "UnCheckedColor", Color.Error);
                 cellBuilder.AddAttribute(91, "ReadOnly", true);
-                cellBuilder.AddAttribute(92, "Checked", context.Item.IsAllBranch);
-                cellBuilder.AddAttribute(93, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsAllBranch = value));
+                cellBuilder.AddAttribute(92, "Value", context.Item.IsAllBranch);
+                cellBuilder.AddAttribute(93, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsAllBranch = value));
                 cellBuilder.CloseComponent();
             }));
             builder.CloseComponent();
@@ -233,9 +232,9 @@ namespace NORDADEX.Client.Pages.Masters.Customers
             builder.AddAttribute(113, "Color", Color.Secondary);
             builder.AddAttribute(114, "Variant", Variant.Filled);
             builder.AddAttribute(115, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M19 8H5c-1.66 0-3 1.34-3 3v6h4v4h12v-4h4v-6c0-1.66-1.34-3-3-3zm-3 11H8v-5h8v5zm3-7c-.55 0-1-.45-1-1s.45-1 1-1 1 .45 1 1-.45 1-1 1zm-1-9H6v4h12V3z\"/>");
-            builder.AddAttribute(116, "DisableElevation", true);
+            builder.AddAttribute(116, "DropShadow", false);
             builder.AddAttribute(117, "Class", "my-auto");
-            builder.AddAttribute(118, "Title", "Bio Data");
+            builder.AddAttribute(118, "title", "Bio Data");
             builder.CloseComponent();
             if (rolePermission.CustomerEdit)
             {
@@ -245,9 +244,9 @@ namespace NORDADEX.Client.Pages.Masters.Customers
                 builder.AddAttribute(122, "Color", Color.Success);
                 builder.AddAttribute(123, "Variant", Variant.Filled);
                 builder.AddAttribute(124, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M3 17.25V21h3.75L17.81 9.94l-3.75-3.75L3 17.25zM20.71 7.04c.39-.39.39-1.02 0-1.41l-2.34-2.34c-.39-.39-1.02-.39-1.41 0l-1.83 1.83 3.75 3.75 1.83-1.83z\"/>");
-                builder.AddAttribute(125, "DisableElevation", true);
+                builder.AddAttribute(125, "DropShadow", false);
                 builder.AddAttribute(126, "Class", "my-auto");
-                builder.AddAttribute(127, "Title", "UPDATE");
+                builder.AddAttribute(127, "title", "UPDATE");
                 builder.CloseComponent();
             }
             if (rolePermission.CustomerSites)
@@ -258,9 +257,9 @@ namespace NORDADEX.Client.Pages.Masters.Customers
                 builder.AddAttribute(131, "Color", Color.Primary);
                 builder.AddAttribute(132, "Variant", Variant.Filled);
                 builder.AddAttribute(133, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M15 11V5l-3-3-3 3v2H3v14h18V11h-6zm-8 8H5v-2h2v2zm0-4H5v-2h2v2zm0-4H5V9h2v2zm6 8h-2v-2h2v2zm0-4h-2v-2h2v2zm0-4h-2V9h2v2zm0-4h-2V5h2v2zm6 12h-2v-2h2v2zm0-4h-2v-2h2v2z\"/>");
-                builder.AddAttribute(134, "DisableElevation", true);
+                builder.AddAttribute(134, "DropShadow", false);
                 builder.AddAttribute(135, "Class", "my-auto");
-                builder.AddAttribute(136, "Title", "SITES");
+                builder.AddAttribute(136, "title", "SITES");
                 builder.CloseComponent();
             }
             if (rolePermission.CustomerDelete)
@@ -271,9 +270,9 @@ namespace NORDADEX.Client.Pages.Masters.Customers
                 builder.AddAttribute(140, "Color", Color.Error);
                 builder.AddAttribute(141, "Variant", Variant.Filled);
                 builder.AddAttribute(142, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M6 19c0 1.1.9 2 2 2h8c1.1 0 2-.9 2-2V7H6v12zM19 4h-3.5l-1-1h-5l-1 1H5v2h14V4z\"/>");
-                builder.AddAttribute(143, "DisableElevation", true);
+                builder.AddAttribute(143, "DropShadow", false);
                 builder.AddAttribute(144, "Class", "my-auto");
-                builder.AddAttribute(145, "Title", "DELETE");
+                builder.AddAttribute(145, "title", "DELETE");
                 builder.CloseComponent();
             }
             builder.OpenComponent<MudMenu>(146);

@@ -13,7 +13,7 @@ using NORDADEX.Shared.Models;
 
 namespace NORDADEX.Client.Pages.Masters.Items
 {
-    public partial class Create
+    public partial class Create : ComponentBase
     {
         [Parameter] public SettingsViewModel? settingsViewModel { get; set; } = new SettingsViewModel();
         #region Essentials
@@ -68,17 +68,14 @@ namespace NORDADEX.Client.Pages.Masters.Items
                         __builder6.AddAttribute(22, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder7 =>
                         {
                             __builder7.OpenComponent<MudHidden>(23);
-                            __builder7.AddAttribute(24, "T", "long");
-                            __builder7.AddAttribute(25, "Value", (System.Int64)model.Id);
-                            __builder7.AddAttribute(26, "ValueChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => model.Id = __value, model.Id));
                             __builder7.CloseComponent();
                             __builder7.AddMarkupContent(27, "\r\n                ");
                             __builder7.OpenComponent<MudSwitch<bool>>(28);
                             __builder7.AddAttribute(29, "Label", "All Branch");
                             __builder7.AddAttribute(30, "Color", (System.Object)MudBlazor.Color.Success);
                             __builder7.AddAttribute(31, "UnCheckedColor", (System.Object)MudBlazor.Color.Error);
-                            __builder7.AddAttribute(32, "Checked", (System.Boolean)model.IsAllBranch);
-                            __builder7.AddAttribute(33, "CheckedChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.Boolean>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => model.IsAllBranch = __value, model.IsAllBranch)));
+                            __builder7.AddAttribute(32, "Value", (System.Boolean)model.IsAllBranch);
+                            __builder7.AddAttribute(33, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.Boolean>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => model.IsAllBranch = __value, model.IsAllBranch)));
                             __builder7.CloseComponent();
                             __builder7.AddMarkupContent(34, "\r\n\r\n                ");
                             __builder7.OpenComponent<MudTextField<string>>(35);
@@ -148,8 +145,8 @@ namespace NORDADEX.Client.Pages.Masters.Items
                                 __builder7.AddAttribute(89, "Label", "Column Box");
                                 __builder7.AddAttribute(90, "Color", (System.Object)MudBlazor.Color.Success);
                                 __builder7.AddAttribute(91, "UnCheckedColor", (System.Object)MudBlazor.Color.Error);
-                                __builder7.AddAttribute(92, "Checked", (System.Boolean)model.IsColumnBox);
-                                __builder7.AddAttribute(93, "CheckedChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.Boolean>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => model.IsColumnBox = __value, model.IsColumnBox)));
+                                __builder7.AddAttribute(92, "Value", (System.Boolean)model.IsColumnBox);
+                                __builder7.AddAttribute(93, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.Boolean>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => model.IsColumnBox = __value, model.IsColumnBox)));
                                 __builder7.CloseComponent();
                             }
                             if (model.IsColumnBox == true && model.TypeOfMaterial == "Pieces")
@@ -241,7 +238,7 @@ namespace NORDADEX.Client.Pages.Masters.Items
                                 __builder7.AddAttribute(159, "Label", "Tax");
                                 __builder7.AddAttribute(160, "Value", (NORDADEX.Shared.Models.Taxs)SelectedTaxDetail);
                                 __builder7.AddAttribute(161, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<NORDADEX.Shared.Models.Taxs>(this, TaxHasChanged));
-                                __builder7.AddAttribute(162, "SearchFunc", (System.Func<System.String, System.Threading.Tasks.Task<System.Collections.Generic.IEnumerable<NORDADEX.Shared.Models.Taxs>>>)TaxSearch);
+                                __builder7.AddAttribute(162, "SearchFunc", (System.Func<System.String, System.Threading.CancellationToken, System.Threading.Tasks.Task<System.Collections.Generic.IEnumerable<NORDADEX.Shared.Models.Taxs>>>)TaxSearch);
                                 __builder7.AddAttribute(163, "ToStringFunc", (System.Func<NORDADEX.Shared.Models.Taxs, System.String>)(e => e == null ? null : e.TaxName ?? ""));
                                 __builder7.AddAttribute(164, "Placeholder", "Select Tax");
                                 __builder7.AddAttribute(165, "Strict", (System.Boolean)false);
@@ -269,8 +266,8 @@ namespace NORDADEX.Client.Pages.Masters.Items
                             __builder7.AddAttribute(184, "Label", "Is Fixed Days");
                             __builder7.AddAttribute(185, "Color", (System.Object)MudBlazor.Color.Success);
                             __builder7.AddAttribute(186, "UnCheckedColor", (System.Object)MudBlazor.Color.Error);
-                            __builder7.AddAttribute(187, "Checked", (System.Boolean)model.IsFixedDays);
-                            __builder7.AddAttribute(188, "CheckedChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.Boolean>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => model.IsFixedDays = __value, model.IsFixedDays)));
+                            __builder7.AddAttribute(187, "Value", (System.Boolean)model.IsFixedDays);
+                            __builder7.AddAttribute(188, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.Boolean>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => model.IsFixedDays = __value, model.IsFixedDays)));
                             __builder7.CloseComponent();
                             if (model.IsFixedDays)
                             {
@@ -306,8 +303,8 @@ namespace NORDADEX.Client.Pages.Masters.Items
                                 __builder7.AddAttribute(213, "Label", "Next Day");
                                 __builder7.AddAttribute(214, "Color", (System.Object)MudBlazor.Color.Success);
                                 __builder7.AddAttribute(215, "UnCheckedColor", (System.Object)MudBlazor.Color.Error);
-                                __builder7.AddAttribute(216, "Checked", (System.Boolean)model.InwardNextDay);
-                                __builder7.AddAttribute(217, "CheckedChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.Boolean>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => model.InwardNextDay = __value, model.InwardNextDay)));
+                                __builder7.AddAttribute(216, "Value", (System.Boolean)model.InwardNextDay);
+                                __builder7.AddAttribute(217, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.Boolean>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => model.InwardNextDay = __value, model.InwardNextDay)));
                                 __builder7.CloseComponent();
                                 __builder7.OpenComponent<MudTimePicker>(218);
                                 __builder7.AddAttribute(219, "Variant", (System.Object)MudBlazor.Variant.Outlined);
@@ -354,8 +351,8 @@ namespace NORDADEX.Client.Pages.Masters.Items
                             __builder7.AddAttribute(298, "Label", "Active");
                             __builder7.AddAttribute(299, "Color", (System.Object)MudBlazor.Color.Success);
                             __builder7.AddAttribute(300, "UnCheckedColor", (System.Object)MudBlazor.Color.Error);
-                            __builder7.AddAttribute(301, "Checked", (System.Boolean)model.IsActive);
-                            __builder7.AddAttribute(302, "CheckedChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.Boolean>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => model.IsActive = __value, model.IsActive)));
+                            __builder7.AddAttribute(301, "Value", (System.Boolean)model.IsActive);
+                            __builder7.AddAttribute(302, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.Boolean>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => model.IsActive = __value, model.IsActive)));
                             __builder7.CloseComponent();
                         }
                         ));
@@ -396,7 +393,7 @@ namespace NORDADEX.Client.Pages.Masters.Items
             {
                 await httpContext.PostItem(model, "api/MaterialMasters/AddAsync");      
                 NavigationHelper.NavigateTo("/masters/items/index",true);
-                Snackbar.Add("Submited!", Severity.Info);
+                Snackbar.Add("Submited!", MudBlazor.Severity.Info);
                 StateHasChanged();
             }
         }
@@ -453,7 +450,7 @@ namespace NORDADEX.Client.Pages.Masters.Items
             SelectedTaxDetail = taxs;
         }
 
-        private async Task<IEnumerable<Taxs>> TaxSearch(string value)
+        private async Task<IEnumerable<Taxs>> TaxSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
                 return taxs.Where(x => x.TaxName.Contains(value, StringComparison.InvariantCultureIgnoreCase)).OrderBy(x=>x.GST).ToList();

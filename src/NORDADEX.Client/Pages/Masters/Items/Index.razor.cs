@@ -13,7 +13,6 @@ using System.Threading.Tasks;
 using NORDADEX.Client.Components;
 using NORDADEX.Client.Services;
 using NORDADEX.Shared.DTO;
-using NORDADEX.Shared.Helpers;
 using NORDADEX.Shared.Models;
 
 namespace NORDADEX.Client.Pages.Masters.Items
@@ -294,7 +293,6 @@ namespace NORDADEX.Client.Pages.Masters.Items
                                 columns.AddAttribute(73, "Title", "No");
                                 columns.AddAttribute(74, "Sortable", false);
                                 columns.AddAttribute(75, "Filterable", false);
-                                columns.AddAttribute(76, "ChildContent", (RenderFragment)(header => header.AddContent(77, "#")));
                                 columns.CloseComponent();
 
                                 Expression<Func<MeterialMaster, string>> nameProperty = x => x.MaterialName;
@@ -332,8 +330,8 @@ namespace NORDADEX.Client.Pages.Masters.Items
                                     cell.AddAttribute(104, "Color", Color.Success);
                                     cell.AddAttribute(105, "UnCheckedColor", Color.Error);
                                     cell.AddAttribute(106, "ReadOnly", true);
-                                    cell.AddAttribute(107, "Checked", context.Item.IsFixedDays);
-                                    cell.AddAttribute(108, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => { context.Item.IsFixedDays = value; }));
+                                    cell.AddAttribute(107, "Value", context.Item.IsFixedDays);
+                                    cell.AddAttribute(108, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => { context.Item.IsFixedDays = value; }));
                                     cell.CloseComponent();
                                 }));
                                 columns.CloseComponent();
@@ -347,8 +345,8 @@ namespace NORDADEX.Client.Pages.Masters.Items
                                     cell.OpenComponent<MudSwitch<bool>>(115);
                                     cell.AddAttribute(116, "Color", Color.Success);
                                     cell.AddAttribute(117, "UnCheckedColor", Color.Error);
-                                    cell.AddAttribute(118, "Checked", context.Item.IsActive);
-                                    cell.AddAttribute(119, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => { context.Item.IsActive = value; }));
+                                    cell.AddAttribute(118, "Value", context.Item.IsActive);
+                                    cell.AddAttribute(119, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => { context.Item.IsActive = value; }));
                                     cell.CloseComponent();
                                 }));
                                 columns.CloseComponent();
@@ -363,8 +361,8 @@ namespace NORDADEX.Client.Pages.Masters.Items
                                     cell.AddAttribute(127, "Color", Color.Success);
                                     cell.AddAttribute(128, "UnCheckedColor", Color.Error);
                                     cell.AddAttribute(129, "ReadOnly", true);
-                                    cell.AddAttribute(130, "Checked", context.Item.IsAllBranch);
-                                    cell.AddAttribute(131, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => { context.Item.IsAllBranch = value; }));
+                                    cell.AddAttribute(130, "Value", context.Item.IsAllBranch);
+                                    cell.AddAttribute(131, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => { context.Item.IsAllBranch = value; }));
                                     cell.CloseComponent();
                                 }));
                                 columns.CloseComponent();
@@ -395,7 +393,7 @@ namespace NORDADEX.Client.Pages.Masters.Items
                                                 buttons.AddAttribute(149, "Size", Size.Small);
                                                 buttons.AddAttribute(150, "Variant", Variant.Filled);
                                                 buttons.AddAttribute(151, "Color", Color.Success);
-                                                buttons.AddAttribute(152, "DisableElevation", true);
+                                                buttons.AddAttribute(152, "DropShadow", false);
                                                 buttons.AddAttribute(153, "Icon", "<path d=\"M0 0h24v24H0V0z\" fill=\"none\"/><path d=\"M14.06 9.02l.92.92L5.92 19H5v-.92l9.06-9.06M17.66 3c-.25 0-.51.1-.7.29l-1.83 1.83 3.75 3.75 1.83-1.83c.39-.39.39-1.02 0-1.41l-2.34-2.34c-.2-.2-.45-.29-.71-.29zm-3.6 3.19L3 17.25V21h3.75L17.81 9.94l-3.75-3.75z\"/>");
                                                 buttons.AddAttribute(154, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => UpdateAsync(context.Item)));
                                                 buttons.AddAttribute(155, "Class", "my-auto");
@@ -407,7 +405,7 @@ namespace NORDADEX.Client.Pages.Masters.Items
                                                 buttons.AddAttribute(157, "Size", Size.Small);
                                                 buttons.AddAttribute(158, "Variant", Variant.Filled);
                                                 buttons.AddAttribute(159, "Color", Color.Error);
-                                                buttons.AddAttribute(160, "DisableElevation", true);
+                                                buttons.AddAttribute(160, "DropShadow", false);
                                                 buttons.AddAttribute(161, "Icon", "<path d=\"M0 0h24v24H0V0z\" fill=\"none\"/><path d=\"M16 9v10H8V9h8m-1.5-6h-5l-1 1H5v2h14V4h-3.5l-1-1zM18 7H6v12c0 1.1.9 2 2 2h8c1.1 0 2-.9 2-2V7z\"/>");
                                                 buttons.AddAttribute(162, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => DeleteAsync(context.Item)));
                                                 buttons.AddAttribute(163, "Class", "my-auto");

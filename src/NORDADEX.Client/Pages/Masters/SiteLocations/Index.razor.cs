@@ -53,7 +53,7 @@ namespace NORDADEX.Client.Pages.Masters.SiteLocations
                 {
                     page.OpenComponent<MudFab>(4);
                     page.AddAttribute(5, "Color", Color.Success);
-                    page.AddAttribute(6, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M19 13h-6v6h-2v-6H5v-2h6V5h2v6h6v2z\"/>");
+                    page.AddAttribute(6, "StartIcon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M19 13h-6v6h-2v-6H5v-2h6V5h2v6h6v2z\"/>");
                     page.AddAttribute(7, "Size", Size.Small);
                     page.AddAttribute(8, "IconSize", Size.Small);
                     page.AddAttribute(9, "Label", "Add");
@@ -101,7 +101,6 @@ namespace NORDADEX.Client.Pages.Masters.SiteLocations
                     columns.AddAttribute(43, "Title", "No");
                     columns.AddAttribute(44, "Sortable", (bool?)false);
                     columns.AddAttribute(45, "Filterable", (bool?)false);
-                    columns.AddAttribute(46, "ChildContent", (RenderFragment)(content => content.AddContent(47, "#")));
                     columns.CloseComponent();
 
                     columns.OpenComponent<PropertyColumn<SiteLocations, string>>(49);
@@ -121,8 +120,8 @@ namespace NORDADEX.Client.Pages.Masters.SiteLocations
                         cell.AddAttribute(61, "Color", Color.Success);
                         cell.AddAttribute(62, "UnCheckedColor", Color.Error);
                         cell.AddAttribute(63, "ReadOnly", true);
-                        cell.AddAttribute(64, "Checked", context.Item.IsActive);
-                        cell.AddAttribute(65, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsActive = value));
+                        cell.AddAttribute(64, "Value", context.Item.IsActive);
+                        cell.AddAttribute(65, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsActive = value));
                         cell.CloseComponent();
                     }));
                     columns.CloseComponent();
@@ -137,8 +136,8 @@ namespace NORDADEX.Client.Pages.Masters.SiteLocations
                         cell.AddAttribute(73, "Color", Color.Success);
                         cell.AddAttribute(74, "UnCheckedColor", Color.Error);
                         cell.AddAttribute(75, "ReadOnly", true);
-                        cell.AddAttribute(76, "Checked", context.Item.IsAllBranch);
-                        cell.AddAttribute(77, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsAllBranch = value));
+                        cell.AddAttribute(76, "Value", context.Item.IsAllBranch);
+                        cell.AddAttribute(77, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsAllBranch = value));
                         cell.CloseComponent();
                     }));
                     columns.CloseComponent();
@@ -169,7 +168,7 @@ namespace NORDADEX.Client.Pages.Masters.SiteLocations
                                     buttons.AddAttribute(95, "Size", Size.Small);
                                     buttons.AddAttribute(96, "Variant", Variant.Filled);
                                     buttons.AddAttribute(97, "Color", Color.Success);
-                                    buttons.AddAttribute(98, "DisableElevation", true);
+                                    buttons.AddAttribute(98, "DropShadow", false);
                                     buttons.AddAttribute(99, "Icon", "<path d=\"M0 0h24v24H0V0z\" fill=\"none\"/><path d=\"M14.06 9.02l.92.92L5.92 19H5v-.92l9.06-9.06M17.66 3c-.25 0-.51.1-.7.29l-1.83 1.83 3.75 3.75 1.83-1.83c.39-.39.39-1.02 0-1.41l-2.34-2.34c-.2-.2-.45-.29-.71-.29zm-3.6 3.19L3 17.25V21h3.75L17.81 9.94l-3.75-3.75z\"/>");
                                     buttons.AddAttribute(100, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => UpdateAsync(context.Item)));
                                     buttons.AddAttribute(101, "Class", "my-auto");
@@ -181,7 +180,7 @@ namespace NORDADEX.Client.Pages.Masters.SiteLocations
                                     buttons.AddAttribute(103, "Size", Size.Small);
                                     buttons.AddAttribute(104, "Variant", Variant.Filled);
                                     buttons.AddAttribute(105, "Color", Color.Error);
-                                    buttons.AddAttribute(106, "DisableElevation", true);
+                                    buttons.AddAttribute(106, "DropShadow", false);
                                     buttons.AddAttribute(107, "Icon", "<path d=\"M0 0h24v24H0V0z\" fill=\"none\"/><path d=\"M16 9v10H8V9h8m-1.5-6h-5l-1 1H5v2h14V4h-3.5l-1-1zM18 7H6v12c0 1.1.9 2 2 2h8c1.1 0 2-.9 2-2V7z\"/>");
                                     buttons.AddAttribute(108, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => DeleteAsync(context.Item)));
                                     buttons.AddAttribute(109, "Class", "my-auto");

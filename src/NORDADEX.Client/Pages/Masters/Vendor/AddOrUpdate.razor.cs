@@ -63,7 +63,7 @@ namespace NORDADEX.Client.Pages.Masters.Vendor
             StateHasChanged();
         }
 
-        private async Task<IEnumerable<CustomerDetail>> CustomerSearch(string value)
+        private async Task<IEnumerable<CustomerDetail>> CustomerSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {

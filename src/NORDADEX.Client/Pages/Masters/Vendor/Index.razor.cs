@@ -10,7 +10,6 @@ using NORDADEX.Client.Components;
 using NORDADEX.Client.Services;
 using NORDADEX.Shared.DTO;
 using NORDADEX.Shared.Models;
-using NORDADEX.Shared.Utilities;
 
 namespace NORDADEX.Client.Pages.Masters.Vendor
 {
@@ -170,8 +169,8 @@ namespace NORDADEX.Client.Pages.Masters.Vendor
                 cellBuilder.OpenComponent<MudSwitch<bool>>(0);
                 cellBuilder.AddAttribute(1, "Color", Color.Success);
                 cellBuilder.AddAttribute(2, "UnCheckedColor", Color.Error);
-                cellBuilder.AddAttribute(3, "Checked", context.Item.IsActive);
-                cellBuilder.AddAttribute(4, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => { context.Item.IsActive = value; }));
+                cellBuilder.AddAttribute(3, "Value", context.Item.IsActive);
+                cellBuilder.AddAttribute(4, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => { context.Item.IsActive = value; }));
                 cellBuilder.CloseComponent();
             }));
             builder.CloseComponent();
@@ -237,9 +236,9 @@ namespace NORDADEX.Client.Pages.Masters.Vendor
             builder.AddAttribute(3, "Color", color);
             builder.AddAttribute(4, "Variant", Variant.Filled);
             builder.AddAttribute(5, "Icon", icon);
-            builder.AddAttribute(6, "DisableElevation", true);
+            builder.AddAttribute(6, "DropShadow", false);
             builder.AddAttribute(7, "Class", "my-auto");
-            builder.AddAttribute(8, "Title", title);
+            builder.AddAttribute(8, "title", title);
             builder.CloseComponent();
             builder.CloseRegion();
         }

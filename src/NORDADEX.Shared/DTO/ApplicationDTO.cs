@@ -1,0 +1,7 @@
+namespace NORDADEX.Shared.DTO
+{
+    public class ApplicationDTO
+    {
+        public bool CustomerAccountTypeDisable { get; set; }
+    }
+}
