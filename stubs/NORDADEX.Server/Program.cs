@@ -38,6 +38,7 @@ app.Use(async (context, next) =>
 
 app.MapAccountRoutes(sessions);
 app.MapDashboardRoutes();
+app.MapMasterRoutes();
 
 // The generic controller routes: one store table a controller.
 app.MapPost("api/{controller}/AddAsync", async (string controller, HttpRequest request, Store store) =>

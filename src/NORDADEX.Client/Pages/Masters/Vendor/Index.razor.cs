@@ -252,7 +252,7 @@ namespace NORDADEX.Client.Pages.Masters.Vendor
             {
                 var model = result.Data as VendorDto;
                 Elements = await httpContext.GetListItems<NORDADEX.Shared.Models.Vendor>("api/Vendor/GetListAsync");
-                if (Elements.Any(x => x.Name.ToLower() == model?.Name.ToLower() || x.CustomerDetail?.CustomerName.ToLower() == model?.SelectedCustomerDetail?.CustomerName.ToLower()))
+                if (Elements.Any(x => x.Name.ToLower() == model?.Name.ToLower() || x.CustomerDetail != null && x.CustomerDetail.CustomerName.ToLower() == model?.SelectedCustomerDetail?.CustomerName.ToLower()))
                 {
                     snackbar.Add($"Vendor Already Exist", Severity.Error);                    
                 }
