@@ -100,7 +100,9 @@ namespace NORDADEX.Server
                 return Results.Ok();
             });
 
+            // Godowns and out-sources share one table: each list has only its own kind.
             app.MapGet("api/OutSourceDetails/GetGoDownListAsync", (Store store) => store.List("OutSourceDetails").Where(o => Flag(o, "IsGoDown")));
+            app.MapGet("api/OutSourceDetails/GetListAsync", (Store store) => store.List("OutSourceDetails").Where(o => !Flag(o, "IsGoDown")));
 
             // The vendor's purchases (credit), purchase returns and payments (debit), oldest first, with the running balance.
             // Payments are the records of table PurchasePayment naming the vendor (VendorId) or one of its purchases (PurchaseDetailId).
