@@ -39,6 +39,7 @@ app.Use(async (context, next) =>
 app.MapAccountRoutes(sessions);
 app.MapDashboardRoutes();
 app.MapProductRoutes();
+app.MapMasterRoutes();
 
 // The generic controller routes: one store table a controller.
 app.MapPost("api/{controller}/AddAsync", async (string controller, HttpRequest request, Store store) =>

@@ -4,5 +4,6 @@ namespace NORDADEX.Shared.Models
     {
         public long Id { get; set; }
         public string TaxName { get; set; }
+        public decimal GST { get; set; }
     }
 }
