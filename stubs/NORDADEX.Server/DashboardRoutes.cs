@@ -6,9 +6,6 @@ namespace NORDADEX.Server
 {
     public static class DashboardRoutes
     {
-        private static decimal Number(JsonObject record, string field) =>
-            record[field] is JsonValue value && decimal.TryParse(value.ToString(), out var number) ? number : 0;
-
         private static bool IsToday(JsonObject record, string field) =>
             record[field] is JsonValue value && DateTime.TryParse(value.ToString(), out var date) && date.Date == DateTime.Today;
 
@@ -19,7 +16,7 @@ namespace NORDADEX.Server
                 var customers = store.List("CustomerDetails");
                 var advances = store.List("CustomerAdvance");
                 var cash = advances
-                    .GroupBy(a => (long)Number(a, "CustomerId"))
+                    .GroupBy(a => (long)Store.Number(a, "CustomerId"))
                     .Select(g =>
                     {
                         var customer = customers.FirstOrDefault(c => Store.IdOf(c) == g.Key);
@@ -27,7 +24,7 @@ namespace NORDADEX.Server
                         {
                             CustomerName = customer?["CustomerName"]?.ToString(),
                             CustomerNumber = customer?["ContactNumber"]?.ToString(),
-                            Balance = g.Sum(a => a["InOut"]?.ToString() == "Out" ? -Number(a, "Amount") : Number(a, "Amount"))
+                            Balance = g.Sum(a => a["InOut"]?.ToString() == "Out" ? -Store.Number(a, "Amount") : Store.Number(a, "Amount"))
                         };
                     }).ToList();
                 var sites = store.List("SiteLocations");
@@ -35,14 +32,14 @@ namespace NORDADEX.Server
                 var invoices = outwards.Select(o =>
                 {
                     var due = DateTime.TryParse(o["DueDate"]?.ToString(), out var date) ? date : DateTime.Today;
-                    var customer = customers.FirstOrDefault(c => Store.IdOf(c) == (long)Number(o, "CustomerId"));
-                    var site = sites.FirstOrDefault(s => Store.IdOf(s) == (long)Number(o, "SiteLocationId"));
+                    var customer = customers.FirstOrDefault(c => Store.IdOf(c) == (long)Store.Number(o, "CustomerId"));
+                    var site = sites.FirstOrDefault(s => Store.IdOf(s) == (long)Store.Number(o, "SiteLocationId"));
                     return new DashboardInvoiceDTO
                     {
                         OutwardId = Store.IdOf(o),
-                        CenteringInvoiceId = (long)Number(o, "CenteringInvoiceId"),
-                        CustomerId = (long)Number(o, "CustomerId"),
-                        SiteLocationId = (long)Number(o, "SiteLocationId"),
+                        CenteringInvoiceId = (long)Store.Number(o, "CenteringInvoiceId"),
+                        CustomerId = (long)Store.Number(o, "CustomerId"),
+                        SiteLocationId = (long)Store.Number(o, "SiteLocationId"),
                         DueDate = due,
                         Success = due >= DateTime.Today,
                         CustomerInfo = $"{customer?["CustomerName"]} - {site?["SiteName"]}",
@@ -58,8 +55,8 @@ namespace NORDADEX.Server
                     VendorCount = store.List("Vendor").Count,
                     SalesCount = store.List("Sales").Count,
                     PurchaseCount = store.List("Purchase").Count,
-                    TodayCustomerAdvance = advances.Where(a => IsToday(a, "AdvanceDate") && a["InOut"]?.ToString() != "Out").Sum(a => Number(a, "Amount")),
-                    TodayCustomerDiscount = store.List("CustomerDiscounts").Where(a => IsToday(a, "AdvanceDate")).Sum(a => Number(a, "Amount")),
+                    TodayCustomerAdvance = advances.Where(a => IsToday(a, "AdvanceDate") && a["InOut"]?.ToString() != "Out").Sum(a => Store.Number(a, "Amount")),
+                    TodayCustomerDiscount = store.List("CustomerDiscounts").Where(a => IsToday(a, "AdvanceDate")).Sum(a => Store.Number(a, "Amount")),
                     TodayOutwards = outwards.Count(o => IsToday(o, "OutwardDate")),
                     InvoiceDTOs = invoices,
                     CashAcBalance = cash,
@@ -70,8 +67,8 @@ namespace NORDADEX.Server
             // The open invoices of a customer's site, as "invoice | balance" for the advance dialog.
             app.MapGet("api/CentringInvoice/customer/{customerId:long}/siteLocation/{siteLocationId:long}", (long customerId, long siteLocationId, Store store) =>
                 store.List("CentringInvoice")
-                    .Where(i => Number(i, "CustomerId") == customerId && Number(i, "CustomerSiteId") == siteLocationId && Number(i, "TotalBalance") > 0)
-                    .Select(i => new DropDownDTO { Value = Store.IdOf(i), Text = $"{Store.IdOf(i)} | {Number(i, "TotalBalance")}" }));
+                    .Where(i => Store.Number(i, "CustomerId") == customerId && Store.Number(i, "CustomerSiteId") == siteLocationId && Store.Number(i, "TotalBalance") > 0)
+                    .Select(i => new DropDownDTO { Value = Store.IdOf(i), Text = $"{Store.IdOf(i)} | {Store.Number(i, "TotalBalance")}" }));
         }
     }
 }

@@ -8,9 +8,6 @@ namespace NORDADEX.Server
 {
     public static class MasterRoutes
     {
-        private static decimal Number(JsonObject record, string field) =>
-            record?[field] is JsonValue value && decimal.TryParse(value.ToString(), out var number) ? number : 0;
-
         private static DateTime Date(JsonObject record, params string[] fields) =>
             fields.Select(f => record[f] is JsonValue v && DateTime.TryParse(v.ToString(), out var d) ? d : (DateTime?)null).FirstOrDefault(d => d != null) ?? DateTime.MinValue;
 
@@ -22,7 +19,7 @@ namespace NORDADEX.Server
             app.MapGet("api/CustomerDetails/CustomerGlobalStatus/{id:long}", (long id, Store store) => new ApplicationDTO
             {
                 CustomerAccountTypeDisable = new[] { "OutwardTransaction", "CustomerAdvance", "CentringInvoice" }
-                    .Any(table => store.List(table).Any(r => Number(r, "CustomerId") == id))
+                    .Any(table => store.List(table).Any(r => Store.Number(r, "CustomerId") == id))
             });
 
             app.MapGet("api/CustomerDetails/GetCustomerDetails/{id:long}", (long id, Store store) =>
@@ -38,7 +35,7 @@ namespace NORDADEX.Server
                 foreach (var (key, value) in customer)
                     if (value is JsonValue) html.Append($"<tr><th>{key}</th><td>{Encode(value)}</td></tr>");
                 html.Append("</table><h2>Sites</h2><ul>");
-                foreach (var site in store.List("SiteLocations").Where(s => Number(s, "CustomerId") == id))
+                foreach (var site in store.List("SiteLocations").Where(s => Store.Number(s, "CustomerId") == id))
                     html.Append($"<li>{Encode(site["SiteName"])}</li>");
                 html.Append("</ul></body></html>");
                 return Results.Ok(new HttpFileDTO { FileName = $"biodata-{id}.html", FileData = Encoding.UTF8.GetBytes(html.ToString()) });
@@ -47,23 +44,23 @@ namespace NORDADEX.Server
             // Every material with this customer's site rate: the stored price, else the material's own rate.
             app.MapGet("api/MaterialMasters/GetPriceListAsync/{customerId:long}/{siteLocationId:long}", (long customerId, long siteLocationId, Store store) =>
             {
-                var prices = store.List("PriceList").Where(p => Number(p, "CustomerId") == customerId && Number(p, "SiteLocationId") == siteLocationId).ToList();
+                var prices = store.List("PriceList").Where(p => Store.Number(p, "CustomerId") == customerId && Store.Number(p, "SiteLocationId") == siteLocationId).ToList();
                 return store.List("MaterialMasters").Select(material =>
                 {
-                    var price = prices.FirstOrDefault(p => Number(p, "MaterialId") == Store.IdOf(material));
+                    var price = prices.FirstOrDefault(p => Store.Number(p, "MaterialId") == Store.IdOf(material));
                     material["PriceListId"] = price == null ? 0 : Store.IdOf(price);
                     material["CustomerId"] = customerId;
                     material["SiteLocationId"] = siteLocationId;
-                    material["OriginalRate"] = Number(material, "Rate");
-                    material["Rate"] = price == null ? Number(material, "Rate") : Number(price, "Rate");
+                    material["OriginalRate"] = Store.Number(material, "Rate");
+                    material["Rate"] = price == null ? Store.Number(material, "Rate") : Store.Number(price, "Rate");
                     return material;
                 }).ToList();
             });
 
             app.MapPut("api/MaterialMasters/UpdatePriceListAsync", (MaterialPriceDTO item, Store store) =>
             {
-                var price = store.List("PriceList").FirstOrDefault(p => Number(p, "CustomerId") == item.CustomerId
-                    && Number(p, "SiteLocationId") == item.SiteLocationId && Number(p, "MaterialId") == item.Id);
+                var price = store.List("PriceList").FirstOrDefault(p => Store.Number(p, "CustomerId") == item.CustomerId
+                    && Store.Number(p, "SiteLocationId") == item.SiteLocationId && Store.Number(p, "MaterialId") == item.Id);
                 var record = new JsonObject { ["CustomerId"] = item.CustomerId, ["SiteLocationId"] = item.SiteLocationId, ["MaterialId"] = item.Id, ["Rate"] = item.Rate };
                 if (price == null) return Results.Ok(store.Add("PriceList", record));
                 record["Id"] = Store.IdOf(price);
@@ -74,13 +71,13 @@ namespace NORDADEX.Server
             // Every material with the out-source's per-day rate (0 until one is saved).
             app.MapGet("api/OutSourceDetails/customer/GetAsync/{outSourceDetailsId:long}", (long outSourceDetailsId, Store store) =>
             {
-                var rates = store.List("OutSourceItemDetails").Where(r => Number(r, "OutSourceDetailsId") == outSourceDetailsId).ToList();
+                var rates = store.List("OutSourceItemDetails").Where(r => Store.Number(r, "OutSourceDetailsId") == outSourceDetailsId).ToList();
                 return store.List("MaterialMasters").Select(material => new OutSourceItemDetailsDto
                 {
                     OutSourceDetailsId = outSourceDetailsId,
                     MaterialId = Store.IdOf(material),
                     MaterialName = material["MaterialName"]?.ToString(),
-                    PerDayRate = Number(rates.FirstOrDefault(r => Number(r, "MaterialId") == Store.IdOf(material)), "PerDayRate")
+                    PerDayRate = Store.Number(rates.FirstOrDefault(r => Store.Number(r, "MaterialId") == Store.IdOf(material)), "PerDayRate")
                 }).ToList();
             });
 
@@ -88,7 +85,7 @@ namespace NORDADEX.Server
             {
                 foreach (var item in items)
                 {
-                    var rate = store.List("OutSourceItemDetails").FirstOrDefault(r => Number(r, "OutSourceDetailsId") == item.OutSourceDetailsId && Number(r, "MaterialId") == item.MaterialId);
+                    var rate = store.List("OutSourceItemDetails").FirstOrDefault(r => Store.Number(r, "OutSourceDetailsId") == item.OutSourceDetailsId && Store.Number(r, "MaterialId") == item.MaterialId);
                     if (rate == null)
                         store.Add("OutSourceItemDetails", item);
                     else
@@ -108,13 +105,13 @@ namespace NORDADEX.Server
             // Payments are the records of table PurchasePayment naming the vendor (VendorId) or one of its purchases (PurchaseDetailId).
             app.MapGet("api/Vendor/VendorLedger/{id:long}", (long id, Store store) =>
             {
-                var purchases = store.List("Purchase").Where(p => Number(p, "VendorId") == id).ToList();
-                var lines = purchases.Select(p => (Date(p, "InvoiceDate", "CreatedAt"), No(p), "Purchase", 0m, Number(p, "TotalAmount")))
-                    .Concat(store.List("PurchaseReturn").Where(r => Number(r, "VendorId") == id)
-                        .Select(r => (Date(r, "InvoiceDate", "CreatedAt"), No(r), "Purchase Return", Number(r, "TotalAmount"), 0m)))
+                var purchases = store.List("Purchase").Where(p => Store.Number(p, "VendorId") == id).ToList();
+                var lines = purchases.Select(p => (Date(p, "InvoiceDate", "CreatedAt"), No(p), "Purchase", 0m, Store.Number(p, "TotalAmount")))
+                    .Concat(store.List("PurchaseReturn").Where(r => Store.Number(r, "VendorId") == id)
+                        .Select(r => (Date(r, "InvoiceDate", "CreatedAt"), No(r), "Purchase Return", Store.Number(r, "TotalAmount"), 0m)))
                     .Concat(store.List("PurchasePayment")
-                        .Where(p => Number(p, "VendorId") == id || purchases.Any(b => Store.IdOf(b) == Number(p, "PurchaseDetailId")))
-                        .Select(p => (Date(p, "PaymentDate", "InvoiceDate", "CreatedAt"), No(p), "Payment", Number(p, "AmountPayable") + Number(p, "Amount"), 0m)))
+                        .Where(p => Store.Number(p, "VendorId") == id || purchases.Any(b => Store.IdOf(b) == Store.Number(p, "PurchaseDetailId")))
+                        .Select(p => (Date(p, "PaymentDate", "InvoiceDate", "CreatedAt"), No(p), "Payment", Store.Number(p, "AmountPayable") + Store.Number(p, "Amount"), 0m)))
                     .OrderBy(l => l.Item1);
                 var balance = 0m;
                 return lines.Select(l => new VendorLedgerDTO

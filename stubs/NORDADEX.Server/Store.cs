@@ -15,6 +15,10 @@ namespace NORDADEX.Server
 
         public static JsonObject Parse(string json) => (JsonObject)JsonNode.Parse(json, NodeOptions);
 
+        // A record's numeric field, 0 where it is missing or not a number.
+        public static decimal Number(JsonObject record, string field) =>
+            record?[field] is JsonValue value && decimal.TryParse(value.ToString(), out var number) ? number : 0;
+
         public static long IdOf(JsonObject record) => record["Id"] is JsonValue v && v.TryGetValue(out long id) ? id : 0;
 
         // The audit field the real back end sets when a record is first stored.
