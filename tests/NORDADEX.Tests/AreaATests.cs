@@ -24,13 +24,13 @@ namespace NORDADEX.Tests
             WaitFor(() => navigation.Uri.EndsWith("/login"));
 
             var login = Render<Login>();
-            login.FindAll("input")[0].Change("admin");
-            login.FindAll("input")[1].Change("wrong");
-            login.Find("form").Submit();
+            Act(login, () => login.FindAll("input")[0].Change("admin"));
+            Act(login, () => login.FindAll("input")[1].Change("wrong"));
+            Act(login, () => login.Find("form").Submit());
             login.WaitForAssertion(() => Assert.Contains("Wrong user name or password", login.Markup));
 
-            login.FindAll("input")[1].Change("admin123");
-            login.Find("form").Submit();
+            Act(login, () => login.FindAll("input")[1].Change("admin123"));
+            Act(login, () => login.Find("form").Submit());
             WaitFor(() => ((Bunit.TestDoubles.BunitNavigationManager)navigation).History.Any(h => h.Uri == "/"));
             Assert.Contains(JSInterop.Invocations, i => i.Identifier == "localStorage.setItem" && (string)i.Arguments[0] == "authToken");
         }
@@ -40,24 +40,23 @@ namespace NORDADEX.Tests
         {
             var provider = RenderProviders();
             var login = Render<Login>();
-            login.FindAll("button").First(b => b.TextContent.Contains("New account")).Click();
+            Act(login, () => login.FindAll("button").First(b => b.TextContent.Contains("New account")).Click());
             provider.WaitForAssertion(() => provider.Find("form"));
 
             var dialog = provider.FindComponent<NewUserLogin>();
             var values = new[] { "Acme Hire", "Ravi", "1 Main St", "", "", "", "ravi@acme.test", "9876543210", "" };
-            var inputs = provider.FindAll("input");
-            for (var i = 0; i < values.Length; i++) inputs[i].Change(values[i]);
-            provider.Find("form").Submit();
+            for (var i = 0; i < values.Length; i++) { var n = i; Act(provider, () => provider.FindAll("input")[n].Change(values[n])); }
+            Act(provider, () => provider.Find("form").Submit());
             provider.WaitForAssertion(() => Assert.Contains("The Password field is required", provider.Markup));
             Assert.DoesNotContain(StandIn.Store.List<AccountSetupRequest>("Account"), a => a.EmailId == "ravi@acme.test");
 
-            provider.FindAll("input")[8].Change("secret1");
-            provider.Find("form").Submit();
+            Act(provider, () => provider.FindAll("input")[8].Change("secret1"));
+            Act(provider, () => provider.Find("form").Submit());
             WaitFor(() => StandIn.Store.List<AccountSetupRequest>("Account").Any(a => a.EmailId == "ravi@acme.test"));
 
             var navigation = Services.GetRequiredService<NavigationManager>();
-            login.FindAll("input")[1].Change("secret1");
-            login.Find("form").Submit();
+            Act(login, () => login.FindAll("input")[1].Change("secret1"));
+            Act(login, () => login.Find("form").Submit());
             WaitFor(() => navigation.Uri == "http://localhost/");
         }
 
@@ -91,11 +90,11 @@ namespace NORDADEX.Tests
             Assert.Equal("2", counts[0]);
             Assert.Equal("1", counts[1]);
 
-            dashboard.FindAll("button").First(b => b.TextContent.Trim() == "PA").Click();
+            Act(dashboard, () => dashboard.FindAll("button").First(b => b.TextContent.Trim() == "PA").Click());
             var dialog = provider.WaitForComponent<NORDADEX.Client.Pages.Transactions.Advances.AddOrUpdate>();
             dialog.WaitForAssertion(() => Assert.Equal(750m, dialog.Instance.customerAdvanceDto.Amount));
             dialog.Instance.customerAdvanceDto.Code = "Cash";
-            provider.Find("form").Submit();
+            Act(provider, () => provider.Find("form").Submit());
 
             dashboard.WaitForAssertion(() => Assert.Contains(store.List<CustomerAdvanceDto>("CustomerAdvance"), a => a.CustomerId == customer && a.Amount == 750m && a.Code == "Cash"));
             dashboard.WaitForAssertion(() => Assert.Contains("Cash A/c Balance Statement", dashboard.Markup));
@@ -118,9 +117,9 @@ namespace NORDADEX.Tests
             RenderProviders();
             var account = Render<NORDADEX.Client.Pages.MyAccount.Index>();
             account.WaitForAssertion(() => Assert.Contains("Remaining Days", account.Markup));
-            account.FindAll(".mud-tab").First(t => t.TextContent.Contains("Billing")).Click();
+            Act(account, () => account.FindAll(".mud-tab").First(t => t.TextContent.Contains("Billing")).Click());
             account.WaitForAssertion(() => Assert.Contains("NORDADEX Demo Rentals", account.Markup));
-            account.FindAll(".mud-tab").First(t => t.TextContent.Contains("AMC Plans")).Click();
+            Act(account, () => account.FindAll(".mud-tab").First(t => t.TextContent.Contains("AMC Plans")).Click());
             account.WaitForAssertion(() => Assert.Contains("Professional", account.Markup));
 
             var upgrade = Render<NORDADEX.Client.Pages.Upgrade.Index>();

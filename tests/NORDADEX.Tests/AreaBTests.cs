@@ -28,34 +28,31 @@ namespace NORDADEX.Tests
         {
             open();
             Provider.WaitForAssertion(() => Provider.Find("form"));
-            var inputs = Provider.FindAll("form input[type='text'], form textarea");
-            for (var i = 0; i < values.Length; i++) inputs[i].Change(values[i]);
-            Provider.Find("form").Submit();
+            for (var i = 0; i < values.Length; i++) { var n = i; Act(Provider, () => Provider.FindAll("form input[type='text'], form textarea")[n].Change(values[n])); }
+            Act(Provider, () => Provider.Find("form").Submit());
         }
-
-        private static void Click(IRenderedComponent<Microsoft.AspNetCore.Components.IComponent> page, string css) { }
 
         private void ConfirmDelete(Action delete)
         {
             delete();
-            Provider.WaitForAssertion(() => Provider.FindAll("button").First(b => b.TextContent.Contains("Delete!")).Click());
+            Act(Provider, () => Provider.FindAll("button").First(b => b.TextContent.Contains("Delete!")).Click());
         }
 
         [Fact]
         public void Units_empty_name_is_refused_then_add_edit_and_delete_through_the_list()
         {
             var page = Open<NORDADEX.Client.Pages.Masters.Units.Index>("Units (");
-            Dialog(() => page.WaitForAssertion(() => page.FindAll("button").First(b => b.TextContent.Contains("Add")).Click()), "");
+            Dialog(() => Act(page, () => page.FindAll("button").First(b => b.TextContent.Contains("Add")).Click()), "");
             Assert.Empty(StandIn.Store.List<Units>("Units"));
-            Provider.FindAll("form input")[0].Change("Metre");
-            Provider.Find("form").Submit();
+            Act(Provider, () => Provider.FindAll("form input")[0].Change("Metre"));
+            Act(Provider, () => Provider.Find("form").Submit());
             page.WaitForAssertion(() => Assert.Contains("Metre", page.Markup));
 
-            Dialog(() => page.WaitForAssertion(() => page.Find(".mud-button-filled-success").Click()), "Metre run");
+            Dialog(() => Act(page, () => page.Find(".mud-button-filled-success").Click()), "Metre run");
             page.WaitForAssertion(() => Assert.Contains("Metre run", page.Markup));
             Assert.Contains(StandIn.Store.List<Units>("Units"), u => u.UnitName == "Metre run");
 
-            ConfirmDelete(() => page.WaitForAssertion(() => page.Find(".mud-button-filled-error").Click()));
+            ConfirmDelete(() => Act(page, () => page.Find(".mud-button-filled-error").Click()));
             page.WaitForAssertion(() => Assert.DoesNotContain(StandIn.Store.List<Units>("Units"), u => u.UnitName == "Metre run"));
         }
 
@@ -63,11 +60,11 @@ namespace NORDADEX.Tests
         public void Expense_categories_add_edit_and_delete()
         {
             var page = Open<NORDADEX.Client.Pages.Masters.ExpensesCategory.Index>("Expenses Category (");
-            Dialog(() => page.WaitForAssertion(() => page.FindAll("button").First(b => b.TextContent.Contains("Add")).Click()), "Diesel");
+            Dialog(() => Act(page, () => page.FindAll("button").First(b => b.TextContent.Contains("Add")).Click()), "Diesel");
             page.WaitForAssertion(() => Assert.Contains("Diesel", page.Markup));
-            Dialog(() => page.WaitForAssertion(() => page.Find(".mud-button-filled-success").Click()), "Diesel and oil");
+            Dialog(() => Act(page, () => page.Find(".mud-button-filled-success").Click()), "Diesel and oil");
             page.WaitForAssertion(() => Assert.Contains("Diesel and oil", page.Markup));
-            ConfirmDelete(() => page.WaitForAssertion(() => page.Find(".mud-button-filled-error").Click()));
+            ConfirmDelete(() => Act(page, () => page.Find(".mud-button-filled-error").Click()));
             page.WaitForAssertion(() => Assert.Empty(StandIn.Store.List<ExpenseCategory>("ExpenseCategory")));
         }
 
@@ -75,15 +72,15 @@ namespace NORDADEX.Tests
         public void Item_categories_add_edit_delete_and_a_name_with_its_wages_type_stored_twice_is_refused()
         {
             var page = Open<NORDADEX.Client.Pages.Masters.CategoryMaster.Index>("Category (");
-            Dialog(() => page.WaitForAssertion(() => page.FindAll("button").First(b => b.TextContent.Contains("Add")).Click()), "Helper", "Daily");
+            Dialog(() => Act(page, () => page.FindAll("button").First(b => b.TextContent.Contains("Add")).Click()), "Helper", "Daily");
             page.WaitForAssertion(() => Assert.Contains("Helper", page.Markup));
-            Dialog(() => page.WaitForAssertion(() => page.FindAll("button").First(b => b.TextContent.Contains("Add")).Click()), "helper", "daily");
+            Dialog(() => Act(page, () => page.FindAll("button").First(b => b.TextContent.Contains("Add")).Click()), "helper", "daily");
             Snackbars.WaitForAssertion(() => Assert.Contains("Already Exist", Snackbars.Markup));
             Assert.Single(StandIn.Store.List<CategoryMaster>("CategoryMaster"));
 
-            Dialog(() => page.WaitForAssertion(() => page.Find(".mud-button-filled-success").Click()), "Fitter", "Monthly");
+            Dialog(() => Act(page, () => page.Find(".mud-button-filled-success").Click()), "Fitter", "Monthly");
             page.WaitForAssertion(() => Assert.Contains("Fitter", page.Markup));
-            ConfirmDelete(() => page.WaitForAssertion(() => page.Find(".mud-button-filled-error").Click()));
+            ConfirmDelete(() => Act(page, () => page.Find(".mud-button-filled-error").Click()));
             page.WaitForAssertion(() => Assert.Empty(StandIn.Store.List<CategoryMaster>("CategoryMaster")));
         }
 
@@ -91,11 +88,11 @@ namespace NORDADEX.Tests
         public void Product_categories_add_edit_and_delete()
         {
             var page = Open<NORDADEX.Client.Pages.ProductsServices.ProductServiceCategory.Index>("Category (");
-            Dialog(() => page.WaitForAssertion(() => page.FindAll("button").First(b => b.TextContent.Contains("Add")).Click()), "Cuplock", "Vertical members");
+            Dialog(() => Act(page, () => page.FindAll("button").First(b => b.TextContent.Contains("Add")).Click()), "Cuplock", "Vertical members");
             page.WaitForAssertion(() => Assert.Contains("Vertical members", page.Markup));
-            Dialog(() => page.WaitForAssertion(() => page.Find(".mud-button-filled-success").Click()), "Cuplock 3m");
+            Dialog(() => Act(page, () => page.Find(".mud-button-filled-success").Click()), "Cuplock 3m");
             page.WaitForAssertion(() => Assert.Contains("Cuplock 3m", page.Markup));
-            ConfirmDelete(() => page.WaitForAssertion(() => page.Find(".mud-button-filled-error").Click()));
+            ConfirmDelete(() => Act(page, () => page.Find(".mud-button-filled-error").Click()));
             page.WaitForAssertion(() => Assert.DoesNotContain(StandIn.Store.List<ItemCategory>("ItemCategory"), c => c.CategoryName == "Cuplock 3m"));
         }
 
@@ -108,12 +105,12 @@ namespace NORDADEX.Tests
             var tax = store.Add("Taxs", new Taxs { TaxName = "GST 18%" }).Deserialize<Taxs>(NORDADEX.Server.Store.Json);
 
             var page = Open<NORDADEX.Client.Pages.ProductsServices.ProductsServices.Index>("Products/Services (");
-            page.WaitForAssertion(() => page.FindAll("button").First(b => b.TextContent.Contains("Add")).Click());
+            Act(page, () => page.FindAll("button").First(b => b.TextContent.Contains("Add")).Click());
             var dialog = Provider.WaitForComponent<NORDADEX.Client.Pages.ProductsServices.ProductsServices.AddOrUpdate>();
             var dto = dialog.Instance.itemDetailsDto;
             (dto.CategoryId, dto.SelectedCategoryDetail, dto.UnitId, dto.SelectedUnitDetail, dto.TaxId, dto.SelectedTaxDetail) = (category.Id, category, unit.Id, unit, tax.Id, tax);
-            Provider.FindAll(".mud-input-control").First(c => c.QuerySelector("label")?.TextContent == "Item").QuerySelector("input").Change("Steel prop 3m");
-            Provider.Find("form").Submit();
+            Act(Provider, () => Provider.FindAll(".mud-input-control").First(c => c.QuerySelector("label")?.TextContent == "Item").QuerySelector("input").Change("Steel prop 3m"));
+            Act(Provider, () => Provider.Find("form").Submit());
 
             page.WaitForAssertion(() => Assert.Contains("Steel prop 3m", page.Markup));
             Assert.Contains("GST 18%", page.Markup);
@@ -124,11 +121,11 @@ namespace NORDADEX.Tests
         public void Batches_add_edit_and_delete()
         {
             var page = Open<NORDADEX.Client.Pages.Masters.BatchMaster.Index>("Batches (");
-            Dialog(() => page.WaitForAssertion(() => page.FindAll("button").First(b => b.TextContent.Contains("Add")).Click()), "B-2026-01");
+            Dialog(() => Act(page, () => page.FindAll("button").First(b => b.TextContent.Contains("Add")).Click()), "B-2026-01");
             page.WaitForAssertion(() => Assert.Contains("B-2026-01", page.Markup));
-            Dialog(() => page.WaitForAssertion(() => page.Find(".mud-button-filled-success").Click()), "B-2026-02");
+            Dialog(() => Act(page, () => page.Find(".mud-button-filled-success").Click()), "B-2026-02");
             page.WaitForAssertion(() => Assert.Contains("B-2026-02", page.Markup));
-            ConfirmDelete(() => page.WaitForAssertion(() => page.Find(".mud-button-filled-error").Click()));
+            ConfirmDelete(() => Act(page, () => page.Find(".mud-button-filled-error").Click()));
             page.WaitForAssertion(() => Assert.Empty(StandIn.Store.List<BatchMasterDto>("BatchMaster")));
         }
 

@@ -18,23 +18,23 @@ namespace NORDADEX.Tests
         {
             var provider = RenderProviders();
             var page = Render<Masters.Customers.Index>();
-            Wait(page, () => Button(page, "Add")).Click();
+            Act(page, () => Button(page, "Add").Click());
             provider.WaitForAssertion(() => provider.Find("form"));
-            provider.Find("form").Submit();
+            Act(provider, () => provider.Find("form").Submit());
             provider.WaitForAssertion(() => Assert.Contains("The CustomerName field is required", provider.Markup));
 
-            Input(provider, "Customer Name").Change("Lakshmi Builders");
-            Input(provider, "Contact Number").Change("9840012345");
-            provider.Find("form").Submit();
+            Act(provider, () => Input(provider, "Customer Name").Change("Lakshmi Builders"));
+            Act(provider, () => Input(provider, "Contact Number").Change("9840012345"));
+            Act(provider, () => provider.Find("form").Submit());
             page.WaitForAssertion(() => Assert.Contains("Lakshmi Builders", page.Markup));
             var id = StandIn.Store.List<CustomerDTO>("CustomerDetails").Single(c => c.CustomerName == "Lakshmi Builders").Id;
 
-            Row(page, "Lakshmi Builders").QuerySelector("button[title='Bio Data']").Click();
+            Act(page, () => Row(page, "Lakshmi Builders").QuerySelector("button[title='Bio Data']").Click());
             page.WaitForAssertion(() => Assert.Contains(JSInterop.Invocations, i => i.Identifier == "jsDownloadFile"
                 && System.Text.Encoding.UTF8.GetString((byte[])i.Arguments[1]).Contains("Lakshmi Builders")));
 
-            Row(page, "Lakshmi Builders").QuerySelector("button[title='DELETE']").Click();
-            Wait(provider, () => Button(provider, "Delete!")).Click();
+            Act(page, () => Row(page, "Lakshmi Builders").QuerySelector("button[title='DELETE']").Click());
+            Act(provider, () => Button(provider, "Delete!").Click());
             page.WaitForAssertion(() => Assert.DoesNotContain("Lakshmi Builders", page.Markup));
             Assert.Null(StandIn.Store.Get("CustomerDetails", id));
         }
@@ -52,9 +52,9 @@ namespace NORDADEX.Tests
             sites.WaitForAssertion(() => Assert.Equal($"/masters/sites/pricelist/{customer}/{site}", Row(sites, "Velachery").QuerySelector("a").GetAttribute("href")));
 
             var page = Render(ids);
-            page.WaitForAssertion(() => Row(page, "Steel Prop").QuerySelector("button").Click());
-            page.Find("tr.mud-table-row input").Change("9.75");
-            Row(page, "Steel Prop").QuerySelector("button").Click();
+            Act(page, () => Row(page, "Steel Prop").QuerySelector("button").Click());
+            Act(page, () => page.Find("tr.mud-table-row input").Change("9.75"));
+            Act(page, () => Row(page, "Steel Prop").QuerySelector("button").Click());
             page.WaitForAssertion(() => Assert.Contains(StandIn.Store.List("PriceList"), p => (long)p["MaterialId"] == material && (long)p["CustomerId"] == customer && (decimal)p["Rate"] == 9.75m));
 
             var again = Render(ids);
@@ -66,17 +66,17 @@ namespace NORDADEX.Tests
         {
             var provider = RenderProviders();
             var page = Render<Masters.Vendor.Index>();
-            Wait(page, () => Button(page, "Add")).Click();
-            Wait(provider, () => Input(provider, "Name")).Change("");
-            provider.Find("form").Submit();
+            Act(page, () => Button(page, "Add").Click());
+            Act(provider, () => Input(provider, "Name").Change(""));
+            Act(provider, () => provider.Find("form").Submit());
             provider.WaitForAssertion(() => Assert.Contains("The Name field is required", provider.Markup));
-            Input(provider, "Name").Change("Sri Steel Suppliers");
-            provider.Find("form").Submit();
+            Act(provider, () => Input(provider, "Name").Change("Sri Steel Suppliers"));
+            Act(provider, () => provider.Find("form").Submit());
             page.WaitForAssertion(() => Assert.Contains("Sri Steel Suppliers", page.Markup));
 
             var vendor = StandIn.Store.List<Vendor>("Vendor").Single(v => v.Name == "Sri Steel Suppliers").Id;
             Add("Purchase", new { VendorId = vendor, InvoiceNo = "P-101", InvoiceDate = new DateTime(2026, 12, 1), TotalAmount = 5000m });
-            Row(page, "Sri Steel Suppliers").QuerySelector("button[title='LEDGER']").Click();
+            Act(page, () => Row(page, "Sri Steel Suppliers").QuerySelector("button[title='LEDGER']").Click());
             provider.WaitForAssertion(() => Assert.Contains("P-101", provider.Find(".mud-dialog tbody").TextContent));
         }
 
@@ -86,13 +86,13 @@ namespace NORDADEX.Tests
             JSInterop.Setup<MudBlazor.Services.BrowserWindowSize>("mudResizeListener.getBrowserWindowSize").SetResult(new() { Width = 1400, Height = 900 });
             RenderProviders();
             var page = Render<Masters.Items.Index>();
-            Wait(page, () => Button(page, "Add")).Click();
-            Wait(page, () => Button(page, "Save")).Click();
+            Act(page, () => Button(page, "Add").Click());
+            Act(page, () => Button(page, "Save").Click());
             page.WaitForAssertion(() => Assert.Contains("'Material Name' must not be empty", page.Markup));
 
-            Input(page, "Material Name").Input("Wall Panel");
-            Input(page, "Per Feet Rate").Input("20");
-            Button(page, "Save").Click();
+            Act(page, () => Input(page, "Material Name").Input("Wall Panel"));
+            Act(page, () => Input(page, "Per Feet Rate").Input("20"));
+            Act(page, () => Button(page, "Save").Click());
             page.WaitForAssertion(() => Assert.Contains(StandIn.Store.List<MeterialMaster>("MaterialMasters"), m => m.MaterialName == "Wall Panel" && m.Rate == 20m));
         }
 
@@ -101,16 +101,16 @@ namespace NORDADEX.Tests
         {
             var provider = RenderProviders();
             var page = Render<Masters.Godown.Index>();
-            Wait(page, () => Button(page, "Add")).Click();
-            Wait(provider, () => provider.Find("form")).Submit();
+            Act(page, () => Button(page, "Add").Click());
+            Act(provider, () => provider.Find("form").Submit());
             provider.WaitForAssertion(() => Assert.Contains("The CompanyName field is required", provider.Markup));
-            Input(provider, "Godown").Change("Ambattur Yard");
-            provider.Find("form").Submit();
+            Act(provider, () => Input(provider, "Godown").Change("Ambattur Yard"));
+            Act(provider, () => provider.Find("form").Submit());
             page.WaitForAssertion(() => Assert.Contains("Ambattur Yard", page.Markup));
             Assert.Contains(StandIn.Store.List<OutSourceDetails>("OutSourceDetails"), o => o.CompanyName == "Ambattur Yard" && o.IsGoDown);
 
-            Row(page, "Ambattur Yard").QuerySelector("button[title='DELETE']").Click();
-            Wait(provider, () => Button(provider, "Delete!")).Click();
+            Act(page, () => Row(page, "Ambattur Yard").QuerySelector("button[title='DELETE']").Click());
+            Act(provider, () => Button(provider, "Delete!").Click());
             page.WaitForAssertion(() => Assert.DoesNotContain("Ambattur Yard", page.Markup));
         }
 
@@ -119,17 +119,17 @@ namespace NORDADEX.Tests
         {
             var provider = RenderProviders();
             var page = Render<Masters.OutSources.Index>();
-            Wait(page, () => Button(page, "Add")).Click();
-            Wait(provider, () => Input(provider, "Supplier")).Change("Raja Rentals");
-            provider.Find("form").Submit();
+            Act(page, () => Button(page, "Add").Click());
+            Act(provider, () => Input(provider, "Supplier").Change("Raja Rentals"));
+            Act(provider, () => provider.Find("form").Submit());
             page.WaitForAssertion(() => Assert.Contains("Raja Rentals", page.Markup));
             var outSource = StandIn.Store.List<OutSourceDetails>("OutSourceDetails").Single(o => o.CompanyName == "Raja Rentals").Id;
             var material = Add("MaterialMasters", new { MaterialName = "Cup Lock", Rate = 8m });
 
             var rates = Render<Masters.OutSources.UpdateOutSourceItemDetails>(p => p.Add(x => x.id, $"{outSource}"));
-            rates.WaitForAssertion(() => Row(rates, "Cup Lock").QuerySelector("button").Click());
-            rates.Find("tr.mud-table-row input").Change("7.5");
-            Row(rates, "Cup Lock").QuerySelector("button").Click();
+            Act(rates, () => Row(rates, "Cup Lock").QuerySelector("button").Click());
+            Act(rates, () => rates.Find("tr.mud-table-row input").Change("7.5"));
+            Act(rates, () => Row(rates, "Cup Lock").QuerySelector("button").Click());
             rates.WaitForAssertion(() => Assert.Contains(StandIn.Store.List<OutSourceItemDetailsDto>("OutSourceItemDetails"), r => r.OutSourceDetailsId == outSource && r.MaterialId == material && r.PerDayRate == 7.5m));
             rates.WaitForAssertion(() => Assert.Contains("7.5", Row(rates, "Cup Lock").TextContent));
         }
@@ -140,14 +140,14 @@ namespace NORDADEX.Tests
             var customer = Add("CustomerDetails", new { CustomerName = "Anand Infra" });
             var provider = RenderProviders();
             var page = Render<Masters.SiteLocations.Index>();
-            Wait(page, () => Button(page, "Add")).Click();
+            Act(page, () => Button(page, "Add").Click());
             var dialog = provider.WaitForComponent<Masters.Customers.AddSiteLocationDialog>();
-            Input(provider, "Site Name").Change("Guindy Mall");
-            provider.Find("form").Submit();
+            Act(provider, () => Input(provider, "Site Name").Change("Guindy Mall"));
+            Act(provider, () => provider.Find("form").Submit());
             provider.WaitForAssertion(() => Assert.Contains("Select a customer", provider.Markup));
 
             dialog.Instance.siteLocation.CustomerId = customer;
-            provider.Find("form").Submit();
+            Act(provider, () => provider.Find("form").Submit());
             page.WaitForAssertion(() => Assert.Contains("Guindy Mall", page.Markup));
             Assert.Contains(StandIn.Store.List<SiteLocations>("SiteLocations"), s => s.SiteName == "Guindy Mall" && s.CustomerId == customer);
         }
@@ -183,13 +183,6 @@ namespace NORDADEX.Tests
             Assert.Equal(new[] { "P-1", "P-2", "R-1" }, ledger.Take(3).Select(l => l.InvoiceNo));
             Assert.Equal(new[] { 5000m, 7000m, 6500m, 5000m }, ledger.Select(l => l.Balance));
             Assert.Equal(("Payment", 1500m), (ledger[3].Type, ledger[3].DebitAmount));
-        }
-
-        private static TResult Wait<T, TResult>(IRenderedComponent<T> cut, Func<TResult> find) where T : Microsoft.AspNetCore.Components.IComponent
-        {
-            TResult result = default;
-            cut.WaitForAssertion(() => result = find());
-            return result;
         }
 
         private long Add(string table, object item) => NORDADEX.Server.Store.IdOf(StandIn.Store.Add(table, item));

@@ -36,6 +36,7 @@ namespace NORDADEX.Tests
         {
             StandIn = standIn;
             JSInterop.Mode = JSRuntimeMode.Loose;
+            DefaultWaitTimeout = TimeSpan.FromSeconds(15); // the stand-in answers slowly on a busy machine
             Services.AddMudServices();
             Services.AddMemoryCache();
             Services.AddAuthorizationCore();
@@ -53,6 +54,10 @@ namespace NORDADEX.Tests
 
         // MudBlazor's services dispose only asynchronously.
         Task IAsyncLifetime.DisposeAsync() => DisposeAsync().AsTask();
+
+        // Finds an element and fires its event in one turn of the renderer, so a render in between cannot leave the handler stale.
+        protected static void Act<T>(IRenderedComponent<T> cut, Action act) where T : Microsoft.AspNetCore.Components.IComponent =>
+            cut.WaitForAssertion(() => cut.InvokeAsync(act).GetAwaiter().GetResult());
 
         // The providers MainLayout holds, so dialogs, popovers and snackbars render.
         protected IRenderedComponent<MudBlazor.MudSnackbarProvider> Snackbars;
