@@ -76,12 +76,12 @@ namespace NORDADEX.Tests
         public void Dashboard_counts_stored_records_and_its_advance_dialog_posts_the_advance()
         {
             var store = StandIn.Store;
-            var customer = Store_Add(store, "CustomerDetails", new { CustomerName = "Kumar Builders", ContactNumber = "9000011111" });
-            Store_Add(store, "CustomerDetails", new { CustomerName = "Asha Constructions" });
-            Store_Add(store, "Vendor", new { VendorName = "Steel Co" });
-            var site = Store_Add(store, "SiteLocations", new { CustomerId = customer, SiteName = "Anna Nagar" });
-            var invoice = Store_Add(store, "CentringInvoice", new { CustomerId = customer, CustomerSiteId = site, TotalBalance = 750m });
-            Store_Add(store, "OutwardTransaction", new { CustomerId = customer, SiteLocationId = site, CenteringInvoiceId = invoice, OutwardDate = DateTime.Today, DueDate = DateTime.Today.AddDays(5) });
+            var customer = Add("CustomerDetails", new { CustomerName = "Kumar Builders", ContactNumber = "9000011111" });
+            Add("CustomerDetails", new { CustomerName = "Asha Constructions" });
+            Add("Vendor", new { VendorName = "Steel Co" });
+            var site = Add("SiteLocations", new { CustomerId = customer, SiteName = "Anna Nagar" });
+            var invoice = Add("CentringInvoice", new { CustomerId = customer, CustomerSiteId = site, TotalBalance = 750m });
+            Add("OutwardTransaction", new { CustomerId = customer, SiteLocationId = site, CenteringInvoiceId = invoice, OutwardDate = DateTime.Today, DueDate = DateTime.Today.AddDays(5) });
 
             var provider = RenderProviders();
             var dashboard = Render<NORDADEX.Client.Pages.Dashboard.Dashboard>();
@@ -103,8 +103,8 @@ namespace NORDADEX.Tests
         [Fact]
         public void Release_notes_show_the_stored_releases_newest_first()
         {
-            Store_Add(StandIn.Store, "VelneRelData", new { VersionNo = "1.0.0", Type = "Info", Description = "First release", CreatedAt = new DateTime(2026, 1, 5) });
-            Store_Add(StandIn.Store, "VelneRelData", new { VersionNo = "1.1.0", Type = "Feature", Description = "Price lists", CreatedAt = new DateTime(2026, 6, 5) });
+            Add("VelneRelData", new { VersionNo = "1.0.0", Type = "Info", Description = "First release", CreatedAt = new DateTime(2026, 1, 5) });
+            Add("VelneRelData", new { VersionNo = "1.1.0", Type = "Feature", Description = "Price lists", CreatedAt = new DateTime(2026, 6, 5) });
 
             var page = Render<NORDADEX.Client.Pages.Release.Index>();
 
@@ -127,7 +127,5 @@ namespace NORDADEX.Tests
             var amountWithTax = upgrade.FindAll("input").Last();
             Assert.Equal("0", amountWithTax.GetAttribute("value"));
         }
-
-        private static long Store_Add(NORDADEX.Server.Store store, string table, object item) => NORDADEX.Server.Store.IdOf(store.Add(table, item));
     }
 }

@@ -185,8 +185,6 @@ namespace NORDADEX.Tests
             Assert.Equal(("Payment", 1500m), (ledger[3].Type, ledger[3].DebitAmount));
         }
 
-        private long Add(string table, object item) => NORDADEX.Server.Store.IdOf(StandIn.Store.Add(table, item));
-
         private async Task<T> Get<T>(string url)
         {
             var client = StandIn.CreateClient();

@@ -55,6 +55,9 @@ namespace NORDADEX.Tests
         // MudBlazor's services dispose only asynchronously.
         Task IAsyncLifetime.DisposeAsync() => DisposeAsync().AsTask();
 
+        // Stores a record as the typed-in data of a test and gives its Id.
+        protected long Add(string table, object item) => Store.IdOf(StandIn.Store.Add(table, item));
+
         // Finds an element and fires its event in one turn of the renderer, so a render in between cannot leave the handler stale.
         protected static void Act<T>(IRenderedComponent<T> cut, Action act) where T : Microsoft.AspNetCore.Components.IComponent =>
             cut.WaitForAssertion(() => cut.InvokeAsync(act).GetAwaiter().GetResult());
