@@ -24,6 +24,47 @@ namespace NORDADEX.Shared.DTO
         public bool MaterialMasterEstimateValueInputBox { get; set; }
         public bool MaterialMasterLoadingChargesInputBox { get; set; }
         public bool MaterialMasterUnLoadingChargesInputBox { get; set; }
+        public string OutwardPrefix { get; set; }
+        public List<string> OutwardPrefixLists { get; set; } = new();
+        public string InwardPrefix { get; set; }
+        public List<string> InwardPrefixLists { get; set; } = new();
+        public string RenewalPrefix { get; set; }
+        public List<string> RenewalPrefixLists { get; set; } = new();
+        public string InvoicePrefix { get; set; }
+        public List<string> InvoicePrefixLists { get; set; } = new();
+        public string MonthlyInvoicePrefix { get; set; }
+        public List<string> MonthlyInvoicePrefixLists { get; set; } = new();
+        public string MonthlyInvoiceGSTPrefix { get; set; }
+        public List<string> MonthlyInvoiceGSTPrefixLists { get; set; } = new();
+        public string ExpensesPrefix { get; set; }
+        public List<string> ExpensesPrefixLists { get; set; } = new();
+        public string PaymentPrefix { get; set; }
+        public List<string> PaymentPrefixLists { get; set; } = new();
+        public string SalesPrefix { get; set; }
+        public List<string> SalesPrefixLists { get; set; } = new();
+        public string DraftSalesPrefix { get; set; }
+        public List<string> DraftSalesPrefixLists { get; set; } = new();
+        public string QuotationPrefix { get; set; }
+        public List<string> QuotationPrefixLists { get; set; } = new();
+        public string ProformaPrefix { get; set; }
+        public List<string> ProformaPrefixLists { get; set; } = new();
+        public string InwardReport { get; set; }
+        public string OutwardReport { get; set; }
+        public string InvoiceGenerate { get; set; }
+        public string InvoiceGenerateGST { get; set; }
+        public string AdvanceReport { get; set; }
+        public string CustomerStock { get; set; }
+        public string CompanyStock { get; set; }
+        public string ScaffoldingInvoice { get; set; }
+        public string QuotationInvoice { get; set; }
+        public string FeetInvoice { get; set; }
+        public string FeetInvoiceGST { get; set; }
+        public string CreditNote { get; set; }
+        public string MonthlyInvoice { get; set; }
+        public string MonthlyInvoiceGST { get; set; }
+        public string OutwardWhatsApp { get; set; }
+        public List<ShowReport> ShowReports { get; set; } = new();
+        public List<CommonContent> CommonContents { get; set; } = new();
     }
 
     public class CacheViewModel

@@ -4,6 +4,7 @@ namespace NORDADEX.Shared.Models
     public class RolePermission
     {
         public long Id { get; set; }
+        public long RoleId { get; set; }
         public bool Expenses { get; set; }
         public bool ExpensesEdit { get; set; }
         public bool ExpensesDelete { get; set; }

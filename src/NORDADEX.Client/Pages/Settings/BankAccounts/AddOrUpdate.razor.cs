@@ -93,8 +93,8 @@ public class AddOrUpdate : ComponentBase
         fields.AddAttribute(4, "Color", Color.Success);
         fields.AddAttribute(5, "Disabled", read);
         fields.AddAttribute(6, "UnCheckedColor", Color.Error);
-        fields.AddAttribute(7, "Checked", bankDetails.IsDefault);
-        fields.AddAttribute(8, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => bankDetails.IsDefault = value));
+        fields.AddAttribute(7, "Value", bankDetails.IsDefault);
+        fields.AddAttribute(8, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => bankDetails.IsDefault = value));
         fields.CloseComponent();
         fields.CloseRegion();
     }

@@ -21,7 +21,7 @@ public class AddOrUpdate : ComponentBase
 
     [Parameter] public RolesDto rolesDto { get; set; } = new();
 
-    private IEnumerable<Shared.Models.Roles> rolesDtos = Array.Empty<Shared.Models.Roles>();
+    private IEnumerable<NORDADEX.Shared.Models.Roles> rolesDtos = Array.Empty<NORDADEX.Shared.Models.Roles>();
     private bool success;
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
@@ -79,8 +79,8 @@ public class AddOrUpdate : ComponentBase
                         itemBuilder.AddAttribute(39, "Label", "Active");
                         itemBuilder.AddAttribute(40, "Color", Color.Success);
                         itemBuilder.AddAttribute(41, "UnCheckedColor", Color.Error);
-                        itemBuilder.AddAttribute(42, "Checked", rolesDto.IsActive);
-                        itemBuilder.AddAttribute(43, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => rolesDto.IsActive = value));
+                        itemBuilder.AddAttribute(42, "Value", rolesDto.IsActive);
+                        itemBuilder.AddAttribute(43, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => rolesDto.IsActive = value));
                         itemBuilder.CloseComponent();
                     }));
                     gridBuilder.CloseComponent();

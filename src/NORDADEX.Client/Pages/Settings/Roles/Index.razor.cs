@@ -111,7 +111,7 @@ namespace NORDADEX.Client.Pages.Settings.Roles
                 columns.AddAttribute(43, "Title", "No");
                 columns.AddAttribute(44, "Sortable", (bool?)false);
                 columns.AddAttribute(45, "Filterable", (bool?)false);
-                columns.AddAttribute(46, "HeaderTemplate", (RenderFragment)(header => header.AddContent(47, "#")));
+                columns.AddAttribute(46, "HeaderTemplate", (RenderFragment<HeaderContext<Models.Roles>>)(_ => header => header.AddContent(47, "#")));
                 columns.CloseComponent();
 
                 columns.OpenComponent<PropertyColumn<Models.Roles, string>>(49);
@@ -150,6 +150,17 @@ namespace NORDADEX.Client.Pages.Settings.Roles
                         actions.AddAttribute(76, "Icon", Icons.Material.Filled.Delete);
                         actions.AddAttribute(77, "Label", "Delete");
                         actions.CloseComponent();
+
+                        actions.AddMarkupContent(80, " &nbsp;");
+
+                        actions.OpenComponent<MudFab>(81);
+                        actions.AddAttribute(82, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => PermissionAsync(context.Item)));
+                        actions.AddAttribute(83, "Size", Size.Small);
+                        actions.AddAttribute(84, "IconSize", Size.Small);
+                        actions.AddAttribute(85, "Color", Color.Warning);
+                        actions.AddAttribute(86, "Icon", Icons.Material.Filled.Lock);
+                        actions.AddAttribute(87, "Label", "Permissions");
+                        actions.CloseComponent();
                     }));
                     cell.CloseComponent();
                 }));
@@ -187,7 +198,7 @@ namespace NORDADEX.Client.Pages.Settings.Roles
         {
             var options = new DialogParameters();
             options.Add("rolesDto", new RolesDto());
-            var rt = await _dialogService.Show<AddOrUpdate>("Create", options).Result;
+            var rt = await _dialogService.Show<Utilities.Roles.AddOrUpdate>("Create", options).Result;
 
             if (rt.Data!=null)
             {
@@ -204,9 +215,11 @@ namespace NORDADEX.Client.Pages.Settings.Roles
                 RoleName =        m.RoleName,
                 IsActive =        m.IsActive,
                 IsDeleted =       m.IsDeleted,
+                IsAdmin =         m.IsAdmin,
+                BranchId =        m.BranchId,
             });
          
-                var r = await _dialogService.Show<AddOrUpdate>("Update", options).Result;
+                var r = await _dialogService.Show<Utilities.Roles.AddOrUpdate>("Update", options).Result;
 
                 if (r.Data!=null)
                 {
@@ -215,6 +228,21 @@ namespace NORDADEX.Client.Pages.Settings.Roles
                     await LoadData();
                 }
            
+        }
+        // The role's stored permissions, edited in their dialog and saved for every user of the role.
+        async Task PermissionAsync(Models.Roles m)
+        {
+            var permission = (await httpContext.GetListItems<RolePermission>("api/RolePermission/GetListAsync")).FirstOrDefault(p => p.RoleId == m.Id) ?? new RolePermission { RoleId = m.Id };
+            var options = new DialogParameters { { "rolePermissionDto", permission } };
+            var r = await _dialogService.Show<Utilities.Roles.AddOrUpdateRolePermission>($"Permissions: {m.RoleName}", options).Result;
+            if (r.Data != null)
+            {
+                if (permission.Id == 0)
+                    await httpContext.PostItem(permission, "api/RolePermission/AddAsync");
+                else
+                    await httpContext.PutItem(permission, "api/RolePermission/UpdateAsync");
+                snackbar.Add("Updated Successfully", Severity.Success);
+            }
         }
         async Task DeleteAsync(Models.Roles m)
         {

@@ -17,6 +17,8 @@ using System.Linq;
 
 namespace NORDADEX.Client.Pages.Settings.Users
 {
+    using Roles = NORDADEX.Shared.Models.Roles;
+
     [Authorize]
     public class AddOrUpdate : ComponentBase
     {
@@ -123,8 +125,8 @@ namespace NORDADEX.Client.Pages.Settings.Users
 
             builder.OpenComponent<MudCheckBox<bool>>(20);
             builder.AddAttribute(21, "Label", "Active");
-            builder.AddAttribute(22, "Checked", (object)userDetailsDto.IsActive);
-            builder.AddAttribute(23, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => { userDetailsDto.IsActive = value; }));
+            builder.AddAttribute(22, "Value", (object)userDetailsDto.IsActive);
+            builder.AddAttribute(23, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => { userDetailsDto.IsActive = value; }));
             builder.CloseComponent();
         }
 

@@ -6,7 +6,6 @@ using NORDADEX.Client.Shared;
 using NORDADEX.Shared.DTO;
 using NORDADEX.Shared.Models;
 using System.Linq;
-using FluentValidation;
 using static MudBlazor.CategoryTypes;
 using NORDADEX.Client.Services;
 using System.Net.Http;

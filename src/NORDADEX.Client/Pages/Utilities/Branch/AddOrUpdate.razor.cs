@@ -40,7 +40,7 @@ namespace NORDADEX.Client.Pages.Utilities.Branch
             branchDetailsDto.SelectedCompanyDetails = company;
             StateHasChanged();
         }
-        private async Task<IEnumerable<DropDownDTO>> CompanySearch(string value)
+        private async Task<IEnumerable<DropDownDTO>> CompanySearch(string value, CancellationToken token)
         {
 
             if (!string.IsNullOrWhiteSpace(value))

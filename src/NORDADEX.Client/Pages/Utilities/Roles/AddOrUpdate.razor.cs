@@ -9,6 +9,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using NORDADEX.Client.Services;
 using NORDADEX.Shared.DTO;
+using NORDADEX.Shared.Models;
 
 namespace NORDADEX.Client.Pages.Utilities.Roles;
 
@@ -71,7 +72,7 @@ public partial class AddOrUpdate
         StateHasChanged();
     }
 
-    private async Task<IEnumerable<BranchDetails>> BranchDetailsSearch(string value)
+    private async Task<IEnumerable<BranchDetails>> BranchDetailsSearch(string value, CancellationToken token)
     {
         if (!string.IsNullOrWhiteSpace(value))
             return branchDetailList.Where(x =>

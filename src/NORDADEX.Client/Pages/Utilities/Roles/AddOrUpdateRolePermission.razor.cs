@@ -2,7 +2,6 @@ using MudBlazor;
 using NORDADEX.Client.Services;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
-using NORDADEX.Shared.Models.LicenseModels;
 using NORDADEX.Shared.DTO;
 using NORDADEX.Shared.Models;
 using static MudBlazor.CategoryTypes;

@@ -80,8 +80,8 @@ namespace NORDADEX.Client.Pages.Utilities.Signatures
                                 stackBuilder.AddAttribute(36, "Label", "Active");
                                 stackBuilder.AddAttribute(37, "Color", Color.Success);
                                 stackBuilder.AddAttribute(38, "UnCheckedColor", Color.Error);
-                                stackBuilder.AddAttribute(39, "Checked", signaturesDto.IsActive);
-                                stackBuilder.AddAttribute(40, "CheckedChanged", EventCallback.Factory.Create<bool>(this, new Action<bool>(value => signaturesDto.IsActive = value)));
+                                stackBuilder.AddAttribute(39, "Value", signaturesDto.IsActive);
+                                stackBuilder.AddAttribute(40, "ValueChanged", EventCallback.Factory.Create<bool>(this, new Action<bool>(value => signaturesDto.IsActive = value)));
                                 stackBuilder.CloseComponent();
                             }));
                             itemBuilder.CloseComponent();

@@ -6,11 +6,11 @@ using MudBlazor;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
-using NORDADEX.Client.Helper;
-using Client.Helper;
 using NORDADEX.Shared.DTO;
 namespace NORDADEX.Client.Pages.Utilities.UserDetails
 {
+    using Roles = NORDADEX.Shared.Models.Roles;
+
     [Authorize]
     public partial class AddOrUpdate
     {
@@ -80,7 +80,7 @@ namespace NORDADEX.Client.Pages.Utilities.UserDetails
             this.branchDetailList = tempBranchDetailList.Where(x => x.CompanyId == company.Value).ToList();
             this.StateHasChanged();
         }
-        private async Task<IEnumerable<DropDownDTO>> CompanySearch(string value)
+        private async Task<IEnumerable<DropDownDTO>> CompanySearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
                 return companyList.Where(x => x.Text.Contains(value, StringComparison.InvariantCultureIgnoreCase)).ToList();
@@ -100,7 +100,7 @@ namespace NORDADEX.Client.Pages.Utilities.UserDetails
             roles = tempRoles.Where(x => x.BranchId == company.Id).ToList();
             this.StateHasChanged();
         }
-        private async Task<IEnumerable<BranchDetails>> BranchSearch(string value)
+        private async Task<IEnumerable<BranchDetails>> BranchSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
                 return branchDetailList.Where(x => x.BranchName.Contains(value, StringComparison.InvariantCultureIgnoreCase)).ToList();
@@ -119,7 +119,7 @@ namespace NORDADEX.Client.Pages.Utilities.UserDetails
             userDetailsDto.SelectedRolesDetail = roles;
             this.StateHasChanged();
         }
-        private async Task<IEnumerable<Roles>> RolesSearch(string value)
+        private async Task<IEnumerable<Roles>> RolesSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
                 return roles.Where(x => x.RoleName.Contains(value, StringComparison.InvariantCultureIgnoreCase) || x.RoleName.Contains(value, StringComparison.InvariantCultureIgnoreCase)).OrderBy(x => x.RoleName).ToList();
