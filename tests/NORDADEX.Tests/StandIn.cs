@@ -1,3 +1,4 @@
+using AngleSharp.Dom;
 using System.Net.Http.Json;
 using Bunit;
 using Microsoft.AspNetCore.Authorization;
@@ -61,6 +62,15 @@ namespace NORDADEX.Tests
         // Finds an element and fires its event in one turn of the renderer, so a render in between cannot leave the handler stale.
         protected static void Act<T>(IRenderedComponent<T> cut, Action act) where T : Microsoft.AspNetCore.Components.IComponent =>
             cut.WaitForAssertion(() => cut.InvokeAsync(act).GetAwaiter().GetResult());
+
+        protected static IElement Button<T>(IRenderedComponent<T> cut, string text) where T : Microsoft.AspNetCore.Components.IComponent =>
+            cut.FindAll("button").First(b => b.TextContent.Trim().Equals(text, StringComparison.OrdinalIgnoreCase));
+
+        protected static IElement Input<T>(IRenderedComponent<T> cut, string label) where T : Microsoft.AspNetCore.Components.IComponent =>
+            cut.FindAll(".mud-input-control").First(c => c.QuerySelector("label")?.TextContent.Trim() == label).QuerySelector("input");
+
+        protected static IElement Row<T>(IRenderedComponent<T> cut, string text) where T : Microsoft.AspNetCore.Components.IComponent =>
+            cut.FindAll("tr").First(r => r.TextContent.Contains(text));
 
         // The providers MainLayout holds, so dialogs, popovers and snackbars render.
         protected IRenderedComponent<MudBlazor.MudSnackbarProvider> Snackbars;
