@@ -33,7 +33,7 @@ namespace NORDADEX.Client.Pages.LeaveManagement.HolidayMaster
 
         private void OpenTimer()
         {
-            TimePicket.Open();
+            TimePicket.OpenAsync();
         }
 
         [CascadingParameter]

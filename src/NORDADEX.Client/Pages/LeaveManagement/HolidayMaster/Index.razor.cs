@@ -158,9 +158,9 @@ namespace NORDADEX.Client.Pages.LeaveManagement.HolidayMaster
             {
                 cell.OpenComponent<MudSwitch<bool>>(0);
                 cell.AddAttribute(1, "Color", Color.Success);
-                cell.AddAttribute(2, "UnCheckedColor", Color.Error);
-                cell.AddAttribute(3, "Checked", context.Item.IsActive);
-                cell.AddAttribute(4, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsActive = value));
+                cell.AddAttribute(2, "UncheckedColor", Color.Error);
+                cell.AddAttribute(3, "Value", context.Item.IsActive);
+                cell.AddAttribute(4, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsActive = value));
                 cell.CloseComponent();
             }));
             builder.CloseComponent();
@@ -229,7 +229,7 @@ namespace NORDADEX.Client.Pages.LeaveManagement.HolidayMaster
             builder.AddAttribute(3, "Color", color);
             builder.AddAttribute(4, "Variant", Variant.Filled);
             builder.AddAttribute(5, "Icon", icon);
-            builder.AddAttribute(6, "DisableElevation", true);
+            builder.AddAttribute(6, "DropShadow", false);
             builder.AddAttribute(7, "Class", "my-auto");
             builder.CloseComponent();
             builder.CloseRegion();

@@ -12,6 +12,7 @@ using NORDADEX.Shared.Models;
 
 namespace NORDADEX.Client.Pages.LeaveManagement.LeaveRequest
 {
+    using LeaveTypes = NORDADEX.Shared.Models.LeaveTypes;
     [Authorize]
     public partial class AddOrUpdate
     {
@@ -105,7 +106,7 @@ namespace NORDADEX.Client.Pages.LeaveManagement.LeaveRequest
         }
 
 
-        private async Task<IEnumerable<EmpDetails>> EmployeeSearch(string value)
+        private async Task<IEnumerable<EmpDetails>> EmployeeSearch(string value, CancellationToken token)
         {
             if (string.IsNullOrWhiteSpace(value))
                 return empDetails.OrderBy(x => x.EmployeeName).ToList();
@@ -132,7 +133,7 @@ namespace NORDADEX.Client.Pages.LeaveManagement.LeaveRequest
         }
 
 
-        private async Task<IEnumerable<LeaveTypes>> LeaveTypesSearch(string value)
+        private async Task<IEnumerable<LeaveTypes>> LeaveTypesSearch(string value, CancellationToken token)
         {
             if (string.IsNullOrWhiteSpace(value))
                 return leaveTypes.OrderBy(x => x.LeaveType).ToList();
@@ -160,7 +161,7 @@ namespace NORDADEX.Client.Pages.LeaveManagement.LeaveRequest
 
 
 
-        private async Task<IEnumerable<EmpDetails>> ApprovalEmployeeSearch(string value)
+        private async Task<IEnumerable<EmpDetails>> ApprovalEmployeeSearch(string value, CancellationToken token)
         {
             if (string.IsNullOrWhiteSpace(value))
                 return approvalEmpDetails.OrderBy(x => x.EmployeeName).ToList();

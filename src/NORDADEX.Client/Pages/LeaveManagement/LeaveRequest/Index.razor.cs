@@ -13,6 +13,7 @@ using NORDADEX.Shared.Models;
 
 namespace NORDADEX.Client.Pages.LeaveManagement.LeaveRequest
 {
+    using Shared = NORDADEX.Shared;
 	[Authorize]
 	[Route("/leave/LeaveRequest/index")]
 	public class Index : ComponentBase
@@ -154,9 +155,9 @@ namespace NORDADEX.Client.Pages.LeaveManagement.LeaveRequest
 			{
 				switchBuilder.OpenComponent<MudSwitch<bool>>(0);
 				switchBuilder.AddAttribute(1, "Color", Color.Success);
-				switchBuilder.AddAttribute(2, "UnCheckedColor", Color.Error);
-				switchBuilder.AddAttribute(3, "Checked", context.Item.IsActive);
-				switchBuilder.AddAttribute(4, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsActive = value));
+				switchBuilder.AddAttribute(2, "UncheckedColor", Color.Error);
+				switchBuilder.AddAttribute(3, "Value", context.Item.IsActive);
+				switchBuilder.AddAttribute(4, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsActive = value));
 				switchBuilder.CloseComponent();
 			}));
 			builder.CloseComponent();
@@ -194,7 +195,7 @@ namespace NORDADEX.Client.Pages.LeaveManagement.LeaveRequest
 						buttonBuilder.AddAttribute(9, "Color", Color.Success);
 						buttonBuilder.AddAttribute(10, "Variant", Variant.Filled);
 						buttonBuilder.AddAttribute(11, "Icon", Icons.Material.Filled.Edit);
-						buttonBuilder.AddAttribute(12, "DisableElevation", true);
+						buttonBuilder.AddAttribute(12, "DropShadow", false);
 						buttonBuilder.AddAttribute(13, "Class", "my-auto");
 						buttonBuilder.CloseComponent();
 						buttonBuilder.OpenComponent<MudIconButton>(14);
@@ -203,7 +204,7 @@ namespace NORDADEX.Client.Pages.LeaveManagement.LeaveRequest
 						buttonBuilder.AddAttribute(17, "Color", Color.Error);
 						buttonBuilder.AddAttribute(18, "Variant", Variant.Filled);
 						buttonBuilder.AddAttribute(19, "Icon", Icons.Material.Filled.Delete);
-						buttonBuilder.AddAttribute(20, "DisableElevation", true);
+						buttonBuilder.AddAttribute(20, "DropShadow", false);
 						buttonBuilder.AddAttribute(21, "Class", "my-auto");
 						buttonBuilder.CloseComponent();
 					}));

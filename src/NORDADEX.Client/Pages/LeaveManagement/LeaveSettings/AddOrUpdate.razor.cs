@@ -10,11 +10,11 @@ using NORDADEX.Client.Services;
 using NORDADEX.Shared;
 using NORDADEX.Shared.DTO;
 using NORDADEX.Shared.Models;
-using static MudBlazor.CategoryTypes;
 
 
 namespace NORDADEX.Client.Pages.LeaveManagement.LeaveSettings
 {
+    using LeaveTypes = NORDADEX.Shared.Models.LeaveTypes;
     [Authorize]
     public class AddOrUpdate : ComponentBase
     {
@@ -68,9 +68,6 @@ namespace NORDADEX.Client.Pages.LeaveManagement.LeaveSettings
                             itemBuilder.AddAttribute(18, "ChildContent", (RenderFragment)(stackBuilder =>
                             {
                                 stackBuilder.OpenComponent<MudHidden>(19);
-                                stackBuilder.AddAttribute(20, "T", "long");
-                                stackBuilder.AddAttribute(21, "Value", leaveSettingsDto.Id);
-                                stackBuilder.AddAttribute(22, "ValueChanged", EventCallback.Factory.Create<long>(this, value => leaveSettingsDto.Id = value));
                                 stackBuilder.CloseComponent();
 
                                 stackBuilder.OpenComponent<MudAutocomplete<LeaveTypes>>(24);
@@ -82,7 +79,7 @@ namespace NORDADEX.Client.Pages.LeaveManagement.LeaveSettings
                                 stackBuilder.AddAttribute(30, "Label", "Select LeaveType(s)");
                                 stackBuilder.AddAttribute(31, "Value", leaveSettingsDto.SelectedLeaveDetail);
                                 stackBuilder.AddAttribute(32, "ValueChanged", EventCallback.Factory.Create<LeaveTypes>(this, new Func<LeaveTypes, Task>(LeaveHasChanged)));
-                                stackBuilder.AddAttribute(33, "SearchFunc", new Func<string, Task<IEnumerable<LeaveTypes>>>(LeaveSearch));
+                                stackBuilder.AddAttribute(33, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<LeaveTypes>>>(LeaveSearch));
                                 stackBuilder.AddAttribute(34, "ToStringFunc", new Func<LeaveTypes, string>(e => e != null ? e.LeaveType + " " : null));
                                 stackBuilder.AddAttribute(35, "Strict", false);
                                 stackBuilder.AddAttribute(36, "Clearable", true);
@@ -103,7 +100,7 @@ namespace NORDADEX.Client.Pages.LeaveManagement.LeaveSettings
                                 stackBuilder.AddAttribute(49, "Label", "Select Category(ies)");
                                 stackBuilder.AddAttribute(50, "Value", leaveSettingsDto.SelectedCategoryDetail);
                                 stackBuilder.AddAttribute(51, "ValueChanged", EventCallback.Factory.Create<CategoryMaster>(this, new Func<CategoryMaster, Task>(CategoryHasChanged)));
-                                stackBuilder.AddAttribute(52, "SearchFunc", new Func<string, Task<IEnumerable<CategoryMaster>>>(CategorySearch));
+                                stackBuilder.AddAttribute(52, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<CategoryMaster>>>(CategorySearch));
                                 stackBuilder.AddAttribute(53, "ToStringFunc", new Func<CategoryMaster, string>(e => e == null ? null : (e.Name ?? "")));
                                 stackBuilder.AddAttribute(54, "Strict", false);
                                 stackBuilder.AddAttribute(55, "Clearable", true);
@@ -124,7 +121,7 @@ namespace NORDADEX.Client.Pages.LeaveManagement.LeaveSettings
                                 stackBuilder.AddAttribute(68, "Label", "Select Level(s)");
                                 stackBuilder.AddAttribute(69, "Value", leaveSettingsDto.SelectedLevelDetail);
                                 stackBuilder.AddAttribute(70, "ValueChanged", EventCallback.Factory.Create<LevelMaster>(this, new Func<LevelMaster, Task>(LevelHasChanged)));
-                                stackBuilder.AddAttribute(71, "SearchFunc", new Func<string, Task<IEnumerable<LevelMaster>>>(LevelSearch));
+                                stackBuilder.AddAttribute(71, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<LevelMaster>>>(LevelSearch));
                                 stackBuilder.AddAttribute(72, "ToStringFunc", new Func<LevelMaster, string>(e => e == null ? null : (e.Name ?? "")));
                                 stackBuilder.AddAttribute(73, "Strict", false);
                                 stackBuilder.AddAttribute(74, "Clearable", true);
@@ -193,9 +190,9 @@ namespace NORDADEX.Client.Pages.LeaveManagement.LeaveSettings
                                 stackBuilder.OpenComponent<MudSwitch<bool>>(130);
                                 stackBuilder.AddAttribute(131, "Label", "Active");
                                 stackBuilder.AddAttribute(132, "Color", Color.Success);
-                                stackBuilder.AddAttribute(133, "UnCheckedColor", Color.Error);
-                                stackBuilder.AddAttribute(134, "Checked", leaveSettingsDto.IsActive);
-                                stackBuilder.AddAttribute(135, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => leaveSettingsDto.IsActive = value));
+                                stackBuilder.AddAttribute(133, "UncheckedColor", Color.Error);
+                                stackBuilder.AddAttribute(134, "Value", leaveSettingsDto.IsActive);
+                                stackBuilder.AddAttribute(135, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => leaveSettingsDto.IsActive = value));
                                 stackBuilder.CloseComponent();
                             }));
                             itemBuilder.CloseComponent();
@@ -264,7 +261,7 @@ namespace NORDADEX.Client.Pages.LeaveManagement.LeaveSettings
             leaveSettingsDto.SelectedLeaveDetail = leaveTypes;
             StateHasChanged();
         }
-        private async Task<IEnumerable<LeaveTypes>> LeaveSearch(string value)
+        private async Task<IEnumerable<LeaveTypes>> LeaveSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -285,7 +282,7 @@ namespace NORDADEX.Client.Pages.LeaveManagement.LeaveSettings
             leaveSettingsDto.SelectedCategoryDetail = categoryMaster;
             StateHasChanged();
         }
-        private async Task<IEnumerable<CategoryMaster>> CategorySearch(string value)
+        private async Task<IEnumerable<CategoryMaster>> CategorySearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -306,7 +303,7 @@ namespace NORDADEX.Client.Pages.LeaveManagement.LeaveSettings
             leaveSettingsDto.SelectedLevelDetail = levelMaster;
             StateHasChanged();
         }
-        private async Task<IEnumerable<LevelMaster>> LevelSearch(string value)
+        private async Task<IEnumerable<LevelMaster>> LevelSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -346,7 +343,7 @@ namespace NORDADEX.Client.Pages.LeaveManagement.LeaveSettings
 
             leaveTypes = await httpContext.GetListItems<LeaveTypes>("api/LeaveTypes/GetListAsync");
             categoryMaster = await httpContext.GetListItems<CategoryMaster>("api/CategoryMaster/GetListAsync");
-            levelMaster = await httpContext.GetListItems<LevelMaster>("api/CategoryMaster/GetListAsync");
+            levelMaster = await httpContext.GetListItems<LevelMaster>("api/LevelMaster/GetListAsync");
             if (leaveSettingsDto.LeaveTypeId > 0)
             { leaveSettingsDto.SelectedLeaveDetail = leaveTypes.FirstOrDefault(x => x.Id == leaveSettingsDto.LeaveTypeId); }
             if (leaveSettingsDto.CategoryId > 0)

@@ -17,6 +17,7 @@ using NORDADEX.Shared.Models;
 using NORDADEX.Client.Components;
 namespace NORDADEX.Client.Pages.LeaveManagement.LeaveSettings
 {
+    using Shared = NORDADEX.Shared;
     [Authorize]
     [Route("/leave/LeaveSettings/index")]
     public class Index : ComponentBase
@@ -256,9 +257,9 @@ namespace NORDADEX.Client.Pages.LeaveManagement.LeaveSettings
             {
                 cellBuilder.OpenComponent<MudSwitch<bool>>(23);
                 cellBuilder.AddAttribute(24, "Color", Color.Success);
-                cellBuilder.AddAttribute(25, "UnCheckedColor", Color.Error);
-                cellBuilder.AddAttribute(26, "Checked", context.Item.IsActive);
-                cellBuilder.AddAttribute(27, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsActive = value));
+                cellBuilder.AddAttribute(25, "UncheckedColor", Color.Error);
+                cellBuilder.AddAttribute(26, "Value", context.Item.IsActive);
+                cellBuilder.AddAttribute(27, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsActive = value));
                 cellBuilder.CloseComponent();
             }));
             builder.CloseComponent();
@@ -304,7 +305,7 @@ namespace NORDADEX.Client.Pages.LeaveManagement.LeaveSettings
                         buttonBuilder.AddAttribute(55, "Color", Color.Success);
                         buttonBuilder.AddAttribute(56, "Variant", Variant.Filled);
                         buttonBuilder.AddAttribute(57, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M3 17.25V21h3.75L17.81 9.94l-3.75-3.75L3 17.25zM20.71 7.04c.39-.39.39-1.02 0-1.41l-2.34-2.34c-.39-.39-1.02-.39-1.41 0l-1.83 1.83 3.75 3.75 1.83-1.83z\"/>");
-                        buttonBuilder.AddAttribute(58, "DisableElevation", true);
+                        buttonBuilder.AddAttribute(58, "DropShadow", false);
                         buttonBuilder.AddAttribute(59, "Class", "my-auto");
                         buttonBuilder.CloseComponent();
 
@@ -314,7 +315,7 @@ namespace NORDADEX.Client.Pages.LeaveManagement.LeaveSettings
                         buttonBuilder.AddAttribute(63, "Color", Color.Error);
                         buttonBuilder.AddAttribute(64, "Variant", Variant.Filled);
                         buttonBuilder.AddAttribute(65, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M6 19c0 1.1.9 2 2 2h8c1.1 0 2-.9 2-2V7H6v12zM19 4h-3.5l-1-1h-5l-1 1H5v2h14V4z\"/>");
-                        buttonBuilder.AddAttribute(66, "DisableElevation", true);
+                        buttonBuilder.AddAttribute(66, "DropShadow", false);
                         buttonBuilder.AddAttribute(67, "Class", "my-auto");
                         buttonBuilder.CloseComponent();
                     }));

@@ -6,9 +6,7 @@ using MudBlazor;
 using MudBlazor.Services;
 using Newtonsoft.Json;
 using NORDADEX.Shared;
-using NORDADEX.Shared.Common;
 using NORDADEX.Shared.DTO;
-using NORDADEX.Shared.Model;
 using NORDADEX.Client.Pages.LeaveManagement.LeaveTypes;
 using Microsoft.AspNetCore.Authorization;
 using NORDADEX.Client.Services;
@@ -77,9 +75,6 @@ namespace NORDADEX.Client.Pages.LeaveManagement.LeaveTypes
                 itemBuilder.AddAttribute(18, "ChildContent", (RenderFragment)(stackBuilder =>
                 {
                     stackBuilder.OpenComponent<MudHidden>(19);
-                    stackBuilder.AddAttribute(20, "T", "long");
-                    stackBuilder.AddAttribute(21, "Value", (object)leaveTypesDto.Id);
-                    stackBuilder.AddAttribute(22, "ValueChanged", EventCallback.Factory.Create<long>(this, value => leaveTypesDto.Id = value));
                     stackBuilder.CloseComponent();
                     stackBuilder.AddMarkupContent(23, "\r\n                        ");
 
@@ -101,9 +96,9 @@ namespace NORDADEX.Client.Pages.LeaveManagement.LeaveTypes
                     stackBuilder.OpenComponent<MudSwitch<bool>>(35);
                     stackBuilder.AddAttribute(36, "Label", "Active");
                     stackBuilder.AddAttribute(37, "Color", (object)Color.Success);
-                    stackBuilder.AddAttribute(38, "UnCheckedColor", (object)Color.Error);
-                    stackBuilder.AddAttribute(39, "Checked", (object)leaveTypesDto.IsActive);
-                    stackBuilder.AddAttribute(40, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => leaveTypesDto.IsActive = value));
+                    stackBuilder.AddAttribute(38, "UncheckedColor", (object)Color.Error);
+                    stackBuilder.AddAttribute(39, "Value", (object)leaveTypesDto.IsActive);
+                    stackBuilder.AddAttribute(40, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => leaveTypesDto.IsActive = value));
                     stackBuilder.CloseComponent();
                 }));
                 itemBuilder.CloseComponent();

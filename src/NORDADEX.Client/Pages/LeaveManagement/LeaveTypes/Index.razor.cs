@@ -4,12 +4,9 @@ using Microsoft.AspNetCore.SignalR.Client;
 using MudBlazor;
 using System.Security.Claims;
 using System.Text.Json;
-using NORDADEX.Client.Config;
 using NORDADEX.Client.Services;
-using NORDADEX.Shared.Authentication;
 using NORDADEX.Shared.DTO;
 using NORDADEX.Shared.Enums;
-using NORDADEX.Shared.Features.Request;
 using NORDADEX.Shared.Models;
 using static MudBlazor.Colors;
 

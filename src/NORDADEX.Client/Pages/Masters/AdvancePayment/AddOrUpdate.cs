@@ -19,6 +19,7 @@ using NORDADEX.Shared.Models;
 
 namespace NORDADEX.Client.Pages.Masters.AdvancePayment
 {
+    using LevelMaster = NORDADEX.Shared.Models.LevelMaster;
     [Authorize]
     public partial class AddOrUpdate
     {
@@ -65,7 +66,7 @@ namespace NORDADEX.Client.Pages.Masters.AdvancePayment
             StateHasChanged();
 
         }
-        private async Task<IEnumerable<LevelMaster>> LevelSearch(string value)
+        private async Task<IEnumerable<LevelMaster>> LevelSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
                 return levelMaster.Where(x => x.Name.Contains(value, StringComparison.InvariantCultureIgnoreCase)).ToList();
@@ -91,7 +92,7 @@ namespace NORDADEX.Client.Pages.Masters.AdvancePayment
             StateHasChanged();
 
         }
-        private async Task<IEnumerable<EmpDetails>> EmployeeSearch(string value)
+        private async Task<IEnumerable<EmpDetails>> EmployeeSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
                 return empDetails.Where(x => x.EmployeeName.Contains(value, StringComparison.InvariantCultureIgnoreCase)).ToList();

@@ -14,6 +14,7 @@ using NORDADEX.Shared.DTO;
 using NORDADEX.Shared.Models;
 #endregion
 namespace NORDADEX.Client.Pages.Masters.AdvancePayment;
+using Shared = NORDADEX.Shared;
 
 [Authorize]
 [Route("/Masters/AdvancePayment/index")]
@@ -190,9 +191,9 @@ public class Index : ComponentBase
         {
             cell.OpenComponent<MudSwitch<bool>>(95);
             cell.AddAttribute(96, "Color", Color.Success);
-            cell.AddAttribute(97, "UnCheckedColor", Color.Error);
-            cell.AddAttribute(98, "Checked", context.Item.IsActive);
-            cell.AddAttribute(99, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsActive = value));
+            cell.AddAttribute(97, "UncheckedColor", Color.Error);
+            cell.AddAttribute(98, "Value", context.Item.IsActive);
+            cell.AddAttribute(99, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsActive = value));
             cell.CloseComponent();
         }));
         columns.CloseComponent();
@@ -225,7 +226,7 @@ public class Index : ComponentBase
                     buttons.AddAttribute(130, "Color", Color.Success);
                     buttons.AddAttribute(131, "Variant", Variant.Filled);
                     buttons.AddAttribute(132, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M3 17.25V21h3.75L17.81 9.94l-3.75-3.75L3 17.25zM20.71 7.04c.39-.39.39-1.02 0-1.41l-2.34-2.34c-.39-.39-1.02-.39-1.41 0l-1.83 1.83 3.75 3.75 1.83-1.83z\"/>");
-                    buttons.AddAttribute(133, "DisableElevation", true);
+                    buttons.AddAttribute(133, "DropShadow", false);
                     buttons.AddAttribute(134, "Class", "my-auto");
                     buttons.CloseComponent();
 
@@ -235,7 +236,7 @@ public class Index : ComponentBase
                     buttons.AddAttribute(139, "Color", Color.Error);
                     buttons.AddAttribute(140, "Variant", Variant.Filled);
                     buttons.AddAttribute(141, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M6 19c0 1.1.9 2 2 2h8c1.1 0 2-.9 2-2V7H6v12zM19 4h-3.5l-1-1h-5l-1 1H5v2h14V4z\"/>");
-                    buttons.AddAttribute(142, "DisableElevation", true);
+                    buttons.AddAttribute(142, "DropShadow", false);
                     buttons.AddAttribute(143, "Class", "my-auto");
                     buttons.CloseComponent();
                 }));

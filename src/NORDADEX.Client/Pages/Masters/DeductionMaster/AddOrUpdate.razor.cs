@@ -99,9 +99,6 @@ namespace NORDADEX.Client.Pages.Masters.DeductionMaster
         private void RenderFields(RenderTreeBuilder builder)
         {
             builder.OpenComponent<MudHidden>(19);
-            builder.AddAttribute(20, "T", "long");
-            builder.AddAttribute(21, "Value", deductionMasterDto.Id);
-            builder.AddAttribute(22, "ValueChanged", EventCallback.Factory.Create<long>(this, value => deductionMasterDto.Id = value));
             builder.CloseComponent();
 
             builder.OpenComponent<MudTextField<string>>(24);
@@ -120,9 +117,9 @@ namespace NORDADEX.Client.Pages.Masters.DeductionMaster
             builder.OpenComponent<MudSwitch<bool>>(35);
             builder.AddAttribute(36, "Label", "Active");
             builder.AddAttribute(37, "Color", Color.Success);
-            builder.AddAttribute(38, "UnCheckedColor", Color.Error);
-            builder.AddAttribute(39, "Checked", deductionMasterDto.IsActive);
-            builder.AddAttribute(40, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => deductionMasterDto.IsActive = value));
+            builder.AddAttribute(38, "UncheckedColor", Color.Error);
+            builder.AddAttribute(39, "Value", deductionMasterDto.IsActive);
+            builder.AddAttribute(40, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => deductionMasterDto.IsActive = value));
             builder.CloseComponent();
         }
 

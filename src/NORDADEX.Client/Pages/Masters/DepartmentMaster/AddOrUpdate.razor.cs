@@ -45,9 +45,6 @@ namespace NORDADEX.Client.Pages.Masters.DepartmentMaster
                             item.AddAttribute(18, "ChildContent", (RenderFragment)(stack =>
                             {
                                 stack.OpenComponent<MudHidden>(19);
-                                stack.AddAttribute(20, "T", "long");
-                                stack.AddAttribute(21, "Value", departmentMasterDto.Id);
-                                stack.AddAttribute(22, "ValueChanged", EventCallback.Factory.Create<long>(this, value => { departmentMasterDto.Id = value; }));
                                 stack.CloseComponent();
                                 stack.AddMarkupContent(23, "\r\n                        ");
 
@@ -69,9 +66,9 @@ namespace NORDADEX.Client.Pages.Masters.DepartmentMaster
                                 stack.OpenComponent<MudSwitch<bool>>(35);
                                 stack.AddAttribute(36, "Label", "Active");
                                 stack.AddAttribute(37, "Color", Color.Success);
-                                stack.AddAttribute(38, "UnCheckedColor", Color.Error);
-                                stack.AddAttribute(39, "Checked", departmentMasterDto.IsActive);
-                                stack.AddAttribute(40, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => { departmentMasterDto.IsActive = value; }));
+                                stack.AddAttribute(38, "UncheckedColor", Color.Error);
+                                stack.AddAttribute(39, "Value", departmentMasterDto.IsActive);
+                                stack.AddAttribute(40, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => { departmentMasterDto.IsActive = value; }));
                                 stack.CloseComponent();
                             }));
                             item.CloseComponent();

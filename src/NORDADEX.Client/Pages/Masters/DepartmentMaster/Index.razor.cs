@@ -172,9 +172,9 @@ namespace NORDADEX.Client.Pages.Masters.DepartmentMaster
             {
                 cell.OpenComponent<MudSwitch<bool>>(62);
                 cell.AddAttribute(63, "Color", Color.Success);
-                cell.AddAttribute(64, "UnCheckedColor", Color.Error);
-                cell.AddAttribute(65, "Checked", context.Item.IsActive);
-                cell.AddAttribute(66, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsActive = value));
+                cell.AddAttribute(64, "UncheckedColor", Color.Error);
+                cell.AddAttribute(65, "Value", context.Item.IsActive);
+                cell.AddAttribute(66, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsActive = value));
                 cell.CloseComponent();
             }));
             columns.CloseComponent();
@@ -223,7 +223,7 @@ namespace NORDADEX.Client.Pages.Masters.DepartmentMaster
                         buttons.AddAttribute(97, "Color", Color.Success);
                         buttons.AddAttribute(98, "Variant", Variant.Filled);
                         buttons.AddAttribute(99, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M3 17.25V21h3.75L17.81 9.94l-3.75-3.75L3 17.25zM20.71 7.04c.39-.39.39-1.02 0-1.41l-2.34-2.34c-.39-.39-1.02-.39-1.41 0l-1.83 1.83 3.75 3.75 1.83-1.83z\"/>");
-                        buttons.AddAttribute(100, "DisableElevation", true);
+                        buttons.AddAttribute(100, "DropShadow", false);
                         buttons.AddAttribute(101, "Class", "my-auto");
                         buttons.CloseComponent();
                         buttons.AddMarkupContent(102, " ");
@@ -233,7 +233,7 @@ namespace NORDADEX.Client.Pages.Masters.DepartmentMaster
                         buttons.AddAttribute(106, "Color", Color.Error);
                         buttons.AddAttribute(107, "Variant", Variant.Filled);
                         buttons.AddAttribute(108, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M6 19c0 1.1.9 2 2 2h8c1.1 0 2-.9 2-2V7H6v12zM19 4h-3.5l-1-1h-5l-1 1H5v2h14V4z\"/>");
-                        buttons.AddAttribute(109, "DisableElevation", true);
+                        buttons.AddAttribute(109, "DropShadow", false);
                         buttons.AddAttribute(110, "Class", "my-auto");
                         buttons.CloseComponent();
                     }));

@@ -114,9 +114,6 @@ namespace NORDADEX.Client.Pages.Masters.DesignationMaster
         private void RenderFields(RenderTreeBuilder builder)
         {
             builder.OpenComponent<MudHidden>(0);
-            builder.AddAttribute(1, "T", "long");
-            builder.AddAttribute(2, "Value", designationMasterDto.Id);
-            builder.AddAttribute(3, "ValueChanged", EventCallback.Factory.Create<long>(this, value => designationMasterDto.Id = value));
             builder.CloseComponent();
 
             builder.OpenComponent<MudTextField<string>>(4);
@@ -135,9 +132,9 @@ namespace NORDADEX.Client.Pages.Masters.DesignationMaster
             builder.OpenComponent<MudSwitch<bool>>(13);
             builder.AddAttribute(14, "Label", "Active");
             builder.AddAttribute(15, "Color", Color.Success);
-            builder.AddAttribute(16, "UnCheckedColor", Color.Error);
-            builder.AddAttribute(17, "Checked", designationMasterDto.IsActive);
-            builder.AddAttribute(18, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => designationMasterDto.IsActive = value));
+            builder.AddAttribute(16, "UncheckedColor", Color.Error);
+            builder.AddAttribute(17, "Value", designationMasterDto.IsActive);
+            builder.AddAttribute(18, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => designationMasterDto.IsActive = value));
             builder.CloseComponent();
         }
 

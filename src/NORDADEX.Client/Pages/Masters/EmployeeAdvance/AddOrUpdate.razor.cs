@@ -10,6 +10,7 @@ using NORDADEX.Shared.DTO;
 using NORDADEX.Shared.Models;
 
 namespace NORDADEX.Client.Pages.Masters.EmployeeAdvance;
+using LevelMaster = NORDADEX.Shared.Models.LevelMaster;
 
 [Authorize]
 public class AddOrUpdate : ComponentBase
@@ -94,9 +95,6 @@ public class AddOrUpdate : ComponentBase
     private void BuildFields(RenderTreeBuilder builder)
     {
         builder.OpenComponent<MudHidden>(19);
-        builder.AddAttribute(20, "T", "long");
-        builder.AddAttribute(21, "Value", employeeAdvanceDto.Id);
-        builder.AddAttribute(22, "ValueChanged", EventCallback.Factory.Create<long>(this, value => employeeAdvanceDto.Id = value));
         builder.CloseComponent();
 
         builder.OpenComponent<MudAutocomplete<LevelMaster>>(24);
@@ -108,7 +106,7 @@ public class AddOrUpdate : ComponentBase
         builder.AddAttribute(30, "Label", "SelectLevel(s)");
         builder.AddAttribute(31, "Value", employeeAdvanceDto.SelectedLevelDetail);
         builder.AddAttribute(32, "ValueChanged", EventCallback.Factory.Create<LevelMaster>(this, LevelHasChanged));
-        builder.AddAttribute(33, "SearchFunc", new Func<string, Task<IEnumerable<LevelMaster>>>(LevelSearch));
+        builder.AddAttribute(33, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<LevelMaster>>>(LevelSearch));
         builder.AddAttribute(34, "ToStringFunc", new Func<LevelMaster, string>(e => e == null ? null : $"{e.Name}"));
         builder.AddAttribute(35, "Strict", false);
         builder.AddAttribute(36, "Clearable", true);
@@ -124,7 +122,7 @@ public class AddOrUpdate : ComponentBase
         builder.AddAttribute(45, "Label", "Select Employee(ies)");
         builder.AddAttribute(46, "Value", employeeAdvanceDto.SelectedEmployeeDetail);
         builder.AddAttribute(47, "ValueChanged", EventCallback.Factory.Create<EmpDetails>(this, EmployeeHasChanged));
-        builder.AddAttribute(48, "SearchFunc", new Func<string, Task<IEnumerable<EmpDetails>>>(EmployeeSearch));
+        builder.AddAttribute(48, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<EmpDetails>>>(EmployeeSearch));
         builder.AddAttribute(49, "ToStringFunc", new Func<EmpDetails, string>(e => e == null ? null : $"{e.EmployeeName}"));
         builder.AddAttribute(50, "Strict", false);
         builder.AddAttribute(51, "Clearable", true);
@@ -191,9 +189,9 @@ public class AddOrUpdate : ComponentBase
         builder.OpenComponent<MudSwitch<bool>>(104);
         builder.AddAttribute(105, "Label", "Active");
         builder.AddAttribute(106, "Color", Color.Success);
-        builder.AddAttribute(107, "UnCheckedColor", Color.Error);
-        builder.AddAttribute(108, "Checked", employeeAdvanceDto.IsActive);
-        builder.AddAttribute(109, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => employeeAdvanceDto.IsActive = value));
+        builder.AddAttribute(107, "UncheckedColor", Color.Error);
+        builder.AddAttribute(108, "Value", employeeAdvanceDto.IsActive);
+        builder.AddAttribute(109, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => employeeAdvanceDto.IsActive = value));
         builder.CloseComponent();
     }
 
@@ -215,7 +213,7 @@ public class AddOrUpdate : ComponentBase
         employeeAdvanceDto.SelectedLevelDetail = levelMaster;
         StateHasChanged();
     }
-    private async Task<IEnumerable<LevelMaster>> LevelSearch(string value)
+    private async Task<IEnumerable<LevelMaster>> LevelSearch(string value, CancellationToken token)
     {
 
         return string.IsNullOrWhiteSpace(value) ? levelMaster.OrderBy(x => x.Name).ToList() : levelMaster.Where(x => x.Name.Contains(value, StringComparison.InvariantCultureIgnoreCase)).ToList();
@@ -232,7 +230,7 @@ public class AddOrUpdate : ComponentBase
         employeeAdvanceDto.SelectedEmployeeDetail = empDetails;
         StateHasChanged();
     }
-    private async Task<IEnumerable<EmpDetails>> EmployeeSearch(string value)
+    private async Task<IEnumerable<EmpDetails>> EmployeeSearch(string value, CancellationToken token)
     {
 
         return string.IsNullOrWhiteSpace(value) ? empDetails.OrderBy(x => x.EmployeeName).ToList() : empDetails.Where(x => x.EmployeeName.Contains(value, StringComparison.InvariantCultureIgnoreCase)).ToList();

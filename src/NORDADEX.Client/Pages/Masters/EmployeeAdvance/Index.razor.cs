@@ -192,9 +192,9 @@ namespace NORDADEX.Client.Pages.Masters.EmployeeAdvance
             {
                 cell.OpenComponent<MudSwitch<bool>>(84);
                 cell.AddAttribute(85, "Color", Color.Success);
-                cell.AddAttribute(86, "UnCheckedColor", Color.Error);
-                cell.AddAttribute(87, "Checked", context.Item.IsActive);
-                cell.AddAttribute(88, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsActive = value));
+                cell.AddAttribute(86, "UncheckedColor", Color.Error);
+                cell.AddAttribute(87, "Value", context.Item.IsActive);
+                cell.AddAttribute(88, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsActive = value));
                 cell.CloseComponent();
             }));
             columns.CloseComponent();
@@ -240,7 +240,7 @@ namespace NORDADEX.Client.Pages.Masters.EmployeeAdvance
                         buttons.AddAttribute(119, "Color", Color.Success);
                         buttons.AddAttribute(120, "Variant", Variant.Filled);
                         buttons.AddAttribute(121, "Icon", EditIcon);
-                        buttons.AddAttribute(122, "DisableElevation", true);
+                        buttons.AddAttribute(122, "DropShadow", false);
                         buttons.AddAttribute(123, "Class", "my-auto");
                         buttons.CloseComponent();
 
@@ -250,7 +250,7 @@ namespace NORDADEX.Client.Pages.Masters.EmployeeAdvance
                         buttons.AddAttribute(128, "Color", Color.Error);
                         buttons.AddAttribute(129, "Variant", Variant.Filled);
                         buttons.AddAttribute(130, "Icon", DeleteIcon);
-                        buttons.AddAttribute(131, "DisableElevation", true);
+                        buttons.AddAttribute(131, "DropShadow", false);
                         buttons.AddAttribute(132, "Class", "my-auto");
                         buttons.CloseComponent();
                     }));

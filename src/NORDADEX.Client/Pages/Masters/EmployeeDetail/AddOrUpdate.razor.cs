@@ -10,6 +10,10 @@ using NORDADEX.Shared.Models;
 
 namespace NORDADEX.Client.Pages.Masters.EmployeeDetail
 {
+    using CategoryMaster = NORDADEX.Shared.Models.CategoryMaster;
+    using DepartmentMaster = NORDADEX.Shared.Models.DepartmentMaster;
+    using DesignationMaster = NORDADEX.Shared.Models.DesignationMaster;
+    using BatchMaster = NORDADEX.Shared.Models.BatchMaster;
     [Authorize]
     public partial class AddOrUpdate
     {
@@ -89,7 +93,7 @@ namespace NORDADEX.Client.Pages.Masters.EmployeeDetail
             empDetailsDto.SelectedCategoryDetail = categoryMaster;
             StateHasChanged();
         }
-        private async Task<IEnumerable<CategoryMaster>> CategorySearch(string value)
+        private async Task<IEnumerable<CategoryMaster>> CategorySearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -117,7 +121,7 @@ namespace NORDADEX.Client.Pages.Masters.EmployeeDetail
             empDetailsDto.SelectedDepartmentDetail = departmentMaster;
             StateHasChanged();
         }
-        private async Task<IEnumerable<DepartmentMaster>> DepartmentSearch(string value)
+        private async Task<IEnumerable<DepartmentMaster>> DepartmentSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -144,7 +148,7 @@ namespace NORDADEX.Client.Pages.Masters.EmployeeDetail
             empDetailsDto.SelectedDesignationDetail = designationMaster;
             StateHasChanged();
         }
-        private async Task<IEnumerable<DesignationMaster>> DesignationSearch(string value)
+        private async Task<IEnumerable<DesignationMaster>> DesignationSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -171,7 +175,7 @@ namespace NORDADEX.Client.Pages.Masters.EmployeeDetail
             empDetailsDto.SelectedBatchDetail = batchMaster;
             StateHasChanged();
         }
-        private async Task<IEnumerable<BatchMaster>> BatchSearch(string value)
+        private async Task<IEnumerable<BatchMaster>> BatchSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {

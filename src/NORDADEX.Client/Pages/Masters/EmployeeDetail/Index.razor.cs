@@ -14,6 +14,7 @@ using NORDADEX.Shared.DTO;
 
 namespace NORDADEX.Client.Pages.Masters.EmployeeDetail
 {
+    using Shared = NORDADEX.Shared;
     [Authorize]
     [Route("/Masters/EmpDetails/index")]
     public class Index : ComponentBase
@@ -158,9 +159,9 @@ namespace NORDADEX.Client.Pages.Masters.EmployeeDetail
             {
                 cell.OpenComponent<MudSwitch<bool>>(0);
                 cell.AddAttribute(1, "Color", Color.Success);
-                cell.AddAttribute(2, "UnCheckedColor", Color.Error);
-                cell.AddAttribute(3, "Checked", context.Item.IsActive);
-                cell.AddAttribute(4, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => { context.Item.IsActive = value; }));
+                cell.AddAttribute(2, "UncheckedColor", Color.Error);
+                cell.AddAttribute(3, "Value", context.Item.IsActive);
+                cell.AddAttribute(4, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => { context.Item.IsActive = value; }));
                 cell.CloseComponent();
             };
 
@@ -194,7 +195,7 @@ namespace NORDADEX.Client.Pages.Masters.EmployeeDetail
                     row.AddAttribute(3, "Color", Color.Success);
                     row.AddAttribute(4, "Variant", Variant.Filled);
                     row.AddAttribute(5, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M3 17.25V21h3.75L17.81 9.94l-3.75-3.75L3 17.25zM20.71 7.04c.39-.39.39-1.02 0-1.41l-2.34-2.34c-.39-.39-1.02-.39-1.41 0l-1.83 1.83 3.75 3.75 1.83-1.83z\"/>");
-                    row.AddAttribute(6, "DisableElevation", true);
+                    row.AddAttribute(6, "DropShadow", false);
                     row.AddAttribute(7, "Class", "my-auto");
                     row.CloseComponent();
 
@@ -204,7 +205,7 @@ namespace NORDADEX.Client.Pages.Masters.EmployeeDetail
                     row.AddAttribute(11, "Color", Color.Error);
                     row.AddAttribute(12, "Variant", Variant.Filled);
                     row.AddAttribute(13, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M6 19c0 1.1.9 2 2 2h8c1.1 0 2-.9 2-2V7H6v12zM19 4h-3.5l-1-1h-5l-1 1H5v2h14V4z\"/>");
-                    row.AddAttribute(14, "DisableElevation", true);
+                    row.AddAttribute(14, "DropShadow", false);
                     row.AddAttribute(15, "Class", "my-auto");
                     row.CloseComponent();
                 };
@@ -240,7 +241,7 @@ namespace NORDADEX.Client.Pages.Masters.EmployeeDetail
         [Inject]
         private IDialogService _dialogService { get; set; }
         private DialogOptions dialogOptions = new()
-        { MaxWidth = MaxWidth.Large, CloseOnEscapeKey = true, DisableBackdropClick = true, CloseButton = true };
+        { MaxWidth = MaxWidth.Large, CloseOnEscapeKey = true, BackdropClick = false, CloseButton = true };
 
         private List<BreadcrumbItem> _breadcrumbItems = new()
                 {

@@ -15,6 +15,7 @@ using NORDADEX.Shared.Models;
 
 namespace NORDADEX.Client.Pages.Masters.LevelMaster
 {
+    using Shared = NORDADEX.Shared;
     [Authorize]
     [Route("/Masters/LevelMaster/index")]
     public class Index : ComponentBase
@@ -160,9 +161,9 @@ namespace NORDADEX.Client.Pages.Masters.LevelMaster
             {
                 cell.OpenComponent<MudSwitch<bool>>(15);
                 cell.AddAttribute(16, "Color", Color.Success);
-                cell.AddAttribute(17, "UnCheckedColor", Color.Error);
-                cell.AddAttribute(18, "Checked", context.Item.IsActive);
-                cell.AddAttribute(19, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsActive = value));
+                cell.AddAttribute(17, "UncheckedColor", Color.Error);
+                cell.AddAttribute(18, "Value", context.Item.IsActive);
+                cell.AddAttribute(19, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsActive = value));
                 cell.CloseComponent();
             }));
             builder.CloseComponent();
@@ -208,7 +209,7 @@ namespace NORDADEX.Client.Pages.Masters.LevelMaster
                         buttons.AddAttribute(48, "Color", Color.Success);
                         buttons.AddAttribute(49, "Variant", Variant.Filled);
                         buttons.AddAttribute(50, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M3 17.25V21h3.75L17.81 9.94l-3.75-3.75L3 17.25zM20.71 7.04c.39-.39.39-1.02 0-1.41l-2.34-2.34c-.39-.39-1.02-.39-1.41 0l-1.83 1.83 3.75 3.75 1.83-1.83z\"/>");
-                        buttons.AddAttribute(51, "DisableElevation", true);
+                        buttons.AddAttribute(51, "DropShadow", false);
                         buttons.AddAttribute(52, "Class", "my-auto");
                         buttons.CloseComponent();
 
@@ -218,7 +219,7 @@ namespace NORDADEX.Client.Pages.Masters.LevelMaster
                         buttons.AddAttribute(56, "Color", Color.Error);
                         buttons.AddAttribute(57, "Variant", Variant.Filled);
                         buttons.AddAttribute(58, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M6 19c0 1.1.9 2 2 2h8c1.1 0 2-.9 2-2V7H6v12zM19 4h-3.5l-1-1h-5l-1 1H5v2h14V4z\"/>");
-                        buttons.AddAttribute(59, "DisableElevation", true);
+                        buttons.AddAttribute(59, "DropShadow", false);
                         buttons.AddAttribute(60, "Class", "my-auto");
                         buttons.CloseComponent();
                     }));

@@ -8,11 +8,9 @@ using Newtonsoft.Json;
 using System;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
-using NORDADEX.Client.Helper;
 using NORDADEX.Client.Services;
 using NORDADEX.Shared;
 using NORDADEX.Shared.DTO;
-using NORDADEX.Shared.Utilities;
 using Constants = NORDADEX.Shared.Constants;
 
 namespace NORDADEX.Client.Pages.Masters.LicenseMaster
@@ -85,9 +83,6 @@ namespace NORDADEX.Client.Pages.Masters.LicenseMaster
         private void RenderFields(RenderTreeBuilder builder)
         {
             builder.OpenComponent<MudHidden>(0);
-            builder.AddAttribute(1, "T", "long");
-            builder.AddAttribute(2, "Value", licenseMasterDto.Id);
-            builder.AddAttribute(3, "ValueChanged", EventCallback.Factory.Create<long>(this, value => licenseMasterDto.Id = value));
             builder.CloseComponent();
 
             builder.OpenComponent<MudTextField<string>>(10);
@@ -121,9 +116,9 @@ namespace NORDADEX.Client.Pages.Masters.LicenseMaster
             builder.OpenComponent<MudSwitch<bool>>(50);
             builder.AddAttribute(51, "Label", "Active");
             builder.AddAttribute(52, "Color", Color.Success);
-            builder.AddAttribute(53, "UnCheckedColor", Color.Error);
-            builder.AddAttribute(54, "Checked", licenseMasterDto.IsActive);
-            builder.AddAttribute(55, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => licenseMasterDto.IsActive = value));
+            builder.AddAttribute(53, "UncheckedColor", Color.Error);
+            builder.AddAttribute(54, "Value", licenseMasterDto.IsActive);
+            builder.AddAttribute(55, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => licenseMasterDto.IsActive = value));
             builder.CloseComponent();
         }
 

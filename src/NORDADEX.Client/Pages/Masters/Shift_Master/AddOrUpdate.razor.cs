@@ -15,6 +15,8 @@ using NORDADEX.Client.Services;
 
 namespace NORDADEX.Client.Pages.Masters.Shift_Master
 {
+    using BatchMaster = NORDADEX.Shared.Models.BatchMaster;
+    using LevelMaster = NORDADEX.Shared.Models.LevelMaster;
     [Authorize]
     public class AddOrUpdate : ComponentBase
     {
@@ -89,9 +91,6 @@ namespace NORDADEX.Client.Pages.Masters.Shift_Master
             builder.AddAttribute(18, "ChildContent", (RenderFragment)(stackBuilder =>
             {
                 stackBuilder.OpenComponent<MudHidden>(19);
-                stackBuilder.AddAttribute(20, "T", "long");
-                stackBuilder.AddAttribute(21, "Value", shiftMasterDto.Id);
-                stackBuilder.AddAttribute(22, "ValueChanged", EventCallback.Factory.Create<long>(this, value => shiftMasterDto.Id = value));
                 stackBuilder.CloseComponent();
 
                 stackBuilder.OpenComponent<MudTabs>(24);
@@ -108,9 +107,9 @@ namespace NORDADEX.Client.Pages.Masters.Shift_Master
                 stackBuilder.OpenComponent<MudSwitch<bool>>(312);
                 stackBuilder.AddAttribute(313, "Label", "Active");
                 stackBuilder.AddAttribute(314, "Color", Color.Success);
-                stackBuilder.AddAttribute(315, "UnCheckedColor", Color.Error);
-                stackBuilder.AddAttribute(316, "Checked", shiftMasterDto.IsActive);
-                stackBuilder.AddAttribute(317, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => shiftMasterDto.IsActive = value));
+                stackBuilder.AddAttribute(315, "UncheckedColor", Color.Error);
+                stackBuilder.AddAttribute(316, "Value", shiftMasterDto.IsActive);
+                stackBuilder.AddAttribute(317, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => shiftMasterDto.IsActive = value));
                 stackBuilder.CloseComponent();
             }));
             builder.CloseComponent();
@@ -141,7 +140,7 @@ namespace NORDADEX.Client.Pages.Masters.Shift_Master
             builder.AddAttribute(47, "Label", "Select Batch(s)");
             builder.AddAttribute(48, "Value", shiftMasterDto.SelectedBatchDetail);
             builder.AddAttribute(49, "ValueChanged", EventCallback.Factory.Create<BatchMaster>(this, BatchHasChanged));
-            builder.AddAttribute(50, "SearchFunc", new Func<string, Task<IEnumerable<BatchMaster>>>(BatchSearch));
+            builder.AddAttribute(50, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<BatchMaster>>>(BatchSearch));
             builder.AddAttribute(51, "ToStringFunc", new Func<BatchMaster, string>(e => e == null ? null : $"{e.BatchCode}"));
             builder.AddAttribute(52, "Strict", false);
             builder.AddAttribute(53, "Clearable", true);
@@ -157,7 +156,7 @@ namespace NORDADEX.Client.Pages.Masters.Shift_Master
             builder.AddAttribute(62, "Label", "SelectLevel(s)");
             builder.AddAttribute(63, "Value", shiftMasterDto.SelectedLevelDetail);
             builder.AddAttribute(64, "ValueChanged", EventCallback.Factory.Create<LevelMaster>(this, LevelHasChanged));
-            builder.AddAttribute(65, "SearchFunc", new Func<string, Task<IEnumerable<LevelMaster>>>(LevelSearch));
+            builder.AddAttribute(65, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<LevelMaster>>>(LevelSearch));
             builder.AddAttribute(66, "ToStringFunc", new Func<LevelMaster, string>(e => e == null ? null : $"{e.Name}"));
             builder.AddAttribute(67, "Strict", false);
             builder.AddAttribute(68, "Clearable", true);
@@ -226,9 +225,9 @@ namespace NORDADEX.Client.Pages.Masters.Shift_Master
             builder.OpenComponent<MudSwitch<bool>>(15);
             builder.AddAttribute(16, "Label", nextDayLabel);
             builder.AddAttribute(17, "Color", Color.Success);
-            builder.AddAttribute(18, "UnCheckedColor", Color.Error);
-            builder.AddAttribute(19, "Checked", nextDay);
-            builder.AddAttribute(20, "CheckedChanged", EventCallback.Factory.Create<bool>(this, nextDayChanged));
+            builder.AddAttribute(18, "UncheckedColor", Color.Error);
+            builder.AddAttribute(19, "Value", nextDay);
+            builder.AddAttribute(20, "ValueChanged", EventCallback.Factory.Create<bool>(this, nextDayChanged));
             builder.CloseComponent();
 
             builder.CloseElement();
@@ -271,7 +270,7 @@ namespace NORDADEX.Client.Pages.Masters.Shift_Master
             StateHasChanged();
         }
 
-        private async Task<IEnumerable<BatchMaster>> BatchSearch(string value)
+        private async Task<IEnumerable<BatchMaster>> BatchSearch(string value, CancellationToken token)
         {
             // if text is null or empty, show complete list
             if (string.IsNullOrWhiteSpace(value))
@@ -293,7 +292,7 @@ namespace NORDADEX.Client.Pages.Masters.Shift_Master
             StateHasChanged();
         }
 
-        private async Task<IEnumerable<LevelMaster>> LevelSearch(string value)
+        private async Task<IEnumerable<LevelMaster>> LevelSearch(string value, CancellationToken token)
         {
             // if text is null or empty, show complete list
             if (string.IsNullOrWhiteSpace(value))

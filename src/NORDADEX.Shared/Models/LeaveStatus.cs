@@ -1,0 +1,6 @@
+namespace NORDADEX.Shared.Models
+{
+    public class LeaveStatus
+    {
+    }
+}
