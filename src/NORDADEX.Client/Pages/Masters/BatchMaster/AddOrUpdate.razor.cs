@@ -99,7 +99,7 @@ namespace NORDADEX.Client.Pages.Masters.BatchMaster
                                 stackBuilder.OpenComponent<MudSwitch<bool>>(35);
                                 stackBuilder.AddAttribute(36, "Label", "Active");
                                 stackBuilder.AddAttribute(37, "Color", Color.Success);
-                                stackBuilder.AddAttribute(38, "UnCheckedColor", Color.Error);
+                                stackBuilder.AddAttribute(38, "UncheckedColor", Color.Error);
                                 stackBuilder.AddAttribute(39, "Value", batchMasterDto.IsActive);
                                 stackBuilder.AddAttribute(40, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => batchMasterDto.IsActive = value));
                                 stackBuilder.CloseComponent();

@@ -122,7 +122,7 @@ namespace NORDADEX.Client.Pages.Masters.CategoryMaster
             builder.OpenComponent<MudSwitch<bool>>(0);
             builder.AddAttribute(1, "Label", label);
             builder.AddAttribute(2, "Color", (object)Color.Success);
-            builder.AddAttribute(3, "UnCheckedColor", (object)Color.Error);
+            builder.AddAttribute(3, "UncheckedColor", (object)Color.Error);
             builder.AddAttribute(4, "Value", isChecked);
             builder.AddAttribute(5, "ValueChanged", EventCallback.Factory.Create<bool>(this, setChecked));
             builder.CloseComponent();

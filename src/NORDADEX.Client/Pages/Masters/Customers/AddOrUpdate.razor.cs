@@ -175,7 +175,7 @@ namespace NORDADEX.Client.Pages.Masters.Customers
             builder.OpenComponent<MudSwitch<bool>>(0);
             builder.AddAttribute(1, "Label", label);
             builder.AddAttribute(2, "Color", Color.Success);
-            builder.AddAttribute(3, "UnCheckedColor", Color.Error);
+            builder.AddAttribute(3, "UncheckedColor", Color.Error);
             builder.AddAttribute(4, "Value", isChecked);
             builder.AddAttribute(5, "ValueChanged", EventCallback.Factory.Create<bool>(this, checkedChanged));
             builder.CloseComponent();

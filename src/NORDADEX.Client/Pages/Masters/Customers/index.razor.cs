@@ -175,7 +175,7 @@ namespace NORDADEX.Client.Pages.Masters.Customers
             {
                 cellBuilder.OpenComponent<MudSwitch<bool>>(77);
                 cellBuilder.AddAttribute(78, "Color", Color.Success);
-                cellBuilder.AddAttribute(79, "UnCheckedColor", Color.Error);
+                cellBuilder.AddAttribute(79, "UncheckedColor", Color.Error);
                 cellBuilder.AddAttribute(80, "Value", context.Item.IsActive);
                 cellBuilder.AddAttribute(81, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsActive = value));
                 cellBuilder.CloseComponent();
@@ -190,7 +190,7 @@ namespace NORDADEX.Client.Pages.Masters.Customers
             {
                 cellBuilder.OpenComponent<MudSwitch<bool>>(88);
                 cellBuilder.AddAttribute(89, "Color", Color.Success);
-                cellBuilder.AddAttribute(90, "UnCheckedColor", Color.Error);
+                cellBuilder.AddAttribute(90, "UncheckedColor", Color.Error);
                 cellBuilder.AddAttribute(91, "ReadOnly", true);
                 cellBuilder.AddAttribute(92, "Value", context.Item.IsAllBranch);
                 cellBuilder.AddAttribute(93, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsAllBranch = value));

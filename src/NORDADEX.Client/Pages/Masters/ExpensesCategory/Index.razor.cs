@@ -134,7 +134,7 @@ namespace NORDADEX.Client.Pages.Masters.ExpensesCategory
             {
                 statusBuilder.OpenComponent<MudSwitch<bool>>(56);
                 statusBuilder.AddAttribute(57, "Color", Color.Success);
-                statusBuilder.AddAttribute(58, "UnCheckedColor", Color.Error);
+                statusBuilder.AddAttribute(58, "UncheckedColor", Color.Error);
                 statusBuilder.AddAttribute(59, "Value", statusContext.Item.IsActive);
                 statusBuilder.AddAttribute(60, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => statusContext.Item.IsActive = value));
                 statusBuilder.CloseComponent();

@@ -73,7 +73,7 @@ namespace NORDADEX.Client.Pages.Masters.Items
                             __builder7.OpenComponent<MudSwitch<bool>>(28);
                             __builder7.AddAttribute(29, "Label", "All Branch");
                             __builder7.AddAttribute(30, "Color", (System.Object)MudBlazor.Color.Success);
-                            __builder7.AddAttribute(31, "UnCheckedColor", (System.Object)MudBlazor.Color.Error);
+                            __builder7.AddAttribute(31, "UncheckedColor", (System.Object)MudBlazor.Color.Error);
                             __builder7.AddAttribute(32, "Value", (System.Boolean)model.IsAllBranch);
                             __builder7.AddAttribute(33, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.Boolean>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => model.IsAllBranch = __value, model.IsAllBranch)));
                             __builder7.CloseComponent();
@@ -144,7 +144,7 @@ namespace NORDADEX.Client.Pages.Masters.Items
                                 __builder7.AddAttribute(88, "Class", "m-0 p-0");
                                 __builder7.AddAttribute(89, "Label", "Column Box");
                                 __builder7.AddAttribute(90, "Color", (System.Object)MudBlazor.Color.Success);
-                                __builder7.AddAttribute(91, "UnCheckedColor", (System.Object)MudBlazor.Color.Error);
+                                __builder7.AddAttribute(91, "UncheckedColor", (System.Object)MudBlazor.Color.Error);
                                 __builder7.AddAttribute(92, "Value", (System.Boolean)model.IsColumnBox);
                                 __builder7.AddAttribute(93, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.Boolean>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => model.IsColumnBox = __value, model.IsColumnBox)));
                                 __builder7.CloseComponent();
@@ -265,7 +265,7 @@ namespace NORDADEX.Client.Pages.Masters.Items
                             __builder7.AddAttribute(183, "Class", "m-0 p-0");
                             __builder7.AddAttribute(184, "Label", "Is Fixed Days");
                             __builder7.AddAttribute(185, "Color", (System.Object)MudBlazor.Color.Success);
-                            __builder7.AddAttribute(186, "UnCheckedColor", (System.Object)MudBlazor.Color.Error);
+                            __builder7.AddAttribute(186, "UncheckedColor", (System.Object)MudBlazor.Color.Error);
                             __builder7.AddAttribute(187, "Value", (System.Boolean)model.IsFixedDays);
                             __builder7.AddAttribute(188, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.Boolean>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => model.IsFixedDays = __value, model.IsFixedDays)));
                             __builder7.CloseComponent();
@@ -302,7 +302,7 @@ namespace NORDADEX.Client.Pages.Masters.Items
                                 __builder7.AddAttribute(212, "Class", "m-0 p-0");
                                 __builder7.AddAttribute(213, "Label", "Next Day");
                                 __builder7.AddAttribute(214, "Color", (System.Object)MudBlazor.Color.Success);
-                                __builder7.AddAttribute(215, "UnCheckedColor", (System.Object)MudBlazor.Color.Error);
+                                __builder7.AddAttribute(215, "UncheckedColor", (System.Object)MudBlazor.Color.Error);
                                 __builder7.AddAttribute(216, "Value", (System.Boolean)model.InwardNextDay);
                                 __builder7.AddAttribute(217, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.Boolean>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => model.InwardNextDay = __value, model.InwardNextDay)));
                                 __builder7.CloseComponent();
@@ -350,7 +350,7 @@ namespace NORDADEX.Client.Pages.Masters.Items
                             __builder7.AddAttribute(297, "Class", "m-0 p-0");
                             __builder7.AddAttribute(298, "Label", "Active");
                             __builder7.AddAttribute(299, "Color", (System.Object)MudBlazor.Color.Success);
-                            __builder7.AddAttribute(300, "UnCheckedColor", (System.Object)MudBlazor.Color.Error);
+                            __builder7.AddAttribute(300, "UncheckedColor", (System.Object)MudBlazor.Color.Error);
                             __builder7.AddAttribute(301, "Value", (System.Boolean)model.IsActive);
                             __builder7.AddAttribute(302, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.Boolean>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => model.IsActive = __value, model.IsActive)));
                             __builder7.CloseComponent();

@@ -328,7 +328,7 @@ namespace NORDADEX.Client.Pages.Masters.Items
                                 {
                                     cell.OpenComponent<MudSwitch<bool>>(103);
                                     cell.AddAttribute(104, "Color", Color.Success);
-                                    cell.AddAttribute(105, "UnCheckedColor", Color.Error);
+                                    cell.AddAttribute(105, "UncheckedColor", Color.Error);
                                     cell.AddAttribute(106, "ReadOnly", true);
                                     cell.AddAttribute(107, "Value", context.Item.IsFixedDays);
                                     cell.AddAttribute(108, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => { context.Item.IsFixedDays = value; }));
@@ -344,7 +344,7 @@ namespace NORDADEX.Client.Pages.Masters.Items
                                 {
                                     cell.OpenComponent<MudSwitch<bool>>(115);
                                     cell.AddAttribute(116, "Color", Color.Success);
-                                    cell.AddAttribute(117, "UnCheckedColor", Color.Error);
+                                    cell.AddAttribute(117, "UncheckedColor", Color.Error);
                                     cell.AddAttribute(118, "Value", context.Item.IsActive);
                                     cell.AddAttribute(119, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => { context.Item.IsActive = value; }));
                                     cell.CloseComponent();
@@ -359,7 +359,7 @@ namespace NORDADEX.Client.Pages.Masters.Items
                                 {
                                     cell.OpenComponent<MudSwitch<bool>>(126);
                                     cell.AddAttribute(127, "Color", Color.Success);
-                                    cell.AddAttribute(128, "UnCheckedColor", Color.Error);
+                                    cell.AddAttribute(128, "UncheckedColor", Color.Error);
                                     cell.AddAttribute(129, "ReadOnly", true);
                                     cell.AddAttribute(130, "Value", context.Item.IsAllBranch);
                                     cell.AddAttribute(131, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => { context.Item.IsAllBranch = value; }));

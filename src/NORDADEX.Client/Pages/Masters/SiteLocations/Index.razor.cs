@@ -118,7 +118,7 @@ namespace NORDADEX.Client.Pages.Masters.SiteLocations
                     {
                         cell.OpenComponent<MudSwitch<bool>>(60);
                         cell.AddAttribute(61, "Color", Color.Success);
-                        cell.AddAttribute(62, "UnCheckedColor", Color.Error);
+                        cell.AddAttribute(62, "UncheckedColor", Color.Error);
                         cell.AddAttribute(63, "ReadOnly", true);
                         cell.AddAttribute(64, "Value", context.Item.IsActive);
                         cell.AddAttribute(65, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsActive = value));
@@ -134,7 +134,7 @@ namespace NORDADEX.Client.Pages.Masters.SiteLocations
                     {
                         cell.OpenComponent<MudSwitch<bool>>(72);
                         cell.AddAttribute(73, "Color", Color.Success);
-                        cell.AddAttribute(74, "UnCheckedColor", Color.Error);
+                        cell.AddAttribute(74, "UncheckedColor", Color.Error);
                         cell.AddAttribute(75, "ReadOnly", true);
                         cell.AddAttribute(76, "Value", context.Item.IsAllBranch);
                         cell.AddAttribute(77, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsAllBranch = value));

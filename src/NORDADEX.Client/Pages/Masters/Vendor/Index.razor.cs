@@ -168,7 +168,7 @@ namespace NORDADEX.Client.Pages.Masters.Vendor
             {
                 cellBuilder.OpenComponent<MudSwitch<bool>>(0);
                 cellBuilder.AddAttribute(1, "Color", Color.Success);
-                cellBuilder.AddAttribute(2, "UnCheckedColor", Color.Error);
+                cellBuilder.AddAttribute(2, "UncheckedColor", Color.Error);
                 cellBuilder.AddAttribute(3, "Value", context.Item.IsActive);
                 cellBuilder.AddAttribute(4, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => { context.Item.IsActive = value; }));
                 cellBuilder.CloseComponent();

@@ -101,7 +101,7 @@ public class AddOrUpdate : ComponentBase
                 stack.OpenComponent<MudSwitch<bool>>(26);
                 stack.AddAttribute(27, "Label", "Active");
                 stack.AddAttribute(28, "Color", Color.Success);
-                stack.AddAttribute(29, "UnCheckedColor", Color.Error);
+                stack.AddAttribute(29, "UncheckedColor", Color.Error);
                 stack.AddAttribute(30, "Value", ItemCategoryDto.IsActive);
                 stack.AddAttribute(31, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => ItemCategoryDto.IsActive = value));
                 stack.CloseComponent();

@@ -151,7 +151,7 @@ public class Index : ComponentBase
 		{
 			cell.OpenComponent<MudSwitch<bool>>(63);
 			cell.AddAttribute(64, "Color", Color.Success);
-			cell.AddAttribute(65, "UnCheckedColor", Color.Error);
+			cell.AddAttribute(65, "UncheckedColor", Color.Error);
 			cell.AddAttribute(66, "Value", context.Item.IsActive);
 			cell.AddAttribute(67, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => { context.Item.IsActive = value; }));
 			cell.CloseComponent();

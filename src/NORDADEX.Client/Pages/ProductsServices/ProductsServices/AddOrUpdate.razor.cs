@@ -218,7 +218,7 @@ namespace NORDADEX.Client.Pages.ProductsServices.ProductsServices
             builder.OpenComponent<MudSwitch<bool>>(0);
             builder.AddAttribute(1, "Label", label);
             builder.AddAttribute(2, "Color", Color.Success);
-            builder.AddAttribute(3, "UnCheckedColor", Color.Error);
+            builder.AddAttribute(3, "UncheckedColor", Color.Error);
             builder.AddAttribute(4, "Value", value);
             builder.AddAttribute(5, "ValueChanged", EventCallback.Factory.Create<bool>(this, setValue));
             builder.CloseComponent();

@@ -145,7 +145,7 @@ public class Index : ComponentBase
         {
             switchBuilder.OpenComponent<MudSwitch<bool>>(106);
             switchBuilder.AddAttribute(107, "Color", Color.Success);
-            switchBuilder.AddAttribute(108, "UnCheckedColor", Color.Error);
+            switchBuilder.AddAttribute(108, "UncheckedColor", Color.Error);
             switchBuilder.AddAttribute(109, "Value", context.Item.IsActive);
             switchBuilder.AddAttribute(110, "ValueChanged", EventCallback.Factory.Create<bool>(this, (bool value) => { context.Item.IsActive = value; }));
             switchBuilder.CloseComponent();

@@ -92,7 +92,7 @@ public class AddOrUpdate : ComponentBase
         fields.OpenComponent<MudSwitch<bool>>(3);
         fields.AddAttribute(4, "Color", Color.Success);
         fields.AddAttribute(5, "Disabled", read);
-        fields.AddAttribute(6, "UnCheckedColor", Color.Error);
+        fields.AddAttribute(6, "UncheckedColor", Color.Error);
         fields.AddAttribute(7, "Value", bankDetails.IsDefault);
         fields.AddAttribute(8, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => bankDetails.IsDefault = value));
         fields.CloseComponent();

@@ -78,7 +78,7 @@ public class AddOrUpdate : ComponentBase
                         itemBuilder.OpenComponent<MudSwitch<bool>>(38);
                         itemBuilder.AddAttribute(39, "Label", "Active");
                         itemBuilder.AddAttribute(40, "Color", Color.Success);
-                        itemBuilder.AddAttribute(41, "UnCheckedColor", Color.Error);
+                        itemBuilder.AddAttribute(41, "UncheckedColor", Color.Error);
                         itemBuilder.AddAttribute(42, "Value", rolesDto.IsActive);
                         itemBuilder.AddAttribute(43, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => rolesDto.IsActive = value));
                         itemBuilder.CloseComponent();

@@ -129,7 +129,7 @@ namespace NORDADEX.Client.Pages.Utilities.CompanyShippingAddress
                                 __builder6.OpenComponent<global::MudBlazor.MudSwitch<bool>>(90);
                                 __builder6.AddAttribute(91, "Label", "Default");
                                 __builder6.AddAttribute(92, "Color", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::MudBlazor.Color>(global::MudBlazor.Color.Success));
-                                __builder6.AddAttribute(93, "UnCheckedColor", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::MudBlazor.Color>(global::MudBlazor.Color.Error));
+                                __builder6.AddAttribute(93, "UncheckedColor", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::MudBlazor.Color>(global::MudBlazor.Color.Error));
                                 __builder6.AddAttribute(94, "Value", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(companyShippingAddressDto.IsDefault));
                                 __builder6.AddAttribute(95, "ValueChanged", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::Microsoft.AspNetCore.Components.EventCallback<bool>>(global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => companyShippingAddressDto.IsDefault = __value, companyShippingAddressDto.IsDefault))));
                                 __builder6.CloseComponent();
@@ -137,7 +137,7 @@ namespace NORDADEX.Client.Pages.Utilities.CompanyShippingAddress
                                 __builder6.OpenComponent<global::MudBlazor.MudSwitch<bool>>(97);
                                 __builder6.AddAttribute(98, "Label", "Active");
                                 __builder6.AddAttribute(99, "Color", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::MudBlazor.Color>(global::MudBlazor.Color.Success));
-                                __builder6.AddAttribute(100, "UnCheckedColor", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::MudBlazor.Color>(global::MudBlazor.Color.Error));
+                                __builder6.AddAttribute(100, "UncheckedColor", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::MudBlazor.Color>(global::MudBlazor.Color.Error));
                                 __builder6.AddAttribute(101, "Value", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(companyShippingAddressDto.IsActive));
                                 __builder6.AddAttribute(102, "ValueChanged", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::Microsoft.AspNetCore.Components.EventCallback<bool>>(global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => companyShippingAddressDto.IsActive = __value, companyShippingAddressDto.IsActive))));
                                 __builder6.CloseComponent();

@@ -113,7 +113,7 @@ namespace NORDADEX.Client.Pages.Utilities.TermsAndConditions
             builder.OpenComponent<MudSwitch<bool>>(60);
             builder.AddAttribute(61, "Label", "Default");
             builder.AddAttribute(62, "Color", Color.Success);
-            builder.AddAttribute(63, "UnCheckedColor", Color.Error);
+            builder.AddAttribute(63, "UncheckedColor", Color.Error);
             builder.AddAttribute(64, "Value", termsAndConditionsDto.IsDefault);
             builder.AddAttribute(65, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => { termsAndConditionsDto.IsDefault = value; }));
             builder.CloseComponent();
@@ -121,7 +121,7 @@ namespace NORDADEX.Client.Pages.Utilities.TermsAndConditions
             builder.OpenComponent<MudSwitch<bool>>(67);
             builder.AddAttribute(68, "Label", "Active");
             builder.AddAttribute(69, "Color", Color.Success);
-            builder.AddAttribute(70, "UnCheckedColor", Color.Error);
+            builder.AddAttribute(70, "UncheckedColor", Color.Error);
             builder.AddAttribute(71, "Value", termsAndConditionsDto.IsActive);
             builder.AddAttribute(72, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => { termsAndConditionsDto.IsActive = value; }));
             builder.CloseComponent();
