@@ -10,5 +10,11 @@ namespace NORDADEX.Shared.DTO
         public string MaterialName { get; set; }
         public decimal OriginalRate { get; set; }
         public decimal Rate { get; set; }
+        public string TypeOfMaterial { get; set; }
+        public decimal Feet { get; set; }
+        public decimal? EstimateValue { get; set; }
+        public decimal? LoadingCharges { get; set; }
+        public bool IsColumnBox { get; set; }
+        public string AdditionalInfoJson1 { get; set; }
     }
 }

@@ -24,6 +24,26 @@ namespace NORDADEX.Shared.DTO
         public bool MaterialMasterEstimateValueInputBox { get; set; }
         public bool MaterialMasterLoadingChargesInputBox { get; set; }
         public bool MaterialMasterUnLoadingChargesInputBox { get; set; }
+        public string OutwardPrefix { get; set; }
+        public int OutwardDueDateDays { get; set; }
+        public int OutwardAllowDeleteOptionEligibleDays { get; set; }
+        public bool IsOutwardTaxBill { get; set; }
+        public bool OutwardMaterialIncludeExcludeEligible { get; set; }
+        public bool EveryInOutInsertIntoStockEntryInOut { get; set; }
+        public bool OutwardMaterialAutoCalculateEstimateValue { get; set; }
+        public bool OutwardMaterialAutoCalculateLoadingCharges { get; set; }
+        public bool OutwardFormScaffoldingCheckBoxVisible { get; set; }
+        public bool OutwardFreightChargesVisible { get; set; }
+        public bool OutwardLoadingChargesVisible { get; set; }
+        public bool OutwardEstimateValueVisible { get; set; }
+        public bool DisableOutwardCharges { get; set; }
+        public bool OutwardRenewalButtonVisible { get; set; }
+        public bool OutwardBulkRenewalButtonVisible { get; set; }
+        public bool OutwardForceEditCheckBoxVisible { get; set; }
+        public bool OutwardBillInwardMultipleEntriesAllowed { get; set; }
+        public string OutwardWhatsApp { get; set; }
+        public bool BulkInwardAdd { get; set; }
+        public bool CompanyStockAllowMultipleEntry { get; set; }
     }
 
     public class CacheViewModel

@@ -26,5 +26,14 @@ namespace NORDADEX.Shared.Models
         public bool SiteLocationAdd { get; set; }
         public bool SiteLocationEdit { get; set; }
         public bool SiteLocationDelete { get; set; }
+        public bool InwardAddMonthly { get; set; }
+        public bool InwardAddBulk { get; set; }
+        public bool InwardEdit { get; set; }
+        public bool InwardDelete { get; set; }
+        public bool InwardReport { get; set; }
+        public bool CompanyStockAdd { get; set; }
+        public bool CompanyStockEdit { get; set; }
+        public bool CompanyStockDelete { get; set; }
+        public bool CompanyStockReport { get; set; }
     }
 }

@@ -4,10 +4,9 @@ using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
+using NORDADEX.Client.Pages.Masters.Customers;
 using NORDADEX.Client.Services;
-using NORDADEX.Client.Utilities.Helpers;
 using NORDADEX.Shared.DTO;
-using NORDADEX.Shared.Extentions;
 using NORDADEX.Shared.Models;
 using static System.Net.Mime.MediaTypeNames;
 

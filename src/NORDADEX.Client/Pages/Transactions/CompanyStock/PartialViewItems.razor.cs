@@ -56,12 +56,12 @@ namespace NORDADEX.Client.Pages.Transactions.CompanyStock
                 {
                     columnsBuilder.OpenComponent<PropertyColumn<InOutwardItemDTO, string>>(17);
                     columnsBuilder.AddAttribute(18, "Property", (System.Linq.Expressions.Expression<Func<InOutwardItemDTO, string>>)(x => x.MaterialName));
-                    columnsBuilder.AddAttribute(19, "IsEditable", false);
+                    columnsBuilder.AddAttribute(19, "Editable", false);
                     columnsBuilder.CloseComponent();
 
                     columnsBuilder.OpenComponent<PropertyColumn<InOutwardItemDTO, decimal>>(21);
                     columnsBuilder.AddAttribute(22, "Property", (System.Linq.Expressions.Expression<Func<InOutwardItemDTO, decimal>>)(x => x.Qty));
-                    columnsBuilder.AddAttribute(23, "IsEditable", true);
+                    columnsBuilder.AddAttribute(23, "Editable", true);
                     columnsBuilder.CloseComponent();
 
                     columnsBuilder.OpenComponent<TemplateColumn<InOutwardItemDTO>>(25);

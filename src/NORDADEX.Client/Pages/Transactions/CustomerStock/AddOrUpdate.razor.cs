@@ -3,8 +3,6 @@ using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
-using NORDADEX.Client.Dialogs;
-using NORDADEX.Client.Pages.Masters.MaterialMasters;
 using NORDADEX.Client.Pages.Masters.Customers;
 using NORDADEX.Client.Services;
 using NORDADEX.Shared.DTO;

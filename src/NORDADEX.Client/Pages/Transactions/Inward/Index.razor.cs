@@ -41,8 +41,8 @@ namespace NORDADEX.Client.Pages.Transactions.Inward
             //Check Roles Permission
             rolePermission = await httpContext.LoadPermissionData();
             isVisible = true;
-            settingsViewModel = await httpContext.GetItem<SettingsViewModel>(requestUri:$"api/Settings/GetAsync");         
-            Elements = await httpContext.GetListItems<InwardDTO>(requestUri: $"api/OutwardTransaction/GetInwardDTOsAsync".Replace("{type}", "IN"));
+            settingsViewModel = await httpContext.GetItem<SettingsViewModel>(apiEndpoint:$"api/Settings/GetAsync");         
+            Elements = await httpContext.GetListItems<InwardDTO>(apiEndpoint: $"api/OutwardTransaction/GetInwardDTOsAsync".Replace("{type}", "IN"));
             Elements = Elements
                        .OrderByDescending(x => x.DraftCode)                    
                        .ToList();
@@ -94,7 +94,7 @@ namespace NORDADEX.Client.Pages.Transactions.Inward
         {
             isVisible = true;
             var response = await httpContext.GetItem<HttpFileDTO>(
-                    requestUri: $"api/OutwardTransaction/ReportAsync/{{id}}/type/{{type}}/reporttitle/{{title}}"
+                    apiEndpoint: $"api/OutwardTransaction/ReportAsync/{{id}}/type/{{type}}/reporttitle/{{title}}"
                     .Replace("{id}", e.Id.ToString())
                     .Replace("{type}", "IN")
                     .Replace("{title}", "Inward"));

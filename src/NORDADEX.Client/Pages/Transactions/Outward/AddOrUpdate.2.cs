@@ -1,14 +1,10 @@
-using NORDADEX.Shared.ErrorHandler;
 using Microsoft.AspNetCore.Components;
 using NORDADEX.Shared.DTO;
-using NORDADEX.Shared.Interfaces;
 using System.Collections.Generic;
 using MudBlazor;
-using NORDADEX.Shared.CommonEnums;
 using NORDADEX.Client.Services;
 using Newtonsoft.Json;
 using Microsoft.AspNetCore.Components.Authorization;
-using NORDADEX.Client.Services.BrowserLocal;
 using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.AspNetCore.Components.WebAssembly.Hosting;
 using Microsoft.AspNetCore.Authorization;
@@ -17,6 +13,8 @@ namespace NORDADEX.Client.Pages.Transactions.Outward
 {
     public partial class AddOrUpdate : ComponentBase
     {
+        protected override async Task OnInitializedAsync() => await PopulateData();
+
         /// <summary>
         /// Populate data into Table
         /// </summary>

@@ -11,11 +11,6 @@ using MudBlazor.Charts;
 
 namespace NORDADEX.Client.Pages.Transactions.Outward
 {
-    [Authorize]
-    [Route("/transactions/outward/addorupdate/{id}")]
-    [Route("/transactions/outward/addorupdate")]
-    [Route("/transactions/outward/addorupdate/{delete}/{id}")]
-    [Route("/transactions/outward/addorupdaterenewal/{type}")]
     public partial class AddOrUpdate
     {
         [Inject]
@@ -46,7 +41,6 @@ namespace NORDADEX.Client.Pages.Transactions.Outward
         private List<MaterialPriceDTO> meterialMasters = new List<MaterialPriceDTO>();
         private List<MaterialPriceDTO> tempMeterialMasters = new List<MaterialPriceDTO>();
         private List<DropDownDTO> outSourceDetails = new();
-        private bool isVisible;
 
         List<InOutwardItemDTO> _items = new List<InOutwardItemDTO>();
 
@@ -66,14 +60,6 @@ namespace NORDADEX.Client.Pages.Transactions.Outward
                 new BreadcrumbItem("Home", href: "#",icon: "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M10 20v-6h4v6h5v-8h3L12 3 2 12h3v8z\"/>"),
                 new BreadcrumbItem("Outwards", href: "#",icon: "<g><rect fill=\"none\" height=\"24\" width=\"24\"/></g><g><path d=\"M22,12c0-5.52-4.48-10-10-10S2,6.48,2,12c0,5.52,4.48,10,10,10S22,17.52,22,12z M12,13l-4,0v-2l4,0V8l4,4l-4,4V13z\"/></g>"),
         };
-
-        MaterialPriceDTO SelectedMeterialMaster { get; set; }
-
-        DropDownDTO SelectedCustomerDetail { get; set; }
-
-        DropDownDTO SelectedSiteLocationDetail { get; set; }
-
-        DropDownDTO SelectedOutSourceDetails { get; set; }
 
         private string button = "Save";
         private void ClearCustomerHasChanged()
@@ -114,10 +100,6 @@ namespace NORDADEX.Client.Pages.Transactions.Outward
             additionalInfoJson = null;
             StateHasChanged();
         }
-
-        decimal Qty;
-        decimal Rate;
-        decimal Feet;
 
         string additionalInfoJson = "";
 

@@ -11,7 +11,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using NORDADEX.Client.Pages.Masters.Customers;
 using NORDADEX.Client.Services;
-using NORDADEX.Client.ViewModels;
 using NORDADEX.Shared;
 using NORDADEX.Shared.DTO;
 using NORDADEX.Shared.Models;
@@ -32,7 +31,7 @@ namespace NORDADEX.Client.Pages.Transactions.Outward
         private decimal Exclude = 0;
         MaterialPriceDTO SelectedMeterialMaster = new MaterialPriceDTO();
         #region Autocomplete MeterialMaster
-        private async Task<IEnumerable<MaterialPriceDTO>> MeterialSearch(string value)
+        private async Task<IEnumerable<MaterialPriceDTO>> MeterialSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -44,7 +43,7 @@ namespace NORDADEX.Client.Pages.Transactions.Outward
         DropDownDTO SelectedCustomerDetail = new DropDownDTO();
         #endregion
         #region Autocomplete CustomerDetails
-        private async Task<IEnumerable<DropDownDTO>> CustomerSearch(string value)
+        private async Task<IEnumerable<DropDownDTO>> CustomerSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -56,7 +55,7 @@ namespace NORDADEX.Client.Pages.Transactions.Outward
 
         DropDownDTO SelectedUserDetails = new DropDownDTO();
         #region Autocomplete Users
-        private async Task<IEnumerable<DropDownDTO>> UserSearch(string value)
+        private async Task<IEnumerable<DropDownDTO>> UserSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -67,7 +66,7 @@ namespace NORDADEX.Client.Pages.Transactions.Outward
         #endregion
         DropDownDTO SelectedSiteLocationDetail = new DropDownDTO();
         #region Autocomplete SiteLocations
-        private async Task<IEnumerable<DropDownDTO>> SiteLocationSearch(string value)
+        private async Task<IEnumerable<DropDownDTO>> SiteLocationSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -81,7 +80,7 @@ namespace NORDADEX.Client.Pages.Transactions.Outward
         #region Autocomplete OutSourceDetails
 
         DropDownDTO SelectedOutSourceDetails = new DropDownDTO();
-        private async Task<IEnumerable<DropDownDTO>> OutSourceDetailsSearch(string value)
+        private async Task<IEnumerable<DropDownDTO>> OutSourceDetailsSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -92,7 +91,7 @@ namespace NORDADEX.Client.Pages.Transactions.Outward
         #endregion
         #region time picker
         public TimeSpan? TimeS { set; get; } 
-        void OpenTimer() => TimePicket?.Open();
+        void OpenTimer() => TimePicket?.OpenAsync();
         void AddTimeToDatetime()
         {
             if (TimeS.HasValue)
@@ -106,7 +105,7 @@ namespace NORDADEX.Client.Pages.Transactions.Outward
 
         #region timer picker DD
         public TimeSpan? TimeSDD { set; get; } 
-        void OpenTimerDD() => TimePicketDD?.Open();
+        void OpenTimerDD() => TimePicketDD?.OpenAsync();
         void AddTimeToDatetimeDD()
         {
             if (TimeSDD.HasValue)

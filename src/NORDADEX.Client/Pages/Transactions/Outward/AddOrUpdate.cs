@@ -1,8 +1,6 @@
 using NORDADEX.Client.Services;
 using NORDADEX.Shared.DTO;
-using NORDADEX.Shared.DTO.Reports;
 using NORDADEX.Shared.Enums;
-using NORDADEX.Shared.GlobalVariables;
 using NORDADEX.Shared.Models;
 using MudBlazor;
 using Microsoft.AspNetCore.Components;
@@ -21,7 +19,7 @@ namespace NORDADEX.Client.Pages.Transactions.Outward
 
     public partial class AddOrUpdate : ComponentBase
     {
-        private async void AddItemToOutward()
+        private async void AddItem()
         {
             isVisible = true;
             StateHasChanged();

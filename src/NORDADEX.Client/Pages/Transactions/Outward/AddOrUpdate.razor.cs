@@ -9,7 +9,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
 using Newtonsoft.Json;
-using OneOf;
 using NORDADEX.Shared.DTO;
 
 namespace NORDADEX.Client.Pages.Transactions.Outward;
@@ -84,8 +83,8 @@ public partial class AddOrUpdate : ComponentBase
                                     builder7.AddAttribute(40, "Color", Color.Success);
                                     builder7.AddAttribute(41, "UnCheckedColor", Color.Error);
                                     builder7.AddAttribute(42, "Disabled", InOutwardDetailDTO.TypeOfMaterial != "Pieces");
-                                    builder7.AddAttribute(43, "Checked", InOutwardDetailDTO.IsMonthlyBill);
-                                    builder7.AddAttribute(44, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => InOutwardDetailDTO.IsMonthlyBill = value));
+                                    builder7.AddAttribute(43, "Value", InOutwardDetailDTO.IsMonthlyBill);
+                                    builder7.AddAttribute(44, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => InOutwardDetailDTO.IsMonthlyBill = value));
                                     builder7.CloseComponent();
                                 }
                                 if (settingsViewModel.IsOutwardTaxBill)
@@ -95,8 +94,8 @@ public partial class AddOrUpdate : ComponentBase
                                     builder7.AddAttribute(47, "Color", Color.Success);
                                     builder7.AddAttribute(48, "UnCheckedColor", Color.Error);
                                     builder7.AddAttribute(49, "Disabled", !settingsViewModel.IsMonthlyBill);
-                                    builder7.AddAttribute(50, "Checked", InOutwardDetailDTO.IsOutwardTaxBill);
-                                    builder7.AddAttribute(51, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => InOutwardDetailDTO.IsOutwardTaxBill = value));
+                                    builder7.AddAttribute(50, "Value", InOutwardDetailDTO.IsOutwardTaxBill);
+                                    builder7.AddAttribute(51, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => InOutwardDetailDTO.IsOutwardTaxBill = value));
                                     builder7.CloseComponent();
                                 }
                                 if (settingsViewModel.OutwardFormScaffoldingCheckBoxVisible)
@@ -105,8 +104,8 @@ public partial class AddOrUpdate : ComponentBase
                                     builder7.AddAttribute(53, "Label", "Scaffolding");
                                     builder7.AddAttribute(54, "Color", Color.Success);
                                     builder7.AddAttribute(55, "UnCheckedColor", Color.Error);
-                                    builder7.AddAttribute(56, "Checked", InOutwardDetailDTO.IsScaffolding);
-                                    builder7.AddAttribute(57, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => InOutwardDetailDTO.IsScaffolding = value));
+                                    builder7.AddAttribute(56, "Value", InOutwardDetailDTO.IsScaffolding);
+                                    builder7.AddAttribute(57, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => InOutwardDetailDTO.IsScaffolding = value));
                                     builder7.CloseComponent();
                                 }
                             }));
@@ -241,7 +240,7 @@ public partial class AddOrUpdate : ComponentBase
                                     builder7.AddAttribute(164, "Label", "Godown/Supplier");
                                     builder7.AddAttribute(165, "Value", (object)SelectedOutSourceDetails);
                                     builder7.AddAttribute(166, "ValueChanged", EventCallback.Factory.Create<DropDownDTO>(this, OutSourceIdHasChage));
-                                    builder7.AddAttribute(167, "SearchFunc", new Func<string, Task<IEnumerable<DropDownDTO>>>(OutSourceDetailsSearch));
+                                    builder7.AddAttribute(167, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<DropDownDTO>>>(OutSourceDetailsSearch));
                                     builder7.AddAttribute(168, "Disabled", outSourceDetails.Count() == 1);
                                     builder7.AddAttribute(169, "ToStringFunc", new Func<DropDownDTO, string>(e => e.Text));
                                     builder7.AddAttribute(170, "Strict", false);
@@ -268,7 +267,7 @@ public partial class AddOrUpdate : ComponentBase
                                 builder7.AddAttribute(186, "Value", (object)SelectedCustomerDetail);
                                 builder7.AddAttribute(187, "ValueChanged", EventCallback.Factory.Create<DropDownDTO>(this, CustomerHasChanged));
                                 builder7.AddAttribute(188, "Disabled", _items.Any() || !string.IsNullOrEmpty(type));
-                                builder7.AddAttribute(189, "SearchFunc", new Func<string, Task<IEnumerable<DropDownDTO>>>(CustomerSearch));
+                                builder7.AddAttribute(189, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<DropDownDTO>>>(CustomerSearch));
                                 builder7.AddAttribute(190, "ToStringFunc", new Func<DropDownDTO, string>(e => e.Text));
                                 builder7.AddAttribute(191, "Strict", false);
                                 builder7.AddAttribute(192, "Clearable", true);
@@ -294,7 +293,7 @@ public partial class AddOrUpdate : ComponentBase
                                 builder7.AddAttribute(210, "Value", (object)SelectedSiteLocationDetail);
                                 builder7.AddAttribute(211, "ValueChanged", EventCallback.Factory.Create<DropDownDTO>(this, SiteLocationHasChanged));
                                 builder7.AddAttribute(212, "Disabled", _items.Any() || !string.IsNullOrEmpty(type));
-                                builder7.AddAttribute(213, "SearchFunc", new Func<string, Task<IEnumerable<DropDownDTO>>>(SiteLocationSearch));
+                                builder7.AddAttribute(213, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<DropDownDTO>>>(SiteLocationSearch));
                                 builder7.AddAttribute(214, "ToStringFunc", new Func<DropDownDTO, string>(e => e.Text));
                                 builder7.AddAttribute(215, "Strict", false);
                                 builder7.AddAttribute(216, "Clearable", true);
@@ -362,7 +361,7 @@ public partial class AddOrUpdate : ComponentBase
                                     builder7.AddAttribute(263, "Label", "Material (s)");
                                     builder7.AddAttribute(264, "Value", (object)SelectedMeterialMaster);
                                     builder7.AddAttribute(265, "ValueChanged", EventCallback.Factory.Create<MaterialPriceDTO>(this, MaterialHasChage));
-                                    builder7.AddAttribute(266, "SearchFunc", new Func<string, Task<IEnumerable<MaterialPriceDTO>>>(MeterialSearch));
+                                    builder7.AddAttribute(266, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<MaterialPriceDTO>>>(MeterialSearch));
                                     builder7.AddAttribute(267, "ToStringFunc", new Func<MaterialPriceDTO, string>(e => e == null ? null : e.MaterialName ?? ""));
                                     builder7.AddAttribute(268, "Strict", false);
                                     builder7.CloseComponent();
@@ -447,8 +446,8 @@ public partial class AddOrUpdate : ComponentBase
                                         builder7.AddAttribute(314, "Size", Size.Medium);
                                         builder7.AddAttribute(315, "Color", Color.Success);
                                         builder7.AddAttribute(316, "UnCheckedColor", Color.Error);
-                                        builder7.AddAttribute(317, "Checked", IncludeEligible);
-                                        builder7.AddAttribute(318, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => IncludeEligible = value));
+                                        builder7.AddAttribute(317, "Value", IncludeEligible);
+                                        builder7.AddAttribute(318, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => IncludeEligible = value));
                                         builder7.AddAttribute(319, "ChildContent", (RenderFragment)(builder8 => builder8.AddContent(320, IncludeEligible ? "Include" : "Out Source")));
                                         builder7.CloseComponent();
 
@@ -464,7 +463,7 @@ public partial class AddOrUpdate : ComponentBase
                                             builder7.AddAttribute(328, "Label", "Godown/Supplier");
                                             builder7.AddAttribute(329, "Value", (object)SelectedOutSourceDetails);
                                             builder7.AddAttribute(330, "ValueChanged", EventCallback.Factory.Create<DropDownDTO>(this, OutSourceIdHasChage));
-                                            builder7.AddAttribute(331, "SearchFunc", new Func<string, Task<IEnumerable<DropDownDTO>>>(OutSourceDetailsSearch));
+                                            builder7.AddAttribute(331, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<DropDownDTO>>>(OutSourceDetailsSearch));
                                             builder7.AddAttribute(332, "ToStringFunc", new Func<DropDownDTO, string>(e => e.Text));
                                             builder7.AddAttribute(333, "Strict", false);
                                             builder7.CloseComponent();
@@ -703,8 +702,8 @@ public partial class AddOrUpdate : ComponentBase
                                     builder7.AddAttribute(500, "Size", Size.Medium);
                                     builder7.AddAttribute(501, "Color", Color.Success);
                                     builder7.AddAttribute(502, "UnCheckedColor", Color.Error);
-                                    builder7.AddAttribute(503, "Checked", InOutwardDetailDTO.IsAutoCalculateLoadingCharges);
-                                    builder7.AddAttribute(504, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => InOutwardDetailDTO.IsAutoCalculateLoadingCharges = value));
+                                    builder7.AddAttribute(503, "Value", InOutwardDetailDTO.IsAutoCalculateLoadingCharges);
+                                    builder7.AddAttribute(504, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => InOutwardDetailDTO.IsAutoCalculateLoadingCharges = value));
                                     builder7.AddAttribute(505, "ChildContent", (RenderFragment)(builder8 => builder8.AddContent(506, InOutwardDetailDTO.IsAutoCalculateLoadingCharges ? "Automatic" : "Manual")));
                                     builder7.CloseComponent();
                                 }
@@ -800,8 +799,8 @@ public partial class AddOrUpdate : ComponentBase
                                 builder7.AddAttribute(580, "Size", Size.Medium);
                                 builder7.AddAttribute(581, "Color", Color.Success);
                                 builder7.AddAttribute(582, "UnCheckedColor", Color.Error);
-                                builder7.AddAttribute(583, "Checked", InOutwardDetailDTO.IsSignature);
-                                builder7.AddAttribute(584, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => InOutwardDetailDTO.IsSignature = value));
+                                builder7.AddAttribute(583, "Value", InOutwardDetailDTO.IsSignature);
+                                builder7.AddAttribute(584, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => InOutwardDetailDTO.IsSignature = value));
                                 builder7.AddAttribute(585, "ChildContent", (RenderFragment)(builder8 => builder8.AddContent(586, " Customer Signature Required ")));
                                 builder7.CloseComponent();
 
@@ -815,7 +814,7 @@ public partial class AddOrUpdate : ComponentBase
                                 builder7.AddAttribute(595, "Label", "Assign To");
                                 builder7.AddAttribute(596, "Value", (object)SelectedUserDetails);
                                 builder7.AddAttribute(597, "ValueChanged", EventCallback.Factory.Create<DropDownDTO>(this, UserHasChanged));
-                                builder7.AddAttribute(598, "SearchFunc", new Func<string, Task<IEnumerable<DropDownDTO>>>(UserSearch));
+                                builder7.AddAttribute(598, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<DropDownDTO>>>(UserSearch));
                                 builder7.AddAttribute(599, "ToStringFunc", new Func<DropDownDTO, string>(e => e == null ? null : e.Text ?? ""));
                                 builder7.AddAttribute(600, "Strict", false);
                                 builder7.CloseComponent();

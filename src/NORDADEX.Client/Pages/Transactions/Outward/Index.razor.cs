@@ -140,7 +140,7 @@ public partial class Index
         {
         }
     }
-    private async Task<IEnumerable<DropDownDTO>> CustomerSearch(string value)
+    private async Task<IEnumerable<DropDownDTO>> CustomerSearch(string value, CancellationToken token)
     {
         if (!string.IsNullOrWhiteSpace(value))
         {
@@ -148,7 +148,7 @@ public partial class Index
         }
         return customerDetails.ToList();
     }
-    private async Task<IEnumerable<DropDownDTO>> SiteLocationSearch(string value)
+    private async Task<IEnumerable<DropDownDTO>> SiteLocationSearch(string value, CancellationToken token)
     {
         if (!string.IsNullOrWhiteSpace(value))
         {

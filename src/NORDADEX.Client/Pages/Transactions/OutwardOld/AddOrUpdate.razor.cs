@@ -14,7 +14,6 @@ using System.Globalization;
 using NORDADEX.Client.Pages.Transactions.Outward;
 using NORDADEX.Client.Pages.Masters.Customers;
 using NORDADEX.Helper.Utilities;
-using NORDADEX.Shared.Models.HostModels;
 
 
 namespace NORDADEX.Client.Pages.Transactions.OutwardOld
@@ -80,7 +79,7 @@ namespace NORDADEX.Client.Pages.Transactions.OutwardOld
 
         #region Search
         private MeterialMaster SelectedMeterialMaster { get; set; }
-        private async Task<IEnumerable<MeterialMaster>> MeterialSearch(string value)
+        private async Task<IEnumerable<MeterialMaster>> MeterialSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -94,7 +93,7 @@ namespace NORDADEX.Client.Pages.Transactions.OutwardOld
         }
 
         private CustomerDetail SelectedCustomerDetail { get; set; }
-        private async Task<IEnumerable<CustomerDetail>> CustomerSearch(string value)
+        private async Task<IEnumerable<CustomerDetail>> CustomerSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -108,7 +107,7 @@ namespace NORDADEX.Client.Pages.Transactions.OutwardOld
         }
 
         private SiteLocations SelectedSiteLocationDetail { get; set; }
-        private async Task<IEnumerable<SiteLocations>> SiteLocationSearch(string value)
+        private async Task<IEnumerable<SiteLocations>> SiteLocationSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -125,7 +124,7 @@ namespace NORDADEX.Client.Pages.Transactions.OutwardOld
         public TimeSpan? TimeS { get; set; } = null;
         void OpenTimer()
         {
-            TimePicket.Open();
+            TimePicket.OpenAsync();
         }
         void AddTimeToDatetime()
         {
@@ -140,7 +139,7 @@ namespace NORDADEX.Client.Pages.Transactions.OutwardOld
         public TimeSpan? TimeSDD { get; set; } = null;
         void OpenTimerDD()
         {
-            TimePicketDD.Open();
+            TimePicketDD.OpenAsync();
         }
         void AddTimeToDatetimeDD()
         {

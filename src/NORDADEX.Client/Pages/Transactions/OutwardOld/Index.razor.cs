@@ -84,14 +84,14 @@ namespace NORDADEX.Client.Pages.Transactions.OutwardOld
         }
 
         #region Auto Search
-        private async Task<IEnumerable<DropDownDTO>> CustomerSearch(string value)
+        private async Task<IEnumerable<DropDownDTO>> CustomerSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
                 return customerDetails.Where(x => x.Text.Contains(value, StringComparison.InvariantCultureIgnoreCase)).ToList();
 
             return customerDetails.ToList();
         }
-        private async Task<IEnumerable<DropDownDTO>> SiteLocationSearch(string value)
+        private async Task<IEnumerable<DropDownDTO>> SiteLocationSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
                 return customerSites.Where(x => x.Text.Contains(value, StringComparison.InvariantCultureIgnoreCase)).ToList();

@@ -79,7 +79,7 @@ namespace NORDADEX.Client.Pages.Transactions.OutwardsOrder
 
         private MeterialMaster SelectedMeterialMaster { get; set; }
 
-        private async Task<IEnumerable<MeterialMaster>> MeterialSearch(string value)
+        private async Task<IEnumerable<MeterialMaster>> MeterialSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
                 return meterialMasters.Where(x => x.MaterialName.Contains(value, StringComparison.InvariantCultureIgnoreCase)).OrderBy(x => x.MaterialName).ToList();
@@ -88,7 +88,7 @@ namespace NORDADEX.Client.Pages.Transactions.OutwardsOrder
 
         private CustomerDetail SelectedCustomerDetail { get; set; }
 
-        private async Task<IEnumerable<CustomerDetail>> CustomerSearch(string value)
+        private async Task<IEnumerable<CustomerDetail>> CustomerSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
                 return customerDetails
@@ -101,7 +101,7 @@ namespace NORDADEX.Client.Pages.Transactions.OutwardsOrder
 
         private SiteLocations SelectedSiteLocationDetail { get; set; }
 
-        private async Task<IEnumerable<SiteLocations>> SiteLocationSearch(string value)
+        private async Task<IEnumerable<SiteLocations>> SiteLocationSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
                 return customerSites.Where(x => x.SiteName.Contains(value, StringComparison.InvariantCultureIgnoreCase)).ToList();
@@ -110,7 +110,7 @@ namespace NORDADEX.Client.Pages.Transactions.OutwardsOrder
         public TimeSpan? TimeS { get; set; }
         void OpenTimer()
         {
-            TimePicket.Open();
+            TimePicket.OpenAsync();
         }
 
         void AddTimeToDatetime()
@@ -126,7 +126,7 @@ namespace NORDADEX.Client.Pages.Transactions.OutwardsOrder
         public TimeSpan? TimeSDD { get; set; }
         void OpenTimerDD()
         {
-            TimePicketDD.Open();
+            TimePicketDD.OpenAsync();
         }
 
         void AddTimeToDatetimeDD()

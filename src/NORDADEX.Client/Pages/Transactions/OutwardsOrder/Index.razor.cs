@@ -4,9 +4,7 @@ using Microsoft.JSInterop;
 using MudBlazor;
 using System.Text.Json;
 using NORDADEX.Client.Services;
-using NORDADEX.Shared.APIs.Companies;
 using NORDADEX.Shared.DTO;
-using NORDADEX.Shared.DTO.Companies;
 using static System.Net.Mime.MediaTypeNames;
 using static MudBlazor.CategoryTypes;
 
