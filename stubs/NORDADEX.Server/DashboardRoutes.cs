@@ -28,7 +28,8 @@ namespace NORDADEX.Server
                         };
                     }).ToList();
                 var sites = store.List("SiteLocations");
-                var outwards = store.List("OutwardTransaction");
+                var entries = store.List("OutwardTransaction");
+                var outwards = entries.Where(o => o["Type"]?.ToString() is null or "OU").ToList();
                 var invoices = outwards.Select(o =>
                 {
                     var due = DateTime.TryParse(o["DueDate"]?.ToString(), out var date) ? date : DateTime.Today;
@@ -58,6 +59,7 @@ namespace NORDADEX.Server
                     TodayCustomerAdvance = advances.Where(a => IsToday(a, "AdvanceDate") && a["InOut"]?.ToString() != "Out").Sum(a => Store.Number(a, "Amount")),
                     TodayCustomerDiscount = store.List("CustomerDiscounts").Where(a => IsToday(a, "AdvanceDate")).Sum(a => Store.Number(a, "Amount")),
                     TodayOutwards = outwards.Count(o => IsToday(o, "OutwardDate")),
+                    TodayInwards = entries.Count(o => o["Type"]?.ToString() == "IN" && IsToday(o, "OutwardDate")),
                     InvoiceDTOs = invoices,
                     CashAcBalance = cash,
                     TotalCashAcBalance = cash.Sum(c => c.Balance)
