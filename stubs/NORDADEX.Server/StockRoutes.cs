@@ -113,7 +113,9 @@ namespace NORDADEX.Server
             var code = OfType(store, type).Select(r => Id(r, "Code")).DefaultIfEmpty(0).Max() + 1;
             record["Type"] = type;
             record["Code"] = code;
-            record["DCode"] = record["DraftCode"] = $"{(string.IsNullOrEmpty(Str(record, "Prefix")) ? type : Str(record, "Prefix"))}{code:00000}";
+            var number = $"{(string.IsNullOrEmpty(Str(record, "Prefix")) ? type : Str(record, "Prefix"))}{code:00000}";
+            record["DCode"] = number;
+            record["DraftCode"] = number;
             NumberItems(store, record);
             var added = store.Add(Table, record);
             added["OutwardDetailId"] = Store.IdOf(added);

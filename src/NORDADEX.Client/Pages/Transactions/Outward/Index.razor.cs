@@ -211,7 +211,7 @@ public partial class Index
                          .Replace("{amount}", e.TotalAmount.ToString("#"))
                          .Replace("{paymentlink}", "transactions/I/viewpage/" + AesOperation.Encrypt(e.CenteringInvoiceId.ToString()));
         string link = _settingsService.GetLink(e.ContactNumber, template);
-        await JS.InvokeAsync<object>("open", link);
+        await JS.InvokeVoidAsync("open", link);
     }
     public async void ReportFeetInvoiceAsync(OutwardIndexDTO e)
     {

@@ -254,7 +254,7 @@ namespace NORDADEX.Client.Pages.Transactions.OutwardOld
         {
             var text = tempalte.Replace("{customername}", e.CustomerName).Replace("{site}",e.SiteName).Replace("{outwardcode}", e.DraftCode).Replace("{amount}",e.TotalAmount.ToString("#")).Replace("{paymentlink}", "transactions/I/viewpage/"+AesOperation.Encrypt(e.CenteringInvoiceId.ToString()));
             var sharingLink = _settingsService.GetLink(e.ContactNumber, text);
-            await JS.InvokeAsync<object>("open", sharingLink);
+            await JS.InvokeVoidAsync("open", sharingLink);
         }
 
         public async void ReportFeetInvoiceAsync(OutwardIndexDTO e)
