@@ -211,6 +211,7 @@ namespace NORDADEX.Server
                 r["CustomerDetail"] = store.Get("CustomerDetails", Id(r, "CustomerId"));
                 r["SiteLocations"] = store.Get("SiteLocations", Id(r, "SiteLocationId"));
                 r["CustomerName"] = Str(r["CustomerDetail"] as JsonObject, "CustomerName");
+                r["CustomerPhoneNumber"] = Str(r["CustomerDetail"] as JsonObject, "ContactNumber");
                 r["SiteName"] = Str(r["SiteLocations"] as JsonObject, "SiteName");
                 return r;
             }).OrderByDescending(Store.IdOf).ToList());
