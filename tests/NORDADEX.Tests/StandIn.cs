@@ -46,6 +46,7 @@ namespace NORDADEX.Tests
             Services.AddScoped<ILocalStorage, LocalStorage>();
             Services.AddScoped<AuthenticationStateProvider, TokenAuthenticationStateProvider>();
             Services.AddScoped<HttpClientBase>();
+            Services.AddScoped<ISettingsService, SettingsService>();
             if (signedIn)
                 JSInterop.Setup<string>("localStorage.getItem", "authToken").SetResult(standIn.Token);
         }
