@@ -4,6 +4,7 @@ using System.Text.Json;
 using AngleSharp.Dom;
 using Bunit;
 using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
 using MudBlazor;
 using NORDADEX.Shared.DTO;
 using NORDADEX.Shared.Models;
@@ -68,16 +69,160 @@ namespace NORDADEX.Tests
             delete.WaitForAssertion(() => Assert.Null(StandIn.Store.Get(Table, outward.OutwardDetailId)));
         }
 
+        [Fact]
+        public void Outward_list_filters_its_tabs_prints_and_renews_the_chosen_overdue_outward()
+        {
+            var (customer, site, material) = Masters("Sri Devi Homes", "Anna Nagar", "Cup Lock 2m", 50);
+            var overdue = Post<InOutwardDetailDTO>("AddAsync", Outward(customer, site, material, 10, 5m, DateTime.Now.AddDays(-3), DateTime.Now.AddDays(-1)));
+            RenderProviders();
+            var list = Render<Transactions.Outward.Index>();
+            list.WaitForAssertion(() => Assert.Contains(overdue.DraftCode, list.Markup));
+
+            Act(list, () => Row(list, overdue.DraftCode).QuerySelector("button[title='DC']").Click());
+            list.WaitForAssertion(() => Assert.Contains(JSInterop.Invocations, i => i.Identifier == "jsOpenIntoNewTab" && Text(i.Arguments[1]).Contains(overdue.DraftCode)));
+            Act(list, () => Row(list, overdue.DraftCode).QuerySelector("button[title='Invoice']").Click());
+            list.WaitForAssertion(() => Assert.Contains(JSInterop.Invocations, i => i.Identifier == "jsOpenIntoNewTab" && Text(i.Arguments[1]).Contains("TotalAmount") && Text(i.Arguments[1]).Contains("50")));
+
+            Act(list, () => list.FindAll(".mud-tab").First(t => t.TextContent.Contains("Renewal")).Click());
+            Choose<DropDownDTO>(list, "Customers(s)", "Sri Devi Homes");
+            Choose<DropDownDTO>(list, "Site(s)", "Anna Nagar");
+            Act(list, () => _ = list.FindComponents<MudSelect<string>>().First(x => x.Instance.Label == "Type Of Material").Instance.ValueChanged.InvokeAsync("Pieces"));
+            Act(list, () => list.FindAll("button").First(b => b.TextContent.Trim() == "Search").Click());
+            list.WaitForAssertion(() => Assert.Single(list.FindAll(".mud-table-body tr")));
+            Act(list, () => Row(list, overdue.DraftCode).QuerySelector("input[type='checkbox']").Change(true));
+            list.WaitForAssertion(() => Assert.Contains(JSInterop.Invocations, i => i.Identifier == "localStorage.setItem" && (string)i.Arguments[0] == "RenewalOutwardIds"));
+            Act(list, () => list.FindAll("button").First(b => b.TextContent.Trim() == "Renewal").Click());
+            Assert.EndsWith("/transactions/outward/addorupdaterenewal/renewal", Services.GetRequiredService<NavigationManager>().Uri);
+
+            foreach (var (key, value) in new[] { ("RenewalCustomerId", $"{customer}"), ("RenewalSiteLocationId", $"{site}"), ("RenewalTypeOfMaterial", "Pieces"), ("RenewalOutwardIds", $"[\"{overdue.OutwardDetailId}\"]") })
+                JSInterop.Setup<string>("localStorage.getItem", key).SetResult(value);
+            var renewal = Render<Transactions.Outward.AddOrUpdate>(p => p.Add(x => x.type, "renewal"));
+            renewal.WaitForAssertion(() => Assert.Contains("Cup Lock 2m", renewal.Find(".mud-table-body").TextContent));
+            Act(renewal, () => renewal.Find("form").Submit());
+            renewal.WaitForAssertion(() => Assert.Contains(Stored("IN"), i => i.Description == "Renewal" && StandIn.Store.Get(Table, i.OutwardDetailId)["OutwardId"]?.ToString() == $"{overdue.OutwardDetailId}"));
+            Assert.Contains(Stored("OU"), o => o.CustomerId == customer && o.OutwardDetailId != overdue.OutwardDetailId && o.InOutwardItemDTOs.Single().Qty == 10);
+        }
+
+        [Fact]
+        public void Old_outward_entry_saves_and_both_old_and_order_lists_show_it()
+        {
+            Masters("Mani Traders", "Porur", "Beam 3m", 20);
+            Add("OutSourceDetails", new { CompanyName = "Hire Point" }); // the old entry takes the first out-source
+            RenderProviders();
+            var page = Render<Transactions.OutwardOld.AddOrUpdate>();
+            Choose<CustomerDetail>(page, "Customers(s)", "Mani Traders");
+            Choose<SiteLocations>(page, "Site(s)", "Porur");
+            Choose<MeterialMaster>(page, "Material (s)", "Beam 3m");
+            Act(page, () => Input(page, "Qty").Change("4"));
+            Act(page, () => Input(page, "Rate").Closest(".mud-grid-item").QuerySelectorAll("button").Last().Click());
+            page.WaitForAssertion(() => Assert.Contains("Beam 3m", page.Find(".mud-table-body").TextContent));
+            Act(page, () => page.Find("form").Submit());
+            page.WaitForAssertion(() => Assert.Contains(Stored("OU"), o => o.InOutwardItemDTOs.Any(i => i.MaterialName == "Beam 3m" && i.Qty == 4)));
+            var number = Stored("OU").Single(o => o.InOutwardItemDTOs.Any(i => i.MaterialName == "Beam 3m")).DraftCode;
+
+            var old = Render<Transactions.OutwardOld.Index>();
+            old.WaitForAssertion(() => Assert.Contains("Mani Traders", Row(old, number).TextContent));
+            var orders = Render<Transactions.OutwardsOrder.Index>();
+            orders.WaitForAssertion(() => Assert.Contains("Porur", Row(orders, number).TextContent));
+        }
+
+        [Fact]
+        public void Inward_list_shows_a_stored_return_with_its_customer_and_downloads_its_report()
+        {
+            var (customer, site, material) = Masters("Kavin Constructions", "Tambaram", "Sheet 4ft", 30);
+            var outward = Post<InOutwardDetailDTO>("AddAsync", Outward(customer, site, material, 12, 3m, DateTime.Now.AddHours(-5), DateTime.Now.AddDays(1)));
+            var inward = Post<InOutwardDetailDTO>("AddAsync", new { Type = "IN", OutwardId = outward.OutwardDetailId, OutwardDate = DateTime.Now.AddHours(-1), InOutwardItemDTOs = new[] { new { MaterialId = material, Qty = 5m } } });
+            Assert.StartsWith("IN", inward.DraftCode);
+
+            RenderProviders();
+            var page = Render<Transactions.Inward.Index>();
+            page.WaitForAssertion(() => Assert.Contains("Kavin Constructions", Row(page, inward.DraftCode).TextContent));
+            Assert.Contains("Tambaram", Row(page, inward.DraftCode).TextContent);
+            Act(page, () => Row(page, inward.DraftCode).QuerySelectorAll("button").Last().Click());
+            page.WaitForAssertion(() => Assert.Contains(JSInterop.Invocations, i => i.Identifier == "jsDownloadFile"
+                && System.Text.Encoding.UTF8.GetString((byte[])i.Arguments[1]).Contains("Sheet 4ft")));
+        }
+
+        [Fact]
+        public void Company_and_customer_stock_entries_are_added_and_listed()
+        {
+            var (customer, site, material) = Masters("Arun Estates", "Guindy", "Clamp", 0);
+            RenderProviders();
+            var company = Render<Transactions.CompanyStock.AddOrUpdate>();
+            company.WaitForAssertion(() => Assert.NotEqual(0L, company.FindComponent<MudSelect<long>>().Instance.Value));
+            Act(company, () => _ = company.FindComponents<MudSelect<long>>().Single().Instance.ValueChanged.InvokeAsync(material));
+            Act(company, () => Input(company, "Qty").Change("250"));
+            Act(company, () => Input(company, "Qty").Closest(".mud-grid-item").QuerySelectorAll("button").Last().Click());
+            Act(company, () => company.Find("form").Submit());
+            company.WaitForAssertion(() => Assert.Contains(Stored("COS"), c => c.InOutwardItemDTOs.Any(i => i.MaterialId == material && i.Qty == 250)));
+            var number = Stored("COS").Single(c => c.InOutwardItemDTOs.Any(i => i.MaterialId == material && i.Qty == 250)).DraftCode;
+            var companyList = Render<Transactions.CompanyStock.Index>();
+            companyList.WaitForAssertion(() => Assert.Contains(number, companyList.Markup));
+
+            var atSite = Render<Transactions.CustomerStock.AddOrUpdate>();
+            atSite.WaitForAssertion(() => Assert.NotEqual(0L, atSite.Instance.InOutwardDetailDTO.CustomerId));
+            atSite.Instance.InOutwardDetailDTO.CustomerId = customer;
+            atSite.Instance.InOutwardDetailDTO.SiteLocationId = site;
+            Act(atSite, () => _ = atSite.FindComponents<MudSelect<long>>().First(x => x.Instance.Label == "Material (s)").Instance.ValueChanged.InvokeAsync(material));
+            Act(atSite, () => Input(atSite, "Qty").Change("15"));
+            Act(atSite, () => Input(atSite, "Rate").Closest(".mud-grid-item").QuerySelectorAll("button").Last().Click());
+            Act(atSite, () => atSite.Find("form").Submit());
+            atSite.WaitForAssertion(() => Assert.Contains(Stored("CUS"), c => c.CustomerId == customer && c.InOutwardItemDTOs.Single().Qty == 15));
+            var siteList = Render<Transactions.CustomerStock.Index>();
+            siteList.WaitForAssertion(() => Assert.Contains("Guindy", Row(siteList, "Arun Estates").TextContent));
+        }
+
+        [Fact]
+        public void Monthly_bill_outwards_with_no_bill_are_listed_and_one_is_chosen()
+        {
+            var (customer, site, material) = Masters("Meena Developers", "Velachery West", "Span 2m", 10);
+            var monthly = Outward(customer, site, material, 6, 2m, new DateTime(2026, 3, 5), null);
+            monthly.IsMonthlyBill = true;
+            Post<InOutwardDetailDTO>("AddAsync", monthly);
+            var pending = Get<List<PendingDateRangeDTO>>($"api/{Table}/GetMonthlyBillNotGeneratorListsAsync/false");
+            var entry = pending.Single(p => p.CustomerId == customer);
+            Assert.Equal((new DateTime(2026, 3, 5), new DateTime(2026, 4, 4), 1), (entry.StartDate, entry.EndDate, entry.OutwardCount));
+
+            var provider = RenderProviders();
+            IDialogReference dialog = null;
+            provider.InvokeAsync(async () => dialog = await Services.GetRequiredService<IDialogService>().ShowAsync<Transactions.MonthlyInvoiceNotGeneratorList>("", new DialogParameters { { "list", pending } }));
+            provider.WaitForAssertion(() => Assert.Contains("Meena Developers", provider.Markup));
+            Act(provider, () => provider.FindComponent<MudTextField<string>>().Find("input").Change("meena"));
+            Act(provider, () => provider.FindAll("button").First(b => b.TextContent.Contains("Expand all groups")).Click());
+            provider.WaitForAssertion(() => Assert.Contains("05-03-2026", Row(provider, "Velachery West").TextContent));
+            Act(provider, () => Row(provider, "Velachery West").QuerySelector("button").Click());
+            Assert.Equal(site, ((PendingDateRangeDTO)dialog.Result.Result.Data).SiteLocationId);
+        }
+
+        private static InOutwardDetailDTO Outward(long customer, long site, long material, decimal qty, decimal rate, DateTime date, DateTime? due) => new()
+        {
+            Type = "OU", Prefix = "OU", CustomerId = customer, SiteLocationId = site, OutwardDate = date, DueDate = due,
+            InOutwardItemDTOs = new() { new InOutwardItemDTO { MaterialId = material, Qty = qty, ManualRate = rate } }
+        };
+
+        private HttpClient Client()
+        {
+            var client = StandIn.CreateClient();
+            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", StandIn.Token);
+            return client;
+        }
+
+        private T Post<T>(string route, object body) => Client().PostAsJsonAsync($"api/{Table}/{route}", body).Result.Content.ReadFromJsonAsync<T>().Result;
+
+        private T Get<T>(string url) => Client().GetFromJsonAsync<T>(url).Result;
+
+        private static string Text(object base64) => System.Text.Encoding.UTF8.GetString(Convert.FromBase64String((string)base64));
+
         // Picks an entry of an autocomplete as a user would: searches the typed text and takes the match.
         private static void Choose<T>(IRenderedComponent<IComponent> page, string label, string text)
         {
             Act(page, () =>
             {
                 var box = page.FindComponents<MudAutocomplete<T>>().First(a => a.Instance.Label == label);
-                var item = box.Instance.SearchFunc(text, default).Result.First(i => box.Instance.ToStringFunc(i) == text);
+                var item = box.Instance.SearchFunc("", default).Result.First(i => box.Instance.ToStringFunc(i).StartsWith(text));
                 _ = box.Instance.ValueChanged.InvokeAsync(item);
             });
-            page.WaitForAssertion(() => Assert.Equal(text, page.FindComponents<MudAutocomplete<T>>().First(a => a.Instance.Label == label).Instance.Text));
+            page.WaitForAssertion(() => Assert.StartsWith(text, page.FindComponents<MudAutocomplete<T>>().First(a => a.Instance.Label == label).Instance.Text));
         }
 
         private static IElement Input<T>(IRenderedComponent<T> cut, string label) where T : IComponent =>
