@@ -175,14 +175,15 @@ namespace NORDADEX.Server
                 return Results.Ok(record);
             });
 
-            // The page sends back what it shows; the rest (number, invoice, returned outward) stays as stored.
+            // The page sends back what it shows; the rest, and the number, invoice and returned outward, stay as stored.
             app.MapMethods($"api/{Table}/UpdateAsync", new[] { "PUT", "POST" }, async (HttpRequest request, Store store) =>
             {
                 var record = await Read(request);
                 var id = Id(record, "OutwardDetailId");
                 if (store.Get(Table, id) is not { } stored) return Results.NotFound();
                 record["Id"] = id;
-                foreach (var (key, value) in stored.Where(p => !record.ContainsKey(p.Key)).ToList())
+                var kept = new[] { "Type", "Code", "DCode", "DraftCode", "CenteringInvoiceId", "OutwardId" };
+                foreach (var (key, value) in stored.Where(p => !record.ContainsKey(p.Key) || kept.Contains(p.Key, StringComparer.OrdinalIgnoreCase)).ToList())
                     record[key] = value?.DeepClone();
                 NumberItems(store, record);
                 store.Update(Table, record);

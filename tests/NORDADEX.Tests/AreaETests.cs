@@ -194,6 +194,74 @@ namespace NORDADEX.Tests
             Assert.Equal(site, ((PendingDateRangeDTO)dialog.Result.Result.Data).SiteLocationId);
         }
 
+        [Fact]
+        public void Stock_falls_with_what_goes_out_rises_with_returns_and_counts_hired_and_later_outwards_apart()
+        {
+            var (customer, site, material) = Masters("Stock Rule Co", "Site A", "Rule Prop", 100);
+            var hire = Add("OutSourceDetails", new { CompanyName = "Rule Hire" });
+            var own = Post<InOutwardDetailDTO>("AddAsync", Outward(customer, site, material, 30, 1m, DateTime.Now.AddHours(-2), null));
+            var hired = Outward(customer, site, material, 5, 1m, DateTime.Now.AddHours(-2), null);
+            hired.InOutwardItemDTOs[0].OutSourceId = hire;
+            Post<InOutwardDetailDTO>("AddAsync", hired);
+            Post<InOutwardDetailDTO>("AddAsync", new { Type = "IN", OutwardId = own.OutwardDetailId, OutwardDate = DateTime.Now.AddHours(-1), InOutwardItemDTOs = new[] { new { MaterialId = material, Qty = 10m } } });
+            Post<InOutwardDetailDTO>("AddAsync", Outward(customer, site, material, 7, 1m, DateTime.Now.AddDays(2), null));
+
+            Assert.Equal(80, Post<BalanceMaterialList>("GetStockDetailsAsync", new BalanceMaterialRequestcs { MaterialId = material }).Qty);
+            var byGodown = Get<List<StockDetailDTO>>($"api/{Table}/GetStockDetailsAsync/{material}");
+            Assert.Equal(new[] { ("Internal Stock", 80m), ("Rule Hire", -5m) }, byGodown.Select(g => (g.GodownOrSupplier, g.AvailableStock)).OrderBy(g => g.Item1));
+            var godown = Get<StockDetails>($"api/{Table}/GetStockDetailsAsync/0/{material}");
+            Assert.Equal((80m, 7m), (godown.ClosingStock, godown.BookingStock));
+        }
+
+        [Fact]
+        public void Site_balance_is_outwards_and_customer_stock_less_returns_and_one_outward_counts_alone()
+        {
+            var (customer, site, material) = Masters("Balance Rule Co", "Site B", "Rule Sheet", 100);
+            var outward = Post<InOutwardDetailDTO>("AddAsync", Outward(customer, site, material, 30, 4m, DateTime.Now.AddDays(-2), null));
+            Post<InOutwardDetailDTO>("AddAsync", new { Type = "CUS", CustomerId = customer, SiteLocationId = site, OutwardDate = DateTime.Now.AddDays(-3), InOutwardItemDTOs = new[] { new { MaterialId = material, Qty = 15m } } });
+            Post<InOutwardDetailDTO>("AddAsync", new { Type = "IN", OutwardId = outward.OutwardDetailId, OutwardDate = DateTime.Now.AddDays(-1), InOutwardItemDTOs = new[] { new { MaterialId = material, Qty = 10m } } });
+
+            var all = Post<List<BalanceMaterialList>>("GetBalanceListAsync", new BalanceMaterialRequestcs { CustomerId = customer, SiteLocationId = site, BalanceMaterial = true });
+            var one = Post<List<BalanceMaterialList>>("GetBalanceListAsync", new BalanceMaterialRequestcs { CustomerId = customer, SiteLocationId = site, OutwardId = outward.OutwardDetailId });
+            Assert.Equal(("Rule Sheet", 35m, 4m), (all.Single().MaterialName, all.Single().Qty, all.Single().PerDayRate));
+            Assert.Equal(20, one.Single().Qty);
+        }
+
+        [Fact]
+        public void Entries_are_numbered_by_type_and_an_update_keeps_the_number_and_reprices_the_invoice()
+        {
+            var (customer, site, material) = Masters("Number Rule Co", "Site C", "Rule Beam", 10);
+            var first = Post<InOutwardDetailDTO>("AddAsync", Outward(customer, site, material, 2, 10m, DateTime.Now, null));
+            var second = Post<InOutwardDetailDTO>("AddAsync", Outward(customer, site, material, 1, 10m, DateTime.Now, null));
+            Assert.Equal(int.Parse(first.DraftCode[2..]) + 1, int.Parse(second.DraftCode[2..]));
+            Assert.Matches("^COS\\d{5}$", Post<InOutwardDetailDTO>("AddAsync", new { Type = "COS", OutwardDate = DateTime.Now }).DraftCode);
+
+            var number = first.DraftCode;
+            first.InOutwardItemDTOs[0].Qty = 3;
+            first.DraftCode = first.DCode = null;
+            Client().PutAsJsonAsync($"api/{Table}/UpdateAsync", first).Result.EnsureSuccessStatusCode();
+            var stored = StandIn.Store.Get(Table, first.OutwardDetailId);
+            Assert.Equal(number, stored["DraftCode"]?.ToString());
+            var invoice = StandIn.Store.Get("CentringInvoice", (long)NORDADEX.Server.Store.Number(stored, "CenteringInvoiceId"));
+            Assert.Equal((30m, 30m), (NORDADEX.Server.Store.Number(invoice, "TotalAmount"), NORDADEX.Server.Store.Number(invoice, "TotalBalance")));
+        }
+
+        [Fact]
+        public void An_outward_closes_when_its_material_is_back_and_its_bill_paid()
+        {
+            var (customer, site, material) = Masters("Close Rule Co", "Site D", "Rule Jack", 10);
+            var outward = Post<InOutwardDetailDTO>("AddAsync", Outward(customer, site, material, 4, 5m, DateTime.Now.AddDays(-1), DateTime.Now.AddDays(1)));
+            OutwardIndexDTO Find(int tab) => Get<OutwardIndexResponse>($"api/{Table}/GetListAsync/OU/{tab}").Elements.SingleOrDefault(o => o.OutwardId == outward.OutwardDetailId);
+            Assert.Equal((-20m, "0"), (Find(1).ClosingBalance, Find(2).SupplyReturnCode));
+            Assert.Null(Find(4));
+
+            Post<InOutwardDetailDTO>("AddAsync", new { Type = "IN", OutwardId = outward.OutwardDetailId, OutwardDate = DateTime.Now, InOutwardItemDTOs = new[] { new { MaterialId = material, Qty = 4m } } });
+            var invoice = (long)NORDADEX.Server.Store.Number(StandIn.Store.Get(Table, outward.OutwardDetailId), "CenteringInvoiceId");
+            Add("CustomerAdvance", new { CustomerId = customer, CustomerSiteId = site, CenteringInvoiceDetailId = invoice, Amount = 20m, InOut = "In" });
+            Assert.Equal((0m, "No", 1), (Find(4).ClosingBalance, Find(4).SupplyReturnCode, Find(4).InwardCount));
+            Assert.Null(Find(0));
+        }
+
         private static InOutwardDetailDTO Outward(long customer, long site, long material, decimal qty, decimal rate, DateTime date, DateTime? due) => new()
         {
             Type = "OU", Prefix = "OU", CustomerId = customer, SiteLocationId = site, OutwardDate = date, DueDate = due,
