@@ -140,7 +140,7 @@ public partial class Index
         {
         }
     }
-    private async Task<IEnumerable<DropDownDTO>> CustomerSearch(string value)
+    private async Task<IEnumerable<DropDownDTO>> CustomerSearch(string value, CancellationToken token)
     {
         if (!string.IsNullOrWhiteSpace(value))
         {
@@ -148,7 +148,7 @@ public partial class Index
         }
         return customerDetails.ToList();
     }
-    private async Task<IEnumerable<DropDownDTO>> SiteLocationSearch(string value)
+    private async Task<IEnumerable<DropDownDTO>> SiteLocationSearch(string value, CancellationToken token)
     {
         if (!string.IsNullOrWhiteSpace(value))
         {
@@ -211,7 +211,7 @@ public partial class Index
                          .Replace("{amount}", e.TotalAmount.ToString("#"))
                          .Replace("{paymentlink}", "transactions/I/viewpage/" + AesOperation.Encrypt(e.CenteringInvoiceId.ToString()));
         string link = _settingsService.GetLink(e.ContactNumber, template);
-        await JS.InvokeAsync<object>("open", link);
+        await JS.InvokeVoidAsync("open", link);
     }
     public async void ReportFeetInvoiceAsync(OutwardIndexDTO e)
     {
