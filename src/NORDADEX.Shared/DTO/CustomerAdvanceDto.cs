@@ -18,5 +18,7 @@ namespace NORDADEX.Shared.DTO
         public string PayerName { get; set; }
         public string Description { get; set; }
         public bool IsMonthlyBill { get; set; }
+        public bool IsActive { get; set; } = true;
+        public bool IsDeleted { get; set; }
     }
 }

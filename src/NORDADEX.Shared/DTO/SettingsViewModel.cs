@@ -65,6 +65,13 @@ namespace NORDADEX.Shared.DTO
         public string OutwardWhatsApp { get; set; }
         public List<ShowReport> ShowReports { get; set; } = new();
         public List<CommonContent> CommonContents { get; set; } = new();
+        public bool CreditReportAddVoucherButtonVisble { get; set; }
+        public bool CreditReportReadonly { get; set; }
+        public bool CreditReportIsCellEditMode { get; set; }
+        public bool CreditReportEditTriggerRowClick { get; set; }
+        public int OutwardDueDateDays { get; set; }
+        public bool OutwardMaterialIncludeExcludeEligible { get; set; }
+        public bool OutwardFormScaffoldingCheckBoxVisible { get; set; }
     }
 
     public class CacheViewModel

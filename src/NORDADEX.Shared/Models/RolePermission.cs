@@ -5,6 +5,19 @@ namespace NORDADEX.Shared.Models
     {
         public long Id { get; set; }
         public long RoleId { get; set; }
+        public bool AdvanceEdit { get; set; }
+        public bool AdvanceDelete { get; set; }
+        public bool AdvanceReport { get; set; }
+        public bool DiscountEdit { get; set; }
+        public bool DiscountDelete { get; set; }
+        public bool DiscountReport { get; set; }
+        public bool MonthlyInvoiceGenerator { get; set; }
+        public bool MonthlyInvoicePendingList { get; set; }
+        public bool MonthlyGSTInvoiceGenerator { get; set; }
+        public bool MonthlyGSTInvoicePendingList { get; set; }
+        public bool QuotationAdd { get; set; }
+        public bool QuotationDelete { get; set; }
+        public bool QuotationPrint { get; set; }
         public bool Expenses { get; set; }
         public bool ExpensesEdit { get; set; }
         public bool ExpensesDelete { get; set; }
@@ -27,5 +40,14 @@ namespace NORDADEX.Shared.Models
         public bool SiteLocationAdd { get; set; }
         public bool SiteLocationEdit { get; set; }
         public bool SiteLocationDelete { get; set; }
+        public bool InwardAddMonthly { get; set; }
+        public bool InwardAddBulk { get; set; }
+        public bool InwardEdit { get; set; }
+        public bool InwardDelete { get; set; }
+        public bool InwardReport { get; set; }
+        public bool CompanyStockAdd { get; set; }
+        public bool CompanyStockEdit { get; set; }
+        public bool CompanyStockDelete { get; set; }
+        public bool CompanyStockReport { get; set; }
     }
 }

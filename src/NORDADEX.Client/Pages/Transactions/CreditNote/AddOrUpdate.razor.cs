@@ -4,8 +4,6 @@ using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
-using NORDADEX.Client.Infrastructure.Helpers;
-using NORDADEX.Client.Infrastructure.Sector;
 using NORDADEX.Client.Services;
 using NORDADEX.Shared;
 using NORDADEX.Shared.DTO;

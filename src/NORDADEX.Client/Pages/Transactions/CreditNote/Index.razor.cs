@@ -10,7 +10,6 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using MudBlazor;
 using Newtonsoft.Json;
-using NORDADEX.Client.Pages.SalesOrders;
 using NORDADEX.Client.Services;
 using NORDADEX.Shared;
 using NORDADEX.Shared.DTO;
@@ -63,7 +62,7 @@ namespace NORDADEX.Client.Pages.Transactions.CreditNote
                         searchItem.AddAttribute(24, "MaxItems", (int?)null);
                         searchItem.AddAttribute(25, "Clearable", true);
                         searchItem.AddAttribute(26, "Label", "Credit Note Customers");
-                        searchItem.AddAttribute(27, "SearchFunc", new Func<string, Task<IEnumerable<string>>>(CustomerSearch));
+                        searchItem.AddAttribute(27, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<string>>>(CustomerSearch));
                         searchItem.AddAttribute(28, "Margin", Margin.Dense);
                         searchItem.AddAttribute(29, "Dense", true);
                         searchItem.AddAttribute(30, "Variant", Variant.Outlined);
@@ -143,20 +142,20 @@ namespace NORDADEX.Client.Pages.Transactions.CreditNote
                             columns.OpenComponent<PropertyColumn<CreditNoteDTO, DateTime>>(88);
                             columns.AddAttribute(89, "Property", (Expression<Func<CreditNoteDTO, DateTime>>)(x => x.DateTime));
                             columns.AddAttribute(90, "Title", "Date Time");
-                            columns.AddAttribute(91, "IsEditable", false);
+                            columns.AddAttribute(91, "Editable", false);
                             columns.CloseComponent();
 
                             columns.OpenComponent<PropertyColumn<CreditNoteDTO, string>>(92);
                             columns.AddAttribute(93, "Property", (Expression<Func<CreditNoteDTO, string>>)(x => x.Description));
                             columns.AddAttribute(94, "Title", "Description");
-                            columns.AddAttribute(95, "IsEditable", false);
+                            columns.AddAttribute(95, "Editable", false);
                             columns.CloseComponent();
 
                             columns.OpenComponent<PropertyColumn<CreditNoteDTO, decimal>>(96);
                             columns.AddAttribute(97, "CellStyle", "text-align:end");
                             columns.AddAttribute(98, "Property", (Expression<Func<CreditNoteDTO, decimal>>)(x => x.DebitAmount));
                             columns.AddAttribute(99, "Title", "Debit (Db)");
-                            columns.AddAttribute(100, "IsEditable", true);
+                            columns.AddAttribute(100, "Editable", true);
                             columns.AddAttribute(101, "AggregateDefinition", _debitAmountAggregation);
                             columns.AddAttribute(102, "CellTemplate", (RenderFragment<CellContext<CreditNoteDTO>>)(context => cell =>
                             {
@@ -174,7 +173,7 @@ namespace NORDADEX.Client.Pages.Transactions.CreditNote
                             columns.AddAttribute(110, "CellStyle", "text-align:end");
                             columns.AddAttribute(111, "Property", (Expression<Func<CreditNoteDTO, decimal>>)(x => x.CreditAmount));
                             columns.AddAttribute(112, "Title", "Credit (Cr)");
-                            columns.AddAttribute(113, "IsEditable", true);
+                            columns.AddAttribute(113, "Editable", true);
                             columns.AddAttribute(114, "AggregateDefinition", _creditAmountAggregation);
                             columns.AddAttribute(115, "CellTemplate", (RenderFragment<CellContext<CreditNoteDTO>>)(context => cell =>
                             {
@@ -192,13 +191,13 @@ namespace NORDADEX.Client.Pages.Transactions.CreditNote
                             columns.OpenComponent<PropertyColumn<CreditNoteDTO, decimal>>(123);
                             columns.AddAttribute(124, "Property", (Expression<Func<CreditNoteDTO, decimal>>)(x => x.Balance));
                             columns.AddAttribute(125, "Title", "Balance");
-                            columns.AddAttribute(126, "IsEditable", false);
+                            columns.AddAttribute(126, "Editable", false);
                             columns.AddAttribute(127, "AggregateDefinition", _balanceAmountAggregation);
                             columns.CloseComponent();
 
                             columns.OpenComponent<TemplateColumn<CreditNoteDTO>>(128);
                             columns.AddAttribute(129, "Title", "Action");
-                            columns.AddAttribute(130, "IsEditable", false);
+                            columns.AddAttribute(130, "Editable", false);
                             columns.AddAttribute(131, "CellTemplate", (RenderFragment<CellContext<CreditNoteDTO>>)(context => cell =>
                             {
                                 if (context.Item.OutwardId > 0)
@@ -239,7 +238,7 @@ namespace NORDADEX.Client.Pages.Transactions.CreditNote
             builder.CloseComponent();
         }
 
-        async Task<IEnumerable<string>> CustomerSearch(string value)
+        async Task<IEnumerable<string>> CustomerSearch(string value, CancellationToken token)
         {
             await Task.Delay(5);
 

@@ -41,7 +41,7 @@ namespace NORDADEX.Client.Pages.Transactions.Discounts
 
         private List<BreadcrumbItem> _breadcrumbItems = new List<BreadcrumbItem>()
         {
-            new BreadcrumbItem("Home", href: "#", icon: Icons.Filled.Home),
+            new BreadcrumbItem("Home", href: "#", icon: Icons.Material.Filled.Home),
             new BreadcrumbItem("Advances", href: "#", icon: "<g><rect fill=\"none\" height=\"24\" width=\"24\"/></g><g><path d=\"M22,12c0-5.52-4.48-10-10-10S2,6.48,2,12c0,5.52,4.48,10,10,10S22,17.52,22,12z M12,13l-4,0v-2l4,0V8l4,4l-4,4V13z\"/></g>")            
         };
 
@@ -185,7 +185,7 @@ namespace NORDADEX.Client.Pages.Transactions.Discounts
                 customerAdvanceDto = await httpContext.GetItem<CustomerAdvanceDto>("api/OutwardTransaction/GetAsync/{id}".Replace("{id}", id));
                 if (delete == "delete")
                 {
-                    _breadcrumbItems.Add(new BreadcrumbItem("Delete", href: null, disabled: true, icon: Icons.Filled.Delete));
+                    _breadcrumbItems.Add(new BreadcrumbItem("Delete", href: null, disabled: true, icon: Icons.Material.Filled.Delete));
                     button = "Delete";
                     isReadOnly = true;
                 }

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using NORDADEX.Client.Services;
-using NORDADEX.Shared.Reports;
 using System.Text.Json;
 using NORDADEX.Shared.DTO;
 using NORDADEX.Shared.Models;

@@ -89,7 +89,7 @@ namespace NORDADEX.Client.Pages.Transactions.Invoice
                         filters.AddAttribute(31, "Label", "Customers(s)");
                         filters.AddAttribute(32, "Value", _centeringInvoiceVM.SelectedCustomerDetails);
                         filters.AddAttribute(33, "ValueChanged", EventCallback.Factory.Create<DropDownDTO>(this, new Func<DropDownDTO, Task>(CustomerHasChanged)));
-                        filters.AddAttribute(34, "SearchFunc", new Func<string, Task<IEnumerable<DropDownDTO>>>(CustomerSearch));
+                        filters.AddAttribute(34, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<DropDownDTO>>>(CustomerSearch));
                         filters.AddAttribute(35, "ToStringFunc", new Func<DropDownDTO, string>(e => e.Text));
                         filters.AddAttribute(36, "Strict", false);
                         filters.CloseComponent();
@@ -103,7 +103,7 @@ namespace NORDADEX.Client.Pages.Transactions.Invoice
                         filters.AddAttribute(44, "Label", "Site(s)");
                         filters.AddAttribute(45, "Value", _centeringInvoiceVM.SelectedCustomerSites);
                         filters.AddAttribute(46, "ValueChanged", EventCallback.Factory.Create<DropDownDTO>(this, new Func<DropDownDTO, Task>(SiteLocationHasChanged)));
-                        filters.AddAttribute(47, "SearchFunc", new Func<string, Task<IEnumerable<DropDownDTO>>>(SiteLocationSearch));
+                        filters.AddAttribute(47, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<DropDownDTO>>>(SiteLocationSearch));
                         filters.AddAttribute(48, "ToStringFunc", new Func<DropDownDTO, string>(e => e.Text));
                         filters.AddAttribute(49, "Strict", false);
                         filters.CloseComponent();
@@ -471,7 +471,7 @@ namespace NORDADEX.Client.Pages.Transactions.Invoice
         {
             _events.Insert(0, $"Event = SelectedItemsChanged, Data = {System.Text.Json.JsonSerializer.Serialize(items)}");
         }
-        private async Task<IEnumerable<DropDownDTO>> CustomerSearch(string value)
+        private async Task<IEnumerable<DropDownDTO>> CustomerSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -480,7 +480,7 @@ namespace NORDADEX.Client.Pages.Transactions.Invoice
             }
             return customerDetails.ToList();
         }
-        private async Task<IEnumerable<DropDownDTO>> SiteLocationSearch(string value)
+        private async Task<IEnumerable<DropDownDTO>> SiteLocationSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {

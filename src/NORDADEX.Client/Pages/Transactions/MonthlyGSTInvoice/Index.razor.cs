@@ -113,7 +113,7 @@ namespace NORDADEX.Client.Pages.Transactions.MonthlyGSTInvoice
             AddDatePicker(builder, 60, "ToDate", _centeringInvoiceVM.ToDate, ToDateChanged, _centeringInvoiceVM.FromDate);
         }
 
-        private void AddAutocomplete(RenderTreeBuilder builder, int sequence, string label, DropDownDTO value, Func<DropDownDTO, Task> valueChanged, Func<string, Task<IEnumerable<DropDownDTO>>> search)
+        private void AddAutocomplete(RenderTreeBuilder builder, int sequence, string label, DropDownDTO value, Func<DropDownDTO, Task> valueChanged, Func<string, CancellationToken, Task<IEnumerable<DropDownDTO>>> search)
         {
             builder.OpenComponent<MudAutocomplete<DropDownDTO>>(sequence);
             builder.AddAttribute(sequence + 1, "MaxItems", (int?)null);
@@ -614,7 +614,7 @@ namespace NORDADEX.Client.Pages.Transactions.MonthlyGSTInvoice
             _events.Insert(0, $"Event = SelectedItemsChanged, Data = {System.Text.Json.JsonSerializer.Serialize(items)}");
         }
 
-        private async Task<IEnumerable<DropDownDTO>> CustomerSearch(string value)
+        private async Task<IEnumerable<DropDownDTO>> CustomerSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -623,7 +623,7 @@ namespace NORDADEX.Client.Pages.Transactions.MonthlyGSTInvoice
             return customerDetails.ToList();
         }
 
-        private async Task<IEnumerable<DropDownDTO>> SiteLocationSearch(string value)
+        private async Task<IEnumerable<DropDownDTO>> SiteLocationSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {

@@ -9,13 +9,8 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.Http.Connections.Client;
 using Microsoft.AspNetCore.SignalR.Client;
 using MudBlazor;
-using NORDADEX.client.Services.Interface;
-using NORDADEX.Client.Services.Interface;
 using NORDADEX.Shared.DTO;
-using NORDADEX.Shared.Enum;
 using NORDADEX.Shared.Models;
-using NORDADEX.Shared.Requests;
-using NORDADEX.Shared.Response;
 using Microsoft.AspNetCore.Http;
 using NORDADEX.Client.Services;
 namespace NORDADEX.Client.Pages.Transactions.MonthlyInvoice
@@ -37,7 +32,7 @@ namespace NORDADEX.Client.Pages.Transactions.MonthlyInvoice
         [CascadingParameter] MudDialogInstance MudDialog { get; set; }
         public void DateChanged(string value)
         {
-            if (DateTime.TryParseExact(value, Shared.Constants.DateFormats, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime result))
+            if (DateTime.TryParseExact(value, NORDADEX.Shared.Constants.DateFormats, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime result))
             {
                 VoucherDTO.VoucherDate = result;
             }

@@ -5,7 +5,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using MudBlazor;
 using System.Collections.Generic;
-using NORDADEX.Client.Pages.Common;
 using NORDADEX.Client.Services;
 using NORDADEX.Client.Shared;
 using NORDADEX.Helper.Utilities;
@@ -27,8 +26,8 @@ namespace NORDADEX.Client.Pages.Transactions.MonthlyInvoice
         #region Variables
         private List<BreadcrumbItem> _breadcrumbItems = new List<BreadcrumbItem>
     {
-         new BreadcrumbItem("Home", href: "#",  icon: Icons.Filled.Home),
-          new BreadcrumbItem("Invoice", href: "#", icon: Icons.Filled.ArrowCircleRight),
+         new BreadcrumbItem("Home", href: "#",  icon: Icons.Material.Filled.Home),
+          new BreadcrumbItem("Invoice", href: "#", icon: Icons.Material.Filled.ArrowCircleRight),
     };
         #endregion
 
@@ -50,7 +49,7 @@ namespace NORDADEX.Client.Pages.Transactions.MonthlyInvoice
             isVisible = true;
             if (!string.IsNullOrEmpty(id))
             {
-                _breadcrumbItems.Add(new BreadcrumbItem("Details", href: null, disabled: true, icon: Icons.Filled.Preview));
+                _breadcrumbItems.Add(new BreadcrumbItem("Details", href: null, disabled: true, icon: Icons.Material.Filled.Preview));
                 // fetch invoice by given id
 
                 CentringInvoiceDTO c = await httpContext.GetItem<CentringInvoiceDTO>("api/CentringInvoice/GetAsync/{id}".Replace("{id}", id));
@@ -63,7 +62,7 @@ namespace NORDADEX.Client.Pages.Transactions.MonthlyInvoice
             else
             {
                 centeringInvoiceVM = Newtonsoft.Json.JsonConvert.DeserializeObject<CenteringInvoiceVM>(await localstorage.GetStringAsync("filterData"));
-                _breadcrumbItems.Add(new BreadcrumbItem("Monthly Invoice View", href: null, disabled: true, icon: Icons.Filled.Preview));
+                _breadcrumbItems.Add(new BreadcrumbItem("Monthly Invoice View", href: null, disabled: true, icon: Icons.Material.Filled.Preview));
                 var result = await httpContext.PostItem(centeringInvoiceVM, $"api/CentringInvoice/GetMonthlyInvoiceDetails");
                 if (result != null)
                 {

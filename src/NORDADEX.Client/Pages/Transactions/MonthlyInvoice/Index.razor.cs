@@ -94,9 +94,9 @@ namespace NORDADEX.Client.Pages.Transactions.MonthlyInvoice
              
             customerDetails = await httpContext.GetListItems<DropDownDTO>("api/DropDown/GetCustomerDD");
             
-            customerSites = await httpContext.GetListItems<DropDownDTO>(apiEndPoint: "api/DropDown/GetSiteLocationDD".Replace("{customerId}", Convert.ToString(_centeringInvoiceVM.CustomerId)));
+            customerSites = await httpContext.GetListItems<DropDownDTO>(apiEndpoint: "api/DropDown/GetSiteLocationDD".Replace("{customerId}", Convert.ToString(_centeringInvoiceVM.CustomerId)));
 
-            data = await httpContext.GetListItems<CenteringInvoiceDetails>(apiEndPoint: "api/CentringInvoice/GetMonthlyListAsync");
+            data = await httpContext.GetListItems<CenteringInvoiceDetails>(apiEndpoint: "api/CentringInvoice/GetMonthlyListAsync");
             data2 = data;
             isVisible = false;
 
@@ -151,7 +151,7 @@ namespace NORDADEX.Client.Pages.Transactions.MonthlyInvoice
 
             if (_centeringInvoiceVM.CustomerId > 0 && _centeringInvoiceVM.CustomerSiteId > 0)
             {
-                await httpContext.PostItem(_centeringInvoiceVM, apiEndPoint: "api/CentringInvoice/AddAsync");
+                await httpContext.PostItem(_centeringInvoiceVM, apiEndpoint: "api/CentringInvoice/AddAsync");
                 await OnInitializedAsync();
             }
             else { snackbar.Add("Customer and Site Location Mandatory", Severity.Error); }
@@ -163,7 +163,7 @@ namespace NORDADEX.Client.Pages.Transactions.MonthlyInvoice
         private async void NotGeneratorList()
         {
             isVisible = true;
-            var upcomingList = await httpContext.GetListItems<PendingDateRangeDTO>(apiEndPoint: "api/OutwardTransaction/GetMonthlyBillNotGeneratorListsAsync/{isTaxPayer}".Replace("{isTaxPayer}", "false"));
+            var upcomingList = await httpContext.GetListItems<PendingDateRangeDTO>(apiEndpoint: "api/OutwardTransaction/GetMonthlyBillNotGeneratorListsAsync/{isTaxPayer}".Replace("{isTaxPayer}", "false"));
             isVisible = false;
 
             var parameters = new DialogParameters();
@@ -237,7 +237,7 @@ namespace NORDADEX.Client.Pages.Transactions.MonthlyInvoice
         {
             isVisible = true;
             var getPDFUrl = $"api/CentringInvoice/MonthlyReportAsync/{e.Id}";
-            NORDADEX.Shared.DTO.HttpFileDTO result = await httpContext.GetItem<NORDADEX.Shared.DTO.HttpFileDTO>(apiEndPoint: getPDFUrl);
+            NORDADEX.Shared.DTO.HttpFileDTO result = await httpContext.GetItem<NORDADEX.Shared.DTO.HttpFileDTO>(apiEndpoint: getPDFUrl);
             await JS.InvokeVoidAsync(identifier: "jsDownloadFile", $"{e.DraftCode}-{e.CustomerDetail.CustomerName}-{e.SiteLocations.SiteName}.pdf", result.FileData);
             isVisible = false;
             StateHasChanged();
@@ -248,7 +248,7 @@ namespace NORDADEX.Client.Pages.Transactions.MonthlyInvoice
             var getFileInfo = new HttpFileDTO();
             isVisible = true;
             var getPDFUrl = "api/CentringInvoice/GetMonthlyMultipleInvoicePDFReport";
-            object result = await httpContext.PostItem(_centeringInvoiceVM, apiEndPoint: getPDFUrl);
+            object result = await httpContext.PostItem(_centeringInvoiceVM, apiEndpoint: getPDFUrl);
             if (result != null)
                 getFileInfo = JsonConvert.DeserializeObject<HttpFileDTO>(result.ToString());
 
@@ -264,7 +264,7 @@ namespace NORDADEX.Client.Pages.Transactions.MonthlyInvoice
             {
                 isVisible = true;
                 string deleteUrl = $"api/CentringInvoice/DeleteAsync/{e.Id}";
-                await httpContext.DeleteItem(apiEndPoint: deleteUrl);
+                await httpContext.DeleteItem(apiEndpoint: deleteUrl);
                 await OnInitializedAsync();
                 isVisible = false;
                 StateHasChanged();
@@ -280,7 +280,7 @@ namespace NORDADEX.Client.Pages.Transactions.MonthlyInvoice
             if (result.Data != null)
             {
                 var voucher = result.Data as VoucherDTO;
-                await httpContext.PostItem(item: voucher, apiEndPoint: "api/Vouchers/AddAsync");
+                await httpContext.PostItem(item: voucher, apiEndpoint: "api/Vouchers/AddAsync");
                 snackbar.Add("Payment Created Successfully", Severity.Success);
                 await OnInitializedAsync();
             }
@@ -298,7 +298,7 @@ namespace NORDADEX.Client.Pages.Transactions.MonthlyInvoice
             if (result.Data != null)
             {
                 var voucher = result.Data as VoucherDTO;
-                await httpContext.PostItem(item: voucher, apiEndPoint: "api/Vouchers/AddAsync");
+                await httpContext.PostItem(item: voucher, apiEndpoint: "api/Vouchers/AddAsync");
                 snackbar.Add("Discount Created Successfully", Severity.Success);
                 await OnInitializedAsync();
              }
@@ -320,7 +320,7 @@ namespace NORDADEX.Client.Pages.Transactions.MonthlyInvoice
         }
 
 
-        private async Task<IEnumerable<DropDownDTO>> CustomerSearch(string value)
+        private async Task<IEnumerable<DropDownDTO>> CustomerSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
 
@@ -329,7 +329,7 @@ namespace NORDADEX.Client.Pages.Transactions.MonthlyInvoice
                 return customerDetails.ToList();
         }
 
-        private async Task<IEnumerable<DropDownDTO>> SiteLocationSearch(string value)
+        private async Task<IEnumerable<DropDownDTO>> SiteLocationSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
 
@@ -404,7 +404,7 @@ namespace NORDADEX.Client.Pages.Transactions.MonthlyInvoice
                 item.AddAttribute(22, "Label", "Customers(s)");
                 item.AddAttribute(23, "Value", _centeringInvoiceVM.SelectedCustomerDetails);
                 item.AddAttribute(24, "ValueChanged", EventCallback.Factory.Create<DropDownDTO>(this, CustomerHasChanged));
-                item.AddAttribute(25, "SearchFunc", new Func<string, Task<IEnumerable<DropDownDTO>>>(CustomerSearch));
+                item.AddAttribute(25, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<DropDownDTO>>>(CustomerSearch));
                 item.AddAttribute(26, "ToStringFunc", new Func<DropDownDTO, string>(e => e.Text));
                 item.AddAttribute(27, "Strict", false);
                 item.CloseComponent();
@@ -418,7 +418,7 @@ namespace NORDADEX.Client.Pages.Transactions.MonthlyInvoice
                 item.AddAttribute(34, "Label", "Site(s)");
                 item.AddAttribute(35, "Value", _centeringInvoiceVM.SelectedCustomerSites);
                 item.AddAttribute(36, "ValueChanged", EventCallback.Factory.Create<DropDownDTO>(this, SiteLocationHasChanged));
-                item.AddAttribute(37, "SearchFunc", new Func<string, Task<IEnumerable<DropDownDTO>>>(SiteLocationSearch));
+                item.AddAttribute(37, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<DropDownDTO>>>(SiteLocationSearch));
                 item.AddAttribute(38, "ToStringFunc", new Func<DropDownDTO, string>(e => e.Text));
                 item.AddAttribute(39, "Strict", false);
                 item.CloseComponent();

@@ -363,7 +363,7 @@ namespace NORDADEX.Client.Pages.Transactions.Quotation
             #region "Title based on passed variable"
             if (String.IsNullOrEmpty(id))
             {
-                _breadcrumbItems.Add(new BreadcrumbItem("Create", href: null, disabled: true, icon: Icons.Filled.Edit));
+                _breadcrumbItems.Add(new BreadcrumbItem("Create", href: null, disabled: true, icon: Icons.Material.Filled.Edit));
                 InOutwardDetailDTO.Type = "QU";
                 InOutwardDetailDTO.OutwardDate = DateTime.Now;
                 InOutwardDetailDTO.DueDate = DateTime.Now.AddDays(settingsViewModel.OutwardDueDateDays);
@@ -377,14 +377,14 @@ namespace NORDADEX.Client.Pages.Transactions.Quotation
                 if (delete == "delete")
                 {
 
-                    _breadcrumbItems.Add(new BreadcrumbItem("Delete", href: null, disabled: true, icon: Icons.Filled.Delete));
+                    _breadcrumbItems.Add(new BreadcrumbItem("Delete", href: null, disabled: true, icon: Icons.Material.Filled.Delete));
                     button = "Delete";
                     isReadOnly = true;
 
                 }
                 else
                 {
-                    _breadcrumbItems.Add(new BreadcrumbItem("Edit", href: null, disabled: true, icon: Icons.Filled.Edit));
+                    _breadcrumbItems.Add(new BreadcrumbItem("Edit", href: null, disabled: true, icon: Icons.Material.Filled.Edit));
                     button = "Update";
                 }
             }

@@ -95,7 +95,7 @@ namespace NORDADEX.Client.Pages.Transactions.Quotation
                 columns.AddAttribute(38, "Title", "No");
                 columns.AddAttribute(39, "Sortable", (bool?)false);
                 columns.AddAttribute(40, "Filterable", (bool?)false);
-                columns.AddAttribute(41, "HeaderTemplate", (RenderFragment)(header => header.AddContent(42, "#")));
+                columns.AddAttribute(41, "HeaderTemplate", (RenderFragment<HeaderContext<CInOutwardDetails>>)(_ => header => header.AddContent(42, "#")));
                 columns.CloseComponent();
 
                 columns.OpenComponent<PropertyColumn<CInOutwardDetails, DateTime>>(44);

@@ -49,34 +49,34 @@ public class PartialViewItems : ComponentBase
             {
                 columnBuilder.OpenComponent<PropertyColumn<InOutwardItemDTO, string>>(17);
                 columnBuilder.AddAttribute(18, "Property", (Expression<Func<InOutwardItemDTO, string>>)(x => x.MaterialName));
-                columnBuilder.AddAttribute(19, "IsEditable", false);
+                columnBuilder.AddAttribute(19, "Editable", false);
                 columnBuilder.CloseComponent();
 
                 columnBuilder.OpenComponent<PropertyColumn<InOutwardItemDTO, decimal>>(21);
                 columnBuilder.AddAttribute(22, "Property", (Expression<Func<InOutwardItemDTO, decimal>>)(x => x.Feet));
-                columnBuilder.AddAttribute(23, "IsEditable", false);
+                columnBuilder.AddAttribute(23, "Editable", false);
                 columnBuilder.AddAttribute(24, "Hidden", !settingsViewModel.MaterialMasterFeetInputBoxVisible);
                 columnBuilder.CloseComponent();
 
                 columnBuilder.OpenComponent<PropertyColumn<InOutwardItemDTO, decimal>>(26);
                 columnBuilder.AddAttribute(27, "Property", (Expression<Func<InOutwardItemDTO, decimal>>)(x => x.Qty));
-                columnBuilder.AddAttribute(28, "IsEditable", true);
+                columnBuilder.AddAttribute(28, "Editable", true);
                 columnBuilder.CloseComponent();
 
                 columnBuilder.OpenComponent<PropertyColumn<InOutwardItemDTO, string>>(30);
                 columnBuilder.AddAttribute(31, "Property", (Expression<Func<InOutwardItemDTO, string>>)(x => x.Stock));
-                columnBuilder.AddAttribute(32, "IsEditable", false);
+                columnBuilder.AddAttribute(32, "Editable", false);
                 columnBuilder.AddAttribute(33, "Hidden", !settingsViewModel.OutwardMaterialIncludeExcludeEligible);
                 columnBuilder.CloseComponent();
 
                 columnBuilder.OpenComponent<PropertyColumn<InOutwardItemDTO, decimal>>(35);
                 columnBuilder.AddAttribute(36, "Property", (Expression<Func<InOutwardItemDTO, decimal>>)(x => x.ManualRate));
-                columnBuilder.AddAttribute(37, "IsEditable", true);
+                columnBuilder.AddAttribute(37, "Editable", true);
                 columnBuilder.CloseComponent();
 
                 columnBuilder.OpenComponent<TemplateColumn<InOutwardItemDTO>>(39);
                 columnBuilder.AddAttribute(40, "CellClass", "d-flex justify-end");
-                columnBuilder.AddAttribute(41, "IsEditable", false);
+                columnBuilder.AddAttribute(41, "Editable", false);
                 columnBuilder.AddAttribute(42, "CellTemplate", (RenderFragment<CellContext<InOutwardItemDTO>>)(context => buttonBuilder =>
                 {
                     if (context.Item.IsDelete)
