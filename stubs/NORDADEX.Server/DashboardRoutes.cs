@@ -64,11 +64,11 @@ namespace NORDADEX.Server
                 };
             });
 
-            // The open invoices of a customer's site, as "invoice | balance" for the advance dialog.
+            // The open invoices of a customer's site, as "invoice | balance" for the advance and discount dialogs.
             app.MapGet("api/CentringInvoice/customer/{customerId:long}/siteLocation/{siteLocationId:long}", (long customerId, long siteLocationId, Store store) =>
                 store.List("CentringInvoice")
-                    .Where(i => Store.Number(i, "CustomerId") == customerId && Store.Number(i, "CustomerSiteId") == siteLocationId && Store.Number(i, "TotalBalance") > 0)
-                    .Select(i => new DropDownDTO { Value = Store.IdOf(i), Text = $"{Store.IdOf(i)} | {Store.Number(i, "TotalBalance")}" }));
+                    .Where(i => Store.Number(i, "CustomerId") == customerId && Store.Number(i, "CustomerSiteId") == siteLocationId && InvoiceRoutes.Balance(store, i) > 0)
+                    .Select(i => new DropDownDTO { Value = Store.IdOf(i), Text = $"{Store.IdOf(i)} | {InvoiceRoutes.Balance(store, i)}" }));
         }
     }
 }

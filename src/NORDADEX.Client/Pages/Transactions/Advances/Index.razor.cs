@@ -87,6 +87,10 @@ namespace NORDADEX.Client.Pages.Transactions.Advances
                 toolbar.AddAttribute(12, "Value", _searchString);
                 toolbar.AddAttribute(13, "ValueChanged", EventCallback.Factory.Create<string>(this, value => { _searchString = value; }));
                 toolbar.CloseComponent();
+                toolbar.OpenComponent<MudButton>(14);
+                toolbar.AddAttribute(15, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, CreateAsync));
+                toolbar.AddAttribute(16, "ChildContent", (RenderFragment)(text => text.AddContent(17, "Add")));
+                toolbar.CloseComponent();
             }));
             builder.AddAttribute(12, "Columns", (RenderFragment)(columns =>
             {
