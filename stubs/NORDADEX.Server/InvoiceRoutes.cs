@@ -259,7 +259,7 @@ namespace NORDADEX.Server
                 return Results.Ok(store.Add(Invoices, record));
             });
 
-            foreach (var route in new[] { "MonthlyReportAsync", "MonthlyGSTReportAsync" })
+            foreach (var route in new[] { "ReportAsync", "MonthlyReportAsync", "MonthlyGSTReportAsync" })
                 app.MapGet($"api/{Invoices}/{route}/{{id:long}}", (long id, Store store) =>
                     store.Get(Invoices, id) is { } invoice ? Results.Ok(Bill(store, config, invoice)) : Results.NotFound());
 

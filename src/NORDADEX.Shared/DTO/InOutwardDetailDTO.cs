@@ -17,7 +17,7 @@ namespace NORDADEX.Shared.DTO
         public long SiteLocationId { get; set; }
         public string SiteName { get; set; }
         public string[] OutwardIds { get; set; }
-        public string TypeOfMaterial { get; set; }
+        public string TypeOfMaterial { get; set; } = "Pieces";
         public bool IsMonthlyBill { get; set; }
         public bool IsOutwardTaxBill { get; set; }
         public bool IsScaffolding { get; set; }
