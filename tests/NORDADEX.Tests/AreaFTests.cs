@@ -62,7 +62,7 @@ namespace NORDADEX.Tests
             .Select(i => System.Text.Encoding.UTF8.GetString(i.Arguments[1] as byte[] ?? Convert.FromBase64String((string)i.Arguments[1]))).LastOrDefault() ?? "";
 
         [Fact]
-        public void Day_invoices_show_the_stored_bills_with_their_payments_open_the_report_and_refuse_a_wrong_date_range()
+        public void Day_invoices_show_the_stored_bills_with_their_payments_open_the_report_refuse_a_wrong_date_range_and_delete()
         {
             var s = Site("Meena Traders", "Porur");
             var invoice = Invoice(s, 1500m);
@@ -77,6 +77,10 @@ namespace NORDADEX.Tests
 
             Act(page, () => Input(page, "ToDate").Change(Month.AddDays(-3).ToString("dd/MM/yyyy")));
             Snackbars.WaitForAssertion(() => Assert.Contains("FromDate and ToDate Range wrong", Snackbars.Markup));
+
+            Act(page, () => Row(page, "Meena Traders").QuerySelector(".mud-button-filled-error").Click());
+            page.WaitForAssertion(() => Assert.DoesNotContain("Meena Traders", page.Markup));
+            Assert.Null(StandIn.Store.Get("CentringInvoice", invoice));
         }
 
         [Fact]

@@ -293,6 +293,13 @@ namespace NORDADEX.Client.Pages.Transactions.Invoice
                                     actions.AddAttribute(188, "Color", Color.Success);
                                     actions.AddAttribute(189, "Icon", PrintIcon);
                                     actions.CloseComponent();
+                                    actions.OpenComponent<MudIconButton>(200);
+                                    actions.AddAttribute(201, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Action(() => DeleteAsync(context.Item))));
+                                    actions.AddAttribute(202, "Size", Size.Small);
+                                    actions.AddAttribute(203, "Variant", Variant.Filled);
+                                    actions.AddAttribute(204, "Color", Color.Error);
+                                    actions.AddAttribute(205, "Icon", Icons.Material.Filled.Delete);
+                                    actions.CloseComponent();
                                 }));
                                 cell.CloseComponent();
                             }));
