@@ -80,7 +80,7 @@ namespace NORDADEX.Tests
             Add("CustomerDetails", new { CustomerName = "Asha Constructions" });
             Add("Vendor", new { VendorName = "Steel Co" });
             var site = Add("SiteLocations", new { CustomerId = customer, SiteName = "Anna Nagar" });
-            var invoice = Add("CentringInvoice", new { CustomerId = customer, CustomerSiteId = site, TotalBalance = 750m });
+            var invoice = Add("CentringInvoice", new { CustomerId = customer, CustomerSiteId = site, TotalAmount = 750m });
             Add("OutwardTransaction", new { CustomerId = customer, SiteLocationId = site, CenteringInvoiceId = invoice, OutwardDate = DateTime.Today, DueDate = DateTime.Today.AddDays(5) });
 
             var provider = RenderProviders();

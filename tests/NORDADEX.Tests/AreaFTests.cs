@@ -47,8 +47,17 @@ namespace NORDADEX.Tests
         private static IElement[] Tools<T>(IRenderedComponent<T> page) where T : Microsoft.AspNetCore.Components.IComponent =>
             page.FindAll(".mud-grid-item > button").ToArray();
 
-        private static void Pick<TValue>(IRenderedComponent<Microsoft.AspNetCore.Components.IComponent> cut, string label, TValue value) =>
-            Act(cut, () => cut.FindComponents<MudSelect<TValue>>().First(s => s.Instance.Label == label).Instance.ValueChanged.InvokeAsync(value));
+        // Picks a select's value and waits for what the page does with it (loading the next select's items).
+        private static void Pick<TValue>(IRenderedComponent<Microsoft.AspNetCore.Components.IComponent> cut, string label, TValue value)
+        {
+            Task done = null;
+            Act(cut, () => done = cut.FindComponents<MudSelect<TValue>>().First(s => s.Instance.Label == label).Instance.ValueChanged.InvokeAsync(value));
+            done.Wait(TimeSpan.FromSeconds(15));
+        }
+
+        // Waits until the page or dialog has loaded what it shows (its overlay is gone).
+        private static void Ready(IRenderedComponent<Microsoft.AspNetCore.Components.IComponent> cut, string form = ".mud-dialog form") =>
+            cut.WaitForAssertion(() => { Assert.NotEmpty(cut.FindAll(form)); Assert.Empty(cut.FindAll($"{form} .mud-overlay")); });
 
         // Waits for what no render announces (a file the page opened, a record stored).
         private static void Eventually(Action assertion)
@@ -187,6 +196,7 @@ namespace NORDADEX.Tests
             var provider = RenderProviders();
             var page = Render<Transactions.Discounts.Index>();
             Act(page, () => Button(page, "Add").Click());
+            Ready(provider);
             Pick(provider, "Customers(s)", s.Customer);
             Pick(provider, "Sites (s)", s.Site);
             Pick(provider, "Invoice Balance", invoice);
@@ -199,6 +209,7 @@ namespace NORDADEX.Tests
             page.WaitForAssertion(() => Assert.Contains("300", Row(page, "Arun Estates").TextContent));
 
             Act(page, () => Row(page, "Arun Estates").QuerySelector(".mud-button-filled-info").Click());
+            Ready(provider);
             Act(provider, () => Input(provider, "Discount Amount").Change("350"));
             Act(provider, () => provider.Find("form").Submit());
             page.WaitForAssertion(() => Assert.Contains("350", Row(page, "Arun Estates").TextContent));
@@ -216,6 +227,7 @@ namespace NORDADEX.Tests
             var provider = RenderProviders();
             var page = Render<Transactions.Advances.Index>();
             Act(page, () => Button(page, "Add").Click());
+            Ready(provider);
             Pick(provider, "Customers(s)", s.Customer);
             Pick(provider, "Sites (s)", s.Site);
             Pick(provider, "Invoice Balance", invoice);
@@ -227,6 +239,7 @@ namespace NORDADEX.Tests
             page.WaitForAssertion(() => Assert.Contains("750", Row(page, "Bala Homes").TextContent));
 
             Act(page, () => Row(page, "Bala Homes").QuerySelector(".mud-button-filled-info").Click());
+            Ready(provider);
             Act(provider, () => Input(provider, "Payment Amount").Change("900"));
             Act(provider, () => provider.Find("form").Submit());
             page.WaitForAssertion(() => Assert.Contains("900", Row(page, "Bala Homes").TextContent));
@@ -244,7 +257,7 @@ namespace NORDADEX.Tests
             var s = Site("Devi Constructions", "Avadi");
             RenderProviders();
             var page = Render<Transactions.Quotation.AddOrUpdate>();
-            page.WaitForAssertion(() => Assert.True(page.FindComponents<MudSelect<long>>().First(x => x.Instance.Label == "Material (s)").Instance.Value > 0));
+            Ready(page, "form");
             Pick(page, "Customers(s)", s.Customer);
             Pick(page, "Sites (s)", s.Site);
             Pick(page, "Material (s)", s.Material);
