@@ -42,6 +42,7 @@ app.MapProductRoutes();
 app.MapMasterRoutes();
 app.MapEmployeeRoutes();
 app.MapStockRoutes();
+app.MapInvoiceRoutes();
 
 // The generic controller routes: one store table a controller.
 app.MapPost("api/{controller}/AddAsync", async (string controller, HttpRequest request, Store store) =>

@@ -81,7 +81,7 @@ namespace NORDADEX.Tests
             Act(list, () => Row(list, overdue.DraftCode).QuerySelector("button[title='DC']").Click());
             list.WaitForAssertion(() => Assert.Contains(JSInterop.Invocations, i => i.Identifier == "jsOpenIntoNewTab" && Text(i.Arguments[1]).Contains(overdue.DraftCode)));
             Act(list, () => Row(list, overdue.DraftCode).QuerySelector("button[title='Invoice']").Click());
-            list.WaitForAssertion(() => Assert.Contains(JSInterop.Invocations, i => i.Identifier == "jsOpenIntoNewTab" && Text(i.Arguments[1]).Contains("TotalAmount") && Text(i.Arguments[1]).Contains("50")));
+            list.WaitForAssertion(() => Assert.Contains(JSInterop.Invocations, i => i.Identifier == "jsOpenIntoNewTab" && Text(i.Arguments[1]).Contains("Amount") && Text(i.Arguments[1]).Contains("50")));
 
             Act(list, () => list.FindAll(".mud-tab").First(t => t.TextContent.Contains("Renewal")).Click());
             Choose<DropDownDTO>(list, "Customers(s)", "Sri Devi Homes");

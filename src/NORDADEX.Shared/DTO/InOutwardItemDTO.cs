@@ -7,6 +7,7 @@ namespace NORDADEX.Shared.DTO
         public long MaterialId { get; set; }
         public string MaterialName { get; set; }
         public decimal Qty { get; set; }
+        public string Stock { get; set; }
         public decimal OriginalQty { get; set; }
         public decimal OriginalRate { get; set; }
         public decimal ManualRate { get; set; }

@@ -83,6 +83,10 @@ namespace NORDADEX.Shared.DTO
         public bool OutwardBillInwardMultipleEntriesAllowed { get; set; }
         public bool BulkInwardAdd { get; set; }
         public bool CompanyStockAllowMultipleEntry { get; set; }
+        public bool CreditReportAddVoucherButtonVisble { get; set; }
+        public bool CreditReportReadonly { get; set; }
+        public bool CreditReportIsCellEditMode { get; set; }
+        public bool CreditReportEditTriggerRowClick { get; set; }
     }
 
     public class CacheViewModel
