@@ -58,6 +58,8 @@ namespace NORDADEX.Server
                     TodayCustomerAdvance = advances.Where(a => IsToday(a, "AdvanceDate") && a["InOut"]?.ToString() != "Out").Sum(a => Store.Number(a, "Amount")),
                     TodayCustomerDiscount = store.List("CustomerDiscounts").Where(a => IsToday(a, "AdvanceDate")).Sum(a => Store.Number(a, "Amount")),
                     TodayOutwards = outwards.Count(o => IsToday(o, "OutwardDate")),
+                    ExpensesAmount = store.List("ExpenseTransaction").Sum(e => Store.Number(e, "TotalAmount")),
+                    TodayPaymentRecipt = store.List("Payments").Where(p => IsToday(p, "PaymentDate") && p["PayINOUT"]?.ToString() == "PayIn").Sum(p => Store.Number(p, "Amount")),
                     InvoiceDTOs = invoices,
                     CashAcBalance = cash,
                     TotalCashAcBalance = cash.Sum(c => c.Balance)

@@ -40,6 +40,7 @@ app.MapAccountRoutes(sessions);
 app.MapDashboardRoutes();
 app.MapProductRoutes();
 app.MapMasterRoutes();
+app.MapPaymentRoutes();
 
 // The generic controller routes: one store table a controller.
 app.MapPost("api/{controller}/AddAsync", async (string controller, HttpRequest request, Store store) =>

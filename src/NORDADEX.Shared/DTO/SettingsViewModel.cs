@@ -24,6 +24,8 @@ namespace NORDADEX.Shared.DTO
         public bool MaterialMasterEstimateValueInputBox { get; set; }
         public bool MaterialMasterLoadingChargesInputBox { get; set; }
         public bool MaterialMasterUnLoadingChargesInputBox { get; set; }
+        public bool ExpensesFormCustomerDropDownEligible { get; set; }
+        public bool ExpensesFormVendorDropDownEligible { get; set; }
         public string OutwardPrefix { get; set; }
         public List<string> OutwardPrefixLists { get; set; } = new();
         public string InwardPrefix { get; set; }

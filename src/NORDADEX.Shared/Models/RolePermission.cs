@@ -27,5 +27,8 @@ namespace NORDADEX.Shared.Models
         public bool SiteLocationAdd { get; set; }
         public bool SiteLocationEdit { get; set; }
         public bool SiteLocationDelete { get; set; }
+        public bool Payments { get; set; }
+        public bool PaymentEdit { get; set; }
+        public bool PaymentDelete { get; set; }
     }
 }

@@ -1,11 +1,7 @@
 using MudBlazor;
 using NORDADEX.Client.Services;
 using NORDADEX.Shared.Models;
-using NORDADEX.Shared.Repository;
-using NORDADEX.Shared.Repository.CustomerDetails;
-using NORDADEX.Shared.Repository.Vendors;
 using NORDADEX.Shared.Models;
-using NORDADEX.Shared.Repository.BankDetails;
 using NORDADEX.Shared.DTO;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
@@ -14,8 +10,6 @@ using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
 using NORDADEX.Client.Services;
 using NORDADEX.Shared.Models;
-using NORDADEX.Shared.Repository;
-using NORDADEX.Client.Helpers;
 using NORDADEX.Shared.DTO;
 
 namespace NORDADEX.Client.Pages.Payments;
@@ -110,7 +104,7 @@ public partial class AddPayment
     }
     private IOrderedEnumerable<Vendor> SortedVendors { get; set; }
 
-    private async Task<IEnumerable<Vendor>> SearchVendors(string value)
+    private async Task<IEnumerable<Vendor>> SearchVendors(string value, CancellationToken token)
     {
         if (string.IsNullOrEmpty(value))
         {
@@ -121,7 +115,7 @@ public partial class AddPayment
 
     private IOrderedEnumerable<CustomerDetail> SortedCustomers { get; set; }
 
-    private async Task<IEnumerable<CustomerDetail>> SearchCustomers(string value)
+    private async Task<IEnumerable<CustomerDetail>> SearchCustomers(string value, CancellationToken token)
     {
         if (string.IsNullOrEmpty(value))
         {
@@ -139,7 +133,7 @@ public partial class AddPayment
     private IOrderedEnumerable<BankDetails> SortedBanks { get; set; }
     private BankDetails SelectedItemBank { get; set; }
 
-    private async Task<IEnumerable<BankDetails>> SearchBanks(string value)
+    private async Task<IEnumerable<BankDetails>> SearchBanks(string value, CancellationToken token)
     {
         if (string.IsNullOrEmpty(value))
         {

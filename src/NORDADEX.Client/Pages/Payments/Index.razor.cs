@@ -397,7 +397,7 @@ namespace NORDADEX.Client.Pages.Payments
                             stack.AddAttribute(214, "Size", Size.Small);
                             stack.AddAttribute(215, "Variant", Variant.Filled);
                             stack.AddAttribute(216, "Color", Color.Success);
-                            stack.AddAttribute(217, "DisableElevation", true);
+                            stack.AddAttribute(217, "DropShadow", false);
                             stack.AddAttribute(218, "Icon", "<path d=\"M0 0h24v24H0V0z\" fill=\"none\"/><path d=\"M14.06 9.02l.92.92L5.92 19H5v-.92l9.06-9.06M17.66 3c-.25 0-.51.1-.7.29l-1.83 1.83 3.75 3.75 1.83-1.83c.39-.39.39-1.02 0-1.41l-2.34-2.34c-.2-.2-.45-.29-.71-.29zm-3.6 3.19L3 17.25V21h3.75L17.81 9.94l-3.75-3.75z\"/>");
                             stack.AddAttribute(219, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => UpdateAsync(context.Item)));
                             stack.AddAttribute(220, "Class", "my-auto");
@@ -409,7 +409,7 @@ namespace NORDADEX.Client.Pages.Payments
                             stack.AddAttribute(222, "Size", Size.Small);
                             stack.AddAttribute(223, "Variant", Variant.Filled);
                             stack.AddAttribute(224, "Color", Color.Error);
-                            stack.AddAttribute(225, "DisableElevation", true);
+                            stack.AddAttribute(225, "DropShadow", false);
                             stack.AddAttribute(226, "Icon", "<path d=\"M0 0h24v24H0V0z\" fill=\"none\"/><path d=\"M16 9v10H8V9h8m-1.5-6h-5l-1 1H5v2h14V4h-3.5l-1-1zM18 7H6v12c0 1.1.9 2 2 2h8c1.1 0 2-.9 2-2V7z\"/>");
                             stack.AddAttribute(227, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => DeleteAsync(context.Item)));
                             stack.AddAttribute(228, "Class", "my-auto");

@@ -10,7 +10,6 @@ using NORDADEX.Client.Components;
 using NORDADEX.Client.Services;
 using NORDADEX.Shared;
 using NORDADEX.Shared.DTO;
-using NORDADEX.Shared.Migrations;
 using NORDADEX.Shared.Models;
 
 namespace NORDADEX.Client.Pages.ExpensesPlus.Expense
@@ -102,7 +101,7 @@ namespace NORDADEX.Client.Pages.ExpensesPlus.Expense
         IOrderedEnumerable<ExpenseCategory> SortedUsers { get; set; }
         ExpenseCategory SelectedItemCategory { get; set; }
 
-        async Task<IEnumerable<ExpenseCategory>> SearchUsers(string value)
+        async Task<IEnumerable<ExpenseCategory>> SearchUsers(string value, CancellationToken token)
         {
             string query = value;
             if (string.IsNullOrEmpty(query))
@@ -113,7 +112,7 @@ namespace NORDADEX.Client.Pages.ExpensesPlus.Expense
         }
         IOrderedEnumerable<Vendor> SortedVendors { get; set; }
 
-        async Task<IEnumerable<Vendor>> SearchVendors(string value)
+        async Task<IEnumerable<Vendor>> SearchVendors(string value, CancellationToken token)
         {
             string query = value;
             if (string.IsNullOrEmpty(query))
@@ -124,7 +123,7 @@ namespace NORDADEX.Client.Pages.ExpensesPlus.Expense
         }
         IOrderedEnumerable<CustomerDetail> SortedCustomers { get; set; }
 
-        async Task<IEnumerable<CustomerDetail>> SearchCustomers(string value)
+        async Task<IEnumerable<CustomerDetail>> SearchCustomers(string value, CancellationToken token)
         {
             string query = value;
             if (string.IsNullOrEmpty(query))
@@ -135,7 +134,7 @@ namespace NORDADEX.Client.Pages.ExpensesPlus.Expense
         }
         public void DateChanged(string value)
         {
-            if (DateTime.TryParseExact(value, Shared.Constants.DateFormats, CultureInfo.InvariantCulture, DateTimeStyles.None, out var date))
+            if (DateTime.TryParseExact(value, NORDADEX.Shared.Constants.DateFormats, CultureInfo.InvariantCulture, DateTimeStyles.None, out var date))
             {
                 model.ExpenseDate = date;
             }
@@ -145,7 +144,7 @@ namespace NORDADEX.Client.Pages.ExpensesPlus.Expense
         bool isVisible;
         bool _sortNameByLength;
 
-        async Task<IEnumerable<BankDetails>> SearchBanks(string value)
+        async Task<IEnumerable<BankDetails>> SearchBanks(string value, CancellationToken token)
         {
             string query = value;
             if (string.IsNullOrEmpty(query))

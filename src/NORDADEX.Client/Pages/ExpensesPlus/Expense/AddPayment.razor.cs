@@ -8,7 +8,6 @@ using MudBlazor;
 using Newtonsoft.Json.Linq;
 
 using NORDADEX.Client.Components;
-using NORDADEX.Client.Helper;
 using NORDADEX.Client.Services;
 using NORDADEX.Shared;
 using NORDADEX.Shared.DTO;
@@ -192,7 +191,7 @@ namespace NORDADEX.Client.Pages.ExpensesPlus.Expense
                 builder.AddAttribute(145, "Dense", true);
                 builder.AddAttribute(146, "Class", "input-box-style");
                 builder.AddAttribute(147, "Variant", Variant.Outlined);
-                builder.AddAttribute(148, "SearchFunc", new Func<string, Task<IEnumerable<BankDetails>>>(SearchBanks));
+                builder.AddAttribute(148, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<BankDetails>>>(SearchBanks));
                 builder.AddAttribute(149, "ToStringFunc", new Func<BankDetails, string>(user => user.AccountNo));
                 builder.AddAttribute(150, "CoerceText", false);
                 builder.AddAttribute(151, "Value", model.PaymentMethodDTO.BankDetails);
@@ -244,13 +243,13 @@ namespace NORDADEX.Client.Pages.ExpensesPlus.Expense
             {
                 await httpContext.PostItem<ExpenseDetailDTO>(model, "api/ExpenseTransaction/AddPaymentAsync");
                 NavigationHelper.NavigateTo("/expenses", true);
-                Snackbar.Add("Submited!", Severity.Info);
+                Snackbar.Add("Submited!", MudBlazor.Severity.Info);
                 StateHasChanged();
             }
 
         }
 
-        public List<BankDetails>? banks { get; set; }
+        public List<BankDetails>? banks { get; set; } = new();
         protected override async Task OnInitializedAsync()
         {
             isVisible = true;
@@ -273,7 +272,7 @@ namespace NORDADEX.Client.Pages.ExpensesPlus.Expense
         }
         private IOrderedEnumerable<BankDetails> SortedBanks;
         private BankDetails SelectedItemBank;
-        private async Task<IEnumerable<BankDetails>> SearchBanks(string value)
+        private async Task<IEnumerable<BankDetails>> SearchBanks(string value, CancellationToken token)
         {
             // if text is null or empty, show complete list
             if (string.IsNullOrEmpty(value))

@@ -157,7 +157,7 @@ namespace NORDADEX.Client.Pages.ExpensesPlus.Expense
             builder.AddAttribute(28, "Class", "input-box-style");
             builder.AddAttribute(29, "Variant", Variant.Outlined);
             builder.AddAttribute(30, "Label", "Category");
-            builder.AddAttribute(31, "SearchFunc", new Func<string, Task<IEnumerable<ExpenseCategory>>>(SearchUsers));
+            builder.AddAttribute(31, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<ExpenseCategory>>>(SearchUsers));
             builder.AddAttribute(32, "ToStringFunc", new Func<ExpenseCategory, string>(user => user.CategoryName));
             builder.AddAttribute(33, "ResetValueOnEmptyText", false);
             builder.AddAttribute(34, "Value", (object)model.Category);
@@ -173,7 +173,7 @@ namespace NORDADEX.Client.Pages.ExpensesPlus.Expense
                 builder.AddAttribute(40, "Class", "input-box-style");
                 builder.AddAttribute(41, "Variant", Variant.Outlined);
                 builder.AddAttribute(42, "Label", "Customers");
-                builder.AddAttribute(43, "SearchFunc", new Func<string, Task<IEnumerable<CustomerDetail>>>(SearchCustomers));
+                builder.AddAttribute(43, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<CustomerDetail>>>(SearchCustomers));
                 builder.AddAttribute(44, "ToStringFunc", new Func<CustomerDetail, string>(e => e == null ? null : $"{e.CustomerName} ({e.ContactNumber})"));
                 builder.AddAttribute(45, "ResetValueOnEmptyText", false);
                 builder.AddAttribute(46, "Disabled", model.CustomerDisable);
@@ -191,7 +191,7 @@ namespace NORDADEX.Client.Pages.ExpensesPlus.Expense
                 builder.AddAttribute(53, "Class", "input-box-style");
                 builder.AddAttribute(54, "Variant", Variant.Outlined);
                 builder.AddAttribute(55, "Label", "Vendor");
-                builder.AddAttribute(56, "SearchFunc", new Func<string, Task<IEnumerable<Vendor>>>(SearchVendors));
+                builder.AddAttribute(56, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<Vendor>>>(SearchVendors));
                 builder.AddAttribute(57, "ToStringFunc", new Func<Vendor, string>(e => e == null ? null : $"{e.Name} ({e.PhoneNumber})"));
                 builder.AddAttribute(58, "ResetValueOnEmptyText", false);
                 builder.AddAttribute(59, "Value", (object)model.Vendor);
@@ -324,7 +324,7 @@ namespace NORDADEX.Client.Pages.ExpensesPlus.Expense
 
         private static void RenderAmountWithChip(RenderTreeBuilder builder, Color color, string label, decimal amount)
         {
-            builder.OpenComponent<MudChip>(0);
+            builder.OpenComponent<MudChip<string>>(0);
             builder.AddAttribute(1, "T", "string");
             builder.AddAttribute(2, "Color", color);
             builder.AddAttribute(3, "ChildContent", (RenderFragment)(chip => chip.AddContent(0, label)));
@@ -344,7 +344,7 @@ namespace NORDADEX.Client.Pages.ExpensesPlus.Expense
 
         protected override async Task OnInitializedAsync()
         {
-            model.ExpenseDate = DateTime.Now;
+            model.ExpenseDate ??= DateTime.Now;
             _loading = true;
             isVisible = true;
 
@@ -409,7 +409,7 @@ namespace NORDADEX.Client.Pages.ExpensesPlus.Expense
 
         private IOrderedEnumerable<ExpenseCategory> SortedUsers { get; set; }
         private ExpenseCategory SelectedItemCategory { get; set; }
-        private async Task<IEnumerable<ExpenseCategory>> SearchUsers(string value)
+        private async Task<IEnumerable<ExpenseCategory>> SearchUsers(string value, CancellationToken token)
         {
 
             if (string.IsNullOrEmpty(value))
@@ -421,7 +421,7 @@ namespace NORDADEX.Client.Pages.ExpensesPlus.Expense
 
         private IOrderedEnumerable<Vendor> SortedVendors { get; set; }
 
-        private async Task<IEnumerable<Vendor>> SearchVendors(string value)
+        private async Task<IEnumerable<Vendor>> SearchVendors(string value, CancellationToken token)
         {
 
             if (string.IsNullOrEmpty(value))
@@ -433,7 +433,7 @@ namespace NORDADEX.Client.Pages.ExpensesPlus.Expense
 
         private IOrderedEnumerable<CustomerDetail> SortedCustomers { get; set; }
 
-        private async Task<IEnumerable<CustomerDetail>> SearchCustomers(string value)
+        private async Task<IEnumerable<CustomerDetail>> SearchCustomers(string value, CancellationToken token)
         {
 
             if (string.IsNullOrEmpty(value))

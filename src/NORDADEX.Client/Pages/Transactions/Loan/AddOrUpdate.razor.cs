@@ -70,7 +70,7 @@ public partial class AddOrUpdate
         StateHasChanged();
     }
 
-    private async Task<IEnumerable<LevelMaster>> LevelSearch(string? value)
+    private async Task<IEnumerable<LevelMaster>> LevelSearch(string? value, CancellationToken token)
     {
         if (!string.IsNullOrWhiteSpace(value))
         {
@@ -93,7 +93,7 @@ public partial class AddOrUpdate
         StateHasChanged();
     }
 
-    private async Task<IEnumerable<EmpDetails>> EmployeeSearch(string? value)
+    private async Task<IEnumerable<EmpDetails>> EmployeeSearch(string? value, CancellationToken token)
     {
         if (!string.IsNullOrWhiteSpace(value))
         {

@@ -16,6 +16,7 @@ using System.Threading.Tasks;
 using System.Runtime.CompilerServices;
 
 namespace NORDADEX.Client.Pages.Transactions.Loan;
+using Shared = NORDADEX.Shared;
 
 [Authorize]
 [Route("/Payments/Loan/index")]
@@ -197,8 +198,8 @@ public class Index : ComponentBase
             cell.OpenComponent<MudSwitch<bool>>(0);
             cell.AddAttribute(1, "Color", Color.Success);
             cell.AddAttribute(2, "UnCheckedColor", Color.Error);
-            cell.AddAttribute(3, "Checked", context.Item.IsActive);
-            cell.AddAttribute(4, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsActive = value));
+            cell.AddAttribute(3, "Value", context.Item.IsActive);
+            cell.AddAttribute(4, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsActive = value));
             cell.CloseComponent();
         };
 
@@ -238,7 +239,7 @@ public class Index : ComponentBase
                     buttons.AddAttribute(9, "Color", Color.Success);
                     buttons.AddAttribute(10, "Variant", Variant.Filled);
                     buttons.AddAttribute(11, "Icon", EditIcon);
-                    buttons.AddAttribute(12, "DisableElevation", true);
+                    buttons.AddAttribute(12, "DropShadow", false);
                     buttons.AddAttribute(13, "Class", "my-auto");
                     buttons.CloseComponent();
 
@@ -248,7 +249,7 @@ public class Index : ComponentBase
                     buttons.AddAttribute(17, "Color", Color.Error);
                     buttons.AddAttribute(18, "Variant", Variant.Filled);
                     buttons.AddAttribute(19, "Icon", DeleteIcon);
-                    buttons.AddAttribute(20, "DisableElevation", true);
+                    buttons.AddAttribute(20, "DropShadow", false);
                     buttons.AddAttribute(21, "Class", "my-auto");
                     buttons.CloseComponent();
                 }));

@@ -102,7 +102,7 @@ namespace NORDADEX.Client.Pages.Transactions.LoanPayment
             builder.AddAttribute(30, "Label", "SelectLevel(s)");
             builder.AddAttribute(31, "Value", loanPaymentDto.SelectedLevelDetail);
             builder.AddAttribute(32, "ValueChanged", EventCallback.Factory.Create<LevelMaster>(this, LevelHasChanged));
-            builder.AddAttribute(33, "SearchFunc", new Func<string, Task<IEnumerable<LevelMaster>>>(LevelSearch));
+            builder.AddAttribute(33, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<LevelMaster>>>(LevelSearch));
             builder.AddAttribute(34, "ToStringFunc", new Func<LevelMaster, string>(e => e == null ? null : (e.Name ?? "")));
             builder.AddAttribute(35, "Strict", false);
             builder.AddAttribute(36, "Clearable", true);
@@ -118,7 +118,7 @@ namespace NORDADEX.Client.Pages.Transactions.LoanPayment
             builder.AddAttribute(45, "Label", "Select Employee(ies)");
             builder.AddAttribute(46, "Value", loanPaymentDto.SelectedEmployeeDetail);
             builder.AddAttribute(47, "ValueChanged", EventCallback.Factory.Create<EmpDetails>(this, EmployeeHasChanged));
-            builder.AddAttribute(48, "SearchFunc", new Func<string, Task<IEnumerable<EmpDetails>>>(EmployeeSearch));
+            builder.AddAttribute(48, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<EmpDetails>>>(EmployeeSearch));
             builder.AddAttribute(49, "ToStringFunc", new Func<EmpDetails, string>(e => e == null ? null : (e.EmployeeName ?? "")));
             builder.AddAttribute(50, "Strict", false);
             builder.AddAttribute(51, "Clearable", true);
@@ -181,8 +181,8 @@ namespace NORDADEX.Client.Pages.Transactions.LoanPayment
             builder.AddAttribute(114, "Label", "Active");
             builder.AddAttribute(115, "Color", Color.Success);
             builder.AddAttribute(116, "UnCheckedColor", Color.Error);
-            builder.AddAttribute(117, "Checked", loanPaymentDto.IsActive);
-            builder.AddAttribute(118, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => loanPaymentDto.IsActive = value));
+            builder.AddAttribute(117, "Value", loanPaymentDto.IsActive);
+            builder.AddAttribute(118, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => loanPaymentDto.IsActive = value));
             builder.CloseComponent();
         }
 
@@ -239,7 +239,7 @@ namespace NORDADEX.Client.Pages.Transactions.LoanPayment
             StateHasChanged();
         }
 
-        async Task<IEnumerable<LevelMaster>> LevelSearch(string value)
+        async Task<IEnumerable<LevelMaster>> LevelSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -262,7 +262,7 @@ namespace NORDADEX.Client.Pages.Transactions.LoanPayment
             StateHasChanged();
         }
 
-        async Task<IEnumerable<EmpDetails>> EmployeeSearch(string value)
+        async Task<IEnumerable<EmpDetails>> EmployeeSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {

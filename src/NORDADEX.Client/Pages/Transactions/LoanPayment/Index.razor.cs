@@ -14,6 +14,7 @@ using NORDADEX.Shared.Models;
 
 namespace NORDADEX.Client.Pages.Transactions.LoanPayment
 {
+    using Shared = NORDADEX.Shared;
     [Authorize]
     [Route("/Payments/LoanPayment/index")]
     public class Index : ComponentBase
@@ -147,8 +148,8 @@ namespace NORDADEX.Client.Pages.Transactions.LoanPayment
                 switchBuilder.OpenComponent<MudSwitch<bool>>(45);
                 switchBuilder.AddAttribute(46, "Color", Color.Success);
                 switchBuilder.AddAttribute(47, "UnCheckedColor", Color.Error);
-                switchBuilder.AddAttribute(48, "Checked", context.Item.IsActive);
-                switchBuilder.AddAttribute(49, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => { context.Item.IsActive = value; }));
+                switchBuilder.AddAttribute(48, "Value", context.Item.IsActive);
+                switchBuilder.AddAttribute(49, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => { context.Item.IsActive = value; }));
                 switchBuilder.CloseComponent();
             }));
             builder.CloseComponent();
@@ -181,7 +182,7 @@ namespace NORDADEX.Client.Pages.Transactions.LoanPayment
                         buttonBuilder.AddAttribute(78, "Color", Color.Success);
                         buttonBuilder.AddAttribute(79, "Variant", Variant.Filled);
                         buttonBuilder.AddAttribute(80, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M3 17.25V21h3.75L17.81 9.94l-3.75-3.75L3 17.25zM20.71 7.04c.39-.39.39-1.02 0-1.41l-2.34-2.34c-.39-.39-1.02-.39-1.41 0l-1.83 1.83 3.75 3.75 1.83-1.83z\"/>");
-                        buttonBuilder.AddAttribute(81, "DisableElevation", true);
+                        buttonBuilder.AddAttribute(81, "DropShadow", false);
                         buttonBuilder.AddAttribute(82, "Class", "my-auto");
                         buttonBuilder.CloseComponent();
 
@@ -191,7 +192,7 @@ namespace NORDADEX.Client.Pages.Transactions.LoanPayment
                         buttonBuilder.AddAttribute(86, "Color", Color.Error);
                         buttonBuilder.AddAttribute(87, "Variant", Variant.Filled);
                         buttonBuilder.AddAttribute(88, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M6 19c0 1.1.9 2 2 2h8c1.1 0 2-.9 2-2V7H6v12zM19 4h-3.5l-1-1h-5l-1 1H5v2h14V4z\"/>");
-                        buttonBuilder.AddAttribute(89, "DisableElevation", true);
+                        buttonBuilder.AddAttribute(89, "DropShadow", false);
                         buttonBuilder.AddAttribute(90, "Class", "my-auto");
                         buttonBuilder.CloseComponent();
                     }));

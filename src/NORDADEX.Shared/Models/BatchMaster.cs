@@ -1,0 +1,8 @@
+namespace NORDADEX.Shared.Models
+{
+    public class BatchMaster
+    {
+        public long Id { get; set; }
+        public string BatchCode { get; set; }
+    }
+}
