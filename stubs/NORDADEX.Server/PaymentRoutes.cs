@@ -105,7 +105,9 @@ namespace NORDADEX.Server
         private static string Prefix(WebApplication app, Store store, string name) =>
             store.List("Settings").FirstOrDefault()?[name]?.ToString() ?? app.Configuration[$"Settings:{name}"];
 
-        private static DateTime? Date(JsonNode value) => DateTime.TryParse(value?.ToString(), out var date) ? date : null;
+        // A stored date, whether it came as JSON text or was set here; dates set here are kept as text.
+        private static DateTime? Date(JsonNode value) =>
+            value is JsonValue v && v.TryGetValue(out DateTime date) || DateTime.TryParse(value?.ToString(), out date) ? date : null;
 
         // The customer, vendor and category ids of the objects the forms pick; a payment's date is the one its method names.
         private static JsonObject Parties(JsonObject record)
@@ -113,7 +115,7 @@ namespace NORDADEX.Server
             foreach (var (picked, field) in new[] { ("CustomerDetail", "CustomerId"), ("Vendor", "VendorId"), ("Category", "CategoryId") })
                 if (record[picked] is JsonObject item && Store.IdOf(item) > 0)
                     record[field] = Store.IdOf(item);
-            record["PaymentDate"] = Date(record["PaymentMethodDTO"]?["PaymentDate"]) ?? Date(record["PaymentDate"]);
+            record["PaymentDate"] = (Date(record["PaymentMethodDTO"]?["PaymentDate"]) ?? Date(record["PaymentDate"]))?.ToString("o");
             return record;
         }
 
@@ -136,7 +138,7 @@ namespace NORDADEX.Server
             payment["CustomerDetail"] = expense["CustomerDetail"]?.DeepClone();
             payment["Vendor"] = expense["Vendor"]?.DeepClone();
             payment["PaymentMethodDTO"] = form["PaymentMethodDTO"]?.DeepClone();
-            payment["PaymentDate"] = Date(form["PaymentMethodDTO"]?["PaymentDate"]) ?? Date(expense["ExpenseDate"]) ?? DateTime.Now;
+            payment["PaymentDate"] = (Date(form["PaymentMethodDTO"]?["PaymentDate"]) ?? Date(expense["ExpenseDate"]) ?? DateTime.Now).ToString("o");
             payment["Notes"] = form == expense ? form["PaymentMethodDTO"]?["Description"]?.DeepClone() : form["Notes"]?.DeepClone();
             return payment;
         }
