@@ -43,6 +43,7 @@ app.MapMasterRoutes();
 app.MapEmployeeRoutes();
 app.MapStockRoutes();
 app.MapInvoiceRoutes();
+app.MapPaymentRoutes();
 
 // The generic controller routes: one store table a controller.
 app.MapPost("api/{controller}/AddAsync", async (string controller, HttpRequest request, Store store) =>

@@ -49,5 +49,8 @@ namespace NORDADEX.Shared.Models
         public bool CompanyStockEdit { get; set; }
         public bool CompanyStockDelete { get; set; }
         public bool CompanyStockReport { get; set; }
+        public bool Payments { get; set; }
+        public bool PaymentEdit { get; set; }
+        public bool PaymentDelete { get; set; }
     }
 }
