@@ -3,6 +3,6 @@ using Microsoft.AspNetCore.Components;
 namespace NORDADEX.Client.Pages.Pos;
 
 [Route("/sales/pos/index")]
-public class Index : ComponentBase
+public partial class Index : ComponentBase
 {
 }

@@ -270,7 +270,7 @@ namespace NORDADEX.Client.Pages.SalesReturn
             salesDTO.CustomerId = customerDetail.Id;
         }
 
-        private async Task<IEnumerable<CustomerDetail>> CustomerSearch(string value)
+        private async Task<IEnumerable<CustomerDetail>> CustomerSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -311,7 +311,7 @@ namespace NORDADEX.Client.Pages.SalesReturn
                 tempItemDetails = ItemDetails.ToList();
         }
 
-        private async Task<IEnumerable<ItemCategory>> ItemCategorySearch(string value)
+        private async Task<IEnumerable<ItemCategory>> ItemCategorySearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -340,7 +340,7 @@ namespace NORDADEX.Client.Pages.SalesReturn
             SelectedItemDetail = itemCategory;
         }
 
-        private async Task<IEnumerable<ItemDetails>> ItemSearch(string value)
+        private async Task<IEnumerable<ItemDetails>> ItemSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -414,7 +414,7 @@ namespace NORDADEX.Client.Pages.SalesReturn
         /// </summary>
         /// <param name="value"></param>
         /// <returns></returns>
-        private async Task<IEnumerable<BankDetails>> SearchBanks(string value)
+        private async Task<IEnumerable<BankDetails>> SearchBanks(string value, CancellationToken token)
         {
             if (string.IsNullOrEmpty(value))
             {
@@ -460,7 +460,7 @@ namespace NORDADEX.Client.Pages.SalesReturn
         /// </summary>
         /// <param name="value"></param>
         /// <returns></returns>
-        private async Task<IEnumerable<Notes>> SearchNotes(string value)
+        private async Task<IEnumerable<Notes>> SearchNotes(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -480,7 +480,7 @@ namespace NORDADEX.Client.Pages.SalesReturn
         /// </summary>
         /// <param name="value"></param>
         /// <returns></returns>
-        private async Task<IEnumerable<TermsAndConditions>> SearchTerms(string value)
+        private async Task<IEnumerable<TermsAndConditions>> SearchTerms(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -500,7 +500,7 @@ namespace NORDADEX.Client.Pages.SalesReturn
         /// </summary>
         /// <param name="value"></param>
         /// <returns></returns>
-        private async Task<IEnumerable<Signatures>> SearchSignatures(string value)
+        private async Task<IEnumerable<Signatures>> SearchSignatures(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {

@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using MudBlazor;
 using NORDADEX.Client.Components;
 using NORDADEX.Client.Services;
-using NORDADEX.Shared.DataAccess;
 using NORDADEX.Shared.DTO;
 using NORDADEX.Shared.Models;
 
@@ -189,7 +188,7 @@ namespace NORDADEX.Client.Pages.SalesReturn
                 builder.AddAttribute(57, "Dense", true);
                 builder.AddAttribute(58, "Class", "input-box-style");
                 builder.AddAttribute(59, "Variant", Variant.Outlined);
-                builder.AddAttribute(60, "SearchFunc", new Func<string, Task<IEnumerable<BankDetails>>>(SearchBanks));
+                builder.AddAttribute(60, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<BankDetails>>>(SearchBanks));
                 builder.AddAttribute(61, "ToStringFunc", new Func<BankDetails, string>(user => user.AccountNo));
                 builder.AddAttribute(62, "CoerceText", false);
                 builder.AddAttribute(63, "Value", model.PaymentMethodDTO.BankDetails);
@@ -252,7 +251,7 @@ namespace NORDADEX.Client.Pages.SalesReturn
                 var result = await httpContext.PostItem<SalesReturnDTO>(model, "api/SalesReturn/AddPaymentAsync");
 
                 NavigationHelper.NavigateTo("/sales/salesreturn/index", true);
-                Snackbar.Add("Submited!", Severity.Info);
+                Snackbar.Add("Submited!", MudBlazor.Severity.Info);
                 StateHasChanged();
             }
 
@@ -287,7 +286,7 @@ namespace NORDADEX.Client.Pages.SalesReturn
         }
         IOrderedEnumerable<BankDetails> SortedBanks { get; set; }
         BankDetails SelectedItemBank { get; set; }
-        private async Task<IEnumerable<BankDetails>> SearchBanks(string value)
+        private async Task<IEnumerable<BankDetails>> SearchBanks(string value, CancellationToken token)
         {
             if (!string.IsNullOrEmpty(value))
             {

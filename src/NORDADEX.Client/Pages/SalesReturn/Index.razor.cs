@@ -7,7 +7,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.JSInterop;
 using NORDADEX.Client.Components;
 using NORDADEX.Client.Services;
-using NORDADEX.Shared.Commands;
 using NORDADEX.Shared.DTO;
 using NORDADEX.Shared.Enum;
 using NORDADEX.Shared.Models;
@@ -251,7 +250,7 @@ namespace NORDADEX.Client.Pages.SalesReturn
                                                     buttons.AddAttribute(130, "Size", Size.Small);
                                                     buttons.AddAttribute(131, "Variant", Variant.Filled);
                                                     buttons.AddAttribute(132, "Color", Color.Warning);
-                                                    buttons.AddAttribute(133, "DisableElevation", true);
+                                                    buttons.AddAttribute(133, "DropShadow", false);
                                                     buttons.AddAttribute(134, "Icon", "<g><rect fill=\"none\" height=\"24\" width=\"24\"/></g><g><g><path d=\"M13.66,7C13.1,5.82,11.9,5,10.5,5L6,5V3h12v2l-3.26,0c0.48,0.58,0.84,1.26,1.05,2L18,7v2l-2.02,0c-0.25,2.8-2.61,5-5.48,5 H9.77l6.73,7h-2.77L7,14v-2h3.5c1.76,0,3.22-1.3,3.46-3L6,9V7L13.66,7z\"/></g></g>");
                                                     buttons.AddAttribute(135, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => AddPayment(context.Item)));
                                                     buttons.AddAttribute(136, "Class", "my-auto");
@@ -265,7 +264,7 @@ namespace NORDADEX.Client.Pages.SalesReturn
                                             buttons.AddAttribute(140, "Color", Color.Success);
                                             buttons.AddAttribute(141, "Variant", Variant.Filled);
                                             buttons.AddAttribute(142, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M3 17.25V21h3.75L17.81 9.94l-3.75-3.75L3 17.25zM20.71 7.04c.39-.39.39-1.02 0-1.41l-2.34-2.34c-.39-.39-1.02-.39-1.41 0l-1.83 1.83 3.75 3.75 1.83-1.83z\"/>");
-                                            buttons.AddAttribute(143, "DisableElevation", true);
+                                            buttons.AddAttribute(143, "DropShadow", false);
                                             buttons.AddAttribute(144, "Class", "my-auto");
                                             buttons.CloseComponent();
 
@@ -275,7 +274,7 @@ namespace NORDADEX.Client.Pages.SalesReturn
                                             buttons.AddAttribute(148, "Color", Color.Error);
                                             buttons.AddAttribute(149, "Variant", Variant.Filled);
                                             buttons.AddAttribute(150, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M6 19c0 1.1.9 2 2 2h8c1.1 0 2-.9 2-2V7H6v12zM19 4h-3.5l-1-1h-5l-1 1H5v2h14V4z\"/>");
-                                            buttons.AddAttribute(151, "DisableElevation", true);
+                                            buttons.AddAttribute(151, "DropShadow", false);
                                             buttons.AddAttribute(152, "Class", "my-auto");
                                             buttons.CloseComponent();
 

@@ -58,7 +58,7 @@ namespace NORDADEX.Client.Pages.Proforma.Proforma
         private List<BreadcrumbItem> _breadcrumbItems = new()
         {
             new BreadcrumbItem("Home", href: "#", icon:
-                Icons.Filled.Home),
+                Icons.Material.Filled.Home),
             new BreadcrumbItem("Transaction", href: "#", icon:
                 "<path d=\"M0 0h24v24H0V0z\" fill=\"none\"/><path d=\"M20 2H4c-1 0-2 .9-2 2v3.01c0 .72.43 1.34 1 1.69V20c0 1.1 1.1 2 2 2h14c.9 0 2-.9 2-2V8.7c.57-.35 1-.97 1-1.69V4c0-1.1-1-2-2-2zm-5 12H9v-2h6v2zm5-7H4V4l16-.02V7z\"/>"),
             new BreadcrumbItem("Proforma", href: "#", icon: "<g><rect fill=\"none\" height=\"24\" width=\"24\"/></g><g><path d=\"M20,2H4C3,2,2,2.9,2,4v3.01C2,7.73,2.43,8.35,3,8.7V20c0,1.1,1.1,2,2,2h14c0.9,0,2-0.9,2-2V8.7c0.57-0.35,1-0.97,1-1.69V4 C22,2.9,21,2,20,2z M15,14H9v-2h6V14z M20,7H4V4h16V7z\"/></g>")
@@ -158,7 +158,7 @@ namespace NORDADEX.Client.Pages.Proforma.Proforma
                                     header.AddAttribute(59, "Value", proformaDTO.CustomerDetail);
                                     header.AddAttribute(60, "ValueChanged", EventCallback.Factory.Create<CustomerDetail>(this, CustomerHasChanged));
                                     header.AddAttribute(61, "v", true);
-                                    header.AddAttribute(62, "SearchFunc", new Func<string, Task<IEnumerable<CustomerDetail>>>(CustomerSearch));
+                                    header.AddAttribute(62, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<CustomerDetail>>>(CustomerSearch));
                                     header.AddAttribute(63, "ToStringFunc", new Func<CustomerDetail, string>(e => e == null ? null : e.CustomerName + " (" + e.ContactNumber + ")"));
                                     header.AddAttribute(64, "Strict", false);
                                     header.AddAttribute(65, "Clearable", true);
@@ -236,7 +236,7 @@ namespace NORDADEX.Client.Pages.Proforma.Proforma
                                     selection.AddAttribute(125, "Value", SelectedItemCategory);
                                     selection.AddAttribute(126, "ValueChanged", EventCallback.Factory.Create<ItemCategory>(this, ItemCategoryHasChanged));
                                     selection.AddAttribute(127, "v", true);
-                                    selection.AddAttribute(128, "SearchFunc", new Func<string, Task<IEnumerable<ItemCategory>>>(ItemCategorySearch));
+                                    selection.AddAttribute(128, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<ItemCategory>>>(ItemCategorySearch));
                                     selection.AddAttribute(129, "ToStringFunc", new Func<ItemCategory, string>(e => e == null ? null : e.CategoryName ?? ""));
                                     selection.AddAttribute(130, "Strict", false);
                                     selection.AddAttribute(131, "Clearable", true);
@@ -253,7 +253,7 @@ namespace NORDADEX.Client.Pages.Proforma.Proforma
                                     selection.AddAttribute(141, "Value", SelectedItemDetail);
                                     selection.AddAttribute(142, "ValueChanged", EventCallback.Factory.Create<ItemDetails>(this, ItemHasChanged));
                                     selection.AddAttribute(143, "v", true);
-                                    selection.AddAttribute(144, "SearchFunc", new Func<string, Task<IEnumerable<ItemDetails>>>(ItemSearch));
+                                    selection.AddAttribute(144, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<ItemDetails>>>(ItemSearch));
                                     selection.AddAttribute(145, "ToStringFunc", new Func<ItemDetails, string>(e => e == null ? null : e.ItemName + "-(" + e.ItemCategory?.CategoryName + ")"));
                                     selection.AddAttribute(146, "Strict", false);
                                     selection.AddAttribute(147, "Clearable", true);
@@ -325,7 +325,7 @@ namespace NORDADEX.Client.Pages.Proforma.Proforma
                                 extras.AddAttribute(194, "Class", "input-box-style");
                                 extras.AddAttribute(195, "Variant", Variant.Outlined);
                                 extras.AddAttribute(196, "Label", "Note");
-                                extras.AddAttribute(197, "SearchFunc", new Func<string, Task<IEnumerable<Notes>>>(SearchNotes));
+                                extras.AddAttribute(197, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<Notes>>>(SearchNotes));
                                 extras.AddAttribute(198, "ToStringFunc", new Func<Notes, string>(e => e == null ? null : e.Note ?? ""));
                                 extras.AddAttribute(199, "Strict", false);
                                 extras.AddAttribute(200, "Lines", 3);
@@ -341,7 +341,7 @@ namespace NORDADEX.Client.Pages.Proforma.Proforma
                                 extras.AddAttribute(209, "Class", "input-box-style");
                                 extras.AddAttribute(210, "Variant", Variant.Outlined);
                                 extras.AddAttribute(211, "Label", "Terms and conditions");
-                                extras.AddAttribute(212, "SearchFunc", new Func<string, Task<IEnumerable<TermsAndConditions>>>(SearchTerms));
+                                extras.AddAttribute(212, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<TermsAndConditions>>>(SearchTerms));
                                 extras.AddAttribute(213, "ToStringFunc", new Func<TermsAndConditions, string>(e => e == null ? null : e.Description ?? ""));
                                 extras.AddAttribute(214, "Strict", false);
                                 extras.AddAttribute(215, "Lines", 3);
@@ -357,7 +357,7 @@ namespace NORDADEX.Client.Pages.Proforma.Proforma
                                 extras.AddAttribute(224, "Class", "input-box-style");
                                 extras.AddAttribute(225, "Variant", Variant.Outlined);
                                 extras.AddAttribute(226, "Label", "Signature");
-                                extras.AddAttribute(227, "SearchFunc", new Func<string, Task<IEnumerable<Signatures>>>(SearchSignatures));
+                                extras.AddAttribute(227, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<Signatures>>>(SearchSignatures));
                                 extras.AddAttribute(228, "ToStringFunc", new Func<Signatures, string>(e => e == null ? null : e.Signature ?? ""));
                                 extras.AddAttribute(229, "Strict", false);
                                 extras.AddAttribute(230, "Value", proformaDTO.Signatures);
@@ -387,9 +387,9 @@ namespace NORDADEX.Client.Pages.Proforma.Proforma
                                 totals.AddAttribute(246, "Label", "Round Off:");
                                 totals.AddAttribute(247, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, EventCallBackFromPartialView));
                                 totals.AddAttribute(248, "ThumbIconColor", Color.Success);
-                                totals.AddAttribute(249, "UnCheckedColor", Color.Error);
-                                totals.AddAttribute(250, "Checked", proformaDTO.IsRoundOff);
-                                totals.AddAttribute(251, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => proformaDTO.IsRoundOff = value));
+                                totals.AddAttribute(249, "UncheckedColor", Color.Error);
+                                totals.AddAttribute(250, "Value", proformaDTO.IsRoundOff);
+                                totals.AddAttribute(251, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => proformaDTO.IsRoundOff = value));
                                 totals.CloseComponent();
 
                                 totals.OpenComponent<MudGrid>(253);
@@ -589,7 +589,7 @@ namespace NORDADEX.Client.Pages.Proforma.Proforma
             proformaDTO.CustomerDetail = customerDetail;
             proformaDTO.CustomerId = customerDetail.Id;
         }
-        private async Task<IEnumerable<CustomerDetail>> CustomerSearch(string value)
+        private async Task<IEnumerable<CustomerDetail>> CustomerSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
                 return customerDetails.Where(x => x.CustomerName.Contains(value, StringComparison.InvariantCultureIgnoreCase) || x.ContactPerson.Contains(value, StringComparison.InvariantCultureIgnoreCase)).OrderBy(x => x.CustomerName).ToList();
@@ -617,7 +617,7 @@ namespace NORDADEX.Client.Pages.Proforma.Proforma
                 tempItemDetails = ItemDetails.ToList();
             }
         }
-        private async Task<IEnumerable<ItemCategory>> ItemCategorySearch(string value)
+        private async Task<IEnumerable<ItemCategory>> ItemCategorySearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
                 return ItemCategories.Where(x => x.CategoryName.Contains(value, StringComparison.InvariantCultureIgnoreCase)).ToList();
@@ -635,7 +635,7 @@ namespace NORDADEX.Client.Pages.Proforma.Proforma
         {
             SelectedItemDetail = itemCategory;
         }
-        private async Task<IEnumerable<ItemDetails>> ItemSearch(string value)
+        private async Task<IEnumerable<ItemDetails>> ItemSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
                 return tempItemDetails.Where(x => x.ItemName.Contains(value, StringComparison.InvariantCultureIgnoreCase)).ToList();
@@ -681,7 +681,7 @@ namespace NORDADEX.Client.Pages.Proforma.Proforma
                 }
                 else
                 {
-                    snackbar.Add("Item and Qty mandatory", Severity.Error);
+                    snackbar.Add("Item and Qty mandatory", MudBlazor.Severity.Error);
                 }
             }
         }
@@ -698,21 +698,21 @@ namespace NORDADEX.Client.Pages.Proforma.Proforma
             proformaDTO.TotalDiscount = proformaDTO.TotalDiscount;
         }
         private IOrderedEnumerable<Notes> SortedNotes { get; set; }
-        private async Task<IEnumerable<Notes>> SearchNotes(string value)
+        private async Task<IEnumerable<Notes>> SearchNotes(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
                 return Notes.Where(x => x.Note.Contains(value, StringComparison.InvariantCultureIgnoreCase)).ToList();
             return Notes.OrderBy(x => x.Note).ToList();
         }
         private IOrderedEnumerable<TermsAndConditions> SortedTerms { get; set; }
-        private async Task<IEnumerable<TermsAndConditions>> SearchTerms(string value)
+        private async Task<IEnumerable<TermsAndConditions>> SearchTerms(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
                 return TermsAndConditions.Where(x => x.Description.Contains(value, StringComparison.InvariantCultureIgnoreCase)).ToList();
             return TermsAndConditions.OrderBy(x => x.Description).ToList();
         }
         private IOrderedEnumerable<Signatures> SortedSignatures { get; set; }
-        private async Task<IEnumerable<Signatures>> SearchSignatures(string value)
+        private async Task<IEnumerable<Signatures>> SearchSignatures(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
                 return Signatures.Where(x => x.Signature.Contains(value, StringComparison.InvariantCultureIgnoreCase)).ToList();

@@ -7,13 +7,10 @@ using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.JSInterop;
 using MudBlazor;
 using NORDADEX.Client.Components;
-using NORDADEX.Client.Managers;
 using NORDADEX.Client.Services;
 using NORDADEX.Shared.DTO;
-using NORDADEX.Shared.Extensions;
 using NORDADEX.Shared.Helper;
 using NORDADEX.Shared.Models;
-using NORDADEX.Shared.ViewModel;
 
 namespace NORDADEX.Client.Pages.Proforma.Proforma;
 
@@ -269,7 +266,7 @@ public class Index : ComponentBase
                     buttons.AddAttribute(130, "Color", Color.Success);
                     buttons.AddAttribute(131, "Variant", Variant.Filled);
                     buttons.AddAttribute(132, "Icon", EditIcon);
-                    buttons.AddAttribute(133, "DisableElevation", true);
+                    buttons.AddAttribute(133, "DropShadow", false);
                     buttons.AddAttribute(134, "Class", "my-auto");
                     buttons.CloseComponent();
 
@@ -279,7 +276,7 @@ public class Index : ComponentBase
                     buttons.AddAttribute(139, "Color", Color.Error);
                     buttons.AddAttribute(140, "Variant", Variant.Filled);
                     buttons.AddAttribute(141, "Icon", DeleteIcon);
-                    buttons.AddAttribute(142, "DisableElevation", true);
+                    buttons.AddAttribute(142, "DropShadow", false);
                     buttons.AddAttribute(143, "Class", "my-auto");
                     buttons.CloseComponent();
 

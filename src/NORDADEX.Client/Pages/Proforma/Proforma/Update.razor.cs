@@ -181,7 +181,7 @@ public partial class Update
         proformaDTO.CustomerId = customerDetail.Id;
     }
 
-    private async Task<IEnumerable<CustomerDetail>> CustomerSearch(string value)
+    private async Task<IEnumerable<CustomerDetail>> CustomerSearch(string value, CancellationToken token)
     {
         if (!string.IsNullOrWhiteSpace(value))
         {
@@ -229,7 +229,7 @@ public partial class Update
         }
     }
 
-    private async Task<IEnumerable<ItemCategory>> ItemCategorySearch(string value)
+    private async Task<IEnumerable<ItemCategory>> ItemCategorySearch(string value, CancellationToken token)
     {
         if (!string.IsNullOrWhiteSpace(value))
         {
@@ -254,7 +254,7 @@ public partial class Update
         SelectedItemDetail = itemCategory;
     }
 
-    private async Task<IEnumerable<ItemDetails>> ItemSearch(string value)
+    private async Task<IEnumerable<ItemDetails>> ItemSearch(string value, CancellationToken token)
     {
         if (!string.IsNullOrWhiteSpace(value))
         {
@@ -329,7 +329,7 @@ public partial class Update
 
     private IOrderedEnumerable<Notes> SortedNotes { get; set; }
 
-    private async Task<IEnumerable<Notes>> SearchNotes(string value)
+    private async Task<IEnumerable<Notes>> SearchNotes(string value, CancellationToken token)
     {
         if (!string.IsNullOrWhiteSpace(value))
         {
@@ -342,7 +342,7 @@ public partial class Update
 
     private IOrderedEnumerable<TermsAndConditions> SortedTerms { get; set; }
 
-    private async Task<IEnumerable<TermsAndConditions>> SearchTerms(string value)
+    private async Task<IEnumerable<TermsAndConditions>> SearchTerms(string value, CancellationToken token)
     {
         if (!string.IsNullOrWhiteSpace(value))
         {
@@ -355,7 +355,7 @@ public partial class Update
 
     private IOrderedEnumerable<Signatures> SortedSignatures { get; set; }
 
-    private async Task<IEnumerable<Signatures>> SearchSignatures(string value)
+    private async Task<IEnumerable<Signatures>> SearchSignatures(string value, CancellationToken token)
     {
         if (!string.IsNullOrWhiteSpace(value))
         {

@@ -99,7 +99,7 @@ namespace NORDADEX.Client.Pages.Quotation.Quotation
                 paper.AddAttribute(119, "Value", quotationDTO.CustomerDetail);
                 paper.AddAttribute(120, "ValueChanged", EventCallback.Factory.Create<CustomerDetail>(this, CustomerHasChanged));
                 paper.AddAttribute(121, "v", true);
-                paper.AddAttribute(122, "SearchFunc", new Func<string, Task<IEnumerable<CustomerDetail>>>(CustomerSearch));
+                paper.AddAttribute(122, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<CustomerDetail>>>(CustomerSearch));
                 paper.AddAttribute(123, "ToStringFunc", new Func<CustomerDetail, string>(e => e == null ? null : e.CustomerName + " (" + e.ContactNumber + ")"));
                 paper.AddAttribute(124, "Strict", false);
                 paper.AddAttribute(125, "Clearable", true);
@@ -164,7 +164,7 @@ namespace NORDADEX.Client.Pages.Quotation.Quotation
                 paper.AddAttribute(207, "Value", SelectedItemCategory);
                 paper.AddAttribute(208, "ValueChanged", EventCallback.Factory.Create<ItemCategory>(this, ItemCategoryHasChanged));
                 paper.AddAttribute(209, "v", true);
-                paper.AddAttribute(210, "SearchFunc", new Func<string, Task<IEnumerable<ItemCategory>>>(ItemCategorySearch));
+                paper.AddAttribute(210, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<ItemCategory>>>(ItemCategorySearch));
                 paper.AddAttribute(211, "ToStringFunc", new Func<ItemCategory, string>(e => e == null ? null : e.CategoryName ?? ""));
                 paper.AddAttribute(212, "Strict", false);
                 paper.AddAttribute(213, "Clearable", true);
@@ -181,7 +181,7 @@ namespace NORDADEX.Client.Pages.Quotation.Quotation
                 paper.AddAttribute(222, "Value", SelectedItemDetail);
                 paper.AddAttribute(223, "ValueChanged", EventCallback.Factory.Create<ItemDetails>(this, ItemHasChanged));
                 paper.AddAttribute(224, "v", true);
-                paper.AddAttribute(225, "SearchFunc", new Func<string, Task<IEnumerable<ItemDetails>>>(ItemSearch));
+                paper.AddAttribute(225, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<ItemDetails>>>(ItemSearch));
                 paper.AddAttribute(226, "ToStringFunc", new Func<ItemDetails, string>(e => e == null ? null : e.ItemName + "-(" + e.ItemCategory?.CategoryName + ")"));
                 paper.AddAttribute(227, "Strict", false);
                 paper.AddAttribute(228, "Clearable", true);
@@ -279,7 +279,7 @@ namespace NORDADEX.Client.Pages.Quotation.Quotation
                 paper.AddAttribute(405, "Class", "input-box-style");
                 paper.AddAttribute(406, "Variant", Variant.Outlined);
                 paper.AddAttribute(407, "Label", "Note");
-                paper.AddAttribute(408, "SearchFunc", new Func<string, Task<IEnumerable<Notes>>>(SearchNotes));
+                paper.AddAttribute(408, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<Notes>>>(SearchNotes));
                 paper.AddAttribute(409, "ToStringFunc", new Func<Notes, string>(e => e == null ? null : e.Note ?? ""));
                 paper.AddAttribute(410, "Strict", false);
                 paper.AddAttribute(411, "Lines", 3);
@@ -295,7 +295,7 @@ namespace NORDADEX.Client.Pages.Quotation.Quotation
                 paper.AddAttribute(419, "Class", "input-box-style");
                 paper.AddAttribute(420, "Variant", Variant.Outlined);
                 paper.AddAttribute(421, "Label", "Terms and conditions");
-                paper.AddAttribute(422, "SearchFunc", new Func<string, Task<IEnumerable<TermsAndConditions>>>(SearchTerms));
+                paper.AddAttribute(422, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<TermsAndConditions>>>(SearchTerms));
                 paper.AddAttribute(423, "ToStringFunc", new Func<TermsAndConditions, string>(e => e == null ? null : e.Description ?? ""));
                 paper.AddAttribute(424, "Strict", false);
                 paper.AddAttribute(425, "Lines", 3);
@@ -311,7 +311,7 @@ namespace NORDADEX.Client.Pages.Quotation.Quotation
                 paper.AddAttribute(433, "Class", "input-box-style");
                 paper.AddAttribute(434, "Variant", Variant.Outlined);
                 paper.AddAttribute(435, "Label", "Signature");
-                paper.AddAttribute(436, "SearchFunc", new Func<string, Task<IEnumerable<Signatures>>>(SearchSignatures));
+                paper.AddAttribute(436, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<Signatures>>>(SearchSignatures));
                 paper.AddAttribute(437, "ToStringFunc", new Func<Signatures, string>(e => e == null ? null : e.Signature ?? ""));
                 paper.AddAttribute(438, "Strict", false);
                 paper.AddAttribute(439, "Value", quotationDTO.Signatures);
@@ -328,9 +328,9 @@ namespace NORDADEX.Client.Pages.Quotation.Quotation
                 paper.AddAttribute(504, "Label", "Round Off:");
                 paper.AddAttribute(505, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, EventCallBackFromPartialView));
                 paper.AddAttribute(506, "ThumbIconColor", Color.Success);
-                paper.AddAttribute(507, "UnCheckedColor", Color.Error);
-                paper.AddAttribute(508, "Checked", quotationDTO.IsRoundOff);
-                paper.AddAttribute(509, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => quotationDTO.IsRoundOff = value));
+                paper.AddAttribute(507, "UncheckedColor", Color.Error);
+                paper.AddAttribute(508, "Value", quotationDTO.IsRoundOff);
+                paper.AddAttribute(509, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => quotationDTO.IsRoundOff = value));
                 paper.CloseComponent();
 
                 paper.OpenComponent<MudGrid>(510);
@@ -590,7 +590,7 @@ namespace NORDADEX.Client.Pages.Quotation.Quotation
             quotationDTO.CustomerId = customerDetail?.Id;
         }
 
-        private async Task<IEnumerable<CustomerDetail>> CustomerSearch(string value)
+        private async Task<IEnumerable<CustomerDetail>> CustomerSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -626,7 +626,7 @@ namespace NORDADEX.Client.Pages.Quotation.Quotation
             else { tempItemDetails = ItemDetails.ToList(); }
         }
 
-        private async Task<IEnumerable<ItemCategory>> ItemCategorySearch(string value)
+        private async Task<IEnumerable<ItemCategory>> ItemCategorySearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -653,7 +653,7 @@ namespace NORDADEX.Client.Pages.Quotation.Quotation
             SelectedItemDetail = itemCategory;
         }
 
-        private async Task<IEnumerable<ItemDetails>> ItemSearch(string value)
+        private async Task<IEnumerable<ItemDetails>> ItemSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -746,7 +746,7 @@ namespace NORDADEX.Client.Pages.Quotation.Quotation
         #region Notes
         private IOrderedEnumerable<Notes> SortedNotes { get; set; }
 
-        private async Task<IEnumerable<Notes>> SearchNotes(string value)
+        private async Task<IEnumerable<Notes>> SearchNotes(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -760,7 +760,7 @@ namespace NORDADEX.Client.Pages.Quotation.Quotation
 
         #region TermsAndConditions
         private IOrderedEnumerable<TermsAndConditions> SortedTerms { get; set; }
-        private async Task<IEnumerable<TermsAndConditions>> SearchTerms(string value)
+        private async Task<IEnumerable<TermsAndConditions>> SearchTerms(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -775,7 +775,7 @@ namespace NORDADEX.Client.Pages.Quotation.Quotation
 
         #region Signatures
         private IOrderedEnumerable<Signatures> SortedSignatures { get; set; }
-        private async Task<IEnumerable<Signatures>> SearchSignatures(string value)
+        private async Task<IEnumerable<Signatures>> SearchSignatures(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {

@@ -7,7 +7,6 @@ using NORDADEX.Client.Components;
 using NORDADEX.Client.Services;
 using NORDADEX.Shared.DTO;
 using NORDADEX.Shared.Models;
-using static MudBlazor.CategoryTypes;
 
 namespace NORDADEX.Client.Pages.Quotation.Quotation
 {

@@ -6,7 +6,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.JSInterop;
 using MudBlazor;
-using NORDADEX.Client.Pages.Items;
 using NORDADEX.Client.Pages.Quotation;
 using NORDADEX.Helper.Utilities;
 using NORDADEX.Shared.DTO;
@@ -141,7 +140,7 @@ namespace NORDADEX.Client.Pages.Quotation.Quotation
             quotationDTO.CustomerId = customerDetail.Id;
         }
 
-        private async Task<IEnumerable<CustomerDetail>> CustomerSearch(string value)
+        private async Task<IEnumerable<CustomerDetail>> CustomerSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
                 return customerDetails.Where(x => x.CustomerName.Contains(value, StringComparison.InvariantCultureIgnoreCase) || x.ContactPerson.Contains(value, StringComparison.InvariantCultureIgnoreCase)).OrderBy(x => x.CustomerName).ToList();
@@ -176,7 +175,7 @@ namespace NORDADEX.Client.Pages.Quotation.Quotation
             }
         }
 
-        private async Task<IEnumerable<ItemCategory>> ItemCategorySearch(string value)
+        private async Task<IEnumerable<ItemCategory>> ItemCategorySearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
                 return ItemCategories.Where(x => x.CategoryName.Contains(value, StringComparison.InvariantCultureIgnoreCase)).ToList();
@@ -197,7 +196,7 @@ namespace NORDADEX.Client.Pages.Quotation.Quotation
         {
             SelectedItemDetail = itemCategory;
         }
-        private async Task<IEnumerable<ItemDetails>> ItemSearch(string value)
+        private async Task<IEnumerable<ItemDetails>> ItemSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
                 return tempItemDetails.Where(x => x.ItemName.Contains(value, StringComparison.InvariantCultureIgnoreCase)).ToList();
@@ -266,7 +265,7 @@ namespace NORDADEX.Client.Pages.Quotation.Quotation
         }
         //Autocomplete
         private IOrderedEnumerable<Notes> SortedNotes { get; set; }
-        private async Task<IEnumerable<Notes>> SearchNotes(string value)
+        private async Task<IEnumerable<Notes>> SearchNotes(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
                 return Notes.Where(x => x.Note.Contains(value, StringComparison.InvariantCultureIgnoreCase)).ToList();
@@ -275,7 +274,7 @@ namespace NORDADEX.Client.Pages.Quotation.Quotation
         }
 
         private IOrderedEnumerable<TermsAndConditions> SortedTerms { get; set; }
-        private async Task<IEnumerable<TermsAndConditions>> SearchTerms(string value)
+        private async Task<IEnumerable<TermsAndConditions>> SearchTerms(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
                 return TermsAndConditions.Where(x => x.Description.Contains(value, StringComparison.InvariantCultureIgnoreCase)).ToList();
@@ -284,7 +283,7 @@ namespace NORDADEX.Client.Pages.Quotation.Quotation
         }
 
         private IOrderedEnumerable<Signatures> SortedSignatures { get; set; }
-        private async Task<IEnumerable<Signatures>> SearchSignatures(string value)
+        private async Task<IEnumerable<Signatures>> SearchSignatures(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
                 return Signatures.Where(x => x.Signature.Contains(value, StringComparison.InvariantCultureIgnoreCase)).ToList();

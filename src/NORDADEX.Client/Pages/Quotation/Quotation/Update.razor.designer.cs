@@ -8,7 +8,6 @@ namespace NORDADEX.Client.Pages.Quotation.Quotation {
     using Microsoft.AspNetCore.Components.Forms;
     using Microsoft.AspNetCore.Components.Rendering;
     using Microsoft.AspNetCore.Components.Web;
-    using NORDADEX.Client.Pages.Items;
     using NORDADEX.Shared.DTO;
     using NORDADEX.Shared.Models;
     using MudBlazor;
@@ -87,7 +86,7 @@ namespace NORDADEX.Client.Pages.Quotation.Quotation {
                                     headerPaper.AddAttribute(59, "Value", quotationDTO.CustomerDetail);
                                     headerPaper.AddAttribute(60, "ValueChanged", EventCallback.Factory.Create<CustomerDetail>(this, CustomerHasChanged));
                                     headerPaper.AddAttribute(61, "v", true);
-                                    headerPaper.AddAttribute(62, "SearchFunc", new Func<string, Task<IEnumerable<CustomerDetail>>>(CustomerSearch));
+                                    headerPaper.AddAttribute(62, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<CustomerDetail>>>(CustomerSearch));
                                     headerPaper.AddAttribute(63, "ToStringFunc", new Func<CustomerDetail, string>(e => e?.CustomerName + " ("+e.ContactNumber+")"));
                                     headerPaper.AddAttribute(64, "Strict", false);
                                     headerPaper.AddAttribute(65, "Clearable", true);
@@ -162,7 +161,7 @@ namespace NORDADEX.Client.Pages.Quotation.Quotation {
                                     itemsPaper.AddAttribute(125, "Value", SelectedItemCategory);
                                     itemsPaper.AddAttribute(126, "ValueChanged", EventCallback.Factory.Create<ItemCategory>(this, ItemCategoryHasChanged));
                                     itemsPaper.AddAttribute(127, "v", true);
-                                    itemsPaper.AddAttribute(128, "SearchFunc", new Func<string, Task<IEnumerable<ItemCategory>>>(ItemCategorySearch));
+                                    itemsPaper.AddAttribute(128, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<ItemCategory>>>(ItemCategorySearch));
                                     itemsPaper.AddAttribute(129, "ToStringFunc", new Func<ItemCategory, string>(e => e?.CategoryName ?? ""));
                                     itemsPaper.AddAttribute(130, "Strict", false);
                                     itemsPaper.AddAttribute(131, "Clearable", true);
@@ -179,7 +178,7 @@ namespace NORDADEX.Client.Pages.Quotation.Quotation {
                                     itemsPaper.AddAttribute(141, "Value", SelectedItemDetail);
                                     itemsPaper.AddAttribute(142, "ValueChanged", EventCallback.Factory.Create<ItemDetails>(this, ItemHasChanged));
                                     itemsPaper.AddAttribute(143, "v", true);
-                                    itemsPaper.AddAttribute(144, "SearchFunc", new Func<string, Task<IEnumerable<ItemDetails>>>(ItemSearch));
+                                    itemsPaper.AddAttribute(144, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<ItemDetails>>>(ItemSearch));
                                     itemsPaper.AddAttribute(145, "ToStringFunc", new Func<ItemDetails, string>(e => e?.ItemName +"-("+ e.ItemCategory?.CategoryName+")"));
                                     itemsPaper.AddAttribute(146, "Strict", false);
                                     itemsPaper.AddAttribute(147, "Clearable", true);
@@ -247,7 +246,7 @@ namespace NORDADEX.Client.Pages.Quotation.Quotation {
                                 notesPaper.AddAttribute(194, "Class", "input-box-style");
                                 notesPaper.AddAttribute(195, "Variant", Variant.Outlined);
                                 notesPaper.AddAttribute(196, "Label", "Note");
-                                notesPaper.AddAttribute(197, "SearchFunc", new Func<string, Task<IEnumerable<Notes>>>(SearchNotes));
+                                notesPaper.AddAttribute(197, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<Notes>>>(SearchNotes));
                                 notesPaper.AddAttribute(198, "ToStringFunc", new Func<Notes, string>(e => e?.Note ?? ""));
                                 notesPaper.AddAttribute(199, "Strict", false);
                                 notesPaper.AddAttribute(200, "Lines", 3);
@@ -263,7 +262,7 @@ namespace NORDADEX.Client.Pages.Quotation.Quotation {
                                 notesPaper.AddAttribute(209, "Class", "input-box-style");
                                 notesPaper.AddAttribute(210, "Variant", Variant.Outlined);
                                 notesPaper.AddAttribute(211, "Label", "Terms and conditions");
-                                notesPaper.AddAttribute(212, "SearchFunc", new Func<string, Task<IEnumerable<TermsAndConditions>>>(SearchTerms));
+                                notesPaper.AddAttribute(212, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<TermsAndConditions>>>(SearchTerms));
                                 notesPaper.AddAttribute(213, "ToStringFunc", new Func<TermsAndConditions, string>(e => e?.Description ?? ""));
                                 notesPaper.AddAttribute(214, "Strict", false);
                                 notesPaper.AddAttribute(215, "Lines", 3);
@@ -279,7 +278,7 @@ namespace NORDADEX.Client.Pages.Quotation.Quotation {
                                 notesPaper.AddAttribute(224, "Class", "input-box-style");
                                 notesPaper.AddAttribute(225, "Variant", Variant.Outlined);
                                 notesPaper.AddAttribute(226, "Label", "Signature");
-                                notesPaper.AddAttribute(227, "SearchFunc", new Func<string, Task<IEnumerable<Signatures>>>(SearchSignatures));
+                                notesPaper.AddAttribute(227, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<Signatures>>>(SearchSignatures));
                                 notesPaper.AddAttribute(228, "ToStringFunc", new Func<Signatures, string>(e => e?.Signature ?? ""));
                                 notesPaper.AddAttribute(229, "Strict", false);
                                 notesPaper.AddAttribute(230, "Value", quotationDTO.Signatures);
@@ -311,9 +310,9 @@ namespace NORDADEX.Client.Pages.Quotation.Quotation {
                                 totalsPaper.AddAttribute(250, "Label", "Round Off:");
                                 totalsPaper.AddAttribute(251, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, EventCallBackFromPartialView));
                                 totalsPaper.AddAttribute(252, "ThumbIconColor", Color.Success);
-                                totalsPaper.AddAttribute(253, "UnCheckedColor", Color.Error);
-                                totalsPaper.AddAttribute(254, "Checked", quotationDTO.IsRoundOff);
-                                totalsPaper.AddAttribute(255, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => quotationDTO.IsRoundOff = value));
+                                totalsPaper.AddAttribute(253, "UncheckedColor", Color.Error);
+                                totalsPaper.AddAttribute(254, "Value", quotationDTO.IsRoundOff);
+                                totalsPaper.AddAttribute(255, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => quotationDTO.IsRoundOff = value));
                                 totalsPaper.CloseComponent();
                                 totalsPaper.AddMarkupContent(256, "\r\n                    ");
                                 totalsPaper.OpenComponent<MudGrid>(257);

@@ -16,9 +16,6 @@ using System.Linq.Expressions;
 using System.Net.Http;
 using System.Threading.Tasks;
 using NORDADEX.Shared.Helper;
-using NORDADEX.Shared.DTO.Reports.VM;
-using NORDADEX.Shared.Helper.Composers;
-using NORDADEX.Shared.Models.Reports;
 using NORDADEX.Shared.DTO;
 using Microsoft.JSInterop;
 using Newtonsoft.Json;
@@ -231,7 +228,7 @@ namespace NORDADEX.Client.Pages.Sales.Sales
                     paper.AddAttribute(59, "Value", salesDTO.CustomerDetail);
                     paper.AddAttribute(60, "ValueChanged", EventCallback.Factory.Create<CustomerDetail>(this, CustomerHasChanged));
                     paper.AddAttribute(61, "v", true);
-                    paper.AddAttribute(62, "SearchFunc", new Func<string, Task<IEnumerable<CustomerDetail>>>(CustomerSearch));
+                    paper.AddAttribute(62, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<CustomerDetail>>>(CustomerSearch));
                     paper.AddAttribute(63, "ToStringFunc", new Func<CustomerDetail, string>(e => e != null ? e.CustomerName + " (" + e.ContactNumber + ")" : null));
                     paper.AddAttribute(64, "Strict", false);
                     paper.AddAttribute(65, "Clearable", true);
@@ -311,7 +308,7 @@ namespace NORDADEX.Client.Pages.Sales.Sales
                     paper.AddAttribute(125, "Value", SelectedItemCategory);
                     paper.AddAttribute(126, "ValueChanged", EventCallback.Factory.Create<ItemCategory>(this, ItemCategoryHasChanged));
                     paper.AddAttribute(127, "v", true);
-                    paper.AddAttribute(128, "SearchFunc", new Func<string, Task<IEnumerable<ItemCategory>>>(ItemCategorySearch));
+                    paper.AddAttribute(128, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<ItemCategory>>>(ItemCategorySearch));
                     paper.AddAttribute(129, "ToStringFunc", new Func<ItemCategory, string>(e => e != null ? e.CategoryName ?? "" : null));
                     paper.AddAttribute(130, "Strict", false);
                     paper.AddAttribute(131, "Clearable", true);
@@ -328,7 +325,7 @@ namespace NORDADEX.Client.Pages.Sales.Sales
                     paper.AddAttribute(141, "Value", SelectedItemDetail);
                     paper.AddAttribute(142, "ValueChanged", EventCallback.Factory.Create<ItemDetails>(this, ItemHasChanged));
                     paper.AddAttribute(143, "v", true);
-                    paper.AddAttribute(144, "SearchFunc", new Func<string, Task<IEnumerable<ItemDetails>>>(ItemSearch));
+                    paper.AddAttribute(144, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<ItemDetails>>>(ItemSearch));
                     paper.AddAttribute(145, "ToStringFunc", new Func<ItemDetails, string>(e => e != null ? e.ItemName + "-(" + e.ItemCategory?.CategoryName + ")" : null));
                     paper.AddAttribute(146, "Strict", false);
                     paper.AddAttribute(147, "Clearable", true);
@@ -380,7 +377,7 @@ namespace NORDADEX.Client.Pages.Sales.Sales
                     paper.AddAttribute(194, "Class", "input-box-style");
                     paper.AddAttribute(195, "Variant", Variant.Outlined);
                     paper.AddAttribute(196, "Label", "Note");
-                    paper.AddAttribute(197, "SearchFunc", new Func<string, Task<IEnumerable<Notes>>>(SearchNotes));
+                    paper.AddAttribute(197, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<Notes>>>(SearchNotes));
                     paper.AddAttribute(198, "ToStringFunc", new Func<Notes, string>(e => e != null ? e.Note ?? "" : null));
                     paper.AddAttribute(199, "Strict", false);
                     paper.AddAttribute(200, "Lines", 3);
@@ -396,7 +393,7 @@ namespace NORDADEX.Client.Pages.Sales.Sales
                     paper.AddAttribute(209, "Class", "input-box-style");
                     paper.AddAttribute(210, "Variant", Variant.Outlined);
                     paper.AddAttribute(211, "Label", "Terms and conditions");
-                    paper.AddAttribute(212, "SearchFunc", new Func<string, Task<IEnumerable<TermsAndConditions>>>(SearchTerms));
+                    paper.AddAttribute(212, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<TermsAndConditions>>>(SearchTerms));
                     paper.AddAttribute(213, "ToStringFunc", new Func<TermsAndConditions, string>(e => e != null ? e.Description ?? "" : null));
                     paper.AddAttribute(214, "Strict", false);
                     paper.AddAttribute(215, "Lines", 3);
@@ -412,7 +409,7 @@ namespace NORDADEX.Client.Pages.Sales.Sales
                     paper.AddAttribute(224, "Class", "input-box-style");
                     paper.AddAttribute(225, "Variant", Variant.Outlined);
                     paper.AddAttribute(226, "Label", "Signature");
-                    paper.AddAttribute(227, "SearchFunc", new Func<string, Task<IEnumerable<Signatures>>>(SearchSignatures));
+                    paper.AddAttribute(227, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<Signatures>>>(SearchSignatures));
                     paper.AddAttribute(228, "ToStringFunc", new Func<Signatures, string>(e => e != null ? e.Signature ?? "" : null));
                     paper.AddAttribute(229, "Strict", false);
                     paper.AddAttribute(230, "Value", salesDTO.Signatures);
@@ -441,10 +438,10 @@ namespace NORDADEX.Client.Pages.Sales.Sales
                     paper.AddAttribute(243, "Style", "font-size:12px;");
                     paper.AddAttribute(244, "Size", Size.Small);
                     paper.AddAttribute(245, "Color", Color.Success);
-                    paper.AddAttribute(246, "UnCheckedColor", Color.Info);
+                    paper.AddAttribute(246, "UncheckedColor", Color.Info);
                     paper.AddAttribute(247, "Label", "Is Full Paid");
-                    paper.AddAttribute(248, "Checked", salesDTO.IsFullPaid);
-                    paper.AddAttribute(249, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => salesDTO.IsFullPaid = value));
+                    paper.AddAttribute(248, "Value", salesDTO.IsFullPaid);
+                    paper.AddAttribute(249, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => salesDTO.IsFullPaid = value));
                     paper.CloseComponent();
 
                     paper.OpenComponent<MudGrid>(251);
@@ -494,7 +491,7 @@ namespace NORDADEX.Client.Pages.Sales.Sales
                                 fields.AddAttribute(303, "Class", "input-box-style");
                                 fields.AddAttribute(304, "Variant", Variant.Outlined);
                                 fields.AddAttribute(305, "Label", "Select");
-                                fields.AddAttribute(306, "SearchFunc", new Func<string, Task<IEnumerable<BankDetails>>>(SearchBanks));
+                                fields.AddAttribute(306, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<BankDetails>>>(SearchBanks));
                                 fields.AddAttribute(307, "ToStringFunc", new Func<BankDetails, string>(e => e != null ? e.BankName + "-(" + e.AccountNo + ")" : null));
                                 fields.AddAttribute(308, "Strict", false);
                                 fields.AddAttribute(309, "Value", salesDTO.BankAccounts);
@@ -573,9 +570,9 @@ namespace NORDADEX.Client.Pages.Sales.Sales
                     paper.AddAttribute(347, "Label", "Round Off:");
                     paper.AddAttribute(348, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, EventCallBackFromPartialView));
                     paper.AddAttribute(349, "ThumbIconColor", Color.Success);
-                    paper.AddAttribute(350, "UnCheckedColor", Color.Error);
-                    paper.AddAttribute(351, "Checked", salesDTO.IsRoundOff);
-                    paper.AddAttribute(352, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => salesDTO.IsRoundOff = value));
+                    paper.AddAttribute(350, "UncheckedColor", Color.Error);
+                    paper.AddAttribute(351, "Value", salesDTO.IsRoundOff);
+                    paper.AddAttribute(352, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => salesDTO.IsRoundOff = value));
                     paper.CloseComponent();
 
                     paper.OpenComponent<MudGrid>(354);
@@ -769,7 +766,7 @@ namespace NORDADEX.Client.Pages.Sales.Sales
             salesDTO.CustomerId = customerDetail?.Id;
         }
 
-        private async Task<IEnumerable<CustomerDetail>> CustomerSearch(string value)
+        private async Task<IEnumerable<CustomerDetail>> CustomerSearch(string value, CancellationToken token)
         {
             // if text is null or empty, show complete list
             if (!string.IsNullOrWhiteSpace(value))
@@ -805,7 +802,7 @@ namespace NORDADEX.Client.Pages.Sales.Sales
             }
         }
 
-        private async Task<IEnumerable<ItemCategory>> ItemCategorySearch(string value)
+        private async Task<IEnumerable<ItemCategory>> ItemCategorySearch(string value, CancellationToken token)
         {
             // if text is null or empty, show complete list
             if (!string.IsNullOrWhiteSpace(value))
@@ -831,7 +828,7 @@ namespace NORDADEX.Client.Pages.Sales.Sales
             SelectedItemDetail = itemCategory;
         }
 
-        private async Task<IEnumerable<ItemDetails>> ItemSearch(string value)
+        private async Task<IEnumerable<ItemDetails>> ItemSearch(string value, CancellationToken token)
         {
             // if text is null or empty, show complete list
             if (!string.IsNullOrWhiteSpace(value))
@@ -892,7 +889,7 @@ namespace NORDADEX.Client.Pages.Sales.Sales
         private IOrderedEnumerable<BankDetails> SortedBanks { get; set; }
         private BankDetails SelectedItemBank { get; set; }
 
-        private async Task<IEnumerable<BankDetails>> SearchBanks(string value)
+        private async Task<IEnumerable<BankDetails>> SearchBanks(string value, CancellationToken token)
         {
             if (string.IsNullOrEmpty(value))
             {
@@ -928,7 +925,7 @@ namespace NORDADEX.Client.Pages.Sales.Sales
         //NOTES
         private IOrderedEnumerable<Notes> SortedNotes { get; set; }
 
-        private async Task<IEnumerable<Notes>> SearchNotes(string value)
+        private async Task<IEnumerable<Notes>> SearchNotes(string value, CancellationToken token)
         {
             // if text is null or empty, show complete list
             if (!string.IsNullOrWhiteSpace(value))
@@ -942,7 +939,7 @@ namespace NORDADEX.Client.Pages.Sales.Sales
         //TERMS
         private IOrderedEnumerable<TermsAndConditions> SortedTerms { get; set; }
 
-        private async Task<IEnumerable<TermsAndConditions>> SearchTerms(string value)
+        private async Task<IEnumerable<TermsAndConditions>> SearchTerms(string value, CancellationToken token)
         {
             // if text is null or empty, show complete list
             if (!string.IsNullOrWhiteSpace(value))
@@ -955,7 +952,7 @@ namespace NORDADEX.Client.Pages.Sales.Sales
         //SIGNATURES
         private IOrderedEnumerable<Signatures> SortedSignatures { get; set; }
 
-        private async Task<IEnumerable<Signatures>> SearchSignatures(string value)
+        private async Task<IEnumerable<Signatures>> SearchSignatures(string value, CancellationToken token)
         {
             // if text is null or empty, show complete list
             if (!string.IsNullOrWhiteSpace(value))

@@ -42,7 +42,7 @@ namespace NORDADEX.Client.Pages.Sales.Sales
 			{
 				await httpContext.PostItem<SalesDTO>(model, "api/Sales/AddPaymentAsync");
 				NavigationHelper.NavigateTo("/sales/sales/index", true);
-				Snackbar.Add("Submited!", Severity.Info);
+				Snackbar.Add("Submited!", MudBlazor.Severity.Info);
 				StateHasChanged();
 			}
 		}
@@ -75,7 +75,7 @@ namespace NORDADEX.Client.Pages.Sales.Sales
 
 		IOrderedEnumerable<BankDetails> SortedBanks { get; set; }
 		BankDetails SelectedItemBank { get; set; }
-		private async Task<IEnumerable<BankDetails>?> SearchBanks(string value)
+		private async Task<IEnumerable<BankDetails>?> SearchBanks(string value, CancellationToken token)
 		{
 			// if text is null or empty, show complete list
 			if (string.IsNullOrEmpty(value))

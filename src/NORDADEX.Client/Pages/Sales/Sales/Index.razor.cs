@@ -322,7 +322,7 @@ namespace NORDADEX.Client.Pages.Sales.Sales
                                 buttons.AddAttribute(116, "Size", Size.Small);
                                 buttons.AddAttribute(117, "Variant", Variant.Filled);
                                 buttons.AddAttribute(118, "Color", Color.Warning);
-                                buttons.AddAttribute(119, "DisableElevation", true);
+                                buttons.AddAttribute(119, "DropShadow", false);
                                 buttons.AddAttribute(120, "Icon", "<g><rect fill=\"none\" height=\"24\" width=\"24\"/></g><g><g><path d=\"M13.66,7C13.1,5.82,11.9,5,10.5,5L6,5V3h12v2l-3.26,0c0.48,0.58,0.84,1.26,1.05,2L18,7v2l-2.02,0c-0.25,2.8-2.61,5-5.48,5 H9.77l6.73,7h-2.77L7,14v-2h3.5c1.76,0,3.22-1.3,3.46-3L6,9V7L13.66,7z\"/></g></g>");
                                 buttons.AddAttribute(121, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => AddPayment(context.Item)));
                                 buttons.AddAttribute(122, "Class", "my-auto");
@@ -336,7 +336,7 @@ namespace NORDADEX.Client.Pages.Sales.Sales
                         buttons.AddAttribute(126, "Color", Color.Success);
                         buttons.AddAttribute(127, "Variant", Variant.Filled);
                         buttons.AddAttribute(128, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M3 17.25V21h3.75L17.81 9.94l-3.75-3.75L3 17.25zM20.71 7.04c.39-.39.39-1.02 0-1.41l-2.34-2.34c-.39-.39-1.02-.39-1.41 0l-1.83 1.83 3.75 3.75 1.83-1.83z\"/>");
-                        buttons.AddAttribute(129, "DisableElevation", true);
+                        buttons.AddAttribute(129, "DropShadow", false);
                         buttons.AddAttribute(130, "Class", "my-auto");
                         buttons.CloseComponent();
 
@@ -346,7 +346,7 @@ namespace NORDADEX.Client.Pages.Sales.Sales
                         buttons.AddAttribute(134, "Color", Color.Error);
                         buttons.AddAttribute(135, "Variant", Variant.Filled);
                         buttons.AddAttribute(136, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M6 19c0 1.1.9 2 2 2h8c1.1 0 2-.9 2-2V7H6v12zM19 4h-3.5l-1-1h-5l-1 1H5v2h14V4z\"/>");
-                        buttons.AddAttribute(137, "DisableElevation", true);
+                        buttons.AddAttribute(137, "DropShadow", false);
                         buttons.AddAttribute(138, "Class", "my-auto");
                         buttons.CloseComponent();
 

@@ -211,7 +211,7 @@ namespace NORDADEX.Client.Pages.Sales.Sales
             builder.AddAttribute(19, "Value", salesDTO.CustomerDetail);
             builder.AddAttribute(20, "ValueChanged", EventCallback.Factory.Create<CustomerDetail>(this, new Func<CustomerDetail, Task>(CustomerHasChanged)));
             builder.AddAttribute(21, "v", true);
-            builder.AddAttribute(22, "SearchFunc", new Func<string, Task<IEnumerable<CustomerDetail>>>(CustomerSearch));
+            builder.AddAttribute(22, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<CustomerDetail>>>(CustomerSearch));
             builder.AddAttribute(23, "ToStringFunc", new Func<CustomerDetail, string>(e => e == null ? null : e.CustomerName + " (" + e.ContactNumber + ")"));
             builder.AddAttribute(24, "Strict", false);
             builder.AddAttribute(25, "Clearable", true);
@@ -267,7 +267,7 @@ namespace NORDADEX.Client.Pages.Sales.Sales
             builder.AddAttribute(7, "Value", SelectedItemCategory);
             builder.AddAttribute(8, "ValueChanged", EventCallback.Factory.Create<ItemCategory>(this, new Func<ItemCategory, Task>(ItemCategoryHasChanged)));
             builder.AddAttribute(9, "v", true);
-            builder.AddAttribute(10, "SearchFunc", new Func<string, Task<IEnumerable<ItemCategory>>>(ItemCategorySearch));
+            builder.AddAttribute(10, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<ItemCategory>>>(ItemCategorySearch));
             builder.AddAttribute(11, "ToStringFunc", new Func<ItemCategory, string>(e => e == null ? null : e.CategoryName ?? ""));
             builder.AddAttribute(12, "Strict", false);
             builder.AddAttribute(13, "Clearable", true);
@@ -284,7 +284,7 @@ namespace NORDADEX.Client.Pages.Sales.Sales
             builder.AddAttribute(22, "Value", SelectedItemDetail);
             builder.AddAttribute(23, "ValueChanged", EventCallback.Factory.Create<ItemDetails>(this, new Func<ItemDetails, Task>(ItemHasChanged)));
             builder.AddAttribute(24, "v", true);
-            builder.AddAttribute(25, "SearchFunc", new Func<string, Task<IEnumerable<ItemDetails>>>(ItemSearch));
+            builder.AddAttribute(25, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<ItemDetails>>>(ItemSearch));
             builder.AddAttribute(26, "ToStringFunc", new Func<ItemDetails, string>(e => e == null ? null : e.ItemName + "-(" + e.ItemCategory?.CategoryName + ")"));
             builder.AddAttribute(27, "Strict", false);
             builder.AddAttribute(28, "Clearable", true);
@@ -359,7 +359,7 @@ namespace NORDADEX.Client.Pages.Sales.Sales
                 salesDTO.Signatures, value => salesDTO.Signatures = value));
         }
 
-        private RenderFragment RemarkAutocomplete<T>(string label, Func<string, Task<IEnumerable<T>>> search, Func<T, string> toText, int? lines, T value, Action<T> valueChanged) => builder =>
+        private RenderFragment RemarkAutocomplete<T>(string label, Func<string, CancellationToken, Task<IEnumerable<T>>> search, Func<T, string> toText, int? lines, T value, Action<T> valueChanged) => builder =>
         {
             builder.OpenComponent<MudAutocomplete<T>>(0);
             builder.AddAttribute(1, "MaxItems", (int?)null);
@@ -390,9 +390,9 @@ namespace NORDADEX.Client.Pages.Sales.Sales
             builder.AddAttribute(4, "Label", "Round Off:");
             builder.AddAttribute(5, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, new Action(EventCallBackFromPartialView)));
             builder.AddAttribute(6, "ThumbIconColor", Color.Success);
-            builder.AddAttribute(7, "UnCheckedColor", Color.Error);
-            builder.AddAttribute(8, "Checked", salesDTO.IsRoundOff);
-            builder.AddAttribute(9, "CheckedChanged", EventCallback.Factory.Create<bool>(this, new Action<bool>(value => salesDTO.IsRoundOff = value)));
+            builder.AddAttribute(7, "UncheckedColor", Color.Error);
+            builder.AddAttribute(8, "Value", salesDTO.IsRoundOff);
+            builder.AddAttribute(9, "ValueChanged", EventCallback.Factory.Create<bool>(this, new Action<bool>(value => salesDTO.IsRoundOff = value)));
             builder.CloseComponent();
 
             builder.OpenComponent<MudGrid>(10);
@@ -574,7 +574,7 @@ namespace NORDADEX.Client.Pages.Sales.Sales
             salesDTO.CustomerDetail = customerDetail;
             salesDTO.CustomerId = customerDetail.Id;
         }
-        private async Task<IEnumerable<CustomerDetail>> CustomerSearch(string value)
+        private async Task<IEnumerable<CustomerDetail>> CustomerSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
                 return customerDetails.Where(x => x.CustomerName.Contains(value, StringComparison.InvariantCultureIgnoreCase)
@@ -606,7 +606,7 @@ namespace NORDADEX.Client.Pages.Sales.Sales
                 tempItemDetails = ItemDetails.ToList();
             }
         }
-        private async Task<IEnumerable<ItemCategory>> ItemCategorySearch(string value)
+        private async Task<IEnumerable<ItemCategory>> ItemCategorySearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
                 return ItemCategories.Where(x => x.CategoryName.Contains(value, StringComparison.InvariantCultureIgnoreCase)).ToList();
@@ -627,7 +627,7 @@ namespace NORDADEX.Client.Pages.Sales.Sales
         {
             SelectedItemDetail = itemCategory;
         }
-        private async Task<IEnumerable<ItemDetails>> ItemSearch(string value)
+        private async Task<IEnumerable<ItemDetails>> ItemSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
                 return tempItemDetails.Where(x => x.ItemName.Contains(value, StringComparison.InvariantCultureIgnoreCase)).ToList();
@@ -690,7 +690,7 @@ namespace NORDADEX.Client.Pages.Sales.Sales
         #region Banks Auto complete
         private IOrderedEnumerable<BankDetails> SortedBanks { get; set; }
         private BankDetails SelectedItemBank { get; set; }
-        private async Task<IEnumerable<BankDetails>> SearchBanks(string value)
+        private async Task<IEnumerable<BankDetails>> SearchBanks(string value, CancellationToken token)
         {
             if (string.IsNullOrEmpty(value))
             {
@@ -728,7 +728,7 @@ namespace NORDADEX.Client.Pages.Sales.Sales
         #region Note, TermsAndConditions,Signature - Auto complete
 
         private IOrderedEnumerable<Notes> SortedNotes { get; set; }
-        private async Task<IEnumerable<Notes>> SearchNotes(string value)
+        private async Task<IEnumerable<Notes>> SearchNotes(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
                 return Notes.Where(x => x.Note.Contains(value, StringComparison.InvariantCultureIgnoreCase)).ToList();
@@ -736,7 +736,7 @@ namespace NORDADEX.Client.Pages.Sales.Sales
         }
 
         private IOrderedEnumerable<TermsAndConditions> SortedTerms { get; set; }
-        private async Task<IEnumerable<TermsAndConditions>> SearchTerms(string value)
+        private async Task<IEnumerable<TermsAndConditions>> SearchTerms(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
                 return TermsAndConditions.Where(x => x.Description.Contains(value, StringComparison.InvariantCultureIgnoreCase)).ToList();
@@ -744,7 +744,7 @@ namespace NORDADEX.Client.Pages.Sales.Sales
         }
 
         private IOrderedEnumerable<Signatures> SortedSignatures { get; set; }
-        private async Task<IEnumerable<NORDADEX.Shared.Models.Signatures>> SearchSignatures(string value)
+        private async Task<IEnumerable<NORDADEX.Shared.Models.Signatures>> SearchSignatures(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
                 return Signatures.Where(x => x.Signature.Contains(value, StringComparison.InvariantCultureIgnoreCase)).ToList();

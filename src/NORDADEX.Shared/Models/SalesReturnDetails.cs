@@ -1,0 +1,7 @@
+namespace NORDADEX.Shared.Models
+{
+    public class SalesReturnDetails
+    {
+        public long Id { get; set; }
+    }
+}
