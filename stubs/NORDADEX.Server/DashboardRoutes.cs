@@ -55,6 +55,7 @@ namespace NORDADEX.Server
                     VendorCount = store.List("Vendor").Count,
                     SalesCount = store.List("Sales").Count,
                     PurchaseCount = store.List("Purchase").Count,
+                    SalesPendingAmount = SalesRoutes.Pending(store),
                     TodayCustomerAdvance = advances.Where(a => IsToday(a, "AdvanceDate") && a["InOut"]?.ToString() != "Out").Sum(a => Store.Number(a, "Amount")),
                     TodayCustomerDiscount = store.List("CustomerDiscounts").Where(a => IsToday(a, "AdvanceDate")).Sum(a => Store.Number(a, "Amount")),
                     TodayOutwards = outwards.Count(o => IsToday(o, "OutwardDate")),
