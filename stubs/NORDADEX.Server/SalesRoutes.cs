@@ -103,7 +103,9 @@ namespace NORDADEX.Server
             var prefix = draft ? settings?["DraftSalesPrefix"]?.ToString() ?? "DR" : kind.PrefixSetting == null ? kind.Prefix : settings?[kind.PrefixSetting]?.ToString() ?? kind.Prefix;
             var code = store.List(kind.Table).Where(r => kind != Sales || Flag(r, "IsDraft") == draft).Select(r => Store.Number(r, "Code")).DefaultIfEmpty(0).Max() + 1;
             record["Code"] = code;
-            record["DCode"] = record[kind.NumberField] = $"{prefix}{code:00000}";
+            var number = $"{prefix}{code:00000}";
+            record["DCode"] = number;
+            record[kind.NumberField] = number;
         }
 
         // Stores the posted items of the document (new ones added, changed ones updated, left-out ones removed).
@@ -134,7 +136,7 @@ namespace NORDADEX.Server
                 store.Add(kind.PaymentTable, new JsonObject
                 {
                     [kind.ParentField] = Store.IdOf(added), ["Amount"] = paid, ["PaymentDate"] = added[kind.DateField]?.DeepClone(),
-                    ["PaymentMode"] = added["PaymentMode"]?.DeepClone() ?? "Cash", ["BankDetailsId"] = Store.Number(added["BankAccounts"] as JsonObject, "Id"),
+                    ["PaymentMode"] = added["PaymentMode"]?.DeepClone(), ["BankDetailsId"] = Store.Number(added["BankAccounts"] as JsonObject, "Id"),
                     ["Notes"] = added["PaymentDescription"]?.DeepClone()
                 });
             return Full(store, kind, Store.IdOf(added));

@@ -59,7 +59,7 @@ namespace NORDADEX.Client.Pages.Sales.Sales
 			}
 		}
 
-		public List<BankDetails> banks { get; set; }
+		public List<BankDetails> banks { get; set; } = new();
 
 		protected override async Task OnInitializedAsync()
 		{
