@@ -99,6 +99,7 @@ namespace NORDADEX.Tests
             edit.WaitForAssertion(() => Assert.Equal(sale.InvoiceNo, Input(edit, "Invoice No").GetAttribute("value")));
             Act(edit, () => Row(edit, "Wedge clamp").QuerySelector("button").Click());
             edit.WaitForAssertion(() => Assert.Equal(354, Store.Number(StandIn.Store.Get("Sales", sale.Id), "TotalAmount")));
+            Assert.Equal(354, edit.Instance.salesDTO.TotalAmount); // the page totals again without the deleted line
             Act(edit, () => Input(edit, "Reference").Change("PO-77"));
             Act(edit, () => Button(edit, "Save").Click());
             edit.WaitForAssertion(() => Assert.Equal("PO-77", StandIn.Store.List<SalesDTO>("Sales").Single(s => s.Id == sale.Id).Reference));

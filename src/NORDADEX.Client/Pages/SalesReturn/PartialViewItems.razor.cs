@@ -62,6 +62,7 @@ namespace NORDADEX.Client.Pages.SalesReturn
             if (LoadDatas.Any())
             {
                 LoadDatas.Remove(salesItemDTO);
+                await OnChange.InvokeAsync();
                 if (salesItemDTO.Id > 0)
                 {
                     var result = await httpContext.DeleteItem("api/SalesReturn/DeleteItemAsync/{id}".Replace("{id}", salesItemDTO.Id.ToString()));

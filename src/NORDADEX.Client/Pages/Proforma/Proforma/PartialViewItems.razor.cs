@@ -62,6 +62,7 @@ namespace NORDADEX.Client.Pages.Proforma.Proforma
             if (LoadDatas.Any())
             {
                 LoadDatas.Remove(proformaItemDTO);
+                await OnChange.InvokeAsync();
 
                 if (proformaItemDTO.Id > 0)
                 {

@@ -60,6 +60,7 @@ namespace NORDADEX.Client.Pages.Quotation.Quotation
             if (LoadDatas.Any())
             {
                 LoadDatas.Remove(quotationItemDTO);
+                await OnChange.InvokeAsync();
 
                 if (quotationItemDTO.Id > 0)
                     await httpContext.DeleteItem("api/Quotation/DeleteItemAsync/{id}".Replace("{id}", quotationItemDTO.Id.ToString()));

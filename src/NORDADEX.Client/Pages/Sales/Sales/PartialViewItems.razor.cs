@@ -57,6 +57,7 @@ namespace NORDADEX.Client.Pages.Sales.Sales
             if (LoadDatas.Any())
             {
                 LoadDatas.Remove(salesItemDTO);
+                await OnChange.InvokeAsync();
 
                 if (salesItemDTO.Id > 0)
                 {
