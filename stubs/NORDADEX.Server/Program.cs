@@ -44,6 +44,7 @@ app.MapEmployeeRoutes();
 app.MapStockRoutes();
 app.MapInvoiceRoutes();
 app.MapPaymentRoutes();
+app.MapSalesRoutes();
 
 // The generic controller routes: one store table a controller.
 app.MapPost("api/{controller}/AddAsync", async (string controller, HttpRequest request, Store store) =>
