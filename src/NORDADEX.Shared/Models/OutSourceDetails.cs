@@ -20,6 +20,7 @@ namespace NORDADEX.Shared.Models
         public string AadharNumber { get; set; }
         public bool IsAllBranch { get; set; }
         public bool IsGoDown { get; set; }
+        public bool IsRental { get; set; }
         public bool IsActive { get; set; }
         public bool IsDeleted { get; set; }
     }

@@ -27,5 +27,11 @@ namespace NORDADEX.Shared.Models
         public bool SiteLocationAdd { get; set; }
         public bool SiteLocationEdit { get; set; }
         public bool SiteLocationDelete { get; set; }
+        public bool GodownPurchaseRequestAdd { get; set; }
+        public bool GodownPurchaseRequestEdit { get; set; }
+        public bool GodownPurchaseRequestDelete { get; set; }
+        public bool GodownToGownRequestAdd { get; set; }
+        public bool GodownToGownRequestEdit { get; set; }
+        public bool GodownToGownRequestDelete { get; set; }
     }
 }

@@ -11,7 +11,6 @@ using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
 using NORDADEX.Client;
 using NORDADEX.Client.Pages.PendingRequest.GodownEntryPendingRequest;
-using NORDADEX.Client.Pages.Salesman;
 using NORDADEX.Client.Services;
 using NORDADEX.Shared.DTO;
 using NORDADEX.Shared.Models;
@@ -134,7 +133,7 @@ namespace NORDADEX.Client.Pages.PendingRequest.GodownEntryPendingRequest
                                 header.AddAttribute(41, "Label", "Select Godown");
                                 header.AddAttribute(42, "Value", purchaseEntryRequestDTO.SelectedOutSourceDetail);
                                 header.AddAttribute(43, "ValueChanged", EventCallback.Factory.Create<OutSourceDetails>(this, new Func<OutSourceDetails, Task>(OutSourceHasChanged)));
-                                header.AddAttribute(44, "SearchFunc", new Func<string, Task<IEnumerable<OutSourceDetails>>>(OutSourceSearch));
+                                header.AddAttribute(44, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<OutSourceDetails>>>(OutSourceSearch));
                                 header.AddAttribute(45, "ToStringFunc", new Func<OutSourceDetails, string>(e => e == null ? null : e.CompanyName ?? ""));
                                 header.AddAttribute(46, "Strict", false);
                                 header.AddAttribute(47, "Clearable", true);
@@ -167,7 +166,7 @@ namespace NORDADEX.Client.Pages.PendingRequest.GodownEntryPendingRequest
                                 header.AddAttribute(70, "Label", "Select Vendor");
                                 header.AddAttribute(71, "Value", purchaseEntryRequestDTO.SelectedVendorDetail);
                                 header.AddAttribute(72, "ValueChanged", EventCallback.Factory.Create<Vendor>(this, new Func<Vendor, Task>(VendorHasChanged)));
-                                header.AddAttribute(73, "SearchFunc", new Func<string, Task<IEnumerable<Vendor>>>(VendorSearch));
+                                header.AddAttribute(73, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<Vendor>>>(VendorSearch));
                                 header.AddAttribute(74, "ToStringFunc", new Func<Vendor, string>(e => e == null ? null : e.Name ?? ""));
                                 header.AddAttribute(75, "Strict", false);
                                 header.AddAttribute(76, "Clearable", true);
@@ -204,7 +203,7 @@ namespace NORDADEX.Client.Pages.PendingRequest.GodownEntryPendingRequest
                                 entry.AddAttribute(96, "Label", "Material (s)");
                                 entry.AddAttribute(97, "Value", SelectedMeterialMaster);
                                 entry.AddAttribute(98, "ValueChanged", EventCallback.Factory.Create<MeterialMaster>(this, new Func<MeterialMaster, Task>(MaterialHasChage)));
-                                entry.AddAttribute(99, "SearchFunc", new Func<string, Task<IEnumerable<MeterialMaster>>>(MeterialSearch));
+                                entry.AddAttribute(99, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<MeterialMaster>>>(MeterialSearch));
                                 entry.AddAttribute(100, "ToStringFunc", new Func<MeterialMaster, string>(e => e == null ? null : e.MaterialName ?? ""));
                                 entry.AddAttribute(101, "Strict", false);
                                 entry.CloseComponent();
@@ -428,7 +427,7 @@ namespace NORDADEX.Client.Pages.PendingRequest.GodownEntryPendingRequest
         private MeterialMaster SelectedMeterialMaster { get; set; }
 
         // for dropdown search
-        private async Task<IEnumerable<MeterialMaster>> MeterialSearch(string value)
+        private async Task<IEnumerable<MeterialMaster>> MeterialSearch(string value, CancellationToken token)
         {
             // if text is null or empty, show complete list
             if (string.IsNullOrWhiteSpace(value))
@@ -460,7 +459,7 @@ namespace NORDADEX.Client.Pages.PendingRequest.GodownEntryPendingRequest
             StateHasChanged();
         }
 
-        private async Task<IEnumerable<OutSourceDetails>> OutSourceSearch(string value)
+        private async Task<IEnumerable<OutSourceDetails>> OutSourceSearch(string value, CancellationToken token)
         {
             // if text is null or empty, show complete list
             if (!string.IsNullOrWhiteSpace(value))
@@ -490,7 +489,7 @@ namespace NORDADEX.Client.Pages.PendingRequest.GodownEntryPendingRequest
             StateHasChanged();
         }
 
-        private async Task<IEnumerable<Vendor>> VendorSearch(string value)
+        private async Task<IEnumerable<Vendor>> VendorSearch(string value, CancellationToken token)
         {
             // if text is null or empty, show complete list
             if (!string.IsNullOrWhiteSpace(value))

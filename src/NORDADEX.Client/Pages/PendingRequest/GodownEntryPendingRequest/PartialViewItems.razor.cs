@@ -9,7 +9,6 @@ using System.Runtime.CompilerServices;
 using System.Text.Json;
 using NORDADEX.Client.Services;
 using NORDADEX.Shared.DTO;
-using NORDADEX.Shared.Purchase;
 
 
 

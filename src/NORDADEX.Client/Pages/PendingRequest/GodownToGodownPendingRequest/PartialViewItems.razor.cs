@@ -47,17 +47,17 @@ namespace NORDADEX.Client.Pages.PendingRequest.GodownToGodownPendingRequest
                 {
                     columns.OpenComponent<PropertyColumn<StockTransferItemDetailDTO, string>>(17);
                     columns.AddAttribute(18, "Property", (Expression<Func<StockTransferItemDetailDTO, string>>)(x => x.MaterialName));
-                    columns.AddAttribute(19, "IsEditable", false);
+                    columns.AddAttribute(19, "Editable", false);
                     columns.CloseComponent();
 
                     columns.OpenComponent<PropertyColumn<StockTransferItemDetailDTO, decimal>>(21);
                     columns.AddAttribute(22, "Property", (Expression<Func<StockTransferItemDetailDTO, decimal>>)(x => x.Quantity));
-                    columns.AddAttribute(23, "IsEditable", true);
+                    columns.AddAttribute(23, "Editable", true);
                     columns.CloseComponent();
 
                     columns.OpenComponent<TemplateColumn<StockTransferItemDetailDTO>>(25);
                     columns.AddAttribute(26, "CellClass", "d-flex justify-end");
-                    columns.AddAttribute(27, "IsEditable", false);
+                    columns.AddAttribute(27, "Editable", false);
                     columns.AddAttribute(28, "CellTemplate", (RenderFragment<CellContext<StockTransferItemDetailDTO>>)(context => cell =>
                     {
                         cell.OpenComponent<MudIconButton>(29);

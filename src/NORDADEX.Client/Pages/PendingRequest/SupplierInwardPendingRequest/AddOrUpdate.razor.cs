@@ -170,7 +170,7 @@ namespace NORDADEX.Client.Pages.PendingRequest.SupplierInwardPendingRequest
 
         private MeterialMaster SelectedMeterialMaster { get; set; }
 
-        private async Task<IEnumerable<MeterialMaster>> MeterialSearch(string value)
+        private async Task<IEnumerable<MeterialMaster>> MeterialSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
                 return meterialMasters.Where(x => x.MaterialName.Contains(value, StringComparison.InvariantCultureIgnoreCase)).OrderBy(x => x.MaterialName).ToList();
@@ -193,7 +193,7 @@ namespace NORDADEX.Client.Pages.PendingRequest.SupplierInwardPendingRequest
             purchaseEntryRequestDTO.SelectedOutSourceDetail = outSourceDetails;
             StateHasChanged();
         }
-        private async Task<IEnumerable<OutSourceDetails>> OutSourceSearch(string value)
+        private async Task<IEnumerable<OutSourceDetails>> OutSourceSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
                 return outSourceDetails.Where(x => x.CompanyName.Contains(value, StringComparison.InvariantCultureIgnoreCase)).ToList();

@@ -46,12 +46,12 @@ namespace NORDADEX.Client.Pages.PendingRequest.SupplierInwardPendingRequest
                 {
                     columnsBuilder.OpenComponent<PropertyColumn<PurchaseEntryItemDetailsDTO, string>>(17);
                     columnsBuilder.AddAttribute(18, "Property", (Expression<Func<PurchaseEntryItemDetailsDTO, string>>)(x => x.MaterialName));
-                    columnsBuilder.AddAttribute(19, "IsEditable", false);
+                    columnsBuilder.AddAttribute(19, "Editable", false);
                     columnsBuilder.CloseComponent();
 
                     columnsBuilder.OpenComponent<PropertyColumn<PurchaseEntryItemDetailsDTO, decimal>>(21);
                     columnsBuilder.AddAttribute(22, "Property", (Expression<Func<PurchaseEntryItemDetailsDTO, decimal>>)(x => x.Quantity));
-                    columnsBuilder.AddAttribute(23, "IsEditable", true);
+                    columnsBuilder.AddAttribute(23, "Editable", true);
                     columnsBuilder.CloseComponent();
 
                     columnsBuilder.OpenComponent<TemplateColumn<PurchaseEntryItemDetailsDTO>>(25);

@@ -188,7 +188,7 @@ namespace NORDADEX.Client.Pages.Purchase.Purchase
 
         }
 
-        private async Task<IEnumerable<Vendor>> CustomerSearch(string value)
+        private async Task<IEnumerable<Vendor>> CustomerSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -229,7 +229,7 @@ namespace NORDADEX.Client.Pages.Purchase.Purchase
 
         }
 
-        private async Task<IEnumerable<ItemCategory>> ItemCategorySearch(string value)
+        private async Task<IEnumerable<ItemCategory>> ItemCategorySearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -259,7 +259,7 @@ namespace NORDADEX.Client.Pages.Purchase.Purchase
             SelectedItemDetail = itemCategory;
         }
 
-        private async Task<IEnumerable<ItemDetails>> ItemSearch(string value)
+        private async Task<IEnumerable<ItemDetails>> ItemSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -343,7 +343,7 @@ namespace NORDADEX.Client.Pages.Purchase.Purchase
 
         private BankDetails SelectedItemBank { get; set; }
 
-        private async Task<IEnumerable<BankDetails>> SearchBanks(string value)
+        private async Task<IEnumerable<BankDetails>> SearchBanks(string value, CancellationToken token)
         {
             if (string.IsNullOrEmpty(value))
             {
@@ -362,7 +362,7 @@ namespace NORDADEX.Client.Pages.Purchase.Purchase
 
         #region Notes
 
-        private async Task<IEnumerable<Notes>> SearchNotes(string value)
+        private async Task<IEnumerable<Notes>> SearchNotes(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -371,7 +371,7 @@ namespace NORDADEX.Client.Pages.Purchase.Purchase
             return Notes.OrderBy(x => x.Note).ToList();
         }
 
-        private async Task<IEnumerable<TermsAndConditions>> SearchTerms(string value)
+        private async Task<IEnumerable<TermsAndConditions>> SearchTerms(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -385,7 +385,7 @@ namespace NORDADEX.Client.Pages.Purchase.Purchase
 
         #region Signature
 
-        private async Task<IEnumerable<Signatures>> SearchSignatures(string value)
+        private async Task<IEnumerable<Signatures>> SearchSignatures(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {

@@ -10,6 +10,7 @@ using NORDADEX.Client.Components;
 using NORDADEX.Client.Services;
 using NORDADEX.Shared.DTO;
 using NORDADEX.Shared.Models;
+using Severity = MudBlazor.Severity;
 
 namespace NORDADEX.Client.Pages.Purchase.Purchase
 {
@@ -225,7 +226,7 @@ namespace NORDADEX.Client.Pages.Purchase.Purchase
                 builder.AddAttribute(144, "Dense", true);
                 builder.AddAttribute(145, "Class", "input-box-style");
                 builder.AddAttribute(146, "Variant", Variant.Outlined);
-                builder.AddAttribute(147, "SearchFunc", new Func<string, Task<IEnumerable<BankDetails>>>(SearchBanks));
+                builder.AddAttribute(147, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<BankDetails>>>(SearchBanks));
                 builder.AddAttribute(148, "ToStringFunc", new Func<BankDetails, string>(user => user.AccountNo));
                 builder.AddAttribute(149, "CoerceText", false);
                 builder.AddAttribute(150, "Value", model.PaymentMethodDTO.BankDetails);
@@ -354,7 +355,7 @@ namespace NORDADEX.Client.Pages.Purchase.Purchase
         }
         private IOrderedEnumerable<BankDetails> SortedBanks { get; set; }
         private BankDetails SelectedItemBank { get; set; }
-        private async Task<IEnumerable<BankDetails>> SearchBanks(string value)
+        private async Task<IEnumerable<BankDetails>> SearchBanks(string value, CancellationToken token)
         {
             if (string.IsNullOrEmpty(value))
             {

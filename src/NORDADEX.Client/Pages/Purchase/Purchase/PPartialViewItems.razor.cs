@@ -10,8 +10,6 @@ using NORDADEX.Shared.DTO;
 using NORDADEX.Client.Services;
 using NORDADEX.Shared.Helper;
 using System.Text.Json;
-using FluentValidation;
-using FluentValidation.Results;
 
 namespace NORDADEX.Client.Pages.Purchase.Purchase;
 public partial class PPartialViewItems

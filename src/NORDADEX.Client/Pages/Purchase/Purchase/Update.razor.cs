@@ -1,4 +1,3 @@
-using FluentValidation;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
@@ -9,20 +8,16 @@ using MudBlazor;
 using Newtonsoft.Json;
 using System.Linq.Expressions;
 using System.Net.Http.Json;
-using NORDADEX.Client.Helper;
 using NORDADEX.Client.Services;
-using NORDADEX.Client.Validators;
 using NORDADEX.Helper.Utilities;
-using NORDADEX.Helper.Utilities.Extensions;
 using NORDADEX.Shared;
 using NORDADEX.Shared.DTO;
-using NORDADEX.Shared.Enumerations;
 using NORDADEX.Shared.Helper;
 using NORDADEX.Shared.Models;
-using static NORDADEX.Client.Pages.Chart.FinancialReport;
 
 namespace NORDADEX.Client.Pages.Purchase.Purchase
 {
+    using Shared = NORDADEX.Shared;
     [Authorize]
     [Route("/purchase/purchase/addorupdate/{id}")]
     public class Update : ComponentBase
@@ -149,7 +144,7 @@ namespace NORDADEX.Client.Pages.Purchase.Purchase
                                     header.AddAttribute(59, "Value", salesDTO.Vendor);
                                     header.AddAttribute(60, "ValueChanged", EventCallback.Factory.Create<NORDADEX.Shared.Models.Vendor>(this, CustomerHasChanged));
                                     header.AddAttribute(61, "v", true);
-                                    header.AddAttribute(62, "SearchFunc", new Func<string, Task<IEnumerable<NORDADEX.Shared.Models.Vendor>>>(CustomerSearch));
+                                    header.AddAttribute(62, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<NORDADEX.Shared.Models.Vendor>>>(CustomerSearch));
                                     header.AddAttribute(63, "ToStringFunc", new Func<NORDADEX.Shared.Models.Vendor, string>(e => e == null ? null : e.Name + " (" + e.PhoneNumber + ")"));
                                     header.AddAttribute(64, "Strict", false);
                                     header.AddAttribute(65, "Clearable", true);
@@ -226,7 +221,7 @@ namespace NORDADEX.Client.Pages.Purchase.Purchase
                                     picker.AddAttribute(127, "Value", SelectedItemCategory);
                                     picker.AddAttribute(128, "ValueChanged", EventCallback.Factory.Create<ItemCategory>(this, ItemCategoryHasChanged));
                                     picker.AddAttribute(129, "v", true);
-                                    picker.AddAttribute(130, "SearchFunc", new Func<string, Task<IEnumerable<ItemCategory>>>(ItemCategorySearch));
+                                    picker.AddAttribute(130, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<ItemCategory>>>(ItemCategorySearch));
                                     picker.AddAttribute(131, "ToStringFunc", new Func<ItemCategory, string>(e => e == null ? null : e.CategoryName ?? ""));
                                     picker.AddAttribute(132, "Strict", false);
                                     picker.AddAttribute(133, "Clearable", true);
@@ -243,7 +238,7 @@ namespace NORDADEX.Client.Pages.Purchase.Purchase
                                     picker.AddAttribute(142, "Value", SelectedItemDetail);
                                     picker.AddAttribute(143, "ValueChanged", EventCallback.Factory.Create<ItemDetails>(this, ItemHasChanged));
                                     picker.AddAttribute(144, "v", true);
-                                    picker.AddAttribute(145, "SearchFunc", new Func<string, Task<IEnumerable<ItemDetails>>>(ItemSearch));
+                                    picker.AddAttribute(145, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<ItemDetails>>>(ItemSearch));
                                     picker.AddAttribute(146, "ToStringFunc", new Func<ItemDetails, string>(e => e == null ? null : e.ItemName + "-(" + e.ItemCategory?.CategoryName + ")"));
                                     picker.AddAttribute(147, "Strict", false);
                                     picker.AddAttribute(148, "Clearable", true);
@@ -313,7 +308,7 @@ namespace NORDADEX.Client.Pages.Purchase.Purchase
                                 texts.AddAttribute(196, "Class", "input-box-style");
                                 texts.AddAttribute(197, "Variant", Variant.Outlined);
                                 texts.AddAttribute(198, "Label", "Note");
-                                texts.AddAttribute(199, "SearchFunc", new Func<string, Task<IEnumerable<Notes>>>(SearchNotes));
+                                texts.AddAttribute(199, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<Notes>>>(SearchNotes));
                                 texts.AddAttribute(200, "ToStringFunc", new Func<Notes, string>(e => e == null ? null : e.Note ?? ""));
                                 texts.AddAttribute(201, "Strict", false);
                                 texts.AddAttribute(202, "Lines", 3);
@@ -329,7 +324,7 @@ namespace NORDADEX.Client.Pages.Purchase.Purchase
                                 texts.AddAttribute(210, "Class", "input-box-style");
                                 texts.AddAttribute(211, "Variant", Variant.Outlined);
                                 texts.AddAttribute(212, "Label", "Terms and conditions");
-                                texts.AddAttribute(213, "SearchFunc", new Func<string, Task<IEnumerable<TermsAndConditions>>>(SearchTerms));
+                                texts.AddAttribute(213, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<TermsAndConditions>>>(SearchTerms));
                                 texts.AddAttribute(214, "ToStringFunc", new Func<TermsAndConditions, string>(e => e == null ? null : e.Description ?? ""));
                                 texts.AddAttribute(215, "Strict", false);
                                 texts.AddAttribute(216, "Lines", 3);
@@ -345,7 +340,7 @@ namespace NORDADEX.Client.Pages.Purchase.Purchase
                                 texts.AddAttribute(224, "Class", "input-box-style");
                                 texts.AddAttribute(225, "Variant", Variant.Outlined);
                                 texts.AddAttribute(226, "Label", "Signature");
-                                texts.AddAttribute(227, "SearchFunc", new Func<string, Task<IEnumerable<Signatures>>>(SearchSignatures));
+                                texts.AddAttribute(227, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<Signatures>>>(SearchSignatures));
                                 texts.AddAttribute(228, "ToStringFunc", new Func<Signatures, string>(e => e == null ? null : e.Signature ?? ""));
                                 texts.AddAttribute(229, "Strict", false);
                                 texts.AddAttribute(230, "Value", salesDTO.Signatures);
@@ -379,9 +374,9 @@ namespace NORDADEX.Client.Pages.Purchase.Purchase
                                 totals.AddAttribute(250, "Label", "Round Off:");
                                 totals.AddAttribute(251, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, EventCallBackFromPartialView));
                                 totals.AddAttribute(252, "ThumbIconColor", Color.Success);
-                                totals.AddAttribute(253, "UnCheckedColor", Color.Error);
-                                totals.AddAttribute(254, "Checked", salesDTO.IsRoundOff);
-                                totals.AddAttribute(255, "CheckedChanged", EventCallback.Factory.Create<bool>(this, (bool value) => { salesDTO.IsRoundOff = value; }));
+                                totals.AddAttribute(253, "UncheckedColor", Color.Error);
+                                totals.AddAttribute(254, "Value", salesDTO.IsRoundOff);
+                                totals.AddAttribute(255, "ValueChanged", EventCallback.Factory.Create<bool>(this, (bool value) => { salesDTO.IsRoundOff = value; }));
                                 totals.CloseComponent();
 
                                 totals.OpenComponent<MudGrid>(257);
@@ -606,7 +601,7 @@ namespace NORDADEX.Client.Pages.Purchase.Purchase
             salesDTO.VendorId = customerDetail?.Id;
         }
 
-        private async Task<IEnumerable<NORDADEX.Shared.Models.Vendor>> CustomerSearch(string value)
+        private async Task<IEnumerable<NORDADEX.Shared.Models.Vendor>> CustomerSearch(string value, CancellationToken token)
         {
             if (string.IsNullOrWhiteSpace(value))
                 return customerDetails.OrderBy(x => x.Name).ToList();
@@ -638,7 +633,7 @@ namespace NORDADEX.Client.Pages.Purchase.Purchase
             }
         }
 
-        private async Task<IEnumerable<ItemCategory>> ItemCategorySearch(string value)
+        private async Task<IEnumerable<ItemCategory>> ItemCategorySearch(string value, CancellationToken token)
         {
             if (string.IsNullOrWhiteSpace(value))
                 return ItemCategories.OrderBy(x => x.CategoryName).ToList();
@@ -661,7 +656,7 @@ namespace NORDADEX.Client.Pages.Purchase.Purchase
             SelectedItemDetail = itemCategory;
         }
 
-        private async Task<IEnumerable<ItemDetails>> ItemSearch(string value)
+        private async Task<IEnumerable<ItemDetails>> ItemSearch(string value, CancellationToken token)
         {
             if (string.IsNullOrWhiteSpace(value))
                 return tempItemDetails.OrderBy(x => x.ItemName).ToList();
@@ -697,7 +692,7 @@ namespace NORDADEX.Client.Pages.Purchase.Purchase
         private IOrderedEnumerable<BankDetails> SortedBanks { get; set; }
         private BankDetails SelectedItemBank { get; set; }
 
-        private async Task<IEnumerable<BankDetails>> SearchBanks(string value)
+        private async Task<IEnumerable<BankDetails>> SearchBanks(string value, CancellationToken token)
         {
             if (string.IsNullOrEmpty(value))
             {
@@ -725,7 +720,7 @@ namespace NORDADEX.Client.Pages.Purchase.Purchase
 
         private IOrderedEnumerable<Notes> SortedNotes { get; set; }
 
-        private async Task<IEnumerable<Notes>> SearchNotes(string value)
+        private async Task<IEnumerable<Notes>> SearchNotes(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -735,7 +730,7 @@ namespace NORDADEX.Client.Pages.Purchase.Purchase
             return Notes.OrderBy(x => x.Note).ToList();
         }
         private IOrderedEnumerable<Shared.Models.TermsAndConditions> SortedTerms { get; set; }
-        private async Task<IEnumerable<Shared.Models.TermsAndConditions>> SearchTerms(string value)
+        private async Task<IEnumerable<Shared.Models.TermsAndConditions>> SearchTerms(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -745,7 +740,7 @@ namespace NORDADEX.Client.Pages.Purchase.Purchase
             return TermsAndConditions.OrderBy(x => x.Description).ToList();
         }
         private IOrderedEnumerable<Shared.Models.Signatures> SortedSignatures { get; set; }
-        private async Task<IEnumerable<Shared.Models.Signatures>> SearchSignatures(string value)
+        private async Task<IEnumerable<Shared.Models.Signatures>> SearchSignatures(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {

@@ -5,7 +5,6 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using MudBlazor;
 using Newtonsoft.Json;
-using NORDADEX.Client.Pages.ItemDetails;
 using NORDADEX.Client.Services;
 using NORDADEX.Helper.Utilities;
 using NORDADEX.Shared.DTO;
@@ -180,7 +179,7 @@ namespace NORDADEX.Client.Pages.Purchase.PurchaseReturn
             salesDTO.VendorId = customerDetail.Id;
         }
 
-        private async Task<IEnumerable<Vendor>> CustomerSearch(string value)
+        private async Task<IEnumerable<Vendor>> CustomerSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -217,7 +216,7 @@ namespace NORDADEX.Client.Pages.Purchase.PurchaseReturn
             }
         }
 
-        private async Task<IEnumerable<ItemCategory>> ItemCategorySearch(string value)
+        private async Task<IEnumerable<ItemCategory>> ItemCategorySearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -240,7 +239,7 @@ namespace NORDADEX.Client.Pages.Purchase.PurchaseReturn
             SelectedItemDetail = itemCategory;
         }
 
-        private async Task<IEnumerable<ItemDetails>> ItemSearch(string value)
+        private async Task<IEnumerable<ItemDetails>> ItemSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -306,7 +305,7 @@ namespace NORDADEX.Client.Pages.Purchase.PurchaseReturn
         IOrderedEnumerable<BankDetails> SortedBanks { get; set; }
         BankDetails SelectedItemBank { get; set; }
 
-        private async Task<IEnumerable<BankDetails>> SearchBanks(string value)
+        private async Task<IEnumerable<BankDetails>> SearchBanks(string value, CancellationToken token)
         {
             if (string.IsNullOrEmpty(value))
             {
@@ -349,7 +348,7 @@ namespace NORDADEX.Client.Pages.Purchase.PurchaseReturn
         IOrderedEnumerable<Notes> SortedNotes { get; set; }
 
 
-        private async Task<IEnumerable<Notes>> SearchNotes(string value)
+        private async Task<IEnumerable<Notes>> SearchNotes(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -361,7 +360,7 @@ namespace NORDADEX.Client.Pages.Purchase.PurchaseReturn
 
         #region Terms
         IOrderedEnumerable<TermsAndConditions> SortedTerms { get; set; }
-        private async Task<IEnumerable<TermsAndConditions>> SearchTerms(string value)
+        private async Task<IEnumerable<TermsAndConditions>> SearchTerms(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -373,7 +372,7 @@ namespace NORDADEX.Client.Pages.Purchase.PurchaseReturn
 
         #region Signatures
         IOrderedEnumerable<Signatures> SortedSignatures { get; set; }
-        private async Task<IEnumerable<Signatures>> SearchSignatures(string value)
+        private async Task<IEnumerable<Signatures>> SearchSignatures(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {

@@ -11,6 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using NORDADEX.Client.Shared;
+using Severity = MudBlazor.Severity;
 
 namespace NORDADEX.Client.Pages.Purchase.PurchaseReturn
 {
@@ -89,7 +90,7 @@ namespace NORDADEX.Client.Pages.Purchase.PurchaseReturn
 
         BankDetails SelectedItemBank { get; set; }
 
-        private async Task<IEnumerable<BankDetails>> SearchBanks(string value)
+        private async Task<IEnumerable<BankDetails>> SearchBanks(string value, CancellationToken token)
         {
             if (string.IsNullOrEmpty(value))
             {

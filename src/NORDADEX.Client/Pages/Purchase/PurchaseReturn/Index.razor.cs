@@ -252,7 +252,7 @@ namespace NORDADEX.Client.Pages.Purchase.PurchaseReturn
                                                         __builder9.AddAttribute(142, "Size", MudBlazor.Size.Small);
                                                         __builder9.AddAttribute(143, "Variant", MudBlazor.Variant.Filled);
                                                         __builder9.AddAttribute(144, "Color", MudBlazor.Color.Warning);
-                                                        __builder9.AddAttribute(145, "DisableElevation", true);
+                                                        __builder9.AddAttribute(145, "DropShadow", false);
                                                         __builder9.AddAttribute(146, "Icon", "<g><rect fill=\"none\" height=\"24\" width=\"24\"/></g><g><g><path d=\"M13.66,7C13.1,5.82,11.9,5,10.5,5L6,5V3h12v2l-3.26,0c0.48,0.58,0.84,1.26,1.05,2L18,7v2l-2.02,0c-0.25,2.8-2.61,5-5.48,5 H9.77l6.73,7h-2.77L7,14v-2h3.5c1.76,0,3.22-1.3,3.46-3L6,9V7L13.66,7z\"/></g></g>");
                                                         __builder9.AddAttribute(147, "OnClick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, () => AddPayment(context.Item)));
                                                         __builder9.AddAttribute(148, "Class", "my-auto");
@@ -265,7 +265,7 @@ namespace NORDADEX.Client.Pages.Purchase.PurchaseReturn
                                                 __builder9.AddAttribute(152, "Color", MudBlazor.Color.Success);
                                                 __builder9.AddAttribute(153, "Variant", MudBlazor.Variant.Filled);
                                                 __builder9.AddAttribute(154, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M3 17.25V21h3.75L17.81 9.94l-3.75-3.75L3 17.25zM20.71 7.04c.39-.39.39-1.02 0-1.41l-2.34-2.34c-.39-.39-1.02-.39-1.41 0l-1.83 1.83 3.75 3.75 1.83-1.83z\"/>");
-                                                __builder9.AddAttribute(155, "DisableElevation", true);
+                                                __builder9.AddAttribute(155, "DropShadow", false);
                                                 __builder9.AddAttribute(156, "Class", "my-auto");
                                                 __builder9.CloseComponent();
                                                 __builder9.AddMarkupContent(157, "\r\n\r\n                                                ");
@@ -275,7 +275,7 @@ namespace NORDADEX.Client.Pages.Purchase.PurchaseReturn
                                                 __builder9.AddAttribute(161, "Color", MudBlazor.Color.Error);
                                                 __builder9.AddAttribute(162, "Variant", MudBlazor.Variant.Filled);
                                                 __builder9.AddAttribute(163, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M6 19c0 1.1.9 2 2 2h8c1.1 0 2-.9 2-2V7H6v12zM19 4h-3.5l-1-1h-5l-1 1H5v2h14V4z\"/>");
-                                                __builder9.AddAttribute(164, "DisableElevation", true);
+                                                __builder9.AddAttribute(164, "DropShadow", false);
                                                 __builder9.AddAttribute(165, "Class", "my-auto");
                                                 __builder9.CloseComponent();
                                                 __builder9.AddMarkupContent(166, "\r\n                                                ");

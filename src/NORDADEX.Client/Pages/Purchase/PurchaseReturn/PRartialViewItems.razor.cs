@@ -61,7 +61,7 @@ namespace NORDADEX.Client.Pages.Purchase.PurchaseReturn
 
                 columns.OpenComponent<TemplateColumn<PurhcaseReturnItemDTO>>(52);
                 columns.AddAttribute(53, "Title", "Action");
-                columns.AddAttribute(54, "IsEditable", false);
+                columns.AddAttribute(54, "Editable", false);
                 columns.AddAttribute(55, "CellTemplate", (RenderFragment<CellContext<PurhcaseReturnItemDTO>>)(context => cell =>
                 {
                     cell.OpenComponent<MudIconButton>(56);
@@ -82,7 +82,7 @@ namespace NORDADEX.Client.Pages.Purchase.PurchaseReturn
             builder.OpenComponent<PropertyColumn<PurhcaseReturnItemDTO, TProperty>>(sequence);
             builder.AddAttribute(sequence + 1, "Property", property);
             builder.AddAttribute(sequence + 2, "Title", title);
-            builder.AddAttribute(sequence + 3, "IsEditable", isEditable);
+            builder.AddAttribute(sequence + 3, "Editable", isEditable);
             builder.CloseComponent();
         }
 

@@ -9,10 +9,7 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using MudBlazor;
-using NORDADEX.Client.Helper.Report;
-using NORDADEX.Client.Helper;
 using NORDADEX.Client.Services;
-using NORDADEX.Client.Shared.Components.Comman;
 using NORDADEX.Helper.Utilities;
 using NORDADEX.Shared.DTO;
 using NORDADEX.Shared.Helper;
@@ -136,7 +133,7 @@ namespace NORDADEX.Client.Pages.Purchase.PurchaseReturn
                                     fields.AddAttribute(58, "Label", "Vendor(s)");
                                     fields.AddAttribute(59, "Value", salesDTO.Vendor);
                                     fields.AddAttribute(60, "ValueChanged", EventCallback.Factory.Create<Vendor>(this, CustomerHasChanged));
-                                    fields.AddAttribute(61, "SearchFunc", new Func<string, Task<IEnumerable<Vendor>>>(CustomerSearch));
+                                    fields.AddAttribute(61, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<Vendor>>>(CustomerSearch));
                                     fields.AddAttribute(62, "ToStringFunc", new Func<Vendor, string>(e => e == null ? null : e.Name + " (" + e.PhoneNumber + ")"));
                                     fields.AddAttribute(63, "Strict", false);
                                     fields.AddAttribute(64, "Clearable", true);
@@ -212,7 +209,7 @@ namespace NORDADEX.Client.Pages.Purchase.PurchaseReturn
                                     fields.AddAttribute(123, "Label", "Category");
                                     fields.AddAttribute(124, "Value", SelectedItemCategory);
                                     fields.AddAttribute(125, "ValueChanged", EventCallback.Factory.Create<ItemCategory>(this, ItemCategoryHasChanged));
-                                    fields.AddAttribute(126, "SearchFunc", new Func<string, Task<IEnumerable<ItemCategory>>>(ItemCategorySearch));
+                                    fields.AddAttribute(126, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<ItemCategory>>>(ItemCategorySearch));
                                     fields.AddAttribute(127, "ToStringFunc", new Func<ItemCategory, string>(e => e?.CategoryName ?? ""));
                                     fields.AddAttribute(128, "Strict", false);
                                     fields.AddAttribute(129, "Clearable", true);
@@ -229,7 +226,7 @@ namespace NORDADEX.Client.Pages.Purchase.PurchaseReturn
                                     fields.AddAttribute(139, "Value", SelectedItemDetail);
                                     fields.AddAttribute(140, "ValueChanged", EventCallback.Factory.Create<ItemDetails>(this, ItemHasChanged));
                                     fields.AddAttribute(141, "v", true);
-                                    fields.AddAttribute(142, "SearchFunc", new Func<string, Task<IEnumerable<ItemDetails>>>(ItemSearch));
+                                    fields.AddAttribute(142, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<ItemDetails>>>(ItemSearch));
                                     fields.AddAttribute(143, "ToStringFunc", new Func<ItemDetails, string>(e => e == null ? null : e.ItemName + "-(" + e.ItemCategory?.CategoryName + ")"));
                                     fields.AddAttribute(144, "Strict", false);
                                     fields.AddAttribute(145, "Clearable", true);
@@ -299,7 +296,7 @@ namespace NORDADEX.Client.Pages.Purchase.PurchaseReturn
                                 fields.AddAttribute(192, "Class", "input-box-style");
                                 fields.AddAttribute(193, "Variant", Variant.Outlined);
                                 fields.AddAttribute(194, "Label", "Note");
-                                fields.AddAttribute(195, "SearchFunc", new Func<string, Task<IEnumerable<Notes>>>(SearchNotes));
+                                fields.AddAttribute(195, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<Notes>>>(SearchNotes));
                                 fields.AddAttribute(196, "ToStringFunc", new Func<Notes, string>(e => e?.Note ?? ""));
                                 fields.AddAttribute(197, "Strict", false);
                                 fields.AddAttribute(198, "Lines", 3);
@@ -315,7 +312,7 @@ namespace NORDADEX.Client.Pages.Purchase.PurchaseReturn
                                 fields.AddAttribute(207, "Class", "input-box-style");
                                 fields.AddAttribute(208, "Variant", Variant.Outlined);
                                 fields.AddAttribute(209, "Label", "Terms and conditions");
-                                fields.AddAttribute(210, "SearchFunc", new Func<string, Task<IEnumerable<TermsAndConditions>>>(SearchTerms));
+                                fields.AddAttribute(210, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<TermsAndConditions>>>(SearchTerms));
                                 fields.AddAttribute(211, "ToStringFunc", new Func<TermsAndConditions, string>(e => e?.Description ?? ""));
                                 fields.AddAttribute(212, "Strict", false);
                                 fields.AddAttribute(213, "Lines", 3);
@@ -331,7 +328,7 @@ namespace NORDADEX.Client.Pages.Purchase.PurchaseReturn
                                 fields.AddAttribute(222, "Class", "input-box-style");
                                 fields.AddAttribute(223, "Variant", Variant.Outlined);
                                 fields.AddAttribute(224, "Label", "Signature");
-                                fields.AddAttribute(225, "SearchFunc", new Func<string, Task<IEnumerable<Signatures>>>(SearchSignatures));
+                                fields.AddAttribute(225, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<Signatures>>>(SearchSignatures));
                                 fields.AddAttribute(226, "ToStringFunc", new Func<Signatures, string>(e => e?.Signature ?? ""));
                                 fields.AddAttribute(227, "Strict", false);
                                 fields.AddAttribute(228, "Value", salesDTO.Signatures);
@@ -365,9 +362,9 @@ namespace NORDADEX.Client.Pages.Purchase.PurchaseReturn
                                 totals.AddAttribute(248, "Label", "Round Off:");
                                 totals.AddAttribute(249, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, EventCallBackFromPartialView));
                                 totals.AddAttribute(250, "ThumbIconColor", Color.Success);
-                                totals.AddAttribute(251, "UnCheckedColor", Color.Error);
-                                totals.AddAttribute(252, "Checked", salesDTO.IsRoundOff);
-                                totals.AddAttribute(253, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => salesDTO.IsRoundOff = value));
+                                totals.AddAttribute(251, "UncheckedColor", Color.Error);
+                                totals.AddAttribute(252, "Value", salesDTO.IsRoundOff);
+                                totals.AddAttribute(253, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => salesDTO.IsRoundOff = value));
                                 totals.CloseComponent();
 
                                 totals.OpenComponent<MudGrid>(255);
@@ -581,7 +578,7 @@ namespace NORDADEX.Client.Pages.Purchase.PurchaseReturn
             salesDTO.VendorId = customerDetail?.Id ?? 0;
         }
 
-        private async Task<IEnumerable<Vendor>> CustomerSearch(string value)
+        private async Task<IEnumerable<Vendor>> CustomerSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -619,7 +616,7 @@ namespace NORDADEX.Client.Pages.Purchase.PurchaseReturn
             }
         }
 
-        private async Task<IEnumerable<ItemCategory>> ItemCategorySearch(string value)
+        private async Task<IEnumerable<ItemCategory>> ItemCategorySearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -647,7 +644,7 @@ namespace NORDADEX.Client.Pages.Purchase.PurchaseReturn
 
         }
 
-        private async Task<IEnumerable<ItemDetails>> ItemSearch(string value)
+        private async Task<IEnumerable<ItemDetails>> ItemSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -706,7 +703,7 @@ namespace NORDADEX.Client.Pages.Purchase.PurchaseReturn
 
         private IOrderedEnumerable<BankDetails> SortedBanks { get; set; }
         private BankDetails SelectedItemBank { get; set; }
-        private async Task<IEnumerable<BankDetails>> SearchBanks(string value)
+        private async Task<IEnumerable<BankDetails>> SearchBanks(string value, CancellationToken token)
         {
             if (string.IsNullOrEmpty(value))
             {
@@ -736,7 +733,7 @@ namespace NORDADEX.Client.Pages.Purchase.PurchaseReturn
             salesDTO.TotalDiscount = salesDTO.TotalDiscount;
         }
         private IOrderedEnumerable<Notes> SortedNotes { get; set; }
-        private async Task<IEnumerable<Notes>> SearchNotes(string value)
+        private async Task<IEnumerable<Notes>> SearchNotes(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -749,7 +746,7 @@ namespace NORDADEX.Client.Pages.Purchase.PurchaseReturn
         }
 
         private IOrderedEnumerable<TermsAndConditions> SortedTerms { get; set; }
-        private async Task<IEnumerable<TermsAndConditions>> SearchTerms(string value)
+        private async Task<IEnumerable<TermsAndConditions>> SearchTerms(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -762,7 +759,7 @@ namespace NORDADEX.Client.Pages.Purchase.PurchaseReturn
         }
 
         private IOrderedEnumerable<Signatures> SortedSignatures { get; set; }
-        private async Task<IEnumerable<Signatures>> SearchSignatures(string value)
+        private async Task<IEnumerable<Signatures>> SearchSignatures(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {

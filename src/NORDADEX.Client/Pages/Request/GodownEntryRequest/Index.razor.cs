@@ -8,7 +8,6 @@ using System.Net.Http;
 using System.Net.Http.Json;
 using System.Text.Json;
 using NORDADEX.Client.Components;
-using NORDADEX.Client.Helpers;
 using NORDADEX.Client.Services;
 using NORDADEX.Shared.DTO;
 using NORDADEX.Shared.Models;
@@ -28,7 +27,7 @@ namespace NORDADEX.Client.Pages.Request.GodownEntryRequest
         [Inject] private IDialogService _dialogService { get; set; }
         DialogOptions dialogOptions = new()
         {
-            MaxWidth = MaxWidth.Large, CloseOnEscapeKey = true,DisableBackdropClick=true,
+            MaxWidth = MaxWidth.Large, CloseOnEscapeKey = true,BackdropClick = false,
            CloseButton = true 
         };
         // breadcrumb items

@@ -9,14 +9,9 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
 using NORDADEX.Client.Components;
-using NORDADEX.Client.Mappings;
 using NORDADEX.Client.Services;
 using NORDADEX.Shared.Models;
-using static MudBlazor.CategoryTypes;
-using NORDADEX.Shared.DTO.Masters;
 using NORDADEX.Shared.DTO;
-using NORDADEX.Shared.Models.ViewModels;
-using NORDADEX.Shared.DTO.Process;
 using Microsoft.AspNetCore.SignalR.Client;
 using FluentValidation.Results;
 namespace NORDADEX.Client.Pages.Request.GodownToGodownRequest
@@ -31,7 +26,7 @@ namespace NORDADEX.Client.Pages.Request.GodownToGodownRequest
         [Inject] private ISnackbar snackbar { get; set; }
         [Inject] private HttpClientBase httpContext { get; set; }
         [Inject] IDialogService _dialogService { get; set; }
-        private DialogOptions dialogOptions = new DialogOptions() { MaxWidth = MaxWidth.Large, CloseOnEscapeKey = true, DisableBackdropClick = true, CloseButton = true };
+        private DialogOptions dialogOptions = new DialogOptions() { MaxWidth = MaxWidth.Large, CloseOnEscapeKey = true, BackdropClick = false, CloseButton = true };
         private List<BreadcrumbItem> _breadcrumbItems = new List<BreadcrumbItem>
     {
         new BreadcrumbItem("Home", href: "#" ,icon:Icons.Material.Filled.Home),
@@ -149,9 +144,9 @@ namespace NORDADEX.Client.Pages.Request.GodownToGodownRequest
             {
                 cellBuilder.OpenComponent<MudSwitch<bool>>(105);
                 cellBuilder.AddAttribute(106, "Color", (object)Color.Success);
-                cellBuilder.AddAttribute(107, "UnCheckedColor", (object)Color.Error);
-                cellBuilder.AddAttribute(108, "Checked", context.Item.IsActive);
-                cellBuilder.AddAttribute(109, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsActive = value));
+                cellBuilder.AddAttribute(107, "UncheckedColor", (object)Color.Error);
+                cellBuilder.AddAttribute(108, "Value", context.Item.IsActive);
+                cellBuilder.AddAttribute(109, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsActive = value));
                 cellBuilder.CloseComponent();
             }));
             builder.CloseComponent();
@@ -184,7 +179,7 @@ namespace NORDADEX.Client.Pages.Request.GodownToGodownRequest
                             buttonBuilder.AddAttribute(129, "Color", (object)Color.Success);
                             buttonBuilder.AddAttribute(130, "Variant", (object)Variant.Filled);
                             buttonBuilder.AddAttribute(131, "Icon", EditIcon);
-                            buttonBuilder.AddAttribute(132, "DisableElevation", true);
+                            buttonBuilder.AddAttribute(132, "DropShadow", false);
                             buttonBuilder.AddAttribute(133, "Class", "my-auto");
                             buttonBuilder.CloseComponent();
                         }
@@ -196,7 +191,7 @@ namespace NORDADEX.Client.Pages.Request.GodownToGodownRequest
                             buttonBuilder.AddAttribute(137, "Color", (object)Color.Error);
                             buttonBuilder.AddAttribute(138, "Variant", (object)Variant.Filled);
                             buttonBuilder.AddAttribute(139, "Icon", DeleteIcon);
-                            buttonBuilder.AddAttribute(140, "DisableElevation", true);
+                            buttonBuilder.AddAttribute(140, "DropShadow", false);
                             buttonBuilder.AddAttribute(141, "Class", "my-auto");
                             buttonBuilder.CloseComponent();
                         }

@@ -9,6 +9,7 @@ using NORDADEX.Shared.DTO;
 using NORDADEX.Shared;
 using NORDADEX.Client.Services;
 using Microsoft.AspNetCore.Authorization;
+using NORDADEX.Client.Pages.PendingRequest.SupplierInwardPendingRequest;
 
 namespace NORDADEX.Client.Pages.Request.SupplierInwardRequest
 {
@@ -104,7 +105,7 @@ namespace NORDADEX.Client.Pages.Request.SupplierInwardRequest
                                 header.AddAttribute(45, "Label", "Select Supplier");
                                 header.AddAttribute(46, "Value", purchaseEntryRequestDTO.SelectedOutSourceDetail);
                                 header.AddAttribute(47, "ValueChanged", EventCallback.Factory.Create<OutSourceDetails>(this, OutSourceHasChanged));
-                                header.AddAttribute(48, "SearchFunc", new Func<string, Task<IEnumerable<OutSourceDetails>>>(OutSourceSearch));
+                                header.AddAttribute(48, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<OutSourceDetails>>>(OutSourceSearch));
                                 header.AddAttribute(49, "ToStringFunc", new Func<OutSourceDetails, string>(e => e == null ? null : $"{e.CompanyName}"));
                                 header.AddAttribute(50, "Strict", false);
                                 header.AddAttribute(51, "Clearable", true);
@@ -154,7 +155,7 @@ namespace NORDADEX.Client.Pages.Request.SupplierInwardRequest
                                 material.AddAttribute(88, "Label", "Material (s)");
                                 material.AddAttribute(89, "Value", SelectedMeterialMaster);
                                 material.AddAttribute(90, "ValueChanged", EventCallback.Factory.Create<MeterialMaster>(this, MaterialHasChage));
-                                material.AddAttribute(91, "SearchFunc", new Func<string, Task<IEnumerable<MeterialMaster>>>(MeterialSearch));
+                                material.AddAttribute(91, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<MeterialMaster>>>(MeterialSearch));
                                 material.AddAttribute(92, "ToStringFunc", new Func<MeterialMaster, string>(e => e == null ? null : $"{e.MaterialName}"));
                                 material.AddAttribute(93, "Strict", false);
                                 material.CloseComponent();
@@ -347,7 +348,7 @@ namespace NORDADEX.Client.Pages.Request.SupplierInwardRequest
             StateHasChanged();
         }
 
-        private async Task<IEnumerable<MeterialMaster>> MeterialSearch(string value)
+        private async Task<IEnumerable<MeterialMaster>> MeterialSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -400,7 +401,7 @@ namespace NORDADEX.Client.Pages.Request.SupplierInwardRequest
         List<PurchaseEntryItemDetailsDTO> _items = new();
         #endregion
 
-        private async Task<IEnumerable<OutSourceDetails>> OutSourceSearch(string value)
+        private async Task<IEnumerable<OutSourceDetails>> OutSourceSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {

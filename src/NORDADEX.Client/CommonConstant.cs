@@ -1,0 +1,10 @@
+using MudBlazor;
+
+namespace NORDADEX.Client
+{
+    // Icons the pages share.
+    public static class CommonConstant
+    {
+        public const string Delete = Icons.Material.Filled.Delete;
+    }
+}

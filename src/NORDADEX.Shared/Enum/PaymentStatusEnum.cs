@@ -1,0 +1,10 @@
+namespace NORDADEX.Shared.Enum
+{
+    public enum PaymentStatusEnum
+    {
+        Pending,
+        Paid,
+        Cancelled,
+        PartialPaid
+    }
+}

@@ -1,0 +1,7 @@
+namespace NORDADEX.Shared.Helper
+{
+    public class RoundOffOutput
+    {
+        public decimal RoundOffAmount { get; set; }
+    }
+}

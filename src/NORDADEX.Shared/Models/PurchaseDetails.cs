@@ -1,0 +1,7 @@
+namespace NORDADEX.Shared.Models
+{
+    public class PurchaseDetails
+    {
+        public long Id { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace NORDADEX.Shared.Models
+{
+    public class PurchaseEntryRequest
+    {
+        public long Id { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace NORDADEX.Shared.Models
+{
+    public class PurchaseReturnDetails
+    {
+        public long Id { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace NORDADEX.Shared.Models
+{
+    public class Signatures
+    {
+        public string Signature { get; set; }
+    }
+}
