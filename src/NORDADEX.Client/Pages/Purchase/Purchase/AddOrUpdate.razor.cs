@@ -160,7 +160,7 @@ namespace NORDADEX.Client.Pages.Purchase.Purchase
         public async Task ReportAsync(PurchaseDetails e)
         {
             isVisible = true;
-            var data = await httpContext.GetItem<HttpFileDTO>("api/Sales/ReportAsync/{id}".Replace("{id}", e.Id.ToString()));
+            var data = await httpContext.GetItem<HttpFileDTO>("api/Purchase/ReportAsync/{id}".Replace("{id}", e.Id.ToString()));
             isVisible = false;
             StateHasChanged();
             await JS.InvokeVoidAsync("jsOpenIntoNewTab", new object[] { data.FileName, Convert.ToBase64String(data.FileData) });

@@ -150,7 +150,7 @@ namespace NORDADEX.Client.Pages.Purchase.PurchaseReturn
         public async Task ReportAsync(PurchaseReturnDetails e)
         {
             isVisible = true;
-            var file = await httpContext.GetItem<HttpFileDTO>($"api/Sales/ReportAsync/{e.Id}");
+            var file = await httpContext.GetItem<HttpFileDTO>($"api/PurchaseReturn/ReportAsync/{e.Id}");
             isVisible = false;
             StateHasChanged();
 
