@@ -120,6 +120,13 @@ namespace NORDADEX.Client.Pages.Request.GodownToGodownRequest
             builder.AddAttribute(42, "Groupable", false);
             builder.AddAttribute(43, "Hover", true);
             builder.AddAttribute(44, "Columns", (RenderFragment)BuildColumns);
+            builder.AddAttribute(144, "ChildRowContent", (RenderFragment<CellContext<StockTransferRequestDTO>>)(context => itemsBuilder =>
+            {
+                itemsBuilder.OpenComponent<PendingRequest.GodownToGodownPendingRequest.PartialViewItems>(145);
+                itemsBuilder.AddAttribute(146, "LoadDatas", context.Item.Items);
+                itemsBuilder.AddAttribute(147, "ReadOnly", true);
+                itemsBuilder.CloseComponent();
+            }));
             builder.AddAttribute(142, "PagerContent", (RenderFragment)(pagerBuilder =>
             {
                 pagerBuilder.OpenComponent<MudDataGridPager<StockTransferRequestDTO>>(143);
