@@ -75,6 +75,7 @@ public partial class PPartialViewItems
         if (LoadDatas.Any())
         {
             LoadDatas.Remove(salesItemDTO);
+            await OnChange.InvokeAsync();
 
             if (salesItemDTO.Id > 0)
             {

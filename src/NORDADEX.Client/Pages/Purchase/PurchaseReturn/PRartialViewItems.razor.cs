@@ -131,6 +131,7 @@ namespace NORDADEX.Client.Pages.Purchase.PurchaseReturn
             if (LoadDatas.Any())
             {
                 LoadDatas.Remove(salesItemDTO);
+                await OnChange.InvokeAsync();
 
                 if (salesItemDTO.Id > 0)
                 {
