@@ -67,6 +67,7 @@ namespace NORDADEX.Server
             app.MapMethods($"api/{table}/UpdateAsync", new[] { "PUT", "POST" }, async (HttpRequest request, Store store) =>
             {
                 var record = await Read(request);
+                record["InvoiceNo"] = record["DCode"]?.DeepClone();
                 NumberItems(store, table, items, billIdField, record);
                 return store.Update(table, record) ? Results.Ok(record) : Results.NotFound();
             });
