@@ -45,6 +45,7 @@ app.MapStockRoutes();
 app.MapInvoiceRoutes();
 app.MapPaymentRoutes();
 app.MapSalesRoutes();
+app.MapPurchaseRoutes();
 
 // The generic controller routes: one store table a controller.
 app.MapPost("api/{controller}/AddAsync", async (string controller, HttpRequest request, Store store) =>

@@ -52,5 +52,11 @@ namespace NORDADEX.Shared.Models
         public bool Payments { get; set; }
         public bool PaymentEdit { get; set; }
         public bool PaymentDelete { get; set; }
+        public bool GodownPurchaseRequestAdd { get; set; }
+        public bool GodownPurchaseRequestEdit { get; set; }
+        public bool GodownPurchaseRequestDelete { get; set; }
+        public bool GodownToGownRequestAdd { get; set; }
+        public bool GodownToGownRequestEdit { get; set; }
+        public bool GodownToGownRequestDelete { get; set; }
     }
 }
