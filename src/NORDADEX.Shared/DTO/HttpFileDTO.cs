@@ -7,5 +7,6 @@ namespace NORDADEX.Shared.DTO
         public string FileName { get; set; }
         public byte[] FileData { get; set; }
         public HttpStatusCode StatusCode { get; set; } = HttpStatusCode.OK;
+        public string Message { get; set; }
     }
 }

@@ -48,6 +48,7 @@ namespace NORDADEX.Shared.DTO
         public List<string> QuotationPrefixLists { get; set; } = new();
         public string ProformaPrefix { get; set; }
         public List<string> ProformaPrefixLists { get; set; } = new();
+        public bool FilterIncludeAuditFieldsDates { get; set; }
         public string InwardReport { get; set; }
         public string OutwardReport { get; set; }
         public string InvoiceGenerate { get; set; }

@@ -36,7 +36,7 @@ namespace NORDADEX.Client.Pages.Report
             await FilterData();
             StateHasChanged();
         }
-        private async Task<IEnumerable<CustomerDetail>> CustomerSearch(string value)
+        private async Task<IEnumerable<CustomerDetail>> CustomerSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
                 return customerList.Where(x => x.CustomerName.Contains(value, StringComparison.InvariantCultureIgnoreCase)
@@ -98,7 +98,7 @@ namespace NORDADEX.Client.Pages.Report
                         row.AddAttribute(19, "Label", "Customers(s)");
                         row.AddAttribute(20, "Value", selectedCustomerDetails);
                         row.AddAttribute(21, "ValueChanged", EventCallback.Factory.Create<CustomerDetail>(this, CustomerHasChanged));
-                        row.AddAttribute(22, "SearchFunc", new Func<string, Task<IEnumerable<CustomerDetail>>>(CustomerSearch));
+                        row.AddAttribute(22, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<CustomerDetail>>>(CustomerSearch));
                         row.AddAttribute(23, "ToStringFunc", new Func<CustomerDetail, string>(e => e != null ? e.CustomerName + " (" + e.ContactNumber + ")" : null));
                         row.AddAttribute(24, "Strict", false);
                         row.CloseComponent();

@@ -107,15 +107,15 @@ namespace NORDADEX.Client.Pages.Report
         private void RenderReportOptions(RenderTreeBuilder paper)
         {
             paper.OpenComponent<MudRadioGroup<ReportDD>>(27);
-            paper.AddAttribute(28, "SelectedOption", SelectedOption);
-            paper.AddAttribute(29, "SelectedOptionChanged", EventCallback.Factory.Create<ReportDD>(this, OnSelectedOptionChanged));
+            paper.AddAttribute(28, "Value", SelectedOption);
+            paper.AddAttribute(29, "ValueChanged", EventCallback.Factory.Create<ReportDD>(this, OnSelectedOptionChanged));
             paper.AddAttribute(30, "ChildContent", (RenderFragment)(options =>
             {
                 foreach (var option in reportDD.GetReportDD())
                 {
                     options.OpenComponent<MudRadio<ReportDD>>(31);
                     options.AddAttribute(32, "Color", Color.Primary);
-                    options.AddAttribute(33, "Option", option);
+                    options.AddAttribute(33, "Value", option);
                     options.AddAttribute(34, "ChildContent", (RenderFragment)(label => label.AddContent(35, option.Text)));
                     options.CloseComponent();
 
@@ -166,7 +166,7 @@ namespace NORDADEX.Client.Pages.Report
             paper.AddAttribute(76, "Label", "Customers(s)");
             paper.AddAttribute(77, "Value", reportDTO.SelectedCustomerDetail);
             paper.AddAttribute(78, "ValueChanged", EventCallback.Factory.Create<CustomerDetail>(this, CustomerHasChanged));
-            paper.AddAttribute(79, "SearchFunc", new Func<string, Task<IEnumerable<CustomerDetail>>>(CustomerSearch));
+            paper.AddAttribute(79, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<CustomerDetail>>>(CustomerSearch));
             paper.AddAttribute(80, "ToStringFunc", new Func<CustomerDetail, string>(e => e != null ? e.CustomerName + " (" + e.ContactNumber + ")" : null));
             paper.AddAttribute(81, "Strict", false);
             paper.CloseComponent();
@@ -183,7 +183,7 @@ namespace NORDADEX.Client.Pages.Report
                 paper.AddAttribute(89, "Label", "Site(s)");
                 paper.AddAttribute(90, "Value", reportDTO.SelectedSiteLocations);
                 paper.AddAttribute(91, "ValueChanged", EventCallback.Factory.Create<SiteLocations>(this, SiteLocationHasChanged));
-                paper.AddAttribute(92, "SearchFunc", new Func<string, Task<IEnumerable<SiteLocations>>>(SiteLocationSearch));
+                paper.AddAttribute(92, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<SiteLocations>>>(SiteLocationSearch));
                 paper.AddAttribute(93, "ToStringFunc", new Func<SiteLocations, string>(e => e != null ? (e.SiteName ?? "") : null));
                 paper.AddAttribute(94, "Strict", false);
                 paper.CloseComponent();
@@ -214,7 +214,7 @@ namespace NORDADEX.Client.Pages.Report
                 paper.AddAttribute(110, "Label", "Material(s)");
                 paper.AddAttribute(111, "Value", reportDTO.SelectedMeterialMaster);
                 paper.AddAttribute(112, "ValueChanged", EventCallback.Factory.Create<MeterialMaster>(this, MaterialHasChanged));
-                paper.AddAttribute(113, "SearchFunc", new Func<string, Task<IEnumerable<MeterialMaster>>>(MaterialSearch));
+                paper.AddAttribute(113, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<MeterialMaster>>>(MaterialSearch));
                 paper.AddAttribute(114, "ToStringFunc", new Func<MeterialMaster, string>(e => e != null ? (e.MaterialName ?? "") : null));
                 paper.AddAttribute(115, "Strict", false);
                 paper.CloseComponent();
@@ -317,7 +317,7 @@ namespace NORDADEX.Client.Pages.Report
             StateHasChanged();
         }
 
-        private async Task<IEnumerable<CustomerDetail>> CustomerSearch(string value)
+        private async Task<IEnumerable<CustomerDetail>> CustomerSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
             {
@@ -344,7 +344,7 @@ namespace NORDADEX.Client.Pages.Report
             reportDTO.SelectedSiteLocations = siteLocation;
         }
 
-        private async Task<IEnumerable<SiteLocations>> SiteLocationSearch(string value)
+        private async Task<IEnumerable<SiteLocations>> SiteLocationSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
                 return customerSites.Where(x => x.SiteName.Contains(value, StringComparison.InvariantCultureIgnoreCase)).ToList();
@@ -370,7 +370,7 @@ namespace NORDADEX.Client.Pages.Report
             reportDTO.SelectedMeterialMaster = meterialMaster;
         }
 
-        private async Task<IEnumerable<MeterialMaster>> MaterialSearch(string value)
+        private async Task<IEnumerable<MeterialMaster>> MaterialSearch(string value, CancellationToken token)
         {
             if (!string.IsNullOrWhiteSpace(value))
                 return meterialMasters.Where(x => x.MaterialName.Contains(value, StringComparison.InvariantCultureIgnoreCase)).ToList();

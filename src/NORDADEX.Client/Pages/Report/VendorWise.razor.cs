@@ -37,7 +37,7 @@ public partial class VendorWise
     }
 
 
-    private async Task<IEnumerable<NORDADEX.Shared.Models.Vendor>> VendorSearch(string value)
+    private async Task<IEnumerable<NORDADEX.Shared.Models.Vendor>> VendorSearch(string value, CancellationToken token)
     {
         return string.IsNullOrWhiteSpace(value)
            ? vendorList.OrderBy(x => x.Name).ToList()
