@@ -103,8 +103,11 @@ namespace NORDADEX.Server
 
             // The vendor's purchases (credit), purchase returns and payments (debit), oldest first, with the running balance.
             // Payments are the records of table PurchasePayment naming the vendor (VendorId) or one of its purchases (PurchaseDetailId).
-            app.MapGet("api/Vendor/VendorLedger/{id:long}", (long id, Store store) =>
-            {
+            app.MapGet("api/Vendor/VendorLedger/{id:long}", (long id, Store store) => VendorLedger(store, id));
+        }
+
+        public static List<VendorLedgerDTO> VendorLedger(Store store, long id)
+        {
                 var purchases = store.List("Purchase").Where(p => Store.Number(p, "VendorId") == id).ToList();
                 var lines = purchases.Select(p => (Date(p, "InvoiceDate", "CreatedAt"), No(p), "Purchase", 0m, Store.Number(p, "TotalAmount")))
                     .Concat(store.List("PurchaseReturn").Where(r => Store.Number(r, "VendorId") == id)
@@ -123,7 +126,6 @@ namespace NORDADEX.Server
                     CreditAmount = l.Item5,
                     Balance = balance += l.Item5 - l.Item4
                 }).ToList();
-            });
         }
 
         private static string No(JsonObject record) => record["InvoiceNo"]?.ToString() ?? Store.IdOf(record).ToString();

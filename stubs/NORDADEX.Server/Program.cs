@@ -41,6 +41,7 @@ app.MapDashboardRoutes();
 app.MapProductRoutes();
 app.MapMasterRoutes();
 app.MapEmployeeRoutes();
+app.MapReportRoutes();
 
 // The generic controller routes: one store table a controller.
 app.MapPost("api/{controller}/AddAsync", async (string controller, HttpRequest request, Store store) =>
