@@ -127,7 +127,7 @@ namespace NORDADEX.Server
         {
             var sales = store.List("Sales").Where(s => Id(s, "CustomerId") == id && Flag(s, "IsInvoice")).ToList();
             var returns = store.List("SalesReturn").Where(s => Id(s, "CustomerId") == id).ToList();
-            return store.List("CentringInvoice").Where(i => Id(i, "CustomerId") == id).Select(i => (Date(i, "FromDate", "InvoiceDate", "CreatedAt"), $"Invoice {Str(i, "DraftCode")}".Trim(), Billed(i), 0m))
+            return store.List("CentringInvoice").Where(i => Id(i, "CustomerId") == id).Select(i => (Date(i, "FromDate", "InvoiceDate", "CreatedAt"), $"Invoice {Str(i, "DraftCode") ?? $"{Store.IdOf(i)}"}", Billed(i), 0m))
                 .Concat(sales.Select(s => (Date(s, "InvoiceDate", "CreatedAt"), $"Sales {Str(s, "InvoiceNo")}", Store.Number(s, "TotalAmount"), 0m)))
                 .Concat(store.List("SalesPayment").Where(p => sales.Any(s => Store.IdOf(s) == Id(p, "SalesDetailId"))).Select(p => (Date(p, "PaymentDate", "CreatedAt"), "Sales payment", 0m, Store.Number(p, "Amount"))))
                 .Concat(returns.Select(r => (Date(r, "InvoiceDate", "CreatedAt"), $"Sales return {Str(r, "InvoiceNo")}", 0m, Store.Number(r, "TotalAmount"))))

@@ -282,6 +282,7 @@ namespace NORDADEX.Client.Pages.Report
             settingsViewModel = await httpContext.GetItem<SettingsViewModel>("api/Settings/GetAsync");
             SelectedOption = reportDD.GetReportDD().FirstOrDefault();
             SelectedOption.FilterIncludeAuditFieldFilter = settingsViewModel.FilterIncludeAuditFieldsDates;
+            OnSelectedOptionChanged(SelectedOption); // the first report's filters show too
 
             FromDate = DateTime.Now.Date;
             ToDate = FromDate.Value.AddDays(1);
