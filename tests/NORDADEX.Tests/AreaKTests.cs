@@ -55,6 +55,7 @@ namespace NORDADEX.Tests
             Inward(outward, material, 15m, "IN-R1");
             RenderProviders();
             var page = Render<Pages.Report.Report>();
+            page.WaitForAssertion(() => Assert.Contains("From Date", page.Markup)); // the settings are read
             Act(page, () => page.FindAll("label.mud-radio").First(l => l.TextContent.Trim() == "Inward").QuerySelector("input").Click());
             Pick(page, "Customers(s)", new CustomerDetail { Id = customer, CustomerName = "Ravi Builders" });
             Act(page, () => Button(page, "View").Click());
