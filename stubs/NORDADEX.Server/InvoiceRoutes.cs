@@ -229,6 +229,16 @@ namespace NORDADEX.Server
             }, lines);
         }
 
+        // The report page's credit-note statement of a customer (api/Report/GetReport, ReportRoutes.cs).
+        public static HttpFileDTO CreditNoteStatement(Store store, IConfiguration config, ReportDTO report)
+        {
+            var lines = Statement(store, config, report.CustomerId);
+            if (!lines.Any())
+                return new HttpFileDTO { StatusCode = HttpStatusCode.NotFound, Message = "No credit note entries for this customer" };
+            return Document($"{report.ReportDD.ReportName} {Str(store.Get("CustomerDetails", report.CustomerId), "CustomerName")}", new (string, object)[] { ("Balance", lines.Last().Balance) },
+                lines.Select(l => new[] { $"{l.DateTime:dd-MM-yyyy}", l.Description, $"{l.DebitAmount}", $"{l.CreditAmount}", $"{l.Balance}" }));
+        }
+
         public static void MapInvoiceRoutes(this WebApplication app)
         {
             var config = app.Configuration;
@@ -298,18 +308,6 @@ namespace NORDADEX.Server
             app.MapGet("api/CustomerDetails/GetListAsyncV2/{customerType}/filter/{name}", (string customerType, string name, Store store) =>
                 store.List("CustomerDetails").Where(c => Str(c, "CustomerType") == customerType && (name == "NoData" || (Str(c, "CustomerName") ?? "").Contains(name, StringComparison.OrdinalIgnoreCase)))
                     .Select(c => new DropDownDTO { Value = Store.IdOf(c), Text = $"{Str(c, "CustomerName")} |#{Store.IdOf(c)}" }));
-
-            // The report pages' reports; this area's is the credit-note statement of a customer.
-            app.MapPost("api/Report/GetReport", (ReportDTO report, Store store) =>
-            {
-                if (report.ReportDD?.Value != "CreditNoteStatement")
-                    return new HttpFileDTO { StatusCode = HttpStatusCode.NotFound, Message = $"{report.ReportDD?.Text} is not available" };
-                var lines = Statement(store, config, report.CustomerId);
-                if (!lines.Any())
-                    return new HttpFileDTO { StatusCode = HttpStatusCode.NotFound, Message = "No credit note entries for this customer" };
-                return Document($"{report.ReportDD.ReportName} {Str(store.Get("CustomerDetails", report.CustomerId), "CustomerName")}", new (string, object)[] { ("Balance", lines.Last().Balance) },
-                    lines.Select(l => new[] { $"{l.DateTime:dd-MM-yyyy}", l.Description, $"{l.DebitAmount}", $"{l.CreditAmount}", $"{l.Balance}" }));
-            });
 
             foreach (var table in VoucherTables.Take(2))
             {

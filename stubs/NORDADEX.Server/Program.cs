@@ -46,6 +46,7 @@ app.MapInvoiceRoutes();
 app.MapPaymentRoutes();
 app.MapSalesRoutes();
 app.MapPurchaseRoutes();
+app.MapReportRoutes();
 
 // The generic controller routes: one store table a controller.
 app.MapPost("api/{controller}/AddAsync", async (string controller, HttpRequest request, Store store) =>
