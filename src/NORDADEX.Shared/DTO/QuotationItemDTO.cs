@@ -1,21 +1,7 @@
 namespace NORDADEX.Shared.DTO
 {
-    public class QuotationItemDTO
+    public class QuotationItemDTO : DocumentItemDTO
     {
-        public long Id { get; set; }
-        public long TaxId { get; set; }
-        public long ItemId { get; set; }
         public long QuotationDetailId { get; set; }
-        public string ItemName { get; set; }
-        public decimal Quantity { get; set; }
-        public decimal Amount { get; set; }
-        public decimal AmountWithTax { get; set; }
-        public decimal DiscountTotalAmount { get; set; }
-        public decimal Total { get; set; }
-        public decimal NetAmount { get; set; }
-        public decimal TaxAmount { get; set; }
-        public decimal BaseAmount { get; set; }
-        public bool IsInclude { get; set; }
-        public decimal GST { get; set; }
     }
 }

@@ -2,35 +2,10 @@ using NORDADEX.Shared.Models;
 
 namespace NORDADEX.Shared.DTO
 {
-    public class SalesDTO
+    public class SalesDTO : PaidDocumentDTO
     {
-        public long Id { get; set; }
-        public string DCode { get; set; }
         public long? CustomerId { get; set; }
         public CustomerDetail CustomerDetail { get; set; }
-        public DateTime? InvoiceDate { get; set; }
-        public DateTime? DueDate { get; set; }
-        public string Reference { get; set; }
-        public Notes Notes { get; set; }
-        public TermsAndConditions TermsAndConditions { get; set; }
-        public Signatures Signatures { get; set; }
-        public bool IsRoundOff { get; set; }
-        public bool IsDraft { get; set; }
-        public bool IsInvoice { get; set; }
-        public bool IsPrint { get; set; }
-        public decimal TaxableAmount { get; set; }
-        public decimal TotalTax { get; set; }
-        public decimal RoudOffAmount { get; set; }
-        public decimal TotalAmount { get; set; }
-        public decimal TotalDiscount { get; set; }
-        public bool IsFullPaid { get; set; }
-        public string PaymentMode { get; set; }
-        public BankDetails BankAccounts { get; set; } = new();
-        public decimal PaymentAmount { get; set; }
-        public string PaymentDescription { get; set; }
-        public decimal AmountPayable { get; set; }
-        public PaymentMethodDTO PaymentMethodDTO { get; set; } = new();
-        public string PaymentNotes { get; set; }
         public long SalesDetailId { get; set; }
         public List<SalesItemDTO> SalesItemDTOs { get; set; } = new();
     }
