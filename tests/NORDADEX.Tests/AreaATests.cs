@@ -62,9 +62,11 @@ namespace NORDADEX.Tests
 
         private static void WaitFor(Func<bool> condition)
         {
+            // The navigation history may change while it is read: that read counts as not yet.
+            bool Check() { try { return condition(); } catch (InvalidOperationException) { return false; } }
             var until = DateTime.Now.AddSeconds(10);
-            while (!condition() && DateTime.Now < until) Thread.Sleep(50);
-            Assert.True(condition());
+            while (!Check() && DateTime.Now < until) Thread.Sleep(50);
+            Assert.True(Check());
         }
     }
 

@@ -13,6 +13,9 @@ using NORDADEX.Helper.Utilities;
 using NORDADEX.Server;
 using Xunit;
 
+// One page at a time: pages rendered side by side on a busy machine raced their own renders.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace NORDADEX.Tests
 {
     // The stand-in server in process, signed in as the configured user.
