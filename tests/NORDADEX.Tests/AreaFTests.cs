@@ -145,16 +145,11 @@ namespace NORDADEX.Tests
             var popovers = Render<MudPopoverProvider>();
             Snackbars = Render<MudSnackbarProvider>();
             var provider = Render<MudDialogProvider>();
-            var page = Render<Transactions.MonthlyInvoice.Index>();
             foreach (var (item, table, amount) in new[] { ("Payment", "CustomerAdvance", "1000"), ("Discount", "CustomerDiscounts", "200") })
             {
-                // A click that lands while the menu re-renders may leave it shut: click again until the item shows.
-                for (var tries = 0; !popovers.FindAll(".mud-list-item").Any(i => i.TextContent.Contains(item)) && tries < 5; tries++)
-                {
-                    Act(page, () => Row(page, "MI-T1").QuerySelector(".mud-menu button").Click());
-                    try { popovers.WaitForAssertion(() => Assert.Contains(popovers.FindAll(".mud-list-item"), i => i.TextContent.Contains(item)), TimeSpan.FromSeconds(3)); }
-                    catch (Bunit.Extensions.WaitForHelpers.WaitForFailedException) { }
-                }
+                var page = Render<Transactions.MonthlyInvoice.Index>();
+                page.WaitForAssertion(() => Row(page, "MI-T1"));
+                Act(page, () => Row(page, "MI-T1").QuerySelector(".mud-menu button").Click());
                 Act(popovers, () => popovers.FindAll(".mud-list-item").First(i => i.TextContent.Contains(item)).Click());
                 Act(provider, () => Input(provider, "Payment Amount").Change(amount));
                 Act(provider, () => provider.Find("form").Submit());
