@@ -11,6 +11,7 @@ using System.Text.Json.Nodes;
 using NORDADEX.Shared.DTO;
 using NORDADEX.Shared.Models;
 using NORDADEX.Shared.ViewModels;
+using static NORDADEX.Server.Store;
 
 namespace NORDADEX.Server
 {
@@ -21,9 +22,6 @@ namespace NORDADEX.Server
         private static readonly string[] VoucherTables = { "CustomerAdvance", "CustomerDiscounts", "Vouchers" };
         private static readonly string[] Charges = { "TotalFreightCharges", "TotalLoadingCharges", "TotalUnloadingCharges", "TotalRepairingCharges", "TotalCleaningCharges", "AdditionalChargeValue1", "AdditionalChargeValue2" };
 
-        private static string Str(JsonObject record, string field) => record?[field] is JsonValue v ? v.ToString() : null;
-        private static bool Flag(JsonObject record, string field) => record?[field] is JsonValue v && v.TryGetValue(out bool b) && b;
-        private static long Id(JsonObject record, string field) => (long)Store.Number(record, field);
         private static DateTime? Date(JsonObject record, string field) =>
             record?[field] is JsonValue v && (v.TryGetValue(out DateTime d) || DateTime.TryParse(v.ToString(), out d)) && d > DateTime.MinValue ? d : null;
         private static string TypeOf(JsonObject entry) => Str(entry, "Type") ?? "OU";
@@ -204,14 +202,17 @@ namespace NORDADEX.Server
         }
 
         // Stands in for the PDF renderer: a small HTML document of headed fields and a table.
-        private static HttpFileDTO Document(string title, IEnumerable<(string, object)> fields, IEnumerable<string[]> rows = null)
+        // Stands in for the PDF renderer: a title, its fields, then a table of rows (with a header row where columns are given).
+        public static HttpFileDTO Document(string title, IEnumerable<(string, object)> fields, IEnumerable<object[]> rows = null, IEnumerable<string> columns = null)
         {
             string Encode(object value) => WebUtility.HtmlEncode(value?.ToString());
             var html = new StringBuilder($"<html><body><h1>{Encode(title)}</h1><table>");
             foreach (var (key, value) in fields)
                 html.Append($"<tr><th>{Encode(key)}</th><td>{Encode(value)}</td></tr>");
             html.Append("</table><table>");
-            foreach (var row in rows ?? Enumerable.Empty<string[]>())
+            if (columns != null)
+                html.Append("<tr>" + string.Concat(columns.Select(c => $"<th>{Encode(c)}</th>")) + "</tr>");
+            foreach (var row in rows ?? Enumerable.Empty<object[]>())
                 html.Append("<tr>" + string.Concat(row.Select(c => $"<td>{Encode(c)}</td>")) + "</tr>");
             html.Append("</table></body></html>");
             return new HttpFileDTO { FileName = title.Replace(' ', '-') + ".html", FileData = Encoding.UTF8.GetBytes(html.ToString()) };

@@ -3,6 +3,7 @@
 using System.Text;
 using System.Text.Json.Nodes;
 using NORDADEX.Shared.DTO;
+using static NORDADEX.Server.Store;
 
 namespace NORDADEX.Server
 {
@@ -11,7 +12,6 @@ namespace NORDADEX.Server
         private static DateTime Date(JsonObject record, params string[] fields) =>
             fields.Select(f => record[f] is JsonValue v && DateTime.TryParse(v.ToString(), out var d) ? d : (DateTime?)null).FirstOrDefault(d => d != null) ?? DateTime.MinValue;
 
-        private static bool Flag(JsonObject record, string field) => record[field] is JsonValue v && v.TryGetValue(out bool b) && b;
 
         public static void MapMasterRoutes(this WebApplication app)
         {

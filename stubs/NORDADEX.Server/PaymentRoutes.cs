@@ -4,6 +4,7 @@
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using NORDADEX.Shared.DTO;
+using static NORDADEX.Server.Store;
 
 namespace NORDADEX.Server
 {
@@ -100,7 +101,6 @@ namespace NORDADEX.Server
             return Store.Parse(await reader.ReadToEndAsync());
         }
 
-        private static long Id(JsonObject record, string field) => (long)Store.Number(record, field);
 
         private static string Prefix(WebApplication app, Store store, string name) =>
             store.List("Settings").FirstOrDefault()?[name]?.ToString() ?? app.Configuration[$"Settings:{name}"];

@@ -3,12 +3,12 @@
 using System.Text.Json.Nodes;
 using NORDADEX.Shared.Enum;
 using NORDADEX.Shared.Models;
+using static NORDADEX.Server.Store;
 
 namespace NORDADEX.Server
 {
     public static class PurchaseRoutes
     {
-        private static bool Flag(JsonObject record, string field) => record[field] is JsonValue v && v.TryGetValue(out bool b) && b;
 
         public static void MapPurchaseRoutes(this WebApplication app)
         {

@@ -7,6 +7,7 @@ using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using NORDADEX.Shared.DTO;
+using static NORDADEX.Server.Store;
 
 namespace NORDADEX.Server
 {
@@ -16,9 +17,6 @@ namespace NORDADEX.Server
 
         private static readonly string[] Charges = { "TotalFreightCharges", "TotalLoadingCharges", "TotalUnloadingCharges", "TotalRepairingCharges", "TotalCleaningCharges", "AdditionalChargeValue1", "AdditionalChargeValue2" };
 
-        private static string Str(JsonObject record, string field) => record?[field] is JsonValue v ? v.ToString() : null;
-        private static bool Flag(JsonObject record, string field) => record?[field] is JsonValue v && v.TryGetValue(out bool b) && b;
-        private static long Id(JsonObject record, string field) => (long)Store.Number(record, field);
         private static DateTime Date(JsonObject record, params string[] fields) =>
             fields.Select(f => DateTime.TryParse(Str(record, f), out var d) ? d : (DateTime?)null).FirstOrDefault(d => d > DateTime.MinValue) ?? DateTime.MinValue;
         private static IEnumerable<JsonObject> Items(JsonObject entry) => (entry["InOutwardItemDTOs"] as JsonArray ?? new JsonArray()).OfType<JsonObject>();
@@ -119,7 +117,7 @@ namespace NORDADEX.Server
             if (table.Rows.Count == 0) return new HttpFileDTO { StatusCode = HttpStatusCode.NotFound, Message = $"No records for this {report.ReportDD.Text} report" };
             var fields = new List<(string, object)> { ("Customer", report.CustomerId == 0 ? "All" : Name(store, "CustomerDetails", report.CustomerId, "CustomerName")) };
             if (report.ReportDD.FromDateToDateVisible) fields.Add(("Dates", $"{Day(report.FromDate)} - {Day(report.ToDate)}"));
-            return Document(report.ReportDD.ReportName, fields, table);
+            return InvoiceRoutes.Document(report.ReportDD.ReportName, fields, table.Rows, table.Columns);
         }
 
         // A customer's account, oldest first: what is billed (debit) and what is paid or returned (credit).
@@ -152,20 +150,7 @@ namespace NORDADEX.Server
         {
             var balance = 0m;
             var rows = lines.Select(l => new object[] { l.Date == DateTime.MinValue ? "" : Day(l.Date), l.Text, l.Debit, l.Credit, balance += owedByParty ? l.Debit - l.Credit : l.Credit - l.Debit }).ToList();
-            return Document(title, new (string, object)[] { ("Balance", balance) }, new Table(new[] { "Date", "Entry", "Debit", "Credit", "Balance" }, rows));
-        }
-
-        private static HttpFileDTO Document(string title, IEnumerable<(string, object)> fields, Table table)
-        {
-            string Encode(object value) => WebUtility.HtmlEncode(value?.ToString());
-            var html = new StringBuilder($"<html><body><h1>{Encode(title)}</h1><table>");
-            foreach (var (key, value) in fields)
-                html.Append($"<tr><th>{Encode(key)}</th><td>{Encode(value)}</td></tr>");
-            html.Append("</table><table><tr>" + string.Concat(table.Columns.Select(c => $"<th>{Encode(c)}</th>")) + "</tr>");
-            foreach (var row in table.Rows)
-                html.Append("<tr>" + string.Concat(row.Select(c => $"<td>{Encode(c)}</td>")) + "</tr>");
-            html.Append("</table></body></html>");
-            return new HttpFileDTO { FileName = title.Replace(' ', '-') + ".html", FileData = Encoding.UTF8.GetBytes(html.ToString()) };
+            return InvoiceRoutes.Document(title, new (string, object)[] { ("Balance", balance) }, rows, new[] { "Date", "Entry", "Debit", "Credit", "Balance" });
         }
 
         public static void MapReportRoutes(this WebApplication app)

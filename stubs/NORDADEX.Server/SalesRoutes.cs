@@ -5,6 +5,7 @@ using System.Text;
 using System.Text.Json.Nodes;
 using NORDADEX.Shared.DTO;
 using NORDADEX.Shared.Enum;
+using static NORDADEX.Server.Store;
 
 namespace NORDADEX.Server
 {
@@ -20,7 +21,6 @@ namespace NORDADEX.Server
         private static readonly Kind Quotation = new("Quotation", "QuotationItemDTOs", "QuotationItem", "QuotationDetailId", "QuotationDate", "QuotationNo", "QuotationPrefix", "QT", null);
         private static readonly Kind Proforma = new("Proforma", "ProformaItemDTOs", "ProformaItem", "ProformaDetailId", "ProformaDate", "ProformaNo", "ProformaPrefix", "PF", null);
 
-        private static bool Flag(JsonObject record, string field) => record[field] is JsonValue v && v.TryGetValue(out bool b) && b;
 
         private static DateTime? Date(JsonObject record, string field) =>
             record?[field] is JsonValue v && DateTime.TryParse(v.ToString(), out var d) ? d : null;

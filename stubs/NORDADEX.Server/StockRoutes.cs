@@ -8,6 +8,7 @@ using System.Text.Json;
 using System.Text.Json.Nodes;
 using NORDADEX.Shared.DTO;
 using NORDADEX.Shared.Models;
+using static NORDADEX.Server.Store;
 
 namespace NORDADEX.Server
 {
@@ -15,10 +16,7 @@ namespace NORDADEX.Server
     {
         private const string Table = "OutwardTransaction";
 
-        private static string Str(JsonObject record, string field) => record?[field] is JsonValue v ? v.ToString() : null;
-        private static bool Flag(JsonObject record, string field) => record?[field] is JsonValue v && v.TryGetValue(out bool b) && b;
         private static DateTime Date(JsonObject record, string field) => DateTime.TryParse(Str(record, field), out var d) ? d : DateTime.MinValue;
-        private static long Id(JsonObject record, string field) => (long)Store.Number(record, field);
         private static long? OutSource(JsonObject item) => Id(item, "OutSourceId") is var id and > 0 ? id : null;
         private static string TypeOf(JsonObject record) => Str(record, "Type") ?? "OU";
         private static IEnumerable<JsonObject> Items(JsonObject record) => (record["InOutwardItemDTOs"] as JsonArray ?? new JsonArray()).OfType<JsonObject>();

@@ -19,6 +19,13 @@ namespace NORDADEX.Server
         public static decimal Number(JsonObject record, string field) =>
             record?[field] is JsonValue value && decimal.TryParse(value.ToString(), out var number) ? number : 0;
 
+        // A record's field as text, its flag (false where missing) and a field that holds another record's Id.
+        public static string Str(JsonObject record, string field) => record?[field] is JsonValue value ? value.ToString() : null;
+
+        public static bool Flag(JsonObject record, string field) => record?[field] is JsonValue value && value.TryGetValue(out bool flag) && flag;
+
+        public static long Id(JsonObject record, string field) => (long)Number(record, field);
+
         public static long IdOf(JsonObject record) => record["Id"] is JsonValue v && v.TryGetValue(out long id) ? id : 0;
 
         // The audit field the real back end sets when a record is first stored.
