@@ -185,11 +185,6 @@ namespace NORDADEX.Tests
             Assert.Equal(("Payment", 1500m), (ledger[3].Type, ledger[3].DebitAmount));
         }
 
-        private async Task<T> Get<T>(string url)
-        {
-            var client = StandIn.CreateClient();
-            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", StandIn.Token);
-            return await client.GetFromJsonAsync<T>(url);
-        }
+        private async Task<T> Get<T>(string url) => await Client().GetFromJsonAsync<T>(url);
     }
 }

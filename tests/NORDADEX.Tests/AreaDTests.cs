@@ -289,21 +289,10 @@ namespace NORDADEX.Tests
             Assert.Equal("Joined Emp", requests.Single(r => r.EmpDetailId == employee).EmpDetails.EmployeeName);
         }
 
-        private async Task<T> Get<T>(string url)
-        {
-            var client = StandIn.CreateClient();
-            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", StandIn.Token);
-            return await client.GetFromJsonAsync<T>(url);
-        }
+        private async Task<T> Get<T>(string url) => await Client().GetFromJsonAsync<T>(url);
 
         private IRenderedComponent<Microsoft.AspNetCore.Components.DynamicComponent> Render(Type pageType) =>
             Render<Microsoft.AspNetCore.Components.DynamicComponent>(p => p.Add(x => x.Type, pageType));
-
-        private static IElement Button<T>(IRenderedComponent<T> cut, string text) where T : Microsoft.AspNetCore.Components.IComponent =>
-            cut.FindAll("button").First(b => b.TextContent.Trim().Equals(text, StringComparison.OrdinalIgnoreCase));
-
-        private static IElement Input<T>(IRenderedComponent<T> cut, string label) where T : Microsoft.AspNetCore.Components.IComponent =>
-            cut.FindAll(".mud-input-control").First(c => c.QuerySelector("label")?.TextContent.Trim() == label).QuerySelector("input");
 
         private static IElement Row<T>(IRenderedComponent<T> cut, string text, bool anyCase = false) where T : Microsoft.AspNetCore.Components.IComponent =>
             cut.FindAll("tbody tr").First(r => r.TextContent.Contains(text, anyCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal));

@@ -268,13 +268,6 @@ namespace NORDADEX.Tests
             InOutwardItemDTOs = new() { new InOutwardItemDTO { MaterialId = material, Qty = qty, ManualRate = rate } }
         };
 
-        private HttpClient Client()
-        {
-            var client = StandIn.CreateClient();
-            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", StandIn.Token);
-            return client;
-        }
-
         private T Post<T>(string route, object body) => Client().PostAsJsonAsync($"api/{Table}/{route}", body).Result.Content.ReadFromJsonAsync<T>().Result;
 
         private T Get<T>(string url) => Client().GetFromJsonAsync<T>(url).Result;
@@ -292,11 +285,5 @@ namespace NORDADEX.Tests
             });
             page.WaitForAssertion(() => Assert.StartsWith(text, page.FindComponents<MudAutocomplete<T>>().First(a => a.Instance.Label == label).Instance.Text));
         }
-
-        private static IElement Input<T>(IRenderedComponent<T> cut, string label) where T : IComponent =>
-            cut.FindAll(".mud-input-control").First(c => c.QuerySelector("label")?.TextContent.Trim() == label).QuerySelector("input, textarea");
-
-        private static IElement Row<T>(IRenderedComponent<T> cut, string text) where T : IComponent =>
-            cut.FindAll("tr").First(r => r.TextContent.Contains(text));
     }
 }

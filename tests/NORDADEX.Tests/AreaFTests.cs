@@ -37,13 +37,6 @@ namespace NORDADEX.Tests
             ? new CentringInvoiceDTO { CustomerId = s.Customer, CustomerSiteId = s.Site, FromDate = Month, ToDate = Month.AddDays(1), TotalAmount = amount }
             : new CentringInvoiceDTO { CustomerId = s.Customer, CustomerSiteId = s.Site, FromDate = Month, ToDate = Month.AddMonths(1).AddDays(-1), TotalAmount = amount, IsMonthlyBill = true, DraftCode = number });
 
-        private HttpClient Client()
-        {
-            var client = StandIn.CreateClient();
-            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", StandIn.Token);
-            return client;
-        }
-
         private static IElement[] Tools<T>(IRenderedComponent<T> page) where T : Microsoft.AspNetCore.Components.IComponent =>
             page.FindAll(".mud-grid-item > button").ToArray();
 

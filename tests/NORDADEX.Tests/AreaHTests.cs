@@ -66,13 +66,6 @@ namespace NORDADEX.Tests
             return System.Text.Encoding.UTF8.GetString(Convert.FromBase64String((string)opened.Invocations.First().Arguments[1]));
         }
 
-        private HttpClient Client()
-        {
-            var client = StandIn.CreateClient();
-            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", StandIn.Token);
-            return client;
-        }
-
         private SalesListDTO Listed(string table, long id) => Client().GetFromJsonAsync<List<SalesListDTO>>($"api/{table}/GetListAsync").Result.Single(s => s.Id == id);
 
         private IRenderedComponent<DynamicComponent> Render(Type page, string id = null) =>

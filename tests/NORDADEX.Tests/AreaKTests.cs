@@ -41,12 +41,7 @@ namespace NORDADEX.Tests
         private long Inward(long outward, long material, decimal qty, string number, int daysAgo = 0) =>
             Add("OutwardTransaction", new { Type = "IN", DraftCode = number, OutwardId = outward, OutwardDate = DateTime.Today.AddDays(-daysAgo), InOutwardItemDTOs = new[] { new { MaterialId = material, Qty = qty } } });
 
-        private async Task<T> Post<T>(string url, object body)
-        {
-            var client = StandIn.CreateClient();
-            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", StandIn.Token);
-            return await (await client.PostAsJsonAsync(url, body)).Content.ReadFromJsonAsync<T>();
-        }
+        private async Task<T> Post<T>(string url, object body) => await (await Client().PostAsJsonAsync(url, body)).Content.ReadFromJsonAsync<T>();
 
         [Fact]
         public void Report_opens_the_chosen_report_of_the_customer_and_warns_when_the_dates_hold_nothing()

@@ -1,4 +1,5 @@
 using AngleSharp.Dom;
+using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using Bunit;
 using Microsoft.AspNetCore.Authorization;
@@ -60,6 +61,14 @@ namespace NORDADEX.Tests
         // MudBlazor's services dispose only asynchronously.
         Task IAsyncLifetime.DisposeAsync() => DisposeAsync().AsTask();
 
+        // An api/ client signed in as the configured user.
+        protected HttpClient Client()
+        {
+            var client = StandIn.CreateClient();
+            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", StandIn.Token);
+            return client;
+        }
+
         // Stores a record as the typed-in data of a test and gives its Id.
         protected long Add(string table, object item) => Store.IdOf(StandIn.Store.Add(table, item));
 
@@ -71,7 +80,7 @@ namespace NORDADEX.Tests
             cut.FindAll("button").First(b => b.TextContent.Trim().Equals(text, StringComparison.OrdinalIgnoreCase));
 
         protected static IElement Input<T>(IRenderedComponent<T> cut, string label) where T : Microsoft.AspNetCore.Components.IComponent =>
-            cut.FindAll(".mud-input-control").First(c => c.QuerySelector("label")?.TextContent.Trim() == label).QuerySelector("input");
+            cut.FindAll(".mud-input-control").First(c => c.QuerySelector("label")?.TextContent.Trim() == label).QuerySelector("input, textarea");
 
         protected static IElement Row<T>(IRenderedComponent<T> cut, string text) where T : Microsoft.AspNetCore.Components.IComponent =>
             cut.FindAll("tr").First(r => r.TextContent.Contains(text));
