@@ -1,18 +1,6 @@
-using System.ComponentModel.DataAnnotations;
-
 namespace NORDADEX.Shared.DTO
 {
-    public class CompanyShippingAddressDto
+    public class CompanyShippingAddressDto : ShippingAddressDto
     {
-        public long Id { get; set; }
-        [Required]
-        public string Address1 { get; set; }
-        public string Address2 { get; set; }
-        public string City { get; set; }
-        public string State { get; set; }
-        public string Country { get; set; }
-        public string PhoneNo { get; set; }
-        public bool IsDefault { get; set; }
-        public bool IsActive { get; set; } = true;
     }
 }
