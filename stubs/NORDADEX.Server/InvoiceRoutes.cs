@@ -41,7 +41,8 @@ namespace NORDADEX.Server
         private static bool IsMonthly(JsonObject invoice, bool tax) => Flag(invoice, "IsMonthlyBill") && Flag(invoice, "IsTax") == tax;
 
         // The stored setting (once the settings page has read them) or its default in appsettings.json.
-        private static string Setting(Store store, IConfiguration config, string name) =>
+        // A setting: the stored one, else its default in appsettings.json.
+        public static string Setting(Store store, IConfiguration config, string name) =>
             Str(store.List("Settings").FirstOrDefault(), name) ?? config[$"Settings:{name}"];
 
         // An invoice as the invoice lists show it; a day bill's number is the invoice prefix and its place among the day bills.

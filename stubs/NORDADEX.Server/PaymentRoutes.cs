@@ -14,7 +14,7 @@ namespace NORDADEX.Server
         {
             // A payment is stored as posted, numbered from the payment prefix, with its party's ids and its date.
             app.MapPost("api/Payments/AddAsync", async (HttpRequest request, Store store) =>
-                Results.Ok(AddPayment(store, await Read(request), Prefix(app, store, "PaymentPrefix"))));
+                Results.Ok(AddPayment(store, await Read(request), InvoiceRoutes.Setting(store, app.Configuration, "PaymentPrefix"))));
 
             app.MapMethods("api/Payments/UpdateAsync", new[] { "PUT", "POST" }, async (HttpRequest request, Store store) =>
             {
@@ -43,10 +43,10 @@ namespace NORDADEX.Server
             {
                 var expense = store.Add("ExpenseTransaction", Parties(await Read(request)));
                 expense["ExpenseDetailId"] = Store.IdOf(expense);
-                expense["DraftCode"] = $"{Prefix(app, store, "ExpensesPrefix")}{Store.IdOf(expense)}";
+                expense["DraftCode"] = $"{InvoiceRoutes.Setting(store, app.Configuration, "ExpensesPrefix")}{Store.IdOf(expense)}";
                 store.Update("ExpenseTransaction", expense);
                 if (expense["IsPaidTransaction"] is JsonValue paid && paid.GetValue<bool>())
-                    AddPayment(store, ExpensePayment(expense, Store.Number(expense, "TotalAmount"), expense), Prefix(app, store, "PaymentPrefix"));
+                    AddPayment(store, ExpensePayment(expense, Store.Number(expense, "TotalAmount"), expense), InvoiceRoutes.Setting(store, app.Configuration, "PaymentPrefix"));
                 return Results.Ok(expense);
             });
 
@@ -64,7 +64,7 @@ namespace NORDADEX.Server
             {
                 var posted = await Read(request);
                 if (store.Get("ExpenseTransaction", Id(posted, "ExpenseDetailId")) is not { } expense) return Results.NotFound();
-                return Results.Ok(AddPayment(store, ExpensePayment(expense, Store.Number(posted, "AmountPayable"), posted), Prefix(app, store, "PaymentPrefix")));
+                return Results.Ok(AddPayment(store, ExpensePayment(expense, Store.Number(posted, "AmountPayable"), posted), InvoiceRoutes.Setting(store, app.Configuration, "PaymentPrefix")));
             });
 
             app.MapGet("api/ExpenseTransaction/GetListAsync", (Store store) => Expenses(store, null));
@@ -95,15 +95,7 @@ namespace NORDADEX.Server
             app.MapGet("api/LoanPayment/GetListAsync", (Store store) => WithEmployee(store, "LoanPayment"));
         }
 
-        private static async Task<JsonObject> Read(HttpRequest request)
-        {
-            using var reader = new StreamReader(request.Body);
-            return Store.Parse(await reader.ReadToEndAsync());
-        }
 
-
-        private static string Prefix(WebApplication app, Store store, string name) =>
-            store.List("Settings").FirstOrDefault()?[name]?.ToString() ?? app.Configuration[$"Settings:{name}"];
 
         // A stored date, whether it came as JSON text or was set here; dates set here are kept as text.
         private static DateTime? Date(JsonNode value) =>

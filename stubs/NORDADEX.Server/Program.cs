@@ -50,13 +50,13 @@ app.MapReportRoutes();
 
 // The generic controller routes: one store table a controller.
 app.MapPost("api/{controller}/AddAsync", async (string controller, HttpRequest request, Store store) =>
-    Results.Ok(store.Add(controller, await ReadRecord(request))));
+    Results.Ok(store.Add(controller, await Store.Read(request))));
 app.MapGet("api/{controller}/GetListAsync", (string controller, Store store) => Results.Ok(store.List(controller)));
 app.MapGet("api/{controller}/GetAsync/{id:long}", (string controller, long id, Store store) =>
     store.Get(controller, id) is { } record ? Results.Ok(record) : Results.NotFound());
 app.MapMethods("api/{controller}/UpdateAsync", new[] { "PUT", "POST" }, async (string controller, HttpRequest request, Store store) =>
 {
-    var record = await ReadRecord(request);
+    var record = await Store.Read(request);
     return store.Update(controller, record) ? Results.Ok(record) : Results.NotFound();
 });
 app.MapDelete("api/{controller}/DeleteAsync/{id:long}", (string controller, long id, Store store) =>
@@ -69,12 +69,6 @@ app.MapGet("api/{controller}/ReportAsync/{id:long}", (string controller, long id
 app.MapHub<ChatHub>("/chathub");
 app.MapFallbackToFile("index.html");
 app.Run();
-
-static async Task<JsonObject> ReadRecord(HttpRequest request)
-{
-    using var reader = new StreamReader(request.Body);
-    return Store.Parse(await reader.ReadToEndAsync());
-}
 
 static HttpFileDTO Document(string title, JsonObject record)
 {

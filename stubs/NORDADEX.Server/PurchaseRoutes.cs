@@ -33,8 +33,7 @@ namespace NORDADEX.Server
             // Saving a stored request from its page approves it: the signed-in user and the day are kept with it.
             app.MapPut("api/PurchaseEntryRequest/UpdateAsync", async (HttpContext context, Store store) =>
             {
-                using var reader = new StreamReader(context.Request.Body);
-                var record = Store.Parse(await reader.ReadToEndAsync());
+                var record = await Read(context.Request);
                 var user = (string)context.Items["User"];
                 var name = store.List<UserDetails>("UserDetails").FirstOrDefault(u => u.Email == user)?.Name ?? user;
                 record["ApproverDetails"] = new JsonObject { ["Name"] = name };
@@ -120,12 +119,6 @@ namespace NORDADEX.Server
                     };
                 }).ToList();
             });
-        }
-
-        private static async Task<JsonObject> Read(HttpRequest request)
-        {
-            using var reader = new StreamReader(request.Body);
-            return Store.Parse(await reader.ReadToEndAsync());
         }
 
         private static JsonObject Payment(JsonObject bill, long billId, string billIdField, decimal amount, JsonNode date, JsonNode mode, JsonNode notes) => new()

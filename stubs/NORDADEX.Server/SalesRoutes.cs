@@ -70,12 +70,6 @@ namespace NORDADEX.Server
         public static decimal Pending(Store store) =>
             store.List(Sales.Table).Where(s => Flag(s, "IsInvoice")).Sum(s => Math.Max(0, Store.Number(s, "TotalAmount") - Paid(store, Sales, s)));
 
-        private static async Task<JsonObject> Read(HttpRequest request)
-        {
-            using var reader = new StreamReader(request.Body);
-            return Store.Parse(await reader.ReadToEndAsync());
-        }
-
         private static List<JsonObject> Items(Store store, Kind kind, long id) =>
             store.List(kind.ItemTable).Where(i => Store.Number(i, kind.ParentField) == id).ToList();
 

@@ -134,12 +134,6 @@ namespace NORDADEX.Server
                 item["OutwardItemDetailId"] = ++next;
         }
 
-        private static async Task<JsonObject> Read(HttpRequest request)
-        {
-            using var reader = new StreamReader(request.Body);
-            return Store.Parse(await reader.ReadToEndAsync());
-        }
-
         // Stands in for the PDF renderer: a small HTML document of the record and its items.
         private static HttpFileDTO Document(Store store, string title, JsonObject record)
         {

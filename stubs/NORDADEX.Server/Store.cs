@@ -15,6 +15,13 @@ namespace NORDADEX.Server
 
         public static JsonObject Parse(string json) => (JsonObject)JsonNode.Parse(json, NodeOptions);
 
+        // The record a request posts.
+        public static async Task<JsonObject> Read(HttpRequest request)
+        {
+            using var reader = new StreamReader(request.Body);
+            return Parse(await reader.ReadToEndAsync());
+        }
+
         // A record's numeric field, 0 where it is missing or not a number.
         public static decimal Number(JsonObject record, string field) =>
             record?[field] is JsonValue value && decimal.TryParse(value.ToString(), out var number) ? number : 0;
