@@ -160,9 +160,9 @@ namespace NORDADEX.Tests
             companyList.WaitForAssertion(() => Assert.Contains(number, companyList.Markup));
 
             var atSite = Render<Transactions.CustomerStock.AddOrUpdate>();
-            atSite.WaitForAssertion(() => Assert.NotEqual(0L, atSite.Instance.InOutwardDetailDTO.CustomerId));
-            atSite.Instance.InOutwardDetailDTO.CustomerId = customer;
-            atSite.Instance.InOutwardDetailDTO.SiteLocationId = site;
+            // The page picks a first customer and then, its sites loaded, a first site: choose ours after that, on the renderer's turn.
+            atSite.WaitForAssertion(() => Assert.NotEqual(0L, atSite.Instance.InOutwardDetailDTO.SiteLocationId));
+            Act(atSite, () => (atSite.Instance.InOutwardDetailDTO.CustomerId, atSite.Instance.InOutwardDetailDTO.SiteLocationId) = (customer, site));
             Act(atSite, () => _ = atSite.FindComponents<MudSelect<long>>().First(x => x.Instance.Label == "Material (s)").Instance.ValueChanged.InvokeAsync(material));
             Act(atSite, () => Input(atSite, "Qty").Change("15"));
             Act(atSite, () => Input(atSite, "Rate").Closest(".mud-grid-item").QuerySelectorAll("button").Last().Click());
