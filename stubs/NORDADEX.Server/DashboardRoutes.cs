@@ -7,7 +7,7 @@ namespace NORDADEX.Server
     public static class DashboardRoutes
     {
         private static bool IsToday(JsonObject record, string field) =>
-            record[field] is JsonValue value && DateTime.TryParse(value.ToString(), out var date) && date.Date == DateTime.Today;
+            record[field] is JsonValue value && (value.TryGetValue(out DateTime date) || DateTime.TryParse(value.ToString(), out date)) && date.Date == DateTime.Today;
 
         public static void MapDashboardRoutes(this WebApplication app)
         {
@@ -61,6 +61,8 @@ namespace NORDADEX.Server
                     TodayCustomerDiscount = store.List("CustomerDiscounts").Where(a => IsToday(a, "AdvanceDate")).Sum(a => Store.Number(a, "Amount")),
                     TodayOutwards = outwards.Count(o => IsToday(o, "OutwardDate")),
                     TodayInwards = entries.Count(o => o["Type"]?.ToString() == "IN" && IsToday(o, "OutwardDate")),
+                    TodayInvoices = store.List("CentringInvoice").Count(i => !Store.Flag(i, "IsMonthlyBill") && IsToday(i, "InvoiceDate")),
+                    TodayMonthlyInvoices = store.List("CentringInvoice").Count(i => Store.Flag(i, "IsMonthlyBill") && IsToday(i, "CreatedAt")),
                     ExpensesAmount = store.List("ExpenseTransaction").Sum(e => Store.Number(e, "TotalAmount")),
                     TodayPaymentRecipt = store.List("Payments").Where(p => IsToday(p, "PaymentDate") && p["PayINOUT"]?.ToString() == "PayIn").Sum(p => Store.Number(p, "Amount")),
                     InvoiceDTOs = invoices,

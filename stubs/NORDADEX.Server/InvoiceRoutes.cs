@@ -264,7 +264,7 @@ namespace NORDADEX.Server
                 if (filter.CustomerId == 0 || filter.CustomerSiteId == 0 || Bills(store, filter).FirstOrDefault() is not { } bill
                     || store.List(Invoices).Any(i => IsMonthly(i, filter.IsTax) && Id(i, "CustomerSiteId") == filter.CustomerSiteId && Date(i, "FromDate") <= filter.ToDate.Date && Date(i, "ToDate") >= filter.FromDate.Date))
                     return Results.Ok();
-                var code = store.List(Invoices).Where(i => IsMonthly(i, filter.IsTax)).Select(i => Id(i, "Code")).DefaultIfEmpty(0).Max() + 1;
+                var code = store.Next($"{Invoices} {(filter.IsTax ? "GST" : "monthly")}");
                 var record = Json(bill);
                 record["Code"] = code;
                 record["DraftCode"] = $"{Setting(store, config, filter.IsTax ? "MonthlyInvoiceGSTPrefix" : "MonthlyInvoicePrefix")}{code:00000}";

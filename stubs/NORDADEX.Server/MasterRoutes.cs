@@ -13,6 +13,12 @@ namespace NORDADEX.Server
             fields.Select(f => record[f] is JsonValue v && DateTime.TryParse(v.ToString(), out var d) ? d : (DateTime?)null).FirstOrDefault(d => d != null) ?? DateTime.MinValue;
 
 
+        private static JsonObject Contact(JsonObject customer)
+        {
+            customer["ContactPerson"] ??= "";
+            return customer;
+        }
+
         public static void MapMasterRoutes(this WebApplication app)
         {
             // The account type is fixed once the customer has transactions.
@@ -21,6 +27,11 @@ namespace NORDADEX.Server
                 CustomerAccountTypeDisable = new[] { "OutwardTransaction", "CustomerAdvance", "CentringInvoice" }
                     .Any(table => store.List(table).Any(r => Store.Number(r, "CustomerId") == id))
             });
+
+            // A customer saved with no contact person is stored with empty text, which the customer searches expect.
+            app.MapPost("api/CustomerDetails/AddAsync", async (HttpRequest request, Store store) => Results.Ok(store.Add("CustomerDetails", Contact(await Read(request)))));
+            app.MapPut("api/CustomerDetails/UpdateAsync", async (HttpRequest request, Store store) =>
+                Contact(await Read(request)) is var customer && store.Update("CustomerDetails", customer) ? Results.Ok(customer) : Results.NotFound());
 
             app.MapGet("api/CustomerDetails/GetCustomerDetails/{id:long}", (long id, Store store) =>
                 store.Get("CustomerDetails", id) is { } customer ? Results.Ok(customer) : Results.NotFound());

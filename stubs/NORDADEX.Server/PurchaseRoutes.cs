@@ -71,6 +71,14 @@ namespace NORDADEX.Server
                 return store.Update(table, record) ? Results.Ok(record) : Results.NotFound();
             });
 
+            // A deleted bill takes its payments with it (its items are stored in it).
+            app.MapDelete($"api/{table}/DeleteAsync/{{id:long}}", (long id, Store store) =>
+            {
+                if (!store.Delete(table, id)) return Results.NotFound();
+                foreach (var payment in store.List(paymentTable).Where(p => Store.Number(p, billIdField) == id)) store.Delete(paymentTable, Store.IdOf(payment));
+                return Results.Ok();
+            });
+
             app.MapDelete($"api/{table}/DeleteItemAsync/{{id:long}}", (long id, Store store) =>
             {
                 var bill = store.List(table).FirstOrDefault(b => (b[items] as JsonArray)?.Any(i => Store.IdOf((JsonObject)i) == id) == true);

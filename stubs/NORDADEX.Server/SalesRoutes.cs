@@ -34,6 +34,15 @@ namespace NORDADEX.Server
                     Update(store, kind, await Read(request)) is { } saved ? Results.Ok(saved) : Results.NotFound());
                 app.MapGet($"api/{kind.Table}/GetAsync/{{id:long}}", (long id, Store store) =>
                     Full(store, kind, id) is { } record ? Results.Ok(record) : Results.NotFound());
+                // A deleted document takes its item lines and payments with it.
+                app.MapDelete($"api/{kind.Table}/DeleteAsync/{{id:long}}", (long id, Store store) =>
+                {
+                    if (!store.Delete(kind.Table, id)) return Results.NotFound();
+                    foreach (var item in Items(store, kind, id)) store.Delete(kind.ItemTable, Store.IdOf(item));
+                    if (kind.PaymentTable != null)
+                        foreach (var payment in store.List(kind.PaymentTable).Where(p => Store.Number(p, kind.ParentField) == id)) store.Delete(kind.PaymentTable, Store.IdOf(payment));
+                    return Results.Ok();
+                });
                 app.MapDelete($"api/{kind.Table}/DeleteItemAsync/{{id:long}}", (long id, Store store) =>
                 {
                     if (store.Get(kind.ItemTable, id) is not { } item) return Results.NotFound();
@@ -95,7 +104,7 @@ namespace NORDADEX.Server
             var draft = kind == Sales && Flag(record, "IsDraft");
             var settings = store.List("Settings").FirstOrDefault();
             var prefix = draft ? settings?["DraftSalesPrefix"]?.ToString() ?? "DR" : kind.PrefixSetting == null ? kind.Prefix : settings?[kind.PrefixSetting]?.ToString() ?? kind.Prefix;
-            var code = store.List(kind.Table).Where(r => kind != Sales || Flag(r, "IsDraft") == draft).Select(r => Store.Number(r, "Code")).DefaultIfEmpty(0).Max() + 1;
+            var code = store.Next($"{kind.Table} {(draft ? "draft" : "number")}");
             record["Code"] = code;
             var number = $"{prefix}{code:00000}";
             record["DCode"] = number;

@@ -105,10 +105,10 @@ namespace NORDADEX.Server
         }
 
         // Stores an entry under the next number of its type; a day-bill outward gets its invoice.
-        private static JsonObject AddEntry(Store store, JsonObject record)
+        private static JsonObject AddEntry(Store store, IConfiguration config, JsonObject record)
         {
             var type = TypeOf(record);
-            var code = OfType(store, type).Select(r => Id(r, "Code")).DefaultIfEmpty(0).Max() + 1;
+            var code = store.Next($"{Table} {type}");
             record["Type"] = type;
             record["Code"] = code;
             var number = $"{(string.IsNullOrEmpty(Str(record, "Prefix")) ? type : Str(record, "Prefix"))}{code:00000}";
@@ -121,7 +121,8 @@ namespace NORDADEX.Server
                 added["CenteringInvoiceId"] = Store.IdOf(store.Add("CentringInvoice", new JsonObject
                 {
                     ["OutwardId"] = Store.IdOf(added), ["CustomerId"] = Id(added, "CustomerId"), ["CustomerSiteId"] = Id(added, "SiteLocationId"),
-                    ["InvoiceDate"] = added["OutwardDate"]?.DeepClone(), ["TotalAmount"] = Amount(added), ["TotalBalance"] = Amount(added)
+                    ["InvoiceDate"] = added["OutwardDate"]?.DeepClone(), ["TotalAmount"] = Amount(added), ["TotalBalance"] = Amount(added),
+                    ["DraftCode"] = $"{InvoiceRoutes.Setting(store, config, "InvoicePrefix")}{store.Next("CentringInvoice day"):00000}"
                 }));
             store.Update(Table, added);
             return added;
@@ -158,7 +159,7 @@ namespace NORDADEX.Server
             app.MapGet("api/DropDown/GetOutSourceDD", (Store store) => DropDown(store, "OutSourceDetails", "CompanyName"));
             app.MapGet("api/DropDown/GetUserDetailsDD", (Store store) => DropDown(store, "UserDetails", "Name"));
 
-            app.MapPost($"api/{Table}/AddAsync", async (HttpRequest request, Store store) => Results.Ok(AddEntry(store, await Read(request))));
+            app.MapPost($"api/{Table}/AddAsync", async (HttpRequest request, Store store) => Results.Ok(AddEntry(store, app.Configuration, await Read(request))));
 
             app.MapGet($"api/{Table}/GetAsync/{{id:long}}", (long id, Store store) =>
             {
@@ -186,6 +187,15 @@ namespace NORDADEX.Server
                     store.Update("CentringInvoice", invoice);
                 }
                 return Results.Ok(record);
+            });
+
+            // A deleted outward takes its day invoice with it.
+            app.MapDelete($"api/{Table}/DeleteAsync/{{id:long}}", (long id, Store store) =>
+            {
+                if (store.Get(Table, id) is not { } record) return Results.NotFound();
+                store.Delete(Table, id);
+                store.Delete("CentringInvoice", Id(record, "CenteringInvoiceId"));
+                return Results.Ok();
             });
 
             app.MapDelete($"api/{Table}/DeleteItemsAsync/{{id:long}}", (long id, Store store) =>
@@ -296,7 +306,7 @@ namespace NORDADEX.Server
                 foreach (var id in renewal["OutwardIds"] is JsonArray ids ? ids.Select(i => long.Parse(i.ToString())) : Enumerable.Empty<long>())
                 {
                     var balance = Balance(store, new BalanceMaterialRequestcs { CustomerId = Id(renewal, "CustomerId"), SiteLocationId = Id(renewal, "SiteLocationId"), OutwardId = id, BalanceMaterial = true });
-                    AddEntry(store, new JsonObject
+                    AddEntry(store, app.Configuration, new JsonObject
                     {
                         ["Type"] = "IN", ["OutwardId"] = id, ["CustomerId"] = Id(renewal, "CustomerId"), ["SiteLocationId"] = Id(renewal, "SiteLocationId"),
                         ["OutwardDate"] = renewal["OutwardDate"]?.DeepClone(), ["Description"] = "Renewal",
@@ -304,7 +314,7 @@ namespace NORDADEX.Server
                     });
                 }
                 renewal.Remove("OutwardIds");
-                return Results.Ok(AddEntry(store, renewal));
+                return Results.Ok(AddEntry(store, app.Configuration, renewal));
             });
 
             // Each site's monthly-bill outwards not yet billed: the month after its last monthly invoice (or from its first outward).
@@ -312,7 +322,7 @@ namespace NORDADEX.Server
                 OfType(store, "OU").Where(o => Flag(o, "IsMonthlyBill") && Flag(o, "IsOutwardTaxBill") == isTaxPayer)
                     .GroupBy(o => (Customer: Id(o, "CustomerId"), Site: Id(o, "SiteLocationId"))).Select(g =>
                     {
-                        var invoices = store.List("CentringInvoice").Where(i => Flag(i, "IsMonthlyBill") && Id(i, "CustomerId") == g.Key.Customer && Id(i, "CustomerSiteId") == g.Key.Site).ToList();
+                        var invoices = store.List("CentringInvoice").Where(i => Flag(i, "IsMonthlyBill") && Flag(i, "IsTax") == isTaxPayer && Id(i, "CustomerId") == g.Key.Customer && Id(i, "CustomerSiteId") == g.Key.Site).ToList();
                         var start = invoices.Count == 0 ? g.Min(o => Date(o, "OutwardDate")).Date : invoices.Max(i => Date(i, "ToDate")).Date.AddDays(1);
                         var end = start.AddMonths(1).AddDays(-1);
                         var ids = g.Select(Store.IdOf).ToList();

@@ -11,6 +11,7 @@ namespace NORDADEX.Server
         public readonly DateTime Started = DateTime.Now;
         private static readonly JsonNodeOptions NodeOptions = new() { PropertyNameCaseInsensitive = true };
         private readonly Dictionary<string, List<JsonObject>> _tables = new(StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<string, long> _counters = new(StringComparer.OrdinalIgnoreCase);
         private readonly object _lock = new();
 
         public static JsonObject Parse(string json) => (JsonObject)JsonNode.Parse(json, NodeOptions);
@@ -53,6 +54,12 @@ namespace NORDADEX.Server
 
         public List<T> List<T>(string name) => List(name).Select(r => r.Deserialize<T>(Json)).ToList();
 
+        // The next number of a series (a table's ids, a document's numbers): it never goes back, as a database's identity does not.
+        public long Next(string series)
+        {
+            lock (_lock) return _counters[series] = _counters.GetValueOrDefault(series) + 1;
+        }
+
         public JsonObject Get(string name, long id) => List(name).FirstOrDefault(r => IdOf(r) == id);
 
         public JsonObject Add(string name, JsonObject record)
@@ -60,7 +67,7 @@ namespace NORDADEX.Server
             lock (_lock)
             {
                 var table = Table(name);
-                record["Id"] = table.Count == 0 ? 1 : table.Max(IdOf) + 1;
+                record["Id"] = Next(name);
                 if (!HasCreatedAt(record))
                     record["CreatedAt"] = DateTime.Now;
                 table.Add(record);

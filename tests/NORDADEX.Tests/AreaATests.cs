@@ -82,7 +82,8 @@ namespace NORDADEX.Tests
             Add("CustomerDetails", new { CustomerName = "Asha Constructions" });
             Add("Vendor", new { VendorName = "Steel Co" });
             var site = Add("SiteLocations", new { CustomerId = customer, SiteName = "Anna Nagar" });
-            var invoice = Add("CentringInvoice", new { CustomerId = customer, CustomerSiteId = site, TotalAmount = 750m });
+            var invoice = Add("CentringInvoice", new { CustomerId = customer, CustomerSiteId = site, TotalAmount = 750m, InvoiceDate = DateTime.Today });
+            Add("CentringInvoice", new { IsMonthlyBill = true, TotalAmount = 900m }); // a monthly bill made today
             Add("OutwardTransaction", new { CustomerId = customer, SiteLocationId = site, CenteringInvoiceId = invoice, OutwardDate = DateTime.Today, DueDate = DateTime.Today.AddDays(5) });
 
             var provider = RenderProviders();
@@ -91,6 +92,8 @@ namespace NORDADEX.Tests
             var counts = dashboard.FindAll(".mud-typography-h5").Select(e => e.TextContent.Trim()).ToList();
             Assert.Equal("2", counts[0]);
             Assert.Equal("1", counts[1]);
+            string Card(string title) => dashboard.FindAll(".mud-paper.pa-4").First(p => p.TextContent.Contains(title)).TextContent.Replace(title, "").Trim();
+            Assert.Equal(("1", "1"), (Card("Day Invoices"), Card("Monthly Invoices")));
 
             Act(dashboard, () => dashboard.FindAll("button").First(b => b.TextContent.Trim() == "PA").Click());
             var dialog = provider.WaitForComponent<NORDADEX.Client.Pages.Transactions.Advances.AddOrUpdate>();

@@ -69,6 +69,35 @@ namespace NORDADEX.Tests
             delete.WaitForAssertion(() => Assert.Null(StandIn.Store.Get(Table, outward.OutwardDetailId)));
         }
 
+        // A monthly outward takes the quantities typed, and the site's monthly bill bills them.
+        [Fact]
+        public void Monthly_outward_keeps_the_typed_quantities_which_its_monthly_bill_bills()
+        {
+            var (customer, site, prop) = Masters("Kumaran Estates", "Tambaram", "Steel Prop 2m", 100);
+            var cuplock = Add("MaterialMasters", new { MaterialName = "Cup Lock 1m", TypeOfMaterial = "Pieces", Rate = 4m });
+            Add(Table, new { Type = "COS", OutwardDate = DateTime.Now.AddDays(-1), InOutwardItemDTOs = new[] { new { MaterialId = cuplock, Qty = 50m } } });
+            RenderProviders();
+            var page = Render<Transactions.Outward.AddOrUpdate>();
+            Choose<DropDownDTO>(page, "Customers(s)", "Kumaran Estates");
+            Choose<DropDownDTO>(page, "Site(s)", "Tambaram");
+            Act(page, () => page.FindComponents<MudSwitch<bool>>().First(s => s.Instance.Label == "Monthly Bill").Instance.ValueChanged.InvokeAsync(true));
+            foreach (var (material, qty) in new[] { ("Steel Prop 2m", "10"), ("Cup Lock 1m", "5") })
+            {
+                Choose<MaterialPriceDTO>(page, "Material (s)", material);
+                page.WaitForAssertion(() => Assert.Contains(page.FindComponents<MudHidden>(), h => Equals(h.Instance.UserAttributes.GetValueOrDefault("Label"), "Include") && Equals(h.Instance.UserAttributes["Value"], 1m))); // the stock is read
+                Act(page, () => Input(page, "Qty").Change(qty));
+                Act(page, () => Input(page, "Rate").Closest(".mud-grid-item").QuerySelectorAll("button").Last().Click());
+                page.WaitForAssertion(() => Assert.Contains(material, page.Find(".mud-table-body").TextContent));
+            }
+            Act(page, () => page.Find("form").Submit());
+            page.WaitForAssertion(() => Assert.Contains(Stored("OU"), o => o.CustomerId == customer));
+            Assert.Equal(new[] { (prop, 10m), (cuplock, 5m) }, Stored("OU").Single(o => o.CustomerId == customer).InOutwardItemDTOs.Select(i => (i.MaterialId, i.Qty)));
+
+            var bill = Client().PostAsJsonAsync("api/CentringInvoice/GetMonthlyInvoiceDetails", new { CustomerId = customer, CustomerSiteId = site, FromDate = DateTime.Today, ToDate = DateTime.Today.AddMonths(1).AddDays(-1) })
+                .Result.Content.ReadFromJsonAsync<List<CentringInvoiceDTO>>().Result.Single();
+            Assert.Equal(new[] { 10m, 5m }, bill.CentringInvoiceItemDetailDTOs.Select(l => l.Qty));
+        }
+
         [Fact]
         public void Outward_list_filters_its_tabs_prints_and_renews_the_chosen_overdue_outward()
         {
@@ -170,6 +199,42 @@ namespace NORDADEX.Tests
             atSite.WaitForAssertion(() => Assert.Contains(Stored("CUS"), c => c.CustomerId == customer && c.InOutwardItemDTOs.Single().Qty == 15));
             var siteList = Render<Transactions.CustomerStock.Index>();
             siteList.WaitForAssertion(() => Assert.Contains("Guindy", Row(siteList, "Arun Estates").TextContent));
+        }
+
+        // The stand-in as a database: a deleted outward takes its day invoice; ids and numbers neither come back nor move.
+        [Fact]
+        public void A_deleted_outward_takes_its_day_invoice_and_no_id_or_number_comes_back_or_moves()
+        {
+            var (customer, site, material) = Masters("Ganesh Flats", "Perungudi", "Beam 2m", 50);
+            (long Id, long Invoice, string Number) Outward(decimal qty)
+            {
+                var stored = Post<System.Text.Json.Nodes.JsonObject>("AddAsync", AreaETests.Outward(customer, site, material, qty, 10m, DateTime.Now, null));
+                return (NORDADEX.Server.Store.IdOf(stored), NORDADEX.Server.Store.Id(stored, "CenteringInvoiceId"), NORDADEX.Server.Store.Str(stored, "DraftCode"));
+            }
+            string Number(long invoice) => Get<List<CenteringInvoiceDetails>>("api/CentringInvoice/GetListAsync").SingleOrDefault(i => i.Id == invoice)?.DraftCode;
+            var (first, second) = (Outward(1), Outward(2));
+            var secondNumber = Number(second.Invoice);
+            Client().DeleteAsync($"api/{Table}/DeleteAsync/{first.Id}").Wait();
+            Assert.Null(Number(first.Invoice));
+            Assert.Equal(secondNumber, Number(second.Invoice));
+
+            Client().DeleteAsync($"api/{Table}/DeleteAsync/{second.Id}").Wait();
+            var third = Outward(3);
+            Assert.True(third.Id > second.Id && third.Invoice > second.Invoice);
+            Assert.NotEqual((second.Number, secondNumber), (third.Number, Number(third.Invoice)));
+        }
+
+        // A site's monthly GST bills not yet made are looked up apart from its plain monthly bills.
+        [Fact]
+        public void A_plain_monthly_bill_leaves_the_month_of_the_gst_bills_not_yet_made()
+        {
+            var (customer, site, material) = Masters("Priya Towers", "Guindy", "Span 3m", 10);
+            var monthly = Outward(customer, site, material, 4, 2m, new DateTime(2026, 5, 5), null);
+            monthly.IsMonthlyBill = monthly.IsOutwardTaxBill = true;
+            Post<InOutwardDetailDTO>("AddAsync", monthly);
+            Add("CentringInvoice", new { IsMonthlyBill = true, CustomerId = customer, CustomerSiteId = site, FromDate = new DateTime(2026, 5, 5), ToDate = new DateTime(2026, 6, 4) });
+            var pending = Get<List<PendingDateRangeDTO>>($"api/{Table}/GetMonthlyBillNotGeneratorListsAsync/true").Single(p => p.CustomerId == customer);
+            Assert.Equal(new DateTime(2026, 5, 5), pending.StartDate);
         }
 
         [Fact]

@@ -182,6 +182,26 @@ namespace NORDADEX.Tests
             Eventually(() => Assert.Contains("Selvam Infra", Opened("jsOpenIntoNewTab")));
         }
 
+        // With the customer type shown in the settings, the Customers dialog makes a credit-note customer, which the credit-note page offers.
+        [Fact]
+        public void A_customer_made_a_credit_note_customer_is_offered_on_the_credit_note_page()
+        {
+            var settings = Client().GetFromJsonAsync<SettingsViewModel>("api/Settings/GetAsync").Result;
+            settings.CustomerTypeDDVisible = true;
+            Client().PutAsJsonAsync("api/Settings/UpdateAsync", settings).Wait();
+            var provider = RenderProviders();
+            var customers = Render<NORDADEX.Client.Pages.Masters.Customers.Index>();
+            Act(customers, () => Button(customers, "Add").Click());
+            provider.WaitForAssertion(() => provider.Find("form"));
+            Act(provider, () => provider.FindComponents<MudSelect<string>>().Single(x => x.Instance.Label == "Account Type").Instance.ValueChanged.InvokeAsync("CreditNote"));
+            Act(provider, () => Input(provider, "Customer Name").Change("Ravi Credit Builders"));
+            Act(provider, () => provider.Find("form").Submit());
+            customers.WaitForAssertion(() => Assert.Contains("Ravi Credit Builders", customers.Markup));
+
+            var page = Render<Transactions.CreditNote.Index>();
+            Assert.StartsWith("Ravi Credit Builders", page.FindComponent<MudAutocomplete<string>>().Instance.SearchFunc("Ravi Cr", default).Result.Single());
+        }
+
         [Fact]
         public void Discounts_refuse_less_than_a_rupee_then_add_edit_and_delete()
         {

@@ -32,8 +32,12 @@ namespace NORDADEX.Tests
                     Add("Notes", new { Note = $"Goods once sold ({type})", Type = type });
                 Add("Signatures", new { Signature = "R. Kumar" });
             }
-            return Add("CustomerDetails", new { CustomerName = name, ContactNumber = "9840012345" });
+            return Store.IdOf(Post("api/CustomerDetails/AddAsync", new { CustomerName = name, ContactNumber = "9840012345" }));
         }
+
+        // Posts a record as its page does, and gives what the stand-in stored.
+        private System.Text.Json.Nodes.JsonObject Post(string route, object record) =>
+            Client().PostAsJsonAsync(route, record).Result.Content.ReadFromJsonAsync<System.Text.Json.Nodes.JsonObject>().Result;
 
         private static void Pick<T, TPage>(IRenderedComponent<TPage> page, string label, Func<T, bool> which) where TPage : class, IComponent
         {
@@ -140,7 +144,7 @@ namespace NORDADEX.Tests
         [Theory]
         [InlineData(typeof(Pages.Quotation.Quotation.AddOrUpdate), typeof(Pages.Quotation.Quotation.Update), typeof(Pages.Quotation.Quotation.Index), "Quotation", "QT")]
         [InlineData(typeof(Pages.Proforma.Proforma.AddOrUpdate), typeof(Pages.Proforma.Proforma.Update), typeof(Pages.Proforma.Proforma.Index), "Proforma", "PF")]
-        public void Quotation_and_proforma_are_saved_rounded_off_edited_and_printed(Type addPage, Type updatePage, Type indexPage, string table, string prefix)
+        public void Quotation_and_proforma_are_saved_rounded_off_edited_with_an_item_added_and_printed(Type addPage, Type updatePage, Type indexPage, string table, string prefix)
         {
             Customer("Anbu Steels");
             RenderProviders();
@@ -153,18 +157,65 @@ namespace NORDADEX.Tests
             page.WaitForAssertion(() => Assert.Single(StandIn.Store.List(table)));
             var id = Store.IdOf(StandIn.Store.List(table).Single());
             Assert.Equal(1328m, Store.Number(StandIn.Store.List(table).Single(), "TotalAmount"));
+            var number = Store.Str(StandIn.Store.List(table).Single(), "DCode");
+            Assert.StartsWith(prefix, number);
 
             var edit = Render(updatePage, $"{id}");
-            edit.WaitForAssertion(() => Assert.Equal($"{prefix}00001", Input(edit, "Invoice No").GetAttribute("value")));
+            edit.WaitForAssertion(() => Assert.Equal(number, Input(edit, "Invoice No").GetAttribute("value")));
             Act(edit, () => Row(edit, "Anchor bolt").QuerySelector("button").Click());
+            Assert.False(Input(edit, "Qty").HasAttribute("readonly"));
+            Fill(edit, "Anbu Steels", ("Anchor bolt", "2"));
             Act(edit, () => Input(edit, "Reference").Change("Enquiry 12"));
             Act(edit, () => Button(edit, "Save").Click());
             edit.WaitForAssertion(() => Assert.Equal("Enquiry 12", StandIn.Store.Get(table, id)["reference"]?.ToString()));
-            Assert.Equal(1180m, Store.Number(StandIn.Store.Get(table, id), "TotalAmount"));
+            Assert.Equal(1416m, Store.Number(StandIn.Store.Get(table, id), "TotalAmount")); // 1180, and 2 x 100 + 18% added on edit
 
             var list = Render(indexPage);
-            list.WaitForAssertion(() => Row(list, $"{prefix}00001"));
+            list.WaitForAssertion(() => Row(list, number));
             Assert.Contains("Wedge clamp\t5\t200\t1000\t180\t1180", Report(list, "Anbu Steels").Replace("</td><td>", "\t"));
+        }
+
+        // Deleting a document from its list, once confirmed, drops it with its item lines and payments.
+        [Theory]
+        [InlineData(typeof(Pages.Sales.Sales.Index), "Sales", "SalesItemDTOs", "SalesItem", "SalesPayment")]
+        [InlineData(typeof(Pages.SalesReturn.Index), "SalesReturn", "SalesReturnItemDTOs", "SalesReturnItem", "SalesReturnPayment")]
+        [InlineData(typeof(Pages.Quotation.Quotation.Index), "Quotation", "QuotationItemDTOs", "QuotationItem", null)]
+        [InlineData(typeof(Pages.Proforma.Proforma.Index), "Proforma", "ProformaItemDTOs", "ProformaItem", null)]
+        [InlineData(typeof(Pages.Purchase.Purchase.Index), "Purchase", "PurhcaseItemDTOs", null, "PurchasePayment")]
+        [InlineData(typeof(Pages.Purchase.PurchaseReturn.Index), "PurchaseReturn", "PurhcaseReturnItemDTOs", null, "PurchaseReturnPayment")]
+        public void A_document_deleted_from_its_list_goes_with_its_items_and_payments(Type indexPage, string table, string items, string itemTable, string paymentTable)
+        {
+            var party = $"{table} Deleted Co";
+            var document = new System.Text.Json.Nodes.JsonObject
+            {
+                [itemTable == null ? "VendorId" : "CustomerId"] = itemTable == null ? Add("Vendor", new { Name = party }) : Customer(party),
+                [items] = new System.Text.Json.Nodes.JsonArray(new System.Text.Json.Nodes.JsonObject { ["ItemName"] = "Anchor bolt", ["Quantity"] = 2, ["NetAmount"] = 200, ["Total"] = 200 }),
+                ["IsInvoice"] = true, ["TotalAmount"] = 200, ["PaymentAmount"] = 50
+            };
+            var id = Store.IdOf(Post($"api/{table}/AddAsync", document));
+            int Count(string name) => name == null ? 0 : StandIn.Store.List(name).Count;
+            var (itemCount, paymentCount) = (Count(itemTable), Count(paymentTable));
+
+            var provider = RenderProviders();
+            var list = Render(indexPage);
+            Act(list, () => Row(list, party).QuerySelector(".mud-button-filled-error").Click());
+            Act(provider, () => Button(provider, "Delete!").Click());
+            list.WaitForAssertion(() => Assert.DoesNotContain(party, list.Markup));
+            Assert.Null(StandIn.Store.Get(table, id));
+            Assert.Equal((itemCount - (itemTable == null ? 0 : 1), paymentCount - (paymentTable == null ? 0 : 1)), (Count(itemTable), Count(paymentTable)));
+            Snackbars.WaitForAssertion(() => Assert.Contains("Record Deleted", Snackbars.Markup));
+        }
+
+        // A customer saved with no contact person is stored with empty text, so the customer searches still run over it.
+        [Fact]
+        public void A_customer_saved_without_a_contact_person_leaves_the_sale_customer_search_working()
+        {
+            Post("api/CustomerDetails/AddAsync", new CustomerDetailsDto { CustomerName = "Vel Props", ContactNumber = "9840099999", ContactPerson = "Senthil" });
+            Post("api/CustomerDetails/AddAsync", new CustomerDetailsDto { CustomerName = "Ravi Builders", ContactNumber = "9840088888" });
+            RenderProviders();
+            var page = Render<Pages.Sales.Sales.AddOrUpdate>();
+            var box = page.FindComponents<MudAutocomplete<CustomerDetail>>().First(a => a.Instance.Label == "Customers(s)");
+            page.WaitForAssertion(() => Assert.Equal("Vel Props", box.Instance.SearchFunc("Senthil", CancellationToken.None).Result.Single().CustomerName));
         }
 
         [Fact]
@@ -199,6 +250,7 @@ namespace NORDADEX.Tests
             draft.IsDraft = false;
             draft.IsInvoice = true;
             Assert.Equal($"INV/{int.Parse(invoice.DCode[4..]) + 1:00000}", (await Post("api/Sales/UpdateAsync", draft)).DCode);
+            Assert.Equal($"DRF/{int.Parse(draft.DCode[4..]) + 1:00000}", (await Post("api/Sales/AddAsync", new SalesDTO { CustomerId = customer, IsDraft = true })).DCode); // the draft's number is not given again
         }
 
         // A sale's status follows what is paid against it; the dashboard's pending amount is what the invoices still owe.

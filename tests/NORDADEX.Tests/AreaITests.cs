@@ -1,5 +1,6 @@
 using Bunit;
 using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
 using MudBlazor;
 using NORDADEX.Shared.DTO;
 using NORDADEX.Shared.Helper;
@@ -143,63 +144,79 @@ namespace NORDADEX.Tests
             Assert.Equal("DN-77", StandIn.Store.List<PurhcaseReturnDTO>("PurchaseReturn").Single(r => r.Id == id).Reference);
         }
 
+        // Adds a request on the page the router shows, from its list's Add: material, quantity and the place picked.
+        private static void Request<TPage>(IRenderedComponent<Microsoft.AspNetCore.Components.Routing.Router> app, string placeLabel, string place, string material, string qty) where TPage : class, IComponent
+        {
+            app.WaitForAssertion(() => Assert.NotEmpty(app.FindComponent<TPage>().FindComponents<MudAutocomplete<MeterialMaster>>().Single().Instance.Value?.MaterialName));
+            var page = app.FindComponent<TPage>();
+            Pick<TPage, OutSourceDetails>(page, placeLabel, place);
+            Pick<TPage, MeterialMaster>(page, "Material (s)", material);
+            Act(page, () => Input(page, "Qty").Change(qty));
+            Act(page, () => PlusButton(page).Find("button").Click());
+            Act(page, () => page.Find("form").Submit());
+        }
+
         [Fact]
-        public void Godown_entry_request_is_saved_listed_and_approved_from_its_pending_request_page()
+        public void Godown_entry_request_is_added_from_its_list_approved_through_its_edit_and_deleted()
         {
             Add("OutSourceDetails", new { CompanyName = "Ambattur Godown", IsGoDown = true });
             Add("Vendor", new { Name = "Chola Props", PhoneNumber = "9000033333" });
             Add("MaterialMasters", new { MaterialName = "Steel prop 3m" });
             RenderProviders();
-            var page = Render<Pages.PendingRequest.GodownEntryPendingRequest.AddOrUpdate>();
-            page.WaitForAssertion(() => Assert.NotEmpty(page.FindComponents<MudAutocomplete<MeterialMaster>>().Single().Instance.Value?.MaterialName));
-            Pick<Pages.PendingRequest.GodownEntryPendingRequest.AddOrUpdate, OutSourceDetails>(page, "Select Godown", "Ambattur");
-            Pick<Pages.PendingRequest.GodownEntryPendingRequest.AddOrUpdate, Vendor>(page, "Select Vendor", "Chola");
-            Pick<Pages.PendingRequest.GodownEntryPendingRequest.AddOrUpdate, MeterialMaster>(page, "Material (s)", "Steel prop");
-            Act(page, () => Input(page, "Qty").Change("40"));
-            Act(page, () => PlusButton(page).Find("button").Click());
-            page.WaitForAssertion(() => Assert.Contains("40", Row(page, "Steel prop 3m").TextContent));
-            Act(page, () => page.Find("form").Submit());
-            page.WaitForAssertion(() => Assert.Contains(StandIn.Store.List<PurchaseEntryRequestDTO>("PurchaseEntryRequest"), r => r.IsGodown && r.Items.Single().Quantity == 40m));
-            var id = StandIn.Store.List<PurchaseEntryRequestDTO>("PurchaseEntryRequest").Single(r => r.IsGodown).Id;
+            var app = Browse("/master/godownpurchaseentryrequest/index");
+            Act(app, () => Button(app, "Add").Click());
+            app.WaitForAssertion(() => Assert.NotEmpty(app.FindComponent<Pages.PendingRequest.GodownEntryPendingRequest.AddOrUpdate>().FindComponents<MudAutocomplete<MeterialMaster>>().Single().Instance.Value?.MaterialName));
+            Assert.True(Input(app, "Select Godown").HasAttribute("required")); // the browser sends no form without a godown
+            Pick<Pages.PendingRequest.GodownEntryPendingRequest.AddOrUpdate, Vendor>(app.FindComponent<Pages.PendingRequest.GodownEntryPendingRequest.AddOrUpdate>(), "Select Vendor", "Chola");
+            Request<Pages.PendingRequest.GodownEntryPendingRequest.AddOrUpdate>(app, "Select Godown", "Ambattur", "Steel prop", "40");
+            app.WaitForAssertion(() => Assert.Contains("Chola Props", Row(app, "Ambattur Godown").TextContent)); // the list, after Save
+            Assert.Equal(40m, StandIn.Store.List<PurchaseEntryRequestDTO>("PurchaseEntryRequest").Single(r => r.IsGodown).Items.Single().Quantity);
+            Assert.DoesNotContain("admin", Row(app, "Ambattur Godown").TextContent);
 
-            var list = Render<Pages.Request.GodownEntryRequest.Index>();
-            list.WaitForAssertion(() => Assert.Contains("Chola Props", Row(list, "Ambattur Godown").TextContent));
-            Assert.DoesNotContain("admin", Row(list, "Ambattur Godown").TextContent);
+            Act(app, () => Row(app, "Ambattur Godown").QuerySelector(".mud-button-filled-success").Click());
+            app.WaitForAssertion(() => Assert.Contains("Steel prop 3m", app.FindComponent<Pages.PendingRequest.GodownEntryPendingRequest.AddOrUpdate>().Markup));
+            Act(app, () => app.Find("form").Submit()); // saving the pending request approves it
+            app.WaitForAssertion(() => Assert.Contains("admin", Row(app, "Ambattur Godown").TextContent));
+            Assert.Contains(DateTime.Today.ToString("dd-MM-yyyy"), Row(app, "Ambattur Godown").TextContent);
 
-            var pending = Render<Pages.PendingRequest.GodownEntryPendingRequest.AddOrUpdate>(p => p.Add(x => x.id, $"{id}"));
-            pending.WaitForAssertion(() => Assert.Contains("Steel prop 3m", pending.Markup));
-            Act(pending, () => pending.Find("form").Submit());
-            pending.WaitForAssertion(() => Assert.Equal("admin", StandIn.Store.List<PurchaseEntryRequestDTO>("PurchaseEntryRequest").Single(r => r.Id == id).ApproverDetails?.Name));
-            list = Render<Pages.Request.GodownEntryRequest.Index>();
-            list.WaitForAssertion(() => Assert.Contains("admin", Row(list, "Ambattur Godown").TextContent));
-            Assert.Contains(DateTime.Today.ToString("dd-MM-yyyy"), Row(list, "Ambattur Godown").TextContent);
+            Act(app, () => Row(app, "Ambattur Godown").QuerySelector(".mud-button-filled-error").Click());
+            app.WaitForAssertion(() => Assert.Contains("Steel prop 3m", app.FindComponent<Pages.PendingRequest.GodownEntryPendingRequest.AddOrUpdate>().Markup));
+            Act(app, () => app.Find("form").Submit());
+            app.WaitForAssertion(() => Assert.DoesNotContain("Ambattur Godown", app.Markup));
+            Assert.DoesNotContain(StandIn.Store.List<PurchaseEntryRequestDTO>("PurchaseEntryRequest"), r => r.IsGodown);
         }
 
         [Fact]
-        public void Supplier_inward_request_is_saved_approved_on_its_pending_page_and_deleted()
+        public void Supplier_inward_requests_have_their_own_list_to_add_edit_and_delete_and_are_approved_on_their_pending_page()
         {
             Add("OutSourceDetails", new { CompanyName = "Sri Ram Rentals", IsRental = true });
             Add("MaterialMasters", new { MaterialName = "Plywood sheet" });
+            Add("OutSourceDetails", new { CompanyName = "Porur Godown", IsGoDown = true });
+            Add("PurchaseEntryRequest", new { OutSourceDetailsId = StandIn.Store.List("OutSourceDetails").Count });
             RenderProviders();
-            var page = Render<Pages.Request.SupplierInwardRequest.AddOrUpdate>();
-            page.WaitForAssertion(() => Assert.NotEmpty(page.FindComponents<MudAutocomplete<MeterialMaster>>().Single().Instance.Value?.MaterialName));
-            Pick<Pages.Request.SupplierInwardRequest.AddOrUpdate, OutSourceDetails>(page, "Select Supplier", "Sri Ram");
-            Pick<Pages.Request.SupplierInwardRequest.AddOrUpdate, MeterialMaster>(page, "Material (s)", "Plywood");
-            Act(page, () => Input(page, "Qty").Change("25"));
-            Act(page, () => PlusButton(page).Find("button").Click());
-            Act(page, () => page.Find("form").Submit());
-            page.WaitForAssertion(() => Assert.Contains(StandIn.Store.List<PurchaseEntryRequestDTO>("PurchaseEntryRequest"), r => r.IsRental && r.OutSourceDetailsId > 0));
+            var app = Browse("/master/godownpurchaseentryrequest/index");
+            app.WaitForAssertion(() => Row(app, "Porur Godown"));
+            Services.GetRequiredService<Microsoft.AspNetCore.Components.NavigationManager>().NavigateTo("/master/supplierinwardrequest/index"); // from the menu
+            app.WaitForAssertion(() => Assert.DoesNotContain("Porur Godown", app.Markup));
+            Act(app, () => Button(app, "Add").Click());
+            Request<Pages.Request.SupplierInwardRequest.AddOrUpdate>(app, "Select Supplier", "Sri Ram", "Plywood", "25");
+            app.WaitForAssertion(() => Row(app, "Sri Ram Rentals")); // the list, after Save
             var id = StandIn.Store.List<PurchaseEntryRequestDTO>("PurchaseEntryRequest").Single(r => r.IsRental).Id;
 
-            var pending = Render<Pages.PendingRequest.SupplierInwardPendingRequest.AddOrUpdate>(p => p.Add(x => x.id, $"{id}"));
-            pending.WaitForAssertion(() => Assert.Contains("Plywood sheet", pending.Markup));
-            Act(pending, () => pending.Find("form").Submit());
-            pending.WaitForAssertion(() => Assert.NotNull(StandIn.Store.List<PurchaseEntryRequestDTO>("PurchaseEntryRequest").Single(r => r.Id == id).ApprovedDate));
+            Act(app, () => Row(app, "Sri Ram Rentals").QuerySelector(".mud-button-filled-success").Click());
+            app.WaitForAssertion(() => Assert.Contains("Plywood sheet", app.FindComponent<Pages.Request.SupplierInwardRequest.AddOrUpdate>().Markup));
+            Act(app, () => app.Find("form").Submit());
+            app.WaitForAssertion(() => Row(app, "Sri Ram Rentals"));
+            Services.GetRequiredService<Microsoft.AspNetCore.Components.NavigationManager>().NavigateTo($"/pendingrequest/supplierinwardpendingrequest/addorupdate/{id}");
+            app.WaitForAssertion(() => Assert.Contains("Plywood sheet", app.FindComponent<Pages.PendingRequest.SupplierInwardPendingRequest.AddOrUpdate>().Markup));
+            Act(app, () => app.Find("form").Submit()); // approved on its pending page, which goes back to the list
+            app.WaitForAssertion(() => Assert.Contains("admin", Row(app, "Sri Ram Rentals").TextContent));
 
-            var delete = Render<Pages.Request.SupplierInwardRequest.AddOrUpdate>(p => p.Add(x => x.id, $"{id}").Add(x => x.delete, "delete"));
-            delete.WaitForAssertion(() => Assert.Contains("25", Row(delete, "Plywood sheet").TextContent));
-            Act(delete, () => delete.Find("form").Submit());
-            delete.WaitForAssertion(() => Assert.Null(StandIn.Store.Get("PurchaseEntryRequest", id)));
+            Act(app, () => Row(app, "Sri Ram Rentals").QuerySelector(".mud-button-filled-error").Click());
+            app.WaitForAssertion(() => Assert.Contains("25", Row(app.FindComponent<Pages.Request.SupplierInwardRequest.AddOrUpdate>(), "Plywood sheet").TextContent));
+            Act(app, () => app.Find("form").Submit());
+            app.WaitForAssertion(() => Assert.DoesNotContain("Sri Ram Rentals", app.Markup));
+            Assert.Null(StandIn.Store.Get("PurchaseEntryRequest", id));
         }
 
         [Fact]

@@ -35,6 +35,11 @@ namespace NORDADEX.Tests
 
             var again = Render<Pages.Settings.GlobalSetting.Update>();
             again.WaitForAssertion(() => Assert.Equal("OUT-", Input(again, "Outward Prefix").GetAttribute("value")));
+            Act(again, () => Input(again, "Outward Prefix").Input("OUT2-")); // a stored prefix is changed by typing another
+            Act(again, () => Input(again, "Outward Prefix").Blur());
+            Act(again, () => Button(again, "Save").Click());
+            again.WaitForAssertion(() => Assert.Equal("OUT2-", StoredSettings().OutwardPrefix));
+            Assert.Equal(new[] { "OUT-", "OUT2-" }, StoredSettings().OutwardPrefixLists);
         }
 
         [Fact]

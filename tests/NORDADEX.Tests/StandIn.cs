@@ -85,6 +85,16 @@ namespace NORDADEX.Tests
         protected static IElement Row<T>(IRenderedComponent<T> cut, string text) where T : Microsoft.AspNetCore.Components.IComponent =>
             cut.FindAll("tr").First(r => r.TextContent.Contains(text));
 
+        // The program's router at an address, as App.razor routes it: it shows the routed page and follows each navigation.
+        protected IRenderedComponent<Microsoft.AspNetCore.Components.Routing.Router> Browse(string uri)
+        {
+            Services.GetRequiredService<Microsoft.AspNetCore.Components.NavigationManager>().NavigateTo(uri);
+            return Render<Microsoft.AspNetCore.Components.Routing.Router>(p => p
+                .Add(r => r.AppAssembly, typeof(NORDADEX.Client.App).Assembly)
+                .Add(r => r.Found, route => b => { b.OpenComponent<Microsoft.AspNetCore.Components.RouteView>(0); b.AddAttribute(1, "RouteData", route); b.CloseComponent(); })
+                .Add(r => r.NotFound, b => b.AddContent(0, "Sorry, there's nothing at this address.")));
+        }
+
         // The providers MainLayout holds, so dialogs, popovers and snackbars render.
         protected IRenderedComponent<MudBlazor.MudSnackbarProvider> Snackbars;
 

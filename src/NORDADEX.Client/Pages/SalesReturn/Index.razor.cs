@@ -324,6 +324,19 @@ namespace NORDADEX.Client.Pages.SalesReturn
 
         private async Task DeleteAsync(SalesReturnListDTO e)
         {
+            var result = await _dialogService.ShowMessageBox
+            (
+                "Delete Confirmation",
+                "Deleting can not be undone!",
+                yesText: "Delete!",
+                cancelText: "Cancel"
+            );
+            if (result.GetValueOrDefault())
+            {
+                await httpContext.DeleteItem("api/SalesReturn/DeleteAsync/{id}".Replace("{id}", e.Id.ToString()));
+                await LoadData();
+                snackbar.Add($"Record Deleted", Severity.Success);
+            }
         }
 
         public async Task UpdateCustomerSiteAsync(CustomerDetail e)

@@ -432,6 +432,7 @@ namespace NORDADEX.Client.Pages.Masters.Customers
         protected override async Task OnInitializedAsync()
         {
             rolePermission = await httpContext.LoadPermissionData();
+            settingsViewModel = await httpContext.GetItem<SettingsViewModel>("api/Settings/GetAsync");
             await LoadData();
 
         }

@@ -21,6 +21,9 @@ namespace NORDADEX.Client.Pages.PendingRequest.GodownEntryPendingRequest
     [Route("/pendingrequest/godownpurchasentrypendingrequest/addorupdate/{id}")]
     [Route("/pendingrequest/godownpurchasentrypendingrequest/addorupdate")]
     [Route("/pendingrequest/godownpurchasentrypendingrequest/addorupdate/{delete}/{id}")]
+    [Route("/master/godownpurchaseentryrequest/addorupdate/{id}")]
+    [Route("/master/godownpurchaseentryrequest/addorupdate")]
+    [Route("/master/godownpurchaseentryrequest/addorupdate/{delete}/{id}")]
     public class AddOrUpdate : ComponentBase
     {
         [Inject] private ISnackbar snackbar { get; set; }

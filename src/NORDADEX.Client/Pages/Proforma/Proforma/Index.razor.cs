@@ -298,7 +298,19 @@ public class Index : ComponentBase
 
     private async Task DeleteAsync(ProformaListDTO e)
     {
-
+        var result = await _dialogService.ShowMessageBox
+        (
+            "Delete Confirmation",
+            "Deleting can not be undone!",
+            yesText: "Delete!",
+            cancelText: "Cancel"
+        );
+        if (result.GetValueOrDefault())
+        {
+            await httpContext.DeleteItem("api/Proforma/DeleteAsync/{id}".Replace("{id}", e.Id.ToString()));
+            await LoadData();
+            snackbar.Add($"Record Deleted", Severity.Success);
+        }
     }
 
     public async Task UpdateCustomerSiteAsync(CustomerDetail e)

@@ -32,6 +32,19 @@ namespace NORDADEX.Client.Pages.Purchase.Purchase
         
         private async Task DeleteAsync(PurchaseListDTO e)
         {
+            var result = await _dialogService.ShowMessageBox
+            (
+                "Delete Confirmation",
+                "Deleting can not be undone!",
+                yesText: "Delete!",
+                cancelText: "Cancel"
+            );
+            if (result.GetValueOrDefault())
+            {
+                await httpContext.DeleteItem("api/Purchase/DeleteAsync/{id}".Replace("{id}", e.Id.ToString()));
+                await LoadData();
+                snackbar.Add($"Record Deleted", Severity.Success);
+            }
         }
 
         public async Task UpdateCustomerSiteAsync(Vendor e)
@@ -95,6 +108,10 @@ namespace NORDADEX.Client.Pages.Purchase.Purchase
         [Inject] private NavigationManager NavigationHelper { get; set; }
 
         [Inject] private HttpClientBase httpContext { get; set; }
+
+        [Inject] private ISnackbar snackbar { get; set; }
+
+        [Inject] private IDialogService _dialogService { get; set; }
 
         public async Task ReportAsync(PurchaseListDTO e)
         {

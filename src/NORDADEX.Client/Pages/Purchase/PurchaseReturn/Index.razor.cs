@@ -332,6 +332,19 @@ namespace NORDADEX.Client.Pages.Purchase.PurchaseReturn
 
         private async Task DeleteAsync(PurchaseReturnListDTO e)
         {
+            var result = await _dialogService.ShowMessageBox
+            (
+                "Delete Confirmation",
+                "Deleting can not be undone!",
+                yesText: "Delete!",
+                cancelText: "Cancel"
+            );
+            if (result.GetValueOrDefault())
+            {
+                await httpContext.DeleteItem("api/PurchaseReturn/DeleteAsync/{id}".Replace("{id}", e.Id.ToString()));
+                await LoadData();
+                snackbar.Add($"Record Deleted", Severity.Success);
+            }
         }
         public async Task UpdateCustomerSiteAsync(NORDADEX.Shared.Models.Vendor e)
         {

@@ -20,6 +20,19 @@ namespace NORDADEX.Client.Pages.Quotation.Quotation
 
 		private async Task DeleteAsync(QuotationListDTO e)
 		{
+			var result = await _dialogService.ShowMessageBox
+			(
+				"Delete Confirmation",
+				"Deleting can not be undone!",
+				yesText: "Delete!",
+				cancelText: "Cancel"
+			);
+			if (result.GetValueOrDefault())
+			{
+				await httpContext.DeleteItem("api/Quotation/DeleteAsync/{id}".Replace("{id}", e.Id.ToString()));
+				await LoadData();
+				snackbar.Add($"Record Deleted", Severity.Success);
+			}
 		}
 		public async Task UpdateCustomerSiteAsync(CustomerDetail e)
 		{

@@ -17,7 +17,10 @@ namespace NORDADEX.Client.Pages.Request.GodownEntryRequest
 {
     [Authorize]
     [Microsoft.AspNetCore.Components.Route("/master/godownpurchaseentryrequest/index")]
-    public partial class Index
+    [Microsoft.AspNetCore.Components.Route("/pendingrequest/godownpurchasentrypendingrequest/index")]
+    [Microsoft.AspNetCore.Components.Route("/pendingrequest/supplierinwardpendingrequest/index")]
+    [Microsoft.AspNetCore.Components.Route("/master/supplierinwardrequest/index")]
+    public partial class Index : IDisposable
     {
         [Inject] private NavigationManager? NavigationHelper { get; set; }
 
@@ -42,27 +45,41 @@ namespace NORDADEX.Client.Pages.Request.GodownEntryRequest
         private List<string> _events = new();
         private RolePermission rolePermission = new RolePermission();
 
+        // The supplier inward routes list supplier inward requests, and open their own page.
+        private bool supplier => NavigationHelper.Uri.Contains("supplierinward", StringComparison.OrdinalIgnoreCase);
+        private string page => supplier ? "/master/supplierinwardrequest" : "/master/godownpurchaseentryrequest";
+
         protected override async Task OnInitializedAsync()
         {
+            NavigationHelper.LocationChanged += Reload;
             await LoadData();
         }
+
+        // Another of this list's routes keeps the page: read the list of that route.
+        private async void Reload(object sender, Microsoft.AspNetCore.Components.Routing.LocationChangedEventArgs e)
+        {
+            await LoadData();
+            await InvokeAsync(StateHasChanged);
+        }
+
+        public void Dispose() => NavigationHelper.LocationChanged -= Reload;
         private void CreateAsync()
         {
-            NavigationHelper.NavigateTo("/master/godownpurchaseentryrequest/addorupdate");
+            NavigationHelper.NavigateTo(page + "/addorupdate");
         }
         public void UpdateAsync(PurchaseEntryRequestDTO e)
         {
-            NavigationHelper.NavigateTo("/master/godownpurchaseentryrequest/addorupdate/" + e.Id);
+            NavigationHelper.NavigateTo(page + "/addorupdate/" + e.Id);
         }
          public void DeleteAsync(PurchaseEntryRequestDTO e)
         {
-            NavigationHelper.NavigateTo("/master/godownpurchaseentryrequest/addorupdate/delete/" + e.Id);
+            NavigationHelper.NavigateTo(page + "/addorupdate/delete/" + e.Id);
         }
        
        protected async Task LoadData()
         {
             rolePermission = await httpContext.LoadPermissionData();
-            Elements = await httpContext.GetListItems<PurchaseEntryRequestDTO>("api/PurchaseEntryRequest/GetListAsync/{isrental}".Replace("{isrental}", "false"));
+            Elements = await httpContext.GetListItems<PurchaseEntryRequestDTO>("api/PurchaseEntryRequest/GetListAsync/{isrental}".Replace("{isrental}", supplier ? "true" : "false"));
         }
         
 

@@ -373,6 +373,19 @@ namespace NORDADEX.Client.Pages.Sales.Sales
         /// <returns></returns>
         private async Task DeleteAsync(SalesListDTO e)
         {
+            var result = await _dialogService.ShowMessageBox
+            (
+                "Delete Confirmation",
+                "Deleting can not be undone!",
+                yesText: "Delete!",
+                cancelText: "Cancel"
+            );
+            if (result.GetValueOrDefault())
+            {
+                await httpContext.DeleteItem("api/Sales/DeleteAsync/{id}".Replace("{id}", e.Id.ToString()));
+                await LoadData();
+                snackbar.Add($"Record Deleted", Severity.Success);
+            }
         }
 
         public async Task UpdateCustomerSiteAsync(CustomerDetail e)

@@ -494,7 +494,7 @@ public partial class AddOrUpdate : ComponentBase
                                         builder7.AddAttribute(347, "Error", Qty == decimal.Zero);
                                         builder7.AddAttribute(348, "Margin", Margin.Dense);
                                         builder7.AddAttribute(349, "Value", (object)Qty);
-                                        builder7.AddAttribute(350, "ValueChanged", EventCallback.Factory.Create<decimal>(this, value => Qty = value));
+                                        builder7.AddAttribute(350, "ValueChanged", EventCallback.Factory.Create<decimal>(this, QtyChange));
                                         builder7.CloseComponent();
                                     }
 
