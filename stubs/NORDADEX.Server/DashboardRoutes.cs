@@ -29,6 +29,7 @@ namespace NORDADEX.Server
                     }).ToList();
                 var sites = store.List("SiteLocations");
                 var entries = store.List("OutwardTransaction");
+                var bills = store.List("CentringInvoice");
                 var outwards = entries.Where(o => o["Type"]?.ToString() is null or "OU").ToList();
                 var invoices = outwards.Select(o =>
                 {
@@ -61,8 +62,8 @@ namespace NORDADEX.Server
                     TodayCustomerDiscount = store.List("CustomerDiscounts").Where(a => IsToday(a, "AdvanceDate")).Sum(a => Store.Number(a, "Amount")),
                     TodayOutwards = outwards.Count(o => IsToday(o, "OutwardDate")),
                     TodayInwards = entries.Count(o => o["Type"]?.ToString() == "IN" && IsToday(o, "OutwardDate")),
-                    TodayInvoices = store.List("CentringInvoice").Count(i => !Store.Flag(i, "IsMonthlyBill") && IsToday(i, "InvoiceDate")),
-                    TodayMonthlyInvoices = store.List("CentringInvoice").Count(i => Store.Flag(i, "IsMonthlyBill") && IsToday(i, "CreatedAt")),
+                    TodayInvoices = bills.Count(i => !Store.Flag(i, "IsMonthlyBill") && IsToday(i, "InvoiceDate")),
+                    TodayMonthlyInvoices = bills.Count(i => Store.Flag(i, "IsMonthlyBill") && IsToday(i, "CreatedAt")),
                     ExpensesAmount = store.List("ExpenseTransaction").Sum(e => Store.Number(e, "TotalAmount")),
                     TodayPaymentRecipt = store.List("Payments").Where(p => IsToday(p, "PaymentDate") && p["PayINOUT"]?.ToString() == "PayIn").Sum(p => Store.Number(p, "Amount")),
                     InvoiceDTOs = invoices,

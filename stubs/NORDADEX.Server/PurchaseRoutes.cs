@@ -75,7 +75,7 @@ namespace NORDADEX.Server
             app.MapDelete($"api/{table}/DeleteAsync/{{id:long}}", (long id, Store store) =>
             {
                 if (!store.Delete(table, id)) return Results.NotFound();
-                foreach (var payment in store.List(paymentTable).Where(p => Store.Number(p, billIdField) == id)) store.Delete(paymentTable, Store.IdOf(payment));
+                store.Delete(paymentTable, p => Store.Number(p, billIdField) == id);
                 return Results.Ok();
             });
 

@@ -38,9 +38,9 @@ namespace NORDADEX.Server
                 app.MapDelete($"api/{kind.Table}/DeleteAsync/{{id:long}}", (long id, Store store) =>
                 {
                     if (!store.Delete(kind.Table, id)) return Results.NotFound();
-                    foreach (var item in Items(store, kind, id)) store.Delete(kind.ItemTable, Store.IdOf(item));
+                    store.Delete(kind.ItemTable, i => Store.Number(i, kind.ParentField) == id);
                     if (kind.PaymentTable != null)
-                        foreach (var payment in store.List(kind.PaymentTable).Where(p => Store.Number(p, kind.ParentField) == id)) store.Delete(kind.PaymentTable, Store.IdOf(payment));
+                        store.Delete(kind.PaymentTable, p => Store.Number(p, kind.ParentField) == id);
                     return Results.Ok();
                 });
                 app.MapDelete($"api/{kind.Table}/DeleteItemAsync/{{id:long}}", (long id, Store store) =>
@@ -121,8 +121,7 @@ namespace NORDADEX.Server
                 if (Store.IdOf(item) > 0 && store.Update(kind.ItemTable, item)) kept.Add(Store.IdOf(item));
                 else kept.Add(Store.IdOf(store.Add(kind.ItemTable, item)));
             }
-            foreach (var item in Items(store, kind, id).Where(i => !kept.Contains(Store.IdOf(i))))
-                store.Delete(kind.ItemTable, Store.IdOf(item));
+            store.Delete(kind.ItemTable, i => Store.Number(i, kind.ParentField) == id && !kept.Contains(Store.IdOf(i)));
             return Items(store, kind, id);
         }
 

@@ -91,9 +91,12 @@ namespace NORDADEX.Server
             }
         }
 
-        public bool Delete(string name, long id)
+        public bool Delete(string name, long id) => Delete(name, r => IdOf(r) == id) > 0;
+
+        // Deletes every record of the table that matches, and tells how many went.
+        public int Delete(string name, Func<JsonObject, bool> which)
         {
-            lock (_lock) return Table(name).RemoveAll(r => IdOf(r) == id) > 0;
+            lock (_lock) return Table(name).RemoveAll(r => which(r));
         }
     }
 }
