@@ -133,7 +133,7 @@ namespace NORDADEX.Client.Components
         {
             _filteredData = _allData.Where(data =>
                 data.Date >= _dateRange.Start &&
-                data.Date <= _dateRange.End
+                data.Date.Date <= _dateRange.End
             ).ToList();
         }
     }
