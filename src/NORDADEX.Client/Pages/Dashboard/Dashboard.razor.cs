@@ -473,11 +473,21 @@ namespace NORDADEX.Client.Pages.Dashboard
         public async void ReportAsync(DashboardInvoiceDTO e)
         {
             isVisible = true;
-            var outputData = await httpContext.GetItem<HttpFileDTO>($"api/CentringInvoice/ReportAsync/{e.CenteringInvoiceId.ToString()}");
+            try
+            {
+                var outputData = await httpContext.GetItem<HttpFileDTO>($"api/CentringInvoice/ReportAsync/{e.CenteringInvoiceId.ToString()}");
 
-            await JS.InvokeVoidAsync("jsOpenIntoNewTab", outputData.FileName, Convert.ToBase64String(outputData.FileData));
-            isVisible = false;
-            this.StateHasChanged();
+                await JS.InvokeVoidAsync("jsOpenIntoNewTab", outputData.FileName, Convert.ToBase64String(outputData.FileData));
+            }
+            catch (Exception)
+            {
+                snackbar.Add("Report could not be loaded", Severity.Error);
+            }
+            finally
+            {
+                isVisible = false;
+                this.StateHasChanged();
+            }
         }
 
         [Inject]
