@@ -160,7 +160,11 @@ namespace NORDADEX.Client.Pages.LeaveManagement.HolidayMaster
                 cell.AddAttribute(1, "Color", Color.Success);
                 cell.AddAttribute(2, "UncheckedColor", Color.Error);
                 cell.AddAttribute(3, "Value", context.Item.IsActive);
-                cell.AddAttribute(4, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsActive = value));
+                cell.AddAttribute(4, "ValueChanged", EventCallback.Factory.Create<bool>(this, async value =>
+                {
+                    context.Item.IsActive = value;
+                    await httpContext.PutItem<HolidayMasterDto>(new HolidayMasterDto() { Id = context.Item.Id, Date = context.Item.Date, Holiday = context.Item.Holiday, LeaveTypeId = null, IsActive = value }, "api/HolidayMaster/UpdateAsync");
+                }));
                 cell.CloseComponent();
             }));
             builder.CloseComponent();
