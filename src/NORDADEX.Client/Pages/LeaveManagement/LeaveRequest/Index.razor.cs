@@ -315,6 +315,12 @@ namespace NORDADEX.Client.Pages.LeaveManagement.LeaveRequest
 			if (string.IsNullOrWhiteSpace(_searchString))
 				return true;
 
+			if (x.EmpDetails?.EmployeeName?.Contains(_searchString, StringComparison.OrdinalIgnoreCase) == true)
+				return true;
+
+			if (x.Remarks?.Contains(_searchString, StringComparison.OrdinalIgnoreCase) == true)
+				return true;
+
 			return false;
 		};
 		#region SettingsServices
