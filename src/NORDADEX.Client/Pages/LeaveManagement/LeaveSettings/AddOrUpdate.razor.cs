@@ -257,7 +257,7 @@ namespace NORDADEX.Client.Pages.LeaveManagement.LeaveSettings
 
         private async Task LeaveHasChanged(LeaveTypes leaveTypes)
         {
-            leaveSettingsDto.LeaveTypeId = leaveTypes.Id;
+            leaveSettingsDto.LeaveTypeId = leaveTypes?.Id ?? 0;
             leaveSettingsDto.SelectedLeaveDetail = leaveTypes;
             StateHasChanged();
         }
@@ -278,7 +278,7 @@ namespace NORDADEX.Client.Pages.LeaveManagement.LeaveSettings
 
         private async Task CategoryHasChanged(CategoryMaster categoryMaster)
         {
-            leaveSettingsDto.CategoryId = categoryMaster.Id;
+            leaveSettingsDto.CategoryId = categoryMaster?.Id ?? 0;
             leaveSettingsDto.SelectedCategoryDetail = categoryMaster;
             StateHasChanged();
         }
@@ -299,7 +299,7 @@ namespace NORDADEX.Client.Pages.LeaveManagement.LeaveSettings
 
         private async Task LevelHasChanged(LevelMaster levelMaster)
         {
-            leaveSettingsDto.LevelId = levelMaster.Id;
+            leaveSettingsDto.LevelId = levelMaster?.Id ?? 0;
             leaveSettingsDto.SelectedLevelDetail = levelMaster;
             StateHasChanged();
         }
