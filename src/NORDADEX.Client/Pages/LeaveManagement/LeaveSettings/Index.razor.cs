@@ -102,6 +102,12 @@ namespace NORDADEX.Client.Pages.LeaveManagement.LeaveSettings
         {
             if (string.IsNullOrWhiteSpace(_searchString))
                 return true;
+            if ($"{x.Month}".Contains(_searchString, StringComparison.OrdinalIgnoreCase))
+                return true;
+            if (x.StartDate.ToString("dd-MM-yyyy").Contains(_searchString, StringComparison.OrdinalIgnoreCase))
+                return true;
+            if (x.CreatedAt.ToString("dd-MM-yyyy hh:mm tt").Contains(_searchString, StringComparison.OrdinalIgnoreCase))
+                return true;
             return false;
         };
         protected override async Task OnInitializedAsync()
@@ -259,7 +265,12 @@ namespace NORDADEX.Client.Pages.LeaveManagement.LeaveSettings
                 cellBuilder.AddAttribute(24, "Color", Color.Success);
                 cellBuilder.AddAttribute(25, "UncheckedColor", Color.Error);
                 cellBuilder.AddAttribute(26, "Value", context.Item.IsActive);
-                cellBuilder.AddAttribute(27, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsActive = value));
+                cellBuilder.AddAttribute(27, "ValueChanged", EventCallback.Factory.Create<bool>(this, async value =>
+                {
+                    context.Item.IsActive = value;
+                    var models = context.Item;
+                    await httpContext.PutItem(new LeaveSettingsDto { Id = models.Id, StartDate = models.StartDate, EndDate = models.EndDate, Month = models.Month, NoOfLeaves = models.NoOfLeaves, PerMonthOfLeaves = models.PerMonthOfLeaves, LeaveTypeId = models.LeaveTypeId, CategoryId = models.CategoryId, LevelId = models.LevelId, IsActive = models.IsActive }, "api/LeaveSettings/UpdateAsync");
+                }));
                 cellBuilder.CloseComponent();
             }));
             builder.CloseComponent();
