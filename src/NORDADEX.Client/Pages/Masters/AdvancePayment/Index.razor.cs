@@ -193,7 +193,7 @@ public class Index : ComponentBase
             cell.AddAttribute(96, "Color", Color.Success);
             cell.AddAttribute(97, "UncheckedColor", Color.Error);
             cell.AddAttribute(98, "Value", context.Item.IsActive);
-            cell.AddAttribute(99, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsActive = value));
+            cell.AddAttribute(99, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => ToggleStatusAsync(context.Item, value)));
             cell.CloseComponent();
         }));
         columns.CloseComponent();
@@ -349,6 +349,24 @@ public class Index : ComponentBase
         }
     }
     
+    private async Task ToggleStatusAsync(Shared.Models.AdvancePayment e, bool value)
+    {
+        e.IsActive = value;
+        await httpContext.PutItem(new AdvancePaymentDto()
+        {
+            Id = e.Id,
+            PaymentDate = e.PaymentDate,
+            Code = e.Code,
+            PrefixAdv = e.PrefixAdv,
+            EntryNo = e.EntryNo,
+            LevelId = e.LevelId,
+            PaymentMode = e.PaymentMode,
+            EmpDetailId = e.EmpDetailId,
+            Amount = e.Amount,
+            IsActive = e.IsActive
+        }, "api/AdvancePayment/UpdateAsync");
+    }
+
     private async Task DeleteAsync(Shared.Models.AdvancePayment e)
     {
         bool? result = await _dialogService.ShowMessageBox("Delete Confirmation", "Deleting can not be undone!", yesText: "Delete!", cancelText: "Cancel");
