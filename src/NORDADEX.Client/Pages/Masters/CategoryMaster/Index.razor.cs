@@ -178,11 +178,24 @@ namespace NORDADEX.Client.Pages.Masters.CategoryMaster
                 cell.AddAttribute(6, "Color", Color.Success);
                 cell.AddAttribute(7, "UncheckedColor", Color.Error);
                 cell.AddAttribute(8, "Value", getValue(context.Item));
-                cell.AddAttribute(9, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => setValue(context.Item, value)));
+                cell.AddAttribute(9, "ValueChanged", EventCallback.Factory.Create<bool>(this, async value =>
+                {
+                    setValue(context.Item, value);
+                    await SaveSwitchAsync(context.Item);
+                }));
                 cell.CloseComponent();
             }));
             builder.CloseComponent();
             builder.CloseRegion();
+        }
+
+        private async Task SaveSwitchAsync(CategoryMaster category)
+        {
+            await httpContext.PutItem<CategoryMasterDto>(new CategoryMasterDto
+            {
+                Id = category.Id, Name = category.Name, WagesType = category.WagesType,
+                IntimeOutTimePunch = category.IntimeOutTimePunch, PresentHour = category.PresentHour, OTHour = category.OTHour, IsActive = category.IsActive
+            }, "api/CategoryMaster/UpdateAsync");
         }
 
         private void RenderIconButton(RenderTreeBuilder builder, int sequence, Color color, string icon, Func<Task> onClick)
