@@ -119,7 +119,7 @@ namespace NORDADEX.Client.Pages.Masters.Customers
             AddTextField(builder, 55, "Contact Person", customerDetailsDto.ContactPerson, value => customerDetailsDto.ContactPerson = value, () => customerDetailsDto.ContactPerson);
             AddTextField(builder, 56, "State", customerDetailsDto.State, value => customerDetailsDto.State = value, () => customerDetailsDto.State);
             AddTextField(builder, 57, "Referral Name", customerDetailsDto.ReferralName, value => customerDetailsDto.ReferralName = value, () => customerDetailsDto.ReferralName);
-            AddTextField(builder, 58, "Referral Number", customerDetailsDto.ReferralName, value => customerDetailsDto.ReferralName = value, () => customerDetailsDto.ReferralName);
+            AddTextField(builder, 58, "Referral Number", customerDetailsDto.ReferralNumber, value => customerDetailsDto.ReferralNumber = value, () => customerDetailsDto.ReferralNumber);
             AddTextField(builder, 59, "Referral Address", customerDetailsDto.ReferralAddress, value => customerDetailsDto.ReferralAddress = value, () => customerDetailsDto.ReferralAddress);
             AddTextField(builder, 60, "Aadhar Number", customerDetailsDto.AadharNumber, value => customerDetailsDto.AadharNumber = value, () => customerDetailsDto.AadharNumber);
 
@@ -289,7 +289,13 @@ namespace NORDADEX.Client.Pages.Masters.Customers
 
                 await using var stream = resizedImage.OpenReadStream();
 
-                var td = await stream.ReadAsync(buf);
+                var td = 0;
+                while (td < buf.Length)
+                {
+                    var n = await stream.ReadAsync(buf, td, buf.Length - td);
+                    if (n == 0) break;
+                    td += n;
+                }
 
                 customerImage = new ImageFile()
                 {
@@ -321,7 +327,13 @@ namespace NORDADEX.Client.Pages.Masters.Customers
 
                 await using var stream = resizedImage.OpenReadStream();
 
-                var td = await stream.ReadAsync(buf);
+                var td = 0;
+                while (td < buf.Length)
+                {
+                    var n = await stream.ReadAsync(buf, td, buf.Length - td);
+                    if (n == 0) break;
+                    td += n;
+                }
                 aadharImage = new ImageFile()
                 {
                     base64data = Convert.ToBase64String(buf),
