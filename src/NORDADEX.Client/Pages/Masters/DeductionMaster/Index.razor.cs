@@ -176,7 +176,7 @@ public class Index : ComponentBase
             cellContent.AddAttribute(63, "Color", (object)Color.Success);
             cellContent.AddAttribute(64, "UncheckedColor", (object)Color.Error);
             cellContent.AddAttribute(65, "Value", (object)context.Item.IsActive);
-            cellContent.AddAttribute(66, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsActive = value));
+            cellContent.AddAttribute(66, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => UpdateStatusAsync(context.Item, value)));
             cellContent.CloseComponent();
         }));
         builder.CloseComponent();
@@ -326,6 +326,12 @@ public class Index : ComponentBase
                 await LoadData();
             }
         }
+    }
+
+    private async Task UpdateStatusAsync(NORDADEX.Shared.Models.DeductionMaster e, bool value)
+    {
+        e.IsActive = value;
+        await httpContext.PutItem(new NORDADEX.Shared.DTO.DeductionMasterDto() { Id = e.Id, Name = e.Name, IsActive = value }, "api/DeductionMaster/UpdateAsync");
     }
 
     private async Task DeleteAsync(NORDADEX.Shared.Models.DeductionMaster e)
