@@ -174,7 +174,11 @@ namespace NORDADEX.Client.Pages.Masters.DepartmentMaster
                 cell.AddAttribute(63, "Color", Color.Success);
                 cell.AddAttribute(64, "UncheckedColor", Color.Error);
                 cell.AddAttribute(65, "Value", context.Item.IsActive);
-                cell.AddAttribute(66, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsActive = value));
+                cell.AddAttribute(66, "ValueChanged", EventCallback.Factory.Create<bool>(this, async value =>
+                {
+                    context.Item.IsActive = value;
+                    await httpContext.PutItem<DepartmentMasterDto>(new DepartmentMasterDto() { Id = context.Item.Id, Name = context.Item.Name, IsActive = value }, $"api/DepartmentMaster/UpdateAsync");
+                }));
                 cell.CloseComponent();
             }));
             columns.CloseComponent();
