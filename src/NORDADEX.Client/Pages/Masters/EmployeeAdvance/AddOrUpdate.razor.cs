@@ -209,7 +209,7 @@ public class AddOrUpdate : ComponentBase
 
     private async Task LevelHasChanged(LevelMaster levelMaster)
     {
-        employeeAdvanceDto.LevelId = levelMaster.Id;
+        employeeAdvanceDto.LevelId = levelMaster?.Id ?? 0;
         employeeAdvanceDto.SelectedLevelDetail = levelMaster;
         StateHasChanged();
     }
@@ -226,7 +226,7 @@ public class AddOrUpdate : ComponentBase
     }
     private async Task EmployeeHasChanged(EmpDetails empDetails)
     {
-        employeeAdvanceDto.EmpDetailId = empDetails.Id;
+        employeeAdvanceDto.EmpDetailId = empDetails?.Id ?? 0;
         employeeAdvanceDto.SelectedEmployeeDetail = empDetails;
         StateHasChanged();
     }
