@@ -194,7 +194,7 @@ namespace NORDADEX.Client.Pages.Masters.EmployeeAdvance
                 cell.AddAttribute(85, "Color", Color.Success);
                 cell.AddAttribute(86, "UncheckedColor", Color.Error);
                 cell.AddAttribute(87, "Value", context.Item.IsActive);
-                cell.AddAttribute(88, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsActive = value));
+                cell.AddAttribute(88, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => SetActiveAsync(context.Item, value)));
                 cell.CloseComponent();
             }));
             columns.CloseComponent();
@@ -312,6 +312,23 @@ namespace NORDADEX.Client.Pages.Masters.EmployeeAdvance
             }
         }
 
+        private async Task SetActiveAsync(Advance e, bool value)
+        {
+            e.IsActive = value;
+            await httpContext.PutItem<EmployeeAdvanceDto>(new EmployeeAdvanceDto
+            {
+                Id = e.Id,
+                AdvanceDate = e.AdvanceDate,
+                Code = e.Code,
+                PrefixAdv = e.PrefixAdv,
+                EntryNo = e.EntryNo,
+                LevelId = e.LevelId,
+                EmpDetailId = e.EmpDetailId,
+                Amount = e.Amount,
+                IsActive = e.IsActive
+            }, "api/EmployeeAdvance/UpdateAsync");
+        }
+
         async Task DeleteAsync(Advance e)
         {
             var result = await _dialogService.ShowMessageBox(
@@ -340,6 +357,15 @@ namespace NORDADEX.Client.Pages.Masters.EmployeeAdvance
         private Func<Advance, bool> _quickFilter => x =>
         {
             if (string.IsNullOrWhiteSpace(_searchString))
+                return true;
+
+            if (x.LevelMaster?.Name?.Contains(_searchString, StringComparison.OrdinalIgnoreCase) == true)
+                return true;
+
+            if (x.EmployeeDetails?.EmployeeName?.Contains(_searchString, StringComparison.OrdinalIgnoreCase) == true)
+                return true;
+
+            if (x.Amount.ToString().Contains(_searchString, StringComparison.OrdinalIgnoreCase))
                 return true;
 
             return false;
