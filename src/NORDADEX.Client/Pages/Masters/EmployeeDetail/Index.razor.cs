@@ -161,7 +161,7 @@ namespace NORDADEX.Client.Pages.Masters.EmployeeDetail
                 cell.AddAttribute(1, "Color", Color.Success);
                 cell.AddAttribute(2, "UncheckedColor", Color.Error);
                 cell.AddAttribute(3, "Value", context.Item.IsActive);
-                cell.AddAttribute(4, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => { context.Item.IsActive = value; }));
+                cell.AddAttribute(4, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => UpdateStatusAsync(context.Item, value)));
                 cell.CloseComponent();
             };
 
@@ -374,6 +374,52 @@ namespace NORDADEX.Client.Pages.Masters.EmployeeDetail
                 snackbar.Add("Updated Successfully", Severity.Success);
                 await LoadData();
             }
+        }
+        private async Task UpdateStatusAsync(Shared.Models.EmpDetails e, bool value)
+        {
+            e.IsActive = value;
+            await httpContext.PutItem(new EmpDetailsDto()
+            {
+                Id = e.Id,
+                CategoryId = e.CategoryId,
+                DepartmentId = e.DepartmentId,
+                DesignationId = e.DesignationId,
+                BatchId = e.BatchId,
+                EmployeeName = e.EmployeeName,
+                TicketNo = e.TicketNo,
+                Mcid = e.Mcid,
+                CardNo = e.CardNo,
+                MobileNo = e.MobileNo,
+                AadharCard = e.AadharCard,
+                PanCard = e.PanCard,
+                DOB = e.DOB,
+                DOJ = e.DOJ,
+                DOR = e.DOR,
+                WeeklyOff = e.WeeklyOff,
+                FatherName = e.FatherName,
+                FatherOccupation = e.FatherOccupation,
+                MotherName = e.MotherName,
+                PaymentMode = e.PaymentMode,
+                Email = e.Email,
+                AccountHolderName = e.AccountHolderName,
+                AccountNo = e.AccountNo,
+                IFSCCode = e.IFSCCode,
+                L1Eligible = e.L1Eligible,
+                L2Eligible = e.L2Eligible,
+                Gender = e.Gender,
+                Region = e.Region,
+                Nationality = e.Nationality,
+                ESI = e.ESI,
+                ESIEligible = e.ESIEligible,
+                ESIEligibleDate = e.ESIEligibleDate,
+                PF = e.PF,
+                PFEligible = e.PFEligible,
+                PFEligibleDate = e.PFEligibleDate,
+                SuperVisor = e.SuperVisor,
+                SuperVisorId = e.SuperVisorId,
+                EmpType = e.EmpType,
+                IsActive = e.IsActive
+            }, "api/EmpDetails/UpdateAsync");
         }
         private async Task DeleteAsync(Shared.Models.EmpDetails e)
         {
