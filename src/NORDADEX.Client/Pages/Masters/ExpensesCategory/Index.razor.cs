@@ -136,7 +136,11 @@ namespace NORDADEX.Client.Pages.Masters.ExpensesCategory
                 statusBuilder.AddAttribute(57, "Color", Color.Success);
                 statusBuilder.AddAttribute(58, "UncheckedColor", Color.Error);
                 statusBuilder.AddAttribute(59, "Value", statusContext.Item.IsActive);
-                statusBuilder.AddAttribute(60, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => statusContext.Item.IsActive = value));
+                statusBuilder.AddAttribute(60, "ValueChanged", EventCallback.Factory.Create<bool>(this, async value =>
+                {
+                    statusContext.Item.IsActive = value;
+                    await httpContext.PutItem(statusContext.Item, "api/ExpenseCategory/UpdateAsync");
+                }));
                 statusBuilder.CloseComponent();
             }));
             builder.CloseComponent();
