@@ -163,7 +163,11 @@ namespace NORDADEX.Client.Pages.Masters.LevelMaster
                 cell.AddAttribute(16, "Color", Color.Success);
                 cell.AddAttribute(17, "UncheckedColor", Color.Error);
                 cell.AddAttribute(18, "Value", context.Item.IsActive);
-                cell.AddAttribute(19, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsActive = value));
+                cell.AddAttribute(19, "ValueChanged", EventCallback.Factory.Create<bool>(this, async value =>
+                {
+                    context.Item.IsActive = value;
+                    await httpContext.PutItem<Shared.DTO.LevelMasterDto>(new LevelMasterDto { Id = context.Item.Id, Name = context.Item.Name, IsActive = value }, "api/LevelMaster/UpdateAsync");
+                }));
                 cell.CloseComponent();
             }));
             builder.CloseComponent();
