@@ -265,7 +265,7 @@ namespace NORDADEX.Client.Pages.Masters.Shift_Master
 
         private async Task BatchHasChanged(BatchMaster batchMaster)
         {
-            shiftMasterDto.BatchId = batchMaster.Id;
+            shiftMasterDto.BatchId = batchMaster?.Id ?? 0;
             shiftMasterDto.SelectedBatchDetail = batchMaster;
             StateHasChanged();
         }
@@ -287,7 +287,7 @@ namespace NORDADEX.Client.Pages.Masters.Shift_Master
 
         private async Task LevelHasChanged(LevelMaster levelMaster)
         {
-            shiftMasterDto.LevelId = levelMaster.Id;
+            shiftMasterDto.LevelId = levelMaster?.Id ?? 0;
             shiftMasterDto.SelectedLevelDetail = levelMaster;
             StateHasChanged();
         }
