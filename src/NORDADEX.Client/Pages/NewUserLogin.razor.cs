@@ -109,10 +109,11 @@ namespace NORDADEX.Client.Pages
             builder.AddAttribute(3, "Variant", Variant.Outlined);
             builder.AddAttribute(4, "Value", value);
             builder.AddAttribute(5, "ValueChanged", EventCallback.Factory.Create<string>(this, setValue));
+            builder.AddAttribute(6, "InputType", label == "Password" ? InputType.Password : InputType.Text);
             builder.CloseComponent();
-            builder.OpenComponent<ValidationMessage<string>>(6);
-            builder.AddAttribute(7, "For", field);
-            builder.AddAttribute(8, "style", "color:red");
+            builder.OpenComponent<ValidationMessage<string>>(7);
+            builder.AddAttribute(8, "For", field);
+            builder.AddAttribute(9, "style", "color:red");
             builder.CloseComponent();
             builder.CloseRegion();
         }
