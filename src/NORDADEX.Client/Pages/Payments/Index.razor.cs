@@ -534,6 +534,10 @@ namespace NORDADEX.Client.Pages.Payments
         {
             rolePermission = await httpContext.LoadPermissionData();
             settingsViewModel = await httpContext.GetItem<SettingsViewModel>("api/Settings/GetAsync");
+        }
+
+        protected override async Task OnParametersSetAsync()
+        {
             await LoadData(id);
         }
 
