@@ -15,7 +15,7 @@ namespace NORDADEX.Client.Pages.ProductsServices.ProductServiceCategory;
 
 [Authorize]
 [Route("/productsservices/productcategory/index")]
-public class Index : ComponentBase
+public class Index : ComponentBase, IAsyncDisposable
 {
 	private const string MastersIcon = "<g><rect fill=\"none\" height=\"24\" width=\"24\"/></g><g><g><path d=\"M19,3H5C3.9,3,3,3.9,3,5v14c0,1.1,0.9,2,2,2h14c1.1,0,2-0.9,2-2V5C21,3.9,20.1,3,19,3z M11,17H7v-4h4V17z M11,11H7V7h4V11 z M17,17h-4v-4h4V17z M17,11h-4V7h4V11z\"/></g></g>";
 	private const string SearchIcon = "<path d=\"M0 0h24v24H0V0z\" fill=\"none\"/><path d=\"M15.5 14h-.79l-.28-.27c1.2-1.4 1.82-3.31 1.48-5.34-.47-2.78-2.79-5-5.59-5.34-4.23-.52-7.79 3.04-7.27 7.27.34 2.8 2.56 5.12 5.34 5.59 2.03.34 3.94-.28 5.34-1.48l.27.28v.79l4.25 4.25c.41.41 1.08.41 1.49 0 .41-.41.41-1.08 0-1.49L15.5 14zm-6 0C7.01 14 5 11.99 5 9.5S7.01 5 9.5 5 14 7.01 14 9.5 11.99 14 9.5 14z\"/>";
@@ -153,7 +153,17 @@ public class Index : ComponentBase
 			cell.AddAttribute(64, "Color", Color.Success);
 			cell.AddAttribute(65, "UncheckedColor", Color.Error);
 			cell.AddAttribute(66, "Value", context.Item.IsActive);
-			cell.AddAttribute(67, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => { context.Item.IsActive = value; }));
+			cell.AddAttribute(67, "ValueChanged", EventCallback.Factory.Create<bool>(this, async value =>
+			{
+				context.Item.IsActive = value;
+				await httpContext.PutItem<ItemCategoryDto>(new ItemCategoryDto()
+				{
+					Id = context.Item.Id,
+					CategoryName = context.Item.CategoryName,
+					Description = context.Item.Description,
+					IsActive = value,
+				}, "api/ItemCategory/UpdateAsync");
+			}));
 			cell.CloseComponent();
 		}));
 		builder.CloseComponent();
@@ -299,6 +309,14 @@ public class Index : ComponentBase
 		Elements = await httpContext.GetListItems<ItemCategory>("api/ItemCategory/GetListAsync");
 	}
 	Task SendMessage() => hubConnection.SendAsync("SendMessage");
+
+	public async ValueTask DisposeAsync()
+	{
+		if (hubConnection is not null)
+		{
+			await hubConnection.DisposeAsync();
+		}
+	}
 
 	void RowClicked(DataGridRowClickEventArgs<ItemCategory> args)
 	{
