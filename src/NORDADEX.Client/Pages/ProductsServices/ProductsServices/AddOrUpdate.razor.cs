@@ -244,7 +244,7 @@ namespace NORDADEX.Client.Pages.ProductsServices.ProductsServices
 
         private async Task TaxHasChanged(Taxs taxs)
         {
-            itemDetailsDto.TaxId = taxs.Id;
+            itemDetailsDto.TaxId = taxs?.Id ?? 0;
             itemDetailsDto.SelectedTaxDetail = taxs;
             StateHasChanged();
         }
@@ -266,7 +266,7 @@ namespace NORDADEX.Client.Pages.ProductsServices.ProductsServices
         }
         private async Task UnitHasChanged(Units units)
         {
-            itemDetailsDto.UnitId = units.Id;
+            itemDetailsDto.UnitId = units?.Id ?? 0;
             itemDetailsDto.SelectedUnitDetail = units;
             StateHasChanged();
         }
@@ -291,7 +291,7 @@ namespace NORDADEX.Client.Pages.ProductsServices.ProductsServices
 
         private async Task CategoryHasChanged(ItemCategory itemCategory)
         {
-            itemDetailsDto.CategoryId = itemCategory.Id;
+            itemDetailsDto.CategoryId = itemCategory?.Id ?? 0;
             itemDetailsDto.SelectedCategoryDetail = itemCategory;
             StateHasChanged();
         }
