@@ -524,7 +524,8 @@ namespace NORDADEX.Client.Pages.Proforma.Proforma
             }
             catch (Exception ex)
             {
-
+                isVisible = false;
+                snackbar.Add(ex.Message, MudBlazor.Severity.Error);
             }
         }
         private async void Submit(int i)
@@ -587,7 +588,7 @@ namespace NORDADEX.Client.Pages.Proforma.Proforma
         private async Task CustomerHasChanged(CustomerDetail customerDetail)
         {
             proformaDTO.CustomerDetail = customerDetail;
-            proformaDTO.CustomerId = customerDetail.Id;
+            proformaDTO.CustomerId = customerDetail?.Id;
         }
         private async Task<IEnumerable<CustomerDetail>> CustomerSearch(string value, CancellationToken token)
         {
@@ -608,7 +609,7 @@ namespace NORDADEX.Client.Pages.Proforma.Proforma
         {
             SelectedItemCategory = itemCategory;
             SelectedItemDetail = null;
-            if (itemCategory.Id > 0)
+            if (itemCategory?.Id > 0)
             {
                 tempItemDetails = ItemDetails.Where(x => x.ItemCategory.Id == itemCategory.Id).ToList();
             }
