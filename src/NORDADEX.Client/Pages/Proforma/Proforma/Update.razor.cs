@@ -103,8 +103,10 @@ public partial class Update
             EventCallBackFromPartialView();
             isVisible = false;
         }
-        catch (Exception)
+        catch (Exception ex)
         {
+            isVisible = false;
+            snackbar.Add(ex.Message, Severity.Error);
         }
     }
 
