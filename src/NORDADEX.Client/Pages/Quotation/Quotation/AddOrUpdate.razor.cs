@@ -517,7 +517,7 @@ namespace NORDADEX.Client.Pages.Quotation.Quotation
                 StateHasChanged();
                 isVisible = false;
             }
-            catch (Exception ex) { }
+            catch (Exception ex) { isVisible = false; snackbar.Add(ex.Message, Severity.Error); }
         }
 
         async void Submit(int i)
