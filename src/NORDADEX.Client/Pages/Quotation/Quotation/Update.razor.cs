@@ -70,8 +70,10 @@ namespace NORDADEX.Client.Pages.Quotation.Quotation
 
                 isVisible = false;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                isVisible = false;
+                snackbar.Add(ex.Message, Severity.Error);
             }
         }
         private async void Submit(int i)
