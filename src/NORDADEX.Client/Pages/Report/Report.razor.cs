@@ -313,7 +313,7 @@ namespace NORDADEX.Client.Pages.Report
         {
             isVisible = true;
             reportDTO.SelectedCustomerDetail = customerDetail;
-            reportDTO.CustomerId = customerDetail.Id;
+            reportDTO.CustomerId = customerDetail?.Id ?? 0;
             isVisible = false;
             StateHasChanged();
         }
@@ -341,7 +341,7 @@ namespace NORDADEX.Client.Pages.Report
         #region SiteLocation
         private async Task SiteLocationHasChanged(SiteLocations siteLocation)
         {
-            reportDTO.SiteLocationId = siteLocation.Id;
+            reportDTO.SiteLocationId = siteLocation?.Id ?? 0;
             reportDTO.SelectedSiteLocations = siteLocation;
         }
 
@@ -367,7 +367,7 @@ namespace NORDADEX.Client.Pages.Report
         #region MaterialMaster
         private async Task MaterialHasChanged(MeterialMaster meterialMaster)
         {
-            reportDTO.MaterialId = meterialMaster.Id;
+            reportDTO.MaterialId = meterialMaster?.Id ?? 0;
             reportDTO.SelectedMeterialMaster = meterialMaster;
         }
 
@@ -392,6 +392,12 @@ namespace NORDADEX.Client.Pages.Report
 
         private async void GenerateReport()
         {
+            if (FromDate == null || ToDate == null)
+            {
+                snackbar.Add("Please select From Date and To Date.", Severity.Warning);
+                return;
+            }
+
             isVisible = true;
 
             reportDTO.FromDate = FromDate.Value;
