@@ -478,7 +478,7 @@ namespace NORDADEX.Client.Pages.Sales.Sales
                             if (salesDTO.PaymentMode != "Cash")
                             {
                                 var accounts = banks.Where(x => x.BankName != "Cash").OrderByDescending(x => x.IsDefault).ToList();
-                                if (accounts.Any() && !accounts.Any(x => x.Id == salesDTO.BankAccounts.Id))
+                                if (accounts.Any() && !accounts.Any(x => x.Id == salesDTO.BankAccounts?.Id))
                                 {
                                     salesDTO.BankAccounts = accounts.FirstOrDefault();
                                 }
@@ -697,7 +697,11 @@ namespace NORDADEX.Client.Pages.Sales.Sales
                 StateHasChanged();
                 isVisible = false;
             }
-            catch (Exception ex) { }
+            catch (Exception ex)
+            {
+                isVisible = false;
+                snackbar.Add("Unable to load data: " + ex.Message, Severity.Error);
+            }
         }
 
         private async void Submit(int i)
