@@ -505,7 +505,8 @@ namespace NORDADEX.Client.Pages.Sales.Sales
             }
             catch (Exception ex)
             {
-
+                isVisible = false;
+                snackbar.Add(ex.Message, Severity.Error);
             }
         }
 
@@ -534,7 +535,17 @@ namespace NORDADEX.Client.Pages.Sales.Sales
             this.salesDTO.SalesItemDTOs = this.SalesItemDTOs;
 
 
-            await httpContext.PostItem<SalesDTO>(salesDTO, "api/Sales/UpdateAsync");
+            try
+            {
+                await httpContext.PostItem<SalesDTO>(salesDTO, "api/Sales/UpdateAsync");
+            }
+            catch (Exception ex)
+            {
+                isVisible = false;
+                snackbar.Add(ex.Message, Severity.Error);
+                StateHasChanged();
+                return;
+            }
 
             if (salesDTO.IsPrint)
             {
@@ -572,7 +583,7 @@ namespace NORDADEX.Client.Pages.Sales.Sales
         private async Task CustomerHasChanged(CustomerDetail customerDetail)
         {
             salesDTO.CustomerDetail = customerDetail;
-            salesDTO.CustomerId = customerDetail.Id;
+            salesDTO.CustomerId = customerDetail?.Id ?? 0;
         }
         private async Task<IEnumerable<CustomerDetail>> CustomerSearch(string value, CancellationToken token)
         {
@@ -597,7 +608,7 @@ namespace NORDADEX.Client.Pages.Sales.Sales
         {
             SelectedItemCategory = itemCategory;
             SelectedItemDetail = null;
-            if (itemCategory.Id > 0)
+            if (itemCategory != null && itemCategory.Id > 0)
             {
                 tempItemDetails = ItemDetails.Where(x => x.ItemCategory.Id == itemCategory.Id).ToList();
             }
