@@ -185,8 +185,11 @@ namespace NORDADEX.Client.Pages.SalesReturn
                 StateHasChanged();
                 isVisible = false;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                isVisible = false;
+                snackbar.Add(ex.Message, severity: Severity.Error);
+                StateHasChanged();
             }
         }
 
