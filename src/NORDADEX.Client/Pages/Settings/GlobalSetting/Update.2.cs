@@ -217,7 +217,14 @@ namespace NORDADEX.Client.Pages.Settings.GlobalSetting
         }
         private async void Submit()
         {
-            await httpClient.PutItem<NORDADEX.Shared.DTO.SettingsViewModel>(settingsViewModel, "api/Settings/UpdateAsync");
+            try
+            {
+                await httpClient.PutItem<NORDADEX.Shared.DTO.SettingsViewModel>(settingsViewModel, "api/Settings/UpdateAsync");
+            }
+            catch (Exception ex)
+            {
+                snackbar.Add($"Settings update failed: {ex.Message}", MudBlazor.Severity.Error);
+            }
             StateHasChanged();
         }
         private void Cancel()
