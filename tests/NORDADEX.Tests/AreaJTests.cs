@@ -82,11 +82,11 @@ namespace NORDADEX.Tests
             Act(provider, () => Input(provider, "Name").Change("Anil"));
             Act(provider, () => Input(provider, "Email").Change("anil@yard.test"));
             Act(provider, () => Input(provider, "Password").Change("pw7"));
-            Act(provider, () => provider.FindAll("textarea")[0].Change("pw8"));
-            Act(provider, () => provider.FindAll("textarea")[2].Change($"{role}"));
+            Act(provider, () => Input(provider, "Confirm Password").Change("pw8"));
+            Act(provider, () => Input(provider, "Role").Change($"{role}"));
             Act(provider, () => provider.Find("form").Submit());
             provider.WaitForAssertion(() => Assert.Contains("do not match", provider.Markup));
-            Act(provider, () => provider.FindAll("textarea")[0].Change("pw7"));
+            Act(provider, () => Input(provider, "Confirm Password").Change("pw7"));
             Act(provider, () => provider.Find("form").Submit());
             page.WaitForAssertion(() => Assert.Contains("Clerk", Row(page, "anil@yard.test").TextContent));
 

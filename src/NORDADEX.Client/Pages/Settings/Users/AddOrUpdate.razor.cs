@@ -120,7 +120,7 @@ namespace NORDADEX.Client.Pages.Settings.Users
             AddTextField(builder, 16, "Email", BusinessIcon, userDetailsDto.Email, value => { userDetailsDto.Email = value; });
             AddValidationMessage(builder, 17, () => userDetailsDto.Email);
 
-            AddTextField(builder, 18, "Password", BusinessIcon, userDetailsDto.Password, value => { userDetailsDto.Password = value; });
+            AddPasswordField(builder, 18, "Password", BusinessIcon, userDetailsDto.Password, value => { userDetailsDto.Password = value; });
             AddValidationMessage(builder, 19, () => userDetailsDto.Password);
 
             builder.OpenComponent<MudCheckBox<bool>>(20);
@@ -132,10 +132,10 @@ namespace NORDADEX.Client.Pages.Settings.Users
 
         private void BuildPasswordFields(RenderTreeBuilder builder)
         {
-            AddTextField(builder, 0, "Confirm Password", ContactsIcon, userDetailsDto.ConfirmPassword, value => { userDetailsDto.ConfirmPassword = value; }, 3);
+            AddPasswordField(builder, 0, "Confirm Password", ContactsIcon, userDetailsDto.ConfirmPassword, value => { userDetailsDto.ConfirmPassword = value; });
             AddValidationMessage(builder, 1, () => userDetailsDto.ConfirmPassword);
 
-            AddTextField(builder, 2, "Old Password", ContactsIcon, userDetailsDto.OldPassword, value => { userDetailsDto.OldPassword = value; }, 3);
+            AddPasswordField(builder, 2, "Old Password", ContactsIcon, userDetailsDto.OldPassword, value => { userDetailsDto.OldPassword = value; });
 
             AddTextField(builder, 3, "Role", TagIcon, userDetailsDto.RoleId, value => { userDetailsDto.RoleId = value; }, 3);
             AddValidationMessage(builder, 4, () => userDetailsDto.RoleId);
@@ -188,6 +188,21 @@ namespace NORDADEX.Client.Pages.Settings.Users
             {
                 builder.AddAttribute(5, "Lines", (object)lines.Value);
             }
+            builder.AddAttribute(6, "Value", (object)value);
+            builder.AddAttribute(7, "ValueChanged", EventCallback.Factory.Create<T>(this, setValue));
+            builder.CloseComponent();
+            builder.CloseRegion();
+        }
+
+        private void AddPasswordField<T>(RenderTreeBuilder builder, int sequence, string label, string icon, T value, Action<T> setValue)
+        {
+            builder.OpenRegion(sequence);
+            builder.OpenComponent<MudTextField<T>>(0);
+            builder.AddAttribute(1, "Label", label);
+            builder.AddAttribute(2, "Variant", Variant.Outlined);
+            builder.AddAttribute(3, "Adornment", Adornment.End);
+            builder.AddAttribute(4, "AdornmentIcon", icon);
+            builder.AddAttribute(5, "InputType", InputType.Password);
             builder.AddAttribute(6, "Value", (object)value);
             builder.AddAttribute(7, "ValueChanged", EventCallback.Factory.Create<T>(this, setValue));
             builder.CloseComponent();
