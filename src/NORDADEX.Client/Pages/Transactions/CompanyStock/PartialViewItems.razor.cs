@@ -75,6 +75,7 @@ namespace NORDADEX.Client.Pages.Transactions.CompanyStock
                         cellBuilder.AddAttribute(32, "Variant", Variant.Filled);
                         cellBuilder.AddAttribute(33, "Color", Color.Secondary);
                         cellBuilder.AddAttribute(34, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => DeleteRecord(context.Item)));
+                        cellBuilder.AddAttribute(35, "Disabled", ReadOnly);
                         cellBuilder.CloseComponent();
                     }));
                     columnsBuilder.CloseComponent();
