@@ -389,7 +389,7 @@ namespace NORDADEX.Client.Pages.Transactions.CustomerStock
             if (dialogResult.Data != null)
             {
                 await httpContext.PostItem<SiteLocations>(dialogResult.Data as SiteLocations, "api/SiteLocations/AddAsync");
-                await OnInitializedAsync();
+                await CustomerHasChanged(InOutwardDetailDTO.CustomerId);
                 snackbar?.Add("Created Successfully", Severity.Success);
             }
         }
@@ -410,6 +410,7 @@ namespace NORDADEX.Client.Pages.Transactions.CustomerStock
         }
         protected async Task LoadData()
         {
+            customerDetails = await httpContext.GetListItems<CustomerDetail>("api/CustomerDetails/GetListAsync");
             customerSites = await httpContext.GetListItems<SiteLocations>($"api/SiteLocations/GetListAsync");
         }
 
