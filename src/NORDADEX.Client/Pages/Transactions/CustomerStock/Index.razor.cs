@@ -48,9 +48,16 @@ public partial class Index
 
     public async void ReportAsync(CInOutwardDetails e)
     {
-         var output = await httpContext.GetItem<HttpFileDTO>("api/OutwardTransaction/ReportAsync/{id}/type/{type}/reporttitle/{title}".Replace("{id}", e.Id.ToString()).Replace("{type}", "CUS").Replace("{title}", "CUSTOMER STOCK"));
+        try
+        {
+            var output = await httpContext.GetItem<HttpFileDTO>("api/OutwardTransaction/ReportAsync/{id}/type/{type}/reporttitle/{title}".Replace("{id}", e.Id.ToString()).Replace("{type}", "CUS").Replace("{title}", "CUSTOMER STOCK"));
 
-        await JS.InvokeVoidAsync("jsOpenIntoNewTab", output.FileName, Convert.ToBase64String(output.FileData));
+            await JS.InvokeVoidAsync("jsOpenIntoNewTab", output.FileName, Convert.ToBase64String(output.FileData));
+        }
+        catch (Exception)
+        {
+            snackbar.Add("Report could not be loaded", Severity.Error);
+        }
 
     }
     private List<string> _events = new();
