@@ -252,7 +252,7 @@ namespace NORDADEX.Client.Pages.Transactions.Invoice
                                 cell.AddAttribute(163, "Class", "d-flex justify-center mb-2");
                                 cell.AddAttribute(164, "ChildContent", (RenderFragment)(status =>
                                 {
-                                    if (context.Item.TotalAdvance > 0)
+                                    if (context.Item.TotalAdvance > 0 && context.Item.Status != 2)
                                     {
                                         status.AddMarkupContent(165, "<div class=\"d-inline pa-2 mud-column-status-pending\">Partial Paid</div>");
                                     }
