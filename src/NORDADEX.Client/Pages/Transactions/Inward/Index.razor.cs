@@ -93,6 +93,8 @@ namespace NORDADEX.Client.Pages.Transactions.Inward
         public async void ReportAsync(InwardDTO e)
         {
             isVisible = true;
+            try
+            {
             var response = await httpContext.GetItem<HttpFileDTO>(
                     apiEndpoint: $"api/OutwardTransaction/ReportAsync/{{id}}/type/{{type}}/reporttitle/{{title}}"
                     .Replace("{id}", e.Id.ToString())
@@ -101,8 +103,16 @@ namespace NORDADEX.Client.Pages.Transactions.Inward
 
 
             await JS.InvokeVoidAsync("jsDownloadFile", $"{e.DraftCode}-{e.CustomerName}-{e.SiteName}.pdf", response.FileData);
+            }
+            catch (Exception)
+            {
+                snackbar.Add("Report could not be downloaded.", Severity.Error);
+            }
+            finally
+            {
             isVisible = false;
             StateHasChanged();
+            }
         }
 
 
