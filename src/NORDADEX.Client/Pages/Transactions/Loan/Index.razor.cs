@@ -61,6 +61,9 @@ public class Index : ComponentBase
         if (string.IsNullOrWhiteSpace(_searchString))
             return true;
 
+        if (x.EmployeeDetails?.EmployeeName?.Contains(_searchString, StringComparison.OrdinalIgnoreCase) == true)
+            return true;
+
         return false;
     };
     #endregion
