@@ -234,7 +234,7 @@ namespace NORDADEX.Client.Pages.Transactions.LoanPayment
 
         async Task LevelHasChanged(LevelMaster levelMaster)
         {
-            loanPaymentDto.LevelId = levelMaster.Id;
+            loanPaymentDto.LevelId = levelMaster?.Id ?? 0;
             loanPaymentDto.SelectedLevelDetail = levelMaster;
             StateHasChanged();
         }
@@ -257,7 +257,7 @@ namespace NORDADEX.Client.Pages.Transactions.LoanPayment
 
         async Task EmployeeHasChanged(EmpDetails empDetails)
         {
-            loanPaymentDto.EmpDetailId = empDetails.Id;
+            loanPaymentDto.EmpDetailId = empDetails?.Id ?? 0;
             loanPaymentDto.SelectedEmployeeDetail = empDetails;
             StateHasChanged();
         }
