@@ -149,7 +149,21 @@ namespace NORDADEX.Client.Pages.Transactions.LoanPayment
                 switchBuilder.AddAttribute(46, "Color", Color.Success);
                 switchBuilder.AddAttribute(47, "UnCheckedColor", Color.Error);
                 switchBuilder.AddAttribute(48, "Value", context.Item.IsActive);
-                switchBuilder.AddAttribute(49, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => { context.Item.IsActive = value; }));
+                switchBuilder.AddAttribute(49, "ValueChanged", EventCallback.Factory.Create<bool>(this, async value =>
+                {
+                    context.Item.IsActive = value;
+                    await httpContext.PutItem<Shared.DTO.LoanPaymentDto>(new Shared.DTO.LoanPaymentDto
+                    {
+                        Id = context.Item.Id,
+                        LoanPaymentDate = context.Item.LoanPaymentDate,
+                        LoanNo = context.Item.LoanNo,
+                        PaymentType = context.Item.PaymentType,
+                        LevelId = context.Item.LevelId,
+                        EmpDetailId = context.Item.EmpDetailId,
+                        PaymentAmount = context.Item.PaymentAmount,
+                        IsActive = value,
+                    }, "api/LoanPayment/UpdateAsync");
+                }));
                 switchBuilder.CloseComponent();
             }));
             builder.CloseComponent();
@@ -317,7 +331,8 @@ namespace NORDADEX.Client.Pages.Transactions.LoanPayment
             if (string.IsNullOrWhiteSpace(_searchString))
                 return true;
 
-            return false;
+            return $"{x.EmployeeDetails?.EmployeeName} {x.LoanNo} {x.PaymentType} {x.PaymentAmount}"
+                .Contains(_searchString, StringComparison.OrdinalIgnoreCase);
         };
 
 
