@@ -412,7 +412,7 @@ namespace NORDADEX.Client.Pages.Transactions.MonthlyGSTInvoice
                 filtered = filtered.Where(x => x.SiteLocationId == _centeringInvoiceVM.CustomerSiteId).ToList();
             }
             data = filtered;
-            _centeringInvoiceVM.TotalAmount = data.Sum(x => x.TotalAmount + x.TotalFreightCharges + x.TotalCleaningCharges + x.TotalLoadingCharges + x.TotalUnloadingCharges + x.TotalRepairingCharges);
+            _centeringInvoiceVM.TotalAmount = data.Sum(x => x.TotalAmount + x.TotalFreightCharges + x.TotalCleaningCharges + x.TotalLoadingCharges + x.TotalUnloadingCharges + x.TotalRepairingCharges + x.TotalSecurityDeposit);
             _centeringInvoiceVM.TaxAmount = data.Sum(x => x.TaxAmount);
             _centeringInvoiceVM.TotalPayment = data.Sum(x => x.TotalAdvance + x.TotalDiscount);
             _centeringInvoiceVM.TotalBalance = (_centeringInvoiceVM.TotalAmount + _centeringInvoiceVM.TaxAmount) - _centeringInvoiceVM.TotalPayment;
@@ -424,7 +424,7 @@ namespace NORDADEX.Client.Pages.Transactions.MonthlyGSTInvoice
         {
             isVisible = true;
             data = data2;
-            _centeringInvoiceVM.TotalAmount = data.Sum(x => x.TotalAmount + x.TotalFreightCharges + x.TotalCleaningCharges + x.TotalLoadingCharges + x.TotalUnloadingCharges + x.TotalRepairingCharges);
+            _centeringInvoiceVM.TotalAmount = data.Sum(x => x.TotalAmount + x.TotalFreightCharges + x.TotalCleaningCharges + x.TotalLoadingCharges + x.TotalUnloadingCharges + x.TotalRepairingCharges + x.TotalSecurityDeposit);
             _centeringInvoiceVM.TaxAmount = data.Sum(x => x.TaxAmount);
             _centeringInvoiceVM.TotalPayment = data.Sum(x => x.TotalAdvance + x.TotalDiscount);
             _centeringInvoiceVM.TotalBalance = (_centeringInvoiceVM.TotalAmount + _centeringInvoiceVM.TaxAmount) - _centeringInvoiceVM.TotalPayment;
@@ -546,7 +546,10 @@ namespace NORDADEX.Client.Pages.Transactions.MonthlyGSTInvoice
             {
                 dTO = JsonConvert.DeserializeObject<HttpFileDTO>(json.ToString());
             }
-            await JS.InvokeVoidAsync("jsOpenIntoNewTab", dTO.FileName, Convert.ToBase64String(dTO.FileData));
+            if (dTO?.FileData != null)
+            {
+                await JS.InvokeVoidAsync("jsOpenIntoNewTab", dTO.FileName, Convert.ToBase64String(dTO.FileData));
+            }
             isVisible = false;
             StateHasChanged();
         }
