@@ -125,8 +125,9 @@ namespace NORDADEX.Client.Pages.Transactions.MonthlyInvoice
             data = filterData;
 
             _centeringInvoiceVM.TotalAmount = data.Sum(x => x.TotalAmount + x.TotalFreightCharges + x.TotalCleaningCharges + x.TotalLoadingCharges + x.TotalUnloadingCharges + x.TotalRepairingCharges);
+            _centeringInvoiceVM.TaxAmount = data.Sum(x => x.TaxAmount);
             _centeringInvoiceVM.TotalPayment = data.Sum(x => x.TotalAdvance + x.TotalDiscount);
-            _centeringInvoiceVM.TotalBalance = _centeringInvoiceVM.TotalAmount - _centeringInvoiceVM.TotalPayment;
+            _centeringInvoiceVM.TotalBalance = _centeringInvoiceVM.TotalAmount + _centeringInvoiceVM.TaxAmount - _centeringInvoiceVM.TotalPayment;
 
             isVisible = false;
             StateHasChanged();
@@ -138,8 +139,9 @@ namespace NORDADEX.Client.Pages.Transactions.MonthlyInvoice
             data = data2;
 
             _centeringInvoiceVM.TotalAmount = data.Sum(x => x.TotalAmount + x.TotalFreightCharges + x.TotalCleaningCharges + x.TotalLoadingCharges + x.TotalUnloadingCharges + x.TotalRepairingCharges);
+            _centeringInvoiceVM.TaxAmount = data.Sum(x => x.TaxAmount);
             _centeringInvoiceVM.TotalPayment = data.Sum(x => x.TotalAdvance + x.TotalDiscount);
-            _centeringInvoiceVM.TotalBalance = _centeringInvoiceVM.TotalAmount - _centeringInvoiceVM.TotalPayment;
+            _centeringInvoiceVM.TotalBalance = _centeringInvoiceVM.TotalAmount + _centeringInvoiceVM.TaxAmount - _centeringInvoiceVM.TotalPayment;
 
             isVisible = false;
             StateHasChanged();
