@@ -108,7 +108,7 @@ namespace NORDADEX.Client.Pages.Transactions.Outward
         void OpenTimerDD() => TimePicketDD?.OpenAsync();
         void AddTimeToDatetimeDD()
         {
-            if (TimeSDD.HasValue)
+            if (TimeSDD.HasValue && InOutwardDetailDTO.DueDate.HasValue)
             {
                 var time = TimeSDD ?? TimeSpan.Zero;
                 InOutwardDetailDTO.DueDate = new DateTime(InOutwardDetailDTO.DueDate.Value.Year, InOutwardDetailDTO.DueDate.Value.Month, InOutwardDetailDTO.DueDate.Value.Day, time.Hours, time.Minutes, 0);
