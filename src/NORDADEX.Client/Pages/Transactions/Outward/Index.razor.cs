@@ -190,8 +190,15 @@ public partial class Index
     public async void ReportAsync(OutwardIndexDTO e)
     {
         isVisible = true;
-        HttpFileDTO httpFileDTO = await _httpContext.GetItem<HttpFileDTO>(apiEndpoint: "api/OutwardTransaction/ReportAsync/{id}/type/{type}/reporttitle/{title}".Replace("{id}", e.OutwardId.ToString()).Replace("{type}", "OU").Replace("{title}", "DC"));
-        await JS.InvokeVoidAsync("jsOpenIntoNewTab", httpFileDTO.FileName, Convert.ToBase64String(httpFileDTO.FileData));
+        try
+        {
+            HttpFileDTO httpFileDTO = await _httpContext.GetItem<HttpFileDTO>(apiEndpoint: "api/OutwardTransaction/ReportAsync/{id}/type/{type}/reporttitle/{title}".Replace("{id}", e.OutwardId.ToString()).Replace("{type}", "OU").Replace("{title}", "DC"));
+            await JS.InvokeVoidAsync("jsOpenIntoNewTab", httpFileDTO.FileName, Convert.ToBase64String(httpFileDTO.FileData));
+        }
+        catch (Exception)
+        {
+            _snackbar.Add("Report could not be loaded", Severity.Error);
+        }
         isVisible = false;
         this.StateHasChanged();
     }
