@@ -175,7 +175,7 @@ namespace NORDADEX.Client.Pages.Transactions.OutwardOld
             if (result.Data is not null)
             {
                 await httpContext.PostItem(result.Data as SiteLocations, "api/SiteLocations/AddAsync");
-                await OnInitializedAsync();
+                await LoadData();
                 snackbar.Add("Created Successfully", Severity.Success);
             }
         }
@@ -203,7 +203,7 @@ namespace NORDADEX.Client.Pages.Transactions.OutwardOld
             if (result.Data is not null)
             {
                 await httpContext.PostItem(result.Data as CustomerDetailsDto, "api/CustomerDetails/AddAsync");
-                await OnInitializedAsync();
+                customerDetails = await httpContext.GetListItems<CustomerDetail>("api/CustomerDetails/GetListAsync");
                 snackbar.Add("Created Successfully", Severity.Success);
             }
         }
@@ -671,11 +671,11 @@ namespace NORDADEX.Client.Pages.Transactions.OutwardOld
                 outSourceDetails = await httpContext.GetListItems<OutSourceDetails>("api/OutSourceDetails/GetListAsync");
                 if (OutSourceId == 0)
                 {
-                    OutSourceId = outSourceDetails.FirstOrDefault().Id;
+                    OutSourceId = outSourceDetails.FirstOrDefault()?.Id ?? 0;
                 }
             }
 
-            if (SelectedMeterialMaster == null)
+            if (SelectedMeterialMaster == null && meterialMasters.Any())
             {
                 SelectedMeterialMaster = meterialMasters.FirstOrDefault();
                 Qty = 1;
@@ -715,7 +715,7 @@ namespace NORDADEX.Client.Pages.Transactions.OutwardOld
 
             if (InOutwardDetailDTO.CustomerId == 0)
             {
-                InOutwardDetailDTO.CustomerId = customerDetails.FirstOrDefault().Id;
+                InOutwardDetailDTO.CustomerId = customerDetails.FirstOrDefault()?.Id ?? 0;
                 SelectedCustomerDetail = customerDetails.FirstOrDefault();
 
             }
