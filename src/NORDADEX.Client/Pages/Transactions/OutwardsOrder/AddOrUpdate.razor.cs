@@ -147,7 +147,7 @@ namespace NORDADEX.Client.Pages.Transactions.OutwardsOrder
             if (dialog.Data != null)
             {
                 var response = await httpContext.PostItem<SiteLocations>(dialog.Data as SiteLocations, "api/SiteLocations/AddAsync");
-                await OnInitializedAsync();
+                customerSites = await httpContext.GetListItems<SiteLocations>($"api/SiteLocations/GetListAsync".Replace("{customerId}", InOutwardDetailDTO.CustomerId.ToString()));
                 snackbar.Add("Created Successfully", Severity.Success);
             }
         }
@@ -173,7 +173,7 @@ namespace NORDADEX.Client.Pages.Transactions.OutwardsOrder
             if (dialog.Data != null)
             {
                 var response = await httpContext.PostItem<CustomerDetailsDto>(dialog.Data as CustomerDetailsDto, "api/CustomerDetails/AddAsync");
-                await OnInitializedAsync();
+                customerDetails = await httpContext.GetListItems<CustomerDetail>("api/CustomerDetails/GetListAsync");
                 snackbar.Add("Created Successfully", Severity.Success);
             }
         }
@@ -654,7 +654,7 @@ namespace NORDADEX.Client.Pages.Transactions.OutwardsOrder
                 outSourceDetails = await httpContext.GetListItems<OutSourceDetails>($"api/OutSourceDetails/GetListAsync");
                 if (OutSourceId == 0)
                 {
-                    OutSourceId = outSourceDetails.FirstOrDefault().Id;
+                    OutSourceId = outSourceDetails.FirstOrDefault()?.Id ?? 0;
                 }
             }
 
@@ -698,7 +698,7 @@ namespace NORDADEX.Client.Pages.Transactions.OutwardsOrder
 
             if (InOutwardDetailDTO.CustomerId == default || InOutwardDetailDTO.CustomerId == 0)
             {
-                InOutwardDetailDTO.CustomerId = customerDetails.FirstOrDefault().Id;
+                InOutwardDetailDTO.CustomerId = customerDetails.FirstOrDefault()?.Id ?? 0;
                 SelectedCustomerDetail = customerDetails.FirstOrDefault();
             }
 
