@@ -83,7 +83,7 @@ namespace NORDADEX.Client.Pages.Transactions.Quotation
             if (dialogResult.Data != null)
             {
                 await httpContext.PostItem<SiteLocations>(dialogResult.Data as SiteLocations, "api/SiteLocations/AddAsync");
-                await OnInitializedAsync();
+                await LoadData();
                 snackbar.Add("Created Successfully", Severity.Success);
             }
         }
@@ -96,7 +96,7 @@ namespace NORDADEX.Client.Pages.Transactions.Quotation
             if (dialogResult.Data != null)
             {
                 await httpContext.PostItem<CustomerDetailsDto>(dialogResult.Data as CustomerDetailsDto, "api/CustomerDetails/AddAsync");
-                await OnInitializedAsync();
+                customerDetails = await httpContext.GetListItems<CustomerDetail>("api/CustomerDetails/GetListAsync");
                 snackbar.Add("Created Successfully", Severity.Success);
             }
         }
@@ -148,6 +148,7 @@ namespace NORDADEX.Client.Pages.Transactions.Quotation
                 {
                     BalanceMaterialList data = JsonConvert.DeserializeObject<BalanceMaterialList>(stock.ToString());
                     Stock = data.Qty;
+                    QtyChange(Qty);
 
                     StateHasChanged();
                 }
@@ -293,6 +294,8 @@ namespace NORDADEX.Client.Pages.Transactions.Quotation
 
                 Feet = 1;
                 Qty = 1;
+                Include = 0;
+                Exclude = 0;
                 isVisible = false;
                 StateHasChanged();
                 snackbar.Add("Items added.!", Severity.Success);
