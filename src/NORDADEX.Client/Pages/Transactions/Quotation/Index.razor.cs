@@ -206,8 +206,15 @@ namespace NORDADEX.Client.Pages.Transactions.Quotation
         }
         public async void ReportAsync(CInOutwardDetails e)
         {
-            var data = await httpContext.GetItem<HttpFileDTO>($"api/OutwardTransaction/ReportAsync/{e.Id.ToString()}/type/{"QU"}/reporttitle/{"Quotation"}");
-            await JS.InvokeVoidAsync("jsOpenIntoNewTab", data.FileName, Convert.ToBase64String(data.FileData));
+            try
+            {
+                var data = await httpContext.GetItem<HttpFileDTO>($"api/OutwardTransaction/ReportAsync/{e.Id.ToString()}/type/{"QU"}/reporttitle/{"Quotation"}");
+                await JS.InvokeVoidAsync("jsOpenIntoNewTab", data.FileName, Convert.ToBase64String(data.FileData));
+            }
+            catch (Exception ex)
+            {
+                snackbar.Add(ex.Message, MudBlazor.Severity.Error);
+            }
         }
         #endregion
 
