@@ -157,7 +157,11 @@ namespace NORDADEX.Client.Pages.LeaveManagement.LeaveRequest
 				switchBuilder.AddAttribute(1, "Color", Color.Success);
 				switchBuilder.AddAttribute(2, "UncheckedColor", Color.Error);
 				switchBuilder.AddAttribute(3, "Value", context.Item.IsActive);
-				switchBuilder.AddAttribute(4, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsActive = value));
+				switchBuilder.AddAttribute(4, "ValueChanged", EventCallback.Factory.Create<bool>(this, async value =>
+				{
+					context.Item.IsActive = value;
+					await httpContext.PutItem(new Shared.DTO.LeaveRequestDto() { Id = context.Item.Id, AppliedDate = context.Item.AppliedDate, LeaveFrom = context.Item.LeaveFrom, LeaveTo = context.Item.LeaveTo, Duration = context.Item.Duration, FilePath = context.Item.FilePath, Remarks = context.Item.Remarks, EmpDetailId = context.Item.EmpDetailId, LeaveTypeId = context.Item.LeaveTypeId, ApprovalEmpDetailId = context.Item.ApprovalEmpDetailId, ApprovalDate = context.Item.ApprovalDate, LeaveStatusId = context.Item.LeaveStatusId, IsActive = value }, "api/LeaveRequest/UpdateAsync");
+				}));
 				switchBuilder.CloseComponent();
 			}));
 			builder.CloseComponent();

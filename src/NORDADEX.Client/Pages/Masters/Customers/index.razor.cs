@@ -177,7 +177,13 @@ namespace NORDADEX.Client.Pages.Masters.Customers
                 cellBuilder.AddAttribute(78, "Color", Color.Success);
                 cellBuilder.AddAttribute(79, "UncheckedColor", Color.Error);
                 cellBuilder.AddAttribute(80, "Value", context.Item.IsActive);
-                cellBuilder.AddAttribute(81, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsActive = value));
+                cellBuilder.AddAttribute(81, "ValueChanged", EventCallback.Factory.Create<bool>(this, async value =>
+                {
+                    context.Item.IsActive = value;
+                    CustomerDetailsDto customerDetailsDto = await httpContext.GetItem<CustomerDetailsDto>($"api/CustomerDetails/GetCustomerDetails/{"{id}"}".Replace("{id}", context.Item.Id.ToString()));
+                    customerDetailsDto.IsActive = value;
+                    await httpContext.PutItem<CustomerDetailsDto>(customerDetailsDto, "api/CustomerDetails/UpdateAsync");
+                }));
                 cellBuilder.CloseComponent();
             }));
             builder.CloseComponent();

@@ -346,7 +346,11 @@ namespace NORDADEX.Client.Pages.Masters.Items
                                     cell.AddAttribute(116, "Color", Color.Success);
                                     cell.AddAttribute(117, "UncheckedColor", Color.Error);
                                     cell.AddAttribute(118, "Value", context.Item.IsActive);
-                                    cell.AddAttribute(119, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => { context.Item.IsActive = value; }));
+                                    cell.AddAttribute(119, "ValueChanged", EventCallback.Factory.Create<bool>(this, async value =>
+                                    {
+                                        context.Item.IsActive = value;
+                                        await httpContext.PutItem(new MaterialDto { Id = context.Item.Id, MaterialName = context.Item.MaterialName, Rate = context.Item.Rate, FixedDays = context.Item.FixedDays, IsFixedDays = context.Item.IsFixedDays, IsActive = value, IsDeleted = context.Item.IsDeleted, Feet = context.Item.Feet, GroupMaterial = context.Item.GroupMaterial, EstimateValue = context.Item.EstimateValue, TypeOfMaterial = context.Item.TypeOfMaterial, InwardEnd = context.Item.InwardEnd, InwardNextDay = context.Item.InwardNextDay, OutwardStart = context.Item.OutwardStart, IsColumnBox = context.Item.IsColumnBox, LoadingCharges = context.Item.LoadingCharges, UnLoadingCharges = context.Item.UnLoadingCharges, PerPieceRate = context.Item.PerPieceRate, PerPieceWeight = context.Item.PerPieceWeight, FixedRate = context.Item.FixedRate, OrderDetails = context.Item.AdditionalInfoJson1 == null ? new List<ColumnBoxDetailsModel>() { new ColumnBoxDetailsModel(), new ColumnBoxDetailsModel(), new ColumnBoxDetailsModel(), new ColumnBoxDetailsModel() } : JsonConvert.DeserializeObject<List<ColumnBoxDetailsModel>>(context.Item.AdditionalInfoJson1), HSNCode = context.Item.HSNCode, TaxId = context.Item.TaxId, IsAllBranch = context.Item.IsAllBranch }, "api/MaterialMasters/UpdateAsync");
+                                    }));
                                     cell.CloseComponent();
                                 }));
                                 columns.CloseComponent();

@@ -170,7 +170,7 @@ namespace NORDADEX.Client.Pages.Masters.Vendor
                 cellBuilder.AddAttribute(1, "Color", Color.Success);
                 cellBuilder.AddAttribute(2, "UncheckedColor", Color.Error);
                 cellBuilder.AddAttribute(3, "Value", context.Item.IsActive);
-                cellBuilder.AddAttribute(4, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => { context.Item.IsActive = value; }));
+                cellBuilder.AddAttribute(4, "ValueChanged", EventCallback.Factory.Create<bool>(this, async value => { context.Item.IsActive = value; await httpContext.PutItem(new VendorDto { Id = context.Item.Id, Name = context.Item.Name, PhoneNumber = context.Item.PhoneNumber, EmailId = context.Item.EmailId, Company = context.Item.Company, GSTIN = context.Item.GSTIN, AddressLine1 = context.Item.AddressLine1, AddressLine2 = context.Item.AddressLine2, PinCode = context.Item.PinCode, SelectState = context.Item.SelectState, City = context.Item.City, OpeningBalance = context.Item.OpeningBalance, DebitAmt = context.Item.DebitAmt, CreditAmt = context.Item.CreditAmt, Balance = context.Item.Balance, CustomerId = context.Item.CustomerId, TDSPercentage = context.Item.TDSPercentage, TCSPercentage = context.Item.TCSPercentage, IsActive = value, IsDeleted = context.Item.IsDeleted }, "api/Vendor/UpdateAsync"); }));
                 cellBuilder.CloseComponent();
             }));
             builder.CloseComponent();

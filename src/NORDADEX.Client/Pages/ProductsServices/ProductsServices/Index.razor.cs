@@ -147,7 +147,11 @@ public class Index : ComponentBase
             switchBuilder.AddAttribute(107, "Color", Color.Success);
             switchBuilder.AddAttribute(108, "UncheckedColor", Color.Error);
             switchBuilder.AddAttribute(109, "Value", context.Item.IsActive);
-            switchBuilder.AddAttribute(110, "ValueChanged", EventCallback.Factory.Create<bool>(this, (bool value) => { context.Item.IsActive = value; }));
+            switchBuilder.AddAttribute(110, "ValueChanged", EventCallback.Factory.Create<bool>(this, async (bool value) =>
+            {
+                context.Item.IsActive = value;
+                await httpContext.PutItem<ItemDetailsDto>(new ItemDetailsDto { Id = context.Item.Id, ProductOrService = context.Item.ProductOrService, ItemName = context.Item.ItemName, SellingPrice = context.Item.SellingPrice, IsSellingPriceWithTax = context.Item.IsSellingPriceWithTax, HSNSAC = context.Item.HSNSAC, PurchasePrice = context.Item.PurchasePrice, IsPurchasePriceWithTax = context.Item.IsPurchasePriceWithTax, BarCode = context.Item.BarCode, Description = context.Item.Description, OpeningQuantity = context.Item.OpeningQuantity, OpeningPurchasePriceWT = context.Item.OpeningPurchasePriceWT, OpeningStockValueWT = context.Item.OpeningStockValueWT, TaxId = context.Item.TaxId, UnitId = context.Item.UnitId, CategoryId = context.Item.CategoryId, IsActive = value, IsDeleted = context.Item.IsDeleted }, "api/ItemDetails/UpdateAsync");
+            }));
             switchBuilder.CloseComponent();
         }));
         builder.CloseComponent();

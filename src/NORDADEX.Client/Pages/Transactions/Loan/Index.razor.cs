@@ -202,7 +202,11 @@ public class Index : ComponentBase
             cell.AddAttribute(1, "Color", Color.Success);
             cell.AddAttribute(2, "UnCheckedColor", Color.Error);
             cell.AddAttribute(3, "Value", context.Item.IsActive);
-            cell.AddAttribute(4, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsActive = value));
+            cell.AddAttribute(4, "ValueChanged", EventCallback.Factory.Create<bool>(this, async value =>
+            {
+                context.Item.IsActive = value;
+                await httpContext.PutItem<LoanDto>(new LoanDto { Id = context.Item.Id, LoanNo = context.Item.LoanNo, LoanStartDate = context.Item.LoanStartDate, LoanEndDate = context.Item.LoanEndDate, NoOfDues = context.Item.NoOfDues, LoanDueAmount = context.Item.LoanDueAmount, LevelId = context.Item.LevelId, EmpDetailId = context.Item.EmpDetailId, LoanAmount = context.Item.LoanAmount, IsActive = value }, "api/Loan/UpdateAsync");
+            }));
             cell.CloseComponent();
         };
 
