@@ -270,7 +270,7 @@ namespace NORDADEX.Client.Pages.SalesReturn
         private async Task CustomerHasChanged(CustomerDetail customerDetail)
         {
             salesDTO.CustomerDetail = customerDetail;
-            salesDTO.CustomerId = customerDetail.Id;
+            salesDTO.CustomerId = customerDetail?.Id ?? 0;
         }
 
         private async Task<IEnumerable<CustomerDetail>> CustomerSearch(string value, CancellationToken token)
@@ -308,7 +308,7 @@ namespace NORDADEX.Client.Pages.SalesReturn
         {
             SelectedItemCategory = itemCategory;
             SelectedItemDetail = null;
-            if (itemCategory.Id > 0)
+            if (itemCategory?.Id > 0)
                 tempItemDetails = ItemDetails.Where(x => x.ItemCategory.Id == itemCategory.Id).ToList();
             else
                 tempItemDetails = ItemDetails.ToList();

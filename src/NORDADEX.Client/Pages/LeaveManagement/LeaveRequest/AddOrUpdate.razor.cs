@@ -100,7 +100,7 @@ namespace NORDADEX.Client.Pages.LeaveManagement.LeaveRequest
       
         private async Task EmployeeHasChanged(EmpDetails empDetails)
         {
-            leaveRequestDto.EmpDetailId = empDetails.Id;
+            leaveRequestDto.EmpDetailId = empDetails?.Id ?? 0;
             leaveRequestDto.SelectedEmployeeDetail = empDetails;
             StateHasChanged();
         }
@@ -127,7 +127,7 @@ namespace NORDADEX.Client.Pages.LeaveManagement.LeaveRequest
 
         private async Task LeaveTypesHasChanged(LeaveTypes leaveTypes)
         {
-            leaveRequestDto.LeaveTypeId = leaveTypes.Id;
+            leaveRequestDto.LeaveTypeId = leaveTypes?.Id ?? 0;
             leaveRequestDto.SelectedLeaveTypesDetail = leaveTypes;
             StateHasChanged();
         }
@@ -154,7 +154,7 @@ namespace NORDADEX.Client.Pages.LeaveManagement.LeaveRequest
 
         private async Task ApprovalEmployeeHasChanged(EmpDetails approvalEmpDetails)
         {
-            leaveRequestDto.ApprovalEmpDetailId = approvalEmpDetails.Id;
+            leaveRequestDto.ApprovalEmpDetailId = approvalEmpDetails?.Id ?? 0;
             leaveRequestDto.SelectedApprovalEmployeeDetail = approvalEmpDetails;
             StateHasChanged();
         }

@@ -89,7 +89,7 @@ namespace NORDADEX.Client.Pages.Masters.EmployeeDetail
         #region Category Autocomplete
         private async Task CategoryHasChanged(CategoryMaster categoryMaster)
         {
-            empDetailsDto.CategoryId = categoryMaster.Id;
+            empDetailsDto.CategoryId = categoryMaster?.Id ?? 0;
             empDetailsDto.SelectedCategoryDetail = categoryMaster;
             StateHasChanged();
         }
@@ -117,7 +117,7 @@ namespace NORDADEX.Client.Pages.Masters.EmployeeDetail
         #region Department Autocomplete
         private async Task DepartmentHasChanged(DepartmentMaster departmentMaster)
         {
-            empDetailsDto.DepartmentId = departmentMaster.Id;
+            empDetailsDto.DepartmentId = departmentMaster?.Id ?? 0;
             empDetailsDto.SelectedDepartmentDetail = departmentMaster;
             StateHasChanged();
         }
@@ -144,7 +144,7 @@ namespace NORDADEX.Client.Pages.Masters.EmployeeDetail
         #region Designation Autocomplete
         private async Task DesignationHasChanged(DesignationMaster designationMaster)
         {
-            empDetailsDto.DesignationId = designationMaster.Id;
+            empDetailsDto.DesignationId = designationMaster?.Id ?? 0;
             empDetailsDto.SelectedDesignationDetail = designationMaster;
             StateHasChanged();
         }
@@ -171,7 +171,7 @@ namespace NORDADEX.Client.Pages.Masters.EmployeeDetail
         #region Batch Autocomplete
         private async Task BatchHasChanged(BatchMaster batchMaster)
         {
-            empDetailsDto.BatchId = batchMaster.Id;
+            empDetailsDto.BatchId = batchMaster?.Id ?? 0;
             empDetailsDto.SelectedBatchDetail = batchMaster;
             StateHasChanged();
         }

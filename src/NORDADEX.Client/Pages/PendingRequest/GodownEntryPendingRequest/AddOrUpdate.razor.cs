@@ -457,7 +457,7 @@ namespace NORDADEX.Client.Pages.PendingRequest.GodownEntryPendingRequest
 
         private async Task OutSourceHasChanged(OutSourceDetails outSourceDetails)
         {
-            purchaseEntryRequestDTO.OutSourceDetailsId = outSourceDetails.Id;
+            purchaseEntryRequestDTO.OutSourceDetailsId = outSourceDetails?.Id ?? 0;
             purchaseEntryRequestDTO.SelectedOutSourceDetail = outSourceDetails;
             StateHasChanged();
         }
@@ -487,7 +487,7 @@ namespace NORDADEX.Client.Pages.PendingRequest.GodownEntryPendingRequest
         
         private async Task VendorHasChanged(Vendor vendor)
         {
-            purchaseEntryRequestDTO.VendorId = vendor.Id;
+            purchaseEntryRequestDTO.VendorId = vendor?.Id ?? 0;
             purchaseEntryRequestDTO.SelectedVendorDetail = vendor;
             StateHasChanged();
         }

@@ -189,7 +189,7 @@ namespace NORDADEX.Client.Pages.PendingRequest.SupplierInwardPendingRequest
         }
         private async Task OutSourceHasChanged(OutSourceDetails outSourceDetails)
         {
-            purchaseEntryRequestDTO.OutSourceDetailsId = outSourceDetails.Id;
+            purchaseEntryRequestDTO.OutSourceDetailsId = outSourceDetails?.Id ?? 0;
             purchaseEntryRequestDTO.SelectedOutSourceDetail = outSourceDetails;
             StateHasChanged();
         }

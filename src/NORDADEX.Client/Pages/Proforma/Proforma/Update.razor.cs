@@ -140,7 +140,17 @@ public partial class Update
             proformaDTO.IsDraft = false;
         }
         proformaDTO.ProformaItemDTOs = ProformaItemDTOs;
-        await httpContext.PostItem<ProformaDTO>(proformaDTO, "api/Proforma/UpdateAsync");
+        try
+        {
+            await httpContext.PostItem<ProformaDTO>(proformaDTO, "api/Proforma/UpdateAsync");
+        }
+        catch (Exception ex)
+        {
+            isVisible = false;
+            snackbar.Add(ex.Message, Severity.Error);
+            StateHasChanged();
+            return;
+        }
 
         if (proformaDTO.IsPrint)
         {
@@ -180,7 +190,7 @@ public partial class Update
     private async Task CustomerHasChanged(CustomerDetail customerDetail)
     {
         proformaDTO.CustomerDetail = customerDetail;
-        proformaDTO.CustomerId = customerDetail.Id;
+        proformaDTO.CustomerId = customerDetail?.Id ?? 0;
     }
 
     private async Task<IEnumerable<CustomerDetail>> CustomerSearch(string value, CancellationToken token)
@@ -221,7 +231,7 @@ public partial class Update
     {
         SelectedItemCategory = itemCategory;
         SelectedItemDetail = null;
-        if (itemCategory.Id > 0)
+        if (itemCategory?.Id > 0)
         {
             tempItemDetails = ItemDetails.Where(x => x.ItemCategory.Id == itemCategory.Id).ToList();
         }

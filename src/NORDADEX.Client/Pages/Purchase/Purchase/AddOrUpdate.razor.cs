@@ -101,10 +101,10 @@ namespace NORDADEX.Client.Pages.Purchase.Purchase
                 isVisible = false;
                 return;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
-
+                isVisible = false;
+                snackbar.Add(ex.Message, Severity.Error);
             }
 
         }
@@ -184,7 +184,7 @@ namespace NORDADEX.Client.Pages.Purchase.Purchase
         private async Task CustomerHasChanged(Vendor customerDetail)
         {
             salesDTO.Vendor = customerDetail;
-            salesDTO.VendorId = customerDetail.Id;
+            salesDTO.VendorId = customerDetail?.Id ?? 0;
 
         }
 
@@ -224,7 +224,7 @@ namespace NORDADEX.Client.Pages.Purchase.Purchase
         {
              SelectedItemCategory = itemCategory;
            SelectedItemDetail = null;
-            if (itemCategory.Id > 0) tempItemDetails = ItemDetails.Where(x => x.ItemCategory.Id == itemCategory.Id).ToList();
+            if (itemCategory?.Id > 0) tempItemDetails = ItemDetails.Where(x => x.ItemCategory.Id == itemCategory.Id).ToList();
             else tempItemDetails = ItemDetails.ToList();
 
         }

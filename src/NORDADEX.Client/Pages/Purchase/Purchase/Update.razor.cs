@@ -539,7 +539,8 @@ namespace NORDADEX.Client.Pages.Purchase.Purchase
             }
             catch (Exception ee)
             {
-
+                isVisible = false;
+                snackbar.Add(ee.Message, Severity.Error);
             }
         }
         private async void Submit(int i)

@@ -95,6 +95,8 @@ namespace NORDADEX.Client.Pages.Purchase.PurchaseReturn
             }
             catch (Exception ex)
             {
+                isVisible = false;
+                snackbar.Add(ex.Message, Severity.Error);
             }
         }
 
@@ -176,7 +178,7 @@ namespace NORDADEX.Client.Pages.Purchase.PurchaseReturn
         private async Task CustomerHasChanged(Vendor customerDetail)
         {
             salesDTO.Vendor = customerDetail;
-            salesDTO.VendorId = customerDetail.Id;
+            salesDTO.VendorId = customerDetail?.Id ?? 0;
         }
 
         private async Task<IEnumerable<Vendor>> CustomerSearch(string value, CancellationToken token)
@@ -206,7 +208,7 @@ namespace NORDADEX.Client.Pages.Purchase.PurchaseReturn
             SelectedItemCategory = itemCategory;
             SelectedItemDetail = null;
 
-            if (itemCategory.Id > 0)
+            if (itemCategory?.Id > 0)
             {
                 tempItemDetails = ItemDetails.Where(x => x.ItemCategory.Id == itemCategory.Id).ToList();
             }

@@ -509,9 +509,10 @@ namespace NORDADEX.Client.Pages.Purchase.PurchaseReturn
 
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                isVisible = false;
+                snackbar.Add(ex.Message, Severity.Error);
             }
         }
 

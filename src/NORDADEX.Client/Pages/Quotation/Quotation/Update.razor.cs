@@ -100,7 +100,17 @@ namespace NORDADEX.Client.Pages.Quotation.Quotation
             quotationDTO.QuotationItemDTOs = QuotationItemDTOs;
 
 
-            await httpContext.PostItem(quotationDTO, "api/Quotation/UpdateAsync");
+            try
+            {
+                await httpContext.PostItem(quotationDTO, "api/Quotation/UpdateAsync");
+            }
+            catch (Exception ex)
+            {
+                isVisible = false;
+                snackbar.Add(ex.Message, Severity.Error);
+                StateHasChanged();
+                return;
+            }
             if (quotationDTO.IsPrint == true)
             {
                 await ReportAsync(quotationDTO);
@@ -139,7 +149,7 @@ namespace NORDADEX.Client.Pages.Quotation.Quotation
         private async Task CustomerHasChanged(CustomerDetail customerDetail)
         {
             quotationDTO.CustomerDetail = customerDetail;
-            quotationDTO.CustomerId = customerDetail.Id;
+            quotationDTO.CustomerId = customerDetail?.Id ?? 0;
         }
 
         private async Task<IEnumerable<CustomerDetail>> CustomerSearch(string value, CancellationToken token)
@@ -166,7 +176,7 @@ namespace NORDADEX.Client.Pages.Quotation.Quotation
             SelectedItemCategory = itemCategory;
             SelectedItemDetail = null;
 
-            if (itemCategory.Id > 0)
+            if (itemCategory?.Id > 0)
             {
                 tempItemDetails = ItemDetails.Where(x => x.ItemCategory.Id == itemCategory.Id).ToList();
 

@@ -381,7 +381,7 @@ namespace NORDADEX.Client.Pages.Request.SupplierInwardRequest
 
         private async Task OutSourceHasChanged(OutSourceDetails outSourceDetails)
         {
-            purchaseEntryRequestDTO.OutSourceDetailsId = outSourceDetails.Id;
+            purchaseEntryRequestDTO.OutSourceDetailsId = outSourceDetails?.Id ?? 0;
             purchaseEntryRequestDTO.SelectedOutSourceDetail = outSourceDetails;
             StateHasChanged();
         }
