@@ -309,9 +309,16 @@ namespace NORDADEX.Client.Pages.Transactions.Advances
         [Inject] private IJSRuntime JS { get; set; }
         public async void ReportAsync(JournalEntries advance)
         {
-            HttpFileDTO result = await httpContext.GetItem<HttpFileDTO>($"api/CustomerAdvance/ReportAsync/{"{id}"}/type/{"{type}"}/reporttitle/{"{title}"}"
-                 .Replace("{id}", advance.Id.ToString()).Replace("{type}", "CAV").Replace("{title}", "ADVANCE STATEMENT"));
-            await JS.InvokeVoidAsync("jsOpenIntoNewTab", result.FileName, Convert.ToBase64String(result.FileData));
+            try
+            {
+                HttpFileDTO result = await httpContext.GetItem<HttpFileDTO>($"api/CustomerAdvance/ReportAsync/{"{id}"}/type/{"{type}"}/reporttitle/{"{title}"}"
+                     .Replace("{id}", advance.Id.ToString()).Replace("{type}", "CAV").Replace("{title}", "ADVANCE STATEMENT"));
+                await JS.InvokeVoidAsync("jsOpenIntoNewTab", result.FileName, Convert.ToBase64String(result.FileData));
+            }
+            catch (Exception)
+            {
+                snackbar.Add("Report could not be loaded", Severity.Error);
+            }
 
         }
         #region EVENTS

@@ -62,8 +62,15 @@ namespace NORDADEX.Client.Pages.Transactions.CompanyStock
 
         public async void ReportAsync(CInOutwardDetails e)
         {
-            HttpFileDTO fileDTO = await httpContext.GetItem<HttpFileDTO>("api/OutwardTransaction/ReportAsync/{id}/type/{type}/reporttitle/{title}".Replace("{id}", e.Id.ToString()).Replace("{type}", "COS").Replace("{title}", "COMPANY STOCK"));
-            await JS.InvokeVoidAsync("jsOpenIntoNewTab", fileDTO.FileName, Convert.ToBase64String(fileDTO.FileData));
+            try
+            {
+                HttpFileDTO fileDTO = await httpContext.GetItem<HttpFileDTO>("api/OutwardTransaction/ReportAsync/{id}/type/{type}/reporttitle/{title}".Replace("{id}", e.Id.ToString()).Replace("{type}", "COS").Replace("{title}", "COMPANY STOCK"));
+                await JS.InvokeVoidAsync("jsOpenIntoNewTab", fileDTO.FileName, Convert.ToBase64String(fileDTO.FileData));
+            }
+            catch (Exception)
+            {
+                snackbar.Add("Report could not be loaded", Severity.Error);
+            }
         }
         private void RowClicked(DataGridRowClickEventArgs<CInOutwardDetails> args)
         {

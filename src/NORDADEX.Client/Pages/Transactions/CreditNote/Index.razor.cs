@@ -252,9 +252,16 @@ namespace NORDADEX.Client.Pages.Transactions.CreditNote
         public async void ReportAsync(CreditNoteDTO e)
         {
             isVisible = true;
-            var data = await httpContext.GetItem<HttpFileDTO>("api/OutwardTransaction/ReportAsync/{id}/type/{type}/reporttitle/{title}".Replace("{id}", e.OutwardId.ToString()).Replace("{type}", "OU").Replace("{title}", "Outward DC"));
-            await JS.InvokeVoidAsync("jsOpenIntoNewTab", data.FileName, Convert.ToBase64String(data.FileData));
-            await JS.InvokeVoidAsync("jsOpenIntoNewTab", data.FileName, Convert.ToBase64String(data.FileData));
+            try
+            {
+                var data = await httpContext.GetItem<HttpFileDTO>("api/OutwardTransaction/ReportAsync/{id}/type/{type}/reporttitle/{title}".Replace("{id}", e.OutwardId.ToString()).Replace("{type}", "OU").Replace("{title}", "Outward DC"));
+                await JS.InvokeVoidAsync("jsOpenIntoNewTab", data.FileName, Convert.ToBase64String(data.FileData));
+                await JS.InvokeVoidAsync("jsOpenIntoNewTab", data.FileName, Convert.ToBase64String(data.FileData));
+            }
+            catch (Exception)
+            {
+                snackbar.Add("Report could not be loaded", Severity.Error);
+            }
             isVisible = false;
             StateHasChanged();
         }
@@ -262,8 +269,15 @@ namespace NORDADEX.Client.Pages.Transactions.CreditNote
         public async void ReportInvoiceAsync(CreditNoteDTO e)
         {
             isVisible = true;
-            var data = await httpContext.GetItem<HttpFileDTO>("api/CentringInvoice/ReportAsync/{id}".Replace("{id}", e.CenteringInvoiceId.ToString()));
-            await JS.InvokeVoidAsync("jsOpenIntoNewTab", data.FileName, Convert.ToBase64String(data.FileData));
+            try
+            {
+                var data = await httpContext.GetItem<HttpFileDTO>("api/CentringInvoice/ReportAsync/{id}".Replace("{id}", e.CenteringInvoiceId.ToString()));
+                await JS.InvokeVoidAsync("jsOpenIntoNewTab", data.FileName, Convert.ToBase64String(data.FileData));
+            }
+            catch (Exception)
+            {
+                snackbar.Add("Report could not be loaded", Severity.Error);
+            }
             isVisible = false;
             StateHasChanged();
         }

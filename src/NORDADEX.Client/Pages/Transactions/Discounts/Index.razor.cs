@@ -122,9 +122,16 @@ public partial class Index:ComponentBase
         var api = "api/CustomerDiscounts/ReportAsync/{id}/type/{type}/reporttitle/{title}".Replace("{id}", e.Id.ToString()).Replace("{type}", "CDC").Replace("{title}", "ADVANCE STATEMENT");
 
 
-        HttpFileDTO httpFileDTO = await httpContext.GetItem<HttpFileDTO>(api);
-        await JS.InvokeVoidAsync("jsOpenIntoNewTab", httpFileDTO.FileName,
-                                            Convert.ToBase64String(httpFileDTO.FileData));
+        try
+        {
+            HttpFileDTO httpFileDTO = await httpContext.GetItem<HttpFileDTO>(api);
+            await JS.InvokeVoidAsync("jsOpenIntoNewTab", httpFileDTO.FileName,
+                                                Convert.ToBase64String(httpFileDTO.FileData));
+        }
+        catch (Exception)
+        {
+            snackbar.Add("Report could not be loaded", Severity.Error);
+        }
     }
     private List<string> _events = new();
     public RolePermission rolePermission = new RolePermission();

@@ -457,8 +457,15 @@ namespace NORDADEX.Client.Pages.Transactions.Invoice
         public async void ReportAsync(NORDADEX.Shared.Models.CenteringInvoiceDetails e)
         {
             isVisible = true;
-            var httpResponse = await httpContext.GetItem<HttpFileDTO>("api/CentringInvoice/ReportAsync/{id}".Replace("{id}", e.Id.ToString()));
-            await JS.InvokeVoidAsync("jsOpenIntoNewTab", httpResponse.FileName, Convert.ToBase64String(httpResponse.FileData));
+            try
+            {
+                var httpResponse = await httpContext.GetItem<HttpFileDTO>("api/CentringInvoice/ReportAsync/{id}".Replace("{id}", e.Id.ToString()));
+                await JS.InvokeVoidAsync("jsOpenIntoNewTab", httpResponse.FileName, Convert.ToBase64String(httpResponse.FileData));
+            }
+            catch (Exception)
+            {
+                snackbar.Add("Report could not be loaded", Severity.Error);
+            }
             isVisible = false;
             StateHasChanged();
         }

@@ -529,9 +529,16 @@ namespace NORDADEX.Client.Pages.Transactions.MonthlyGSTInvoice
             isVisible = true;
             HttpFileDTO dTO = new HttpFileDTO();
             var url = "api/CentringInvoice/MonthlyGSTReportAsync/{id}".Replace("{id}", e.Id.ToString());
-            dTO = await httpContext.GetItem<HttpFileDTO>(url);
-            var fileName = string.Concat(e.DraftCode, "-", e.CustomerDetail.CustomerName, "-", e.SiteLocations.SiteName, ".pdf");
-            await JS.InvokeVoidAsync("jsDownloadFile", fileName, dTO.FileData);
+            try
+            {
+                dTO = await httpContext.GetItem<HttpFileDTO>(url);
+                var fileName = string.Concat(e.DraftCode, "-", e.CustomerDetail.CustomerName, "-", e.SiteLocations.SiteName, ".pdf");
+                await JS.InvokeVoidAsync("jsDownloadFile", fileName, dTO.FileData);
+            }
+            catch (Exception)
+            {
+                snackbar.Add("Report could not be loaded", Severity.Error);
+            }
             isVisible = false;
             StateHasChanged();
         }

@@ -239,8 +239,15 @@ namespace NORDADEX.Client.Pages.Transactions.MonthlyInvoice
         {
             isVisible = true;
             var getPDFUrl = $"api/CentringInvoice/MonthlyReportAsync/{e.Id}";
-            NORDADEX.Shared.DTO.HttpFileDTO result = await httpContext.GetItem<NORDADEX.Shared.DTO.HttpFileDTO>(apiEndpoint: getPDFUrl);
-            await JS.InvokeVoidAsync(identifier: "jsDownloadFile", $"{e.DraftCode}-{e.CustomerDetail.CustomerName}-{e.SiteLocations.SiteName}.pdf", result.FileData);
+            try
+            {
+                NORDADEX.Shared.DTO.HttpFileDTO result = await httpContext.GetItem<NORDADEX.Shared.DTO.HttpFileDTO>(apiEndpoint: getPDFUrl);
+                await JS.InvokeVoidAsync(identifier: "jsDownloadFile", $"{e.DraftCode}-{e.CustomerDetail.CustomerName}-{e.SiteLocations.SiteName}.pdf", result.FileData);
+            }
+            catch (Exception)
+            {
+                snackbar.Add("Report could not be loaded", Severity.Error);
+            }
             isVisible = false;
             StateHasChanged();
 
@@ -254,7 +261,10 @@ namespace NORDADEX.Client.Pages.Transactions.MonthlyInvoice
             if (result != null)
                 getFileInfo = JsonConvert.DeserializeObject<HttpFileDTO>(result.ToString());
 
-            await JS.InvokeVoidAsync(identifier: "jsOpenIntoNewTab", getFileInfo.FileName, Convert.ToBase64String(getFileInfo.FileData));
+            if (getFileInfo?.FileData != null)
+            {
+                await JS.InvokeVoidAsync(identifier: "jsOpenIntoNewTab", getFileInfo.FileName, Convert.ToBase64String(getFileInfo.FileData));
+            }
 
             isVisible = false;
             StateHasChanged();

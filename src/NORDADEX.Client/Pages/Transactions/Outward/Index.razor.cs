@@ -205,8 +205,15 @@ public partial class Index
     public async void ReportInvoiceAsync(OutwardIndexDTO e)
     {
         isVisible = true;
-        HttpFileDTO httpFileDTO = await _httpContext.GetItem<HttpFileDTO>(apiEndpoint: "api/CentringInvoice/ReportAsync/{id}".Replace("{id}", e.CenteringInvoiceId.ToString()));
-        await JS.InvokeVoidAsync("jsOpenIntoNewTab", httpFileDTO.FileName, Convert.ToBase64String(httpFileDTO.FileData));
+        try
+        {
+            HttpFileDTO httpFileDTO = await _httpContext.GetItem<HttpFileDTO>(apiEndpoint: "api/CentringInvoice/ReportAsync/{id}".Replace("{id}", e.CenteringInvoiceId.ToString()));
+            await JS.InvokeVoidAsync("jsOpenIntoNewTab", httpFileDTO.FileName, Convert.ToBase64String(httpFileDTO.FileData));
+        }
+        catch (Exception)
+        {
+            _snackbar.Add("Report could not be loaded", Severity.Error);
+        }
         isVisible = false;
         this.StateHasChanged();
     }

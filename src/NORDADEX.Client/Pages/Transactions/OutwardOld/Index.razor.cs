@@ -236,17 +236,31 @@ namespace NORDADEX.Client.Pages.Transactions.OutwardOld
         public async void ReportAsync(OutwardIndexDTO e)
         {
             isVisible = true;
-            var _httpFileDTO = await httpContext.GetItem<HttpFileDTO>("api/OutwardTransaction/ReportAsync/{id}/type/{type}/reporttitle/{title}".Replace("{id}", e.OutwardId.ToString()).Replace("{type}", "OU").Replace("{title}", "DC"));
-            await JS.InvokeVoidAsync("jsOpenIntoNewTab", _httpFileDTO.FileName, Convert.ToBase64String(_httpFileDTO.FileData));
-            await JS.InvokeVoidAsync("jsDownloadFile", $"{e.DraftCode}-{e.CustomerName}-{e.SiteName}.pdf", _httpFileDTO.FileData);
+            try
+            {
+                var _httpFileDTO = await httpContext.GetItem<HttpFileDTO>("api/OutwardTransaction/ReportAsync/{id}/type/{type}/reporttitle/{title}".Replace("{id}", e.OutwardId.ToString()).Replace("{type}", "OU").Replace("{title}", "DC"));
+                await JS.InvokeVoidAsync("jsOpenIntoNewTab", _httpFileDTO.FileName, Convert.ToBase64String(_httpFileDTO.FileData));
+                await JS.InvokeVoidAsync("jsDownloadFile", $"{e.DraftCode}-{e.CustomerName}-{e.SiteName}.pdf", _httpFileDTO.FileData);
+            }
+            catch (Exception)
+            {
+                snackbar.Add("Report could not be loaded", Severity.Error);
+            }
             isVisible = false;
             StateHasChanged();
         }
         public async void ReportInvoiceAsync(OutwardIndexDTO e)
         {
             isVisible = true;
-            var _httpFileDTO = await httpContext.GetItem<HttpFileDTO>("api/CentringInvoice/ReportAsync/{id}".Replace("{id}", e.CenteringInvoiceId.ToString()));
-            await JS.InvokeVoidAsync("jsDownloadFile", $"{e.DraftCode}-{e.CustomerName}-{e.SiteName}.pdf", _httpFileDTO.FileData);
+            try
+            {
+                var _httpFileDTO = await httpContext.GetItem<HttpFileDTO>("api/CentringInvoice/ReportAsync/{id}".Replace("{id}", e.CenteringInvoiceId.ToString()));
+                await JS.InvokeVoidAsync("jsDownloadFile", $"{e.DraftCode}-{e.CustomerName}-{e.SiteName}.pdf", _httpFileDTO.FileData);
+            }
+            catch (Exception)
+            {
+                snackbar.Add("Report could not be loaded", Severity.Error);
+            }
             isVisible = false;
             StateHasChanged();
         }
