@@ -140,7 +140,7 @@ namespace NORDADEX.Client.Pages.Transactions.Outward
             if (result.Data != null)
             {
                 await httpContext.PostItem((result.Data as SiteLocations), "api/SiteLocations/AddAsync");
-                await OnInitializedAsync();
+                customerSites = await httpContext.GetListItems<DropDownDTO>("api/DropDown/GetSiteLocationDD");
                 snackbar.Add("Created Successfully", Severity.Success);
             }
         }
@@ -166,7 +166,7 @@ namespace NORDADEX.Client.Pages.Transactions.Outward
             if (result.Data != null)
             {
                 await httpContext.PostItem((result.Data as CustomerDetailsDto), "api/CustomerDetails/AddAsync");
-                await OnInitializedAsync();
+                customerDetails = await httpContext.GetListItems<DropDownDTO>("api/DropDown/GetCustomerDD");
                 snackbar.Add("Created Successfully", Severity.Success);
             }
         }

@@ -143,7 +143,7 @@ namespace NORDADEX.Client.Pages.Transactions.OutwardOld
         }
         void AddTimeToDatetimeDD()
         {
-            if (TimeSDD is not null)
+            if (TimeSDD.HasValue && InOutwardDetailDTO.DueDate.HasValue)
             {
                 var time = TimeSDD ?? TimeSpan.Zero;
                 InOutwardDetailDTO.DueDate = new DateTime(InOutwardDetailDTO.DueDate.Value.Year, InOutwardDetailDTO.DueDate.Value.Month, InOutwardDetailDTO.DueDate.Value.Day, time.Hours, time.Minutes, 0);
@@ -514,6 +514,7 @@ namespace NORDADEX.Client.Pages.Transactions.OutwardOld
 
         private async Task CustomerHasChanged(CustomerDetail customerDetail)
         {
+            if (customerDetail == null) return;
             isVisible = true;
             StateHasChanged();
 
@@ -543,7 +544,7 @@ namespace NORDADEX.Client.Pages.Transactions.OutwardOld
 
         private async Task SiteLocationHasChanged(SiteLocations siteLocation)
         {
-            InOutwardDetailDTO.SiteLocationId = siteLocation.Id;
+            InOutwardDetailDTO.SiteLocationId = siteLocation?.Id ?? 0;
             SelectedSiteLocationDetail = siteLocation;
         }
 

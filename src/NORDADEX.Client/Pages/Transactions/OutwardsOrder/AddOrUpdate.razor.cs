@@ -491,6 +491,7 @@ namespace NORDADEX.Client.Pages.Transactions.OutwardsOrder
 
         private async Task CustomerHasChanged(CustomerDetail customerDetail)
         {
+            if (customerDetail == null) return;
             isVisible = true;
             StateHasChanged();
             InOutwardDetailDTO.CustomerId = customerDetail.Id;
@@ -528,7 +529,7 @@ namespace NORDADEX.Client.Pages.Transactions.OutwardsOrder
 
         private async Task SiteLocationHasChanged(SiteLocations siteLocation)
         {
-            InOutwardDetailDTO.SiteLocationId = siteLocation.Id;
+            InOutwardDetailDTO.SiteLocationId = siteLocation?.Id ?? 0;
             SelectedSiteLocationDetail = siteLocation;
         }
 
@@ -658,7 +659,7 @@ namespace NORDADEX.Client.Pages.Transactions.OutwardsOrder
                 }
             }
 
-            if (SelectedMeterialMaster == null)
+            if (SelectedMeterialMaster == null && meterialMasters.Any())
             {
                 SelectedMeterialMaster = meterialMasters.FirstOrDefault();
                 Qty = 1;

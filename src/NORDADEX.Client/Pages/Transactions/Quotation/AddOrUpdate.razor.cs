@@ -396,7 +396,7 @@ namespace NORDADEX.Client.Pages.Transactions.Quotation
             customerDetails = await httpContext.GetListItems<CustomerDetail>("api/CustomerDetails/GetListAsync");
             meterialMasters = await httpContext.GetListItems<MeterialMaster>("api/MaterialMasters/GetListAsync");
 
-            if (MaterialId == 0)
+            if (MaterialId == 0 && meterialMasters.Any())
             {
                 MaterialId = meterialMasters.FirstOrDefault().Id;
                 Qty = 1;
@@ -419,7 +419,7 @@ namespace NORDADEX.Client.Pages.Transactions.Quotation
 
             if (InOutwardDetailDTO.CustomerId == 0)
             {
-                InOutwardDetailDTO.CustomerId = customerDetails.FirstOrDefault().Id;
+                InOutwardDetailDTO.CustomerId = customerDetails.FirstOrDefault()?.Id ?? 0;
             }
             if (InOutwardDetailDTO.CustomerId > 0)
             {
