@@ -25,8 +25,11 @@ namespace NORDADEX.Tests
 
             Act(provider, () => Input(provider, "Customer Name").Change("Lakshmi Builders"));
             Act(provider, () => Input(provider, "Contact Number").Change("9840012345"));
+            Act(provider, () => Input(provider, "Referral Name").Change("Mohan"));
+            Act(provider, () => Input(provider, "Referral Number").Change("9840055555"));
             Act(provider, () => provider.Find("form").Submit());
             page.WaitForAssertion(() => Assert.Contains("Lakshmi Builders", page.Markup));
+            Assert.Contains(StandIn.Store.List<CustomerDetailsDto>("CustomerDetails"), c => c.CustomerName == "Lakshmi Builders" && c.ReferralName == "Mohan" && c.ReferralNumber == "9840055555");
             var id = StandIn.Store.List<CustomerDTO>("CustomerDetails").Single(c => c.CustomerName == "Lakshmi Builders").Id;
 
             Act(page, () => Row(page, "Lakshmi Builders").QuerySelector("button[title='Bio Data']").Click());

@@ -49,6 +49,17 @@ namespace NORDADEX.Tests
         }
 
         [Fact]
+        public void Level_switched_off_in_the_list_is_stored_inactive()
+        {
+            var level = Add("LevelMaster", new { Name = "Grade Z", IsActive = true });
+            RenderProviders();
+            var page = Render<Masters.LevelMaster.Index>();
+            page.WaitForAssertion(() => Row(page, "Grade Z", true));
+            Act(page, () => Row(page, "Grade Z", true).QuerySelector("input[type=checkbox]").Change(false));
+            page.WaitForAssertion(() => Assert.False(StandIn.Store.List<LevelMaster>("LevelMaster").Single(l => l.Id == level).IsActive));
+        }
+
+        [Fact]
         public void Employee_needs_a_ticket_number_is_listed_with_its_stored_masters_and_is_edited_and_deleted()
         {
             var category = Add("CategoryMaster", new { Name = "Skilled" });

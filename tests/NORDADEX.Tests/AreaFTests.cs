@@ -69,19 +69,22 @@ namespace NORDADEX.Tests
             var s = Site("Meena Traders", "Porur");
             var invoice = Invoice(s, 1500m);
             Add("CustomerAdvance", new { CustomerId = s.Customer, CustomerSiteId = s.Site, CenteringInvoiceDetailId = invoice, Amount = 400m, InOut = "In" });
+            var paid = (s.Customer, Add("SiteLocations", new { CustomerId = s.Customer, SiteName = "Besant Nagar" }), s.Material);
+            Add("CustomerAdvance", new { CustomerId = paid.Customer, CustomerSiteId = paid.Item2, CenteringInvoiceDetailId = Invoice(paid, 900m), Amount = 900m, InOut = "In" });
             RenderProviders();
             var page = Render<Transactions.Invoice.Index>();
-            page.WaitForAssertion(() => Assert.Contains("Partial Paid", Row(page, "Meena Traders").TextContent));
-            Assert.Contains("1500", Row(page, "Meena Traders").TextContent);
+            page.WaitForAssertion(() => Assert.Contains("Partial Paid", Row(page, "Porur").TextContent));
+            Assert.Equal("Paid", Row(page, "Besant Nagar").QuerySelector(".mud-column-status-paid")?.TextContent);
+            Assert.Contains("1500", Row(page, "Porur").TextContent);
 
-            Act(page, () => Row(page, "Meena Traders").QuerySelector(".mud-button-filled-success").Click());
+            Act(page, () => Row(page, "Porur").QuerySelector(".mud-button-filled-success").Click());
             Eventually(() => Assert.Contains("1100", Opened("jsOpenIntoNewTab")));
 
             Act(page, () => Input(page, "ToDate").Change(Month.AddDays(-3).ToString("dd/MM/yyyy")));
             Snackbars.WaitForAssertion(() => Assert.Contains("FromDate and ToDate Range wrong", Snackbars.Markup));
 
-            Act(page, () => Row(page, "Meena Traders").QuerySelector(".mud-button-filled-error").Click());
-            page.WaitForAssertion(() => Assert.DoesNotContain("Meena Traders", page.Markup));
+            Act(page, () => Row(page, "Porur").QuerySelector(".mud-button-filled-error").Click());
+            page.WaitForAssertion(() => Assert.DoesNotContain("Porur", page.Markup));
             Assert.Null(StandIn.Store.Get("CentringInvoice", invoice));
         }
 

@@ -72,9 +72,11 @@ namespace NORDADEX.Tests
             Add("Payments", new { PayINOUT = "PayOut", CustomerId = ravi, Amount = 200m, DraftCode = "R-2", PaymentMethodDTO = new { PaymentMode = "Cash" } });
             Add("Payments", new { PayINOUT = "PayIn", CustomerId = other, Amount = 999m, DraftCode = "A-1", PaymentMethodDTO = new { PaymentMode = "Cash" } });
             var provider = RenderProviders();
-            var page = Render<Pages.Payments.Index>(p => p.Add(x => x.id, $"{ravi}"));
-            page.WaitForAssertion(() => Assert.Equal(2, page.FindAll("tr").Count(r => r.TextContent.Contains("Ravi Traders"))));
-            Assert.DoesNotContain("Asha", page.Markup);
+            var page = Render<Pages.Payments.Index>();
+            page.WaitForAssertion(() => Assert.Contains("Asha", page.Markup));
+            page.Render(p => p.Add(x => x.id, $"{ravi}"));
+            page.WaitForAssertion(() => Assert.DoesNotContain("Asha", page.Markup));
+            Assert.Equal(2, page.FindAll("tr").Count(r => r.TextContent.Contains("Ravi Traders")));
             Assert.Contains("₹800", page.Find(".mud-card").TextContent);
 
             Act(page, () => Button(page, "Add").Click());
@@ -157,6 +159,8 @@ namespace NORDADEX.Tests
 
             Pick(provider, anil);
             Act(provider, () => provider.Find("form").Submit());
+            page.WaitForAssertion(() => Assert.Contains("50000", Row(page, "ANIL KUMAR").TextContent));
+            Act(page, () => page.Find("input[placeholder='Type to search']").Input("anil"));
             page.WaitForAssertion(() => Assert.Contains("50000", Row(page, "ANIL KUMAR").TextContent));
             var loan = Stored<Loan>("Loan").Single(l => l.EmpDetailId == anil.Id);
             Assert.True(loan.LoanNo > 0);
