@@ -1,6 +1,6 @@
 // Stand-in: invoices, their payments and discounts, credit-note statements and the advance and discount lists,
-// computed from the stored records. Outwards and returns are area E's table OutwardTransaction (Type OU / IN, items
-// InOutwardItemDTOs). Table CentringInvoice holds the day bills area E makes for an outward (OutwardId, TotalAmount) and
+// computed from the stored records. Outwards and returns are the stock routes' table OutwardTransaction (Type OU / IN, items
+// InOutwardItemDTOs). Table CentringInvoice holds the day bills the stock routes make for an outward (OutwardId, TotalAmount) and
 // the monthly bills of a customer's site made here (IsMonthlyBill, IsTax, FromDate, ToDate, lines). Payments are table
 // CustomerAdvance, discounts CustomerDiscounts, other vouchers Vouchers; a payment or discount names its
 // CenteringInvoiceDetailId, and an invoice's balance is what it bills less them.

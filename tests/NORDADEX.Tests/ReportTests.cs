@@ -10,9 +10,9 @@ using Pages = NORDADEX.Client.Pages;
 
 namespace NORDADEX.Tests
 {
-    public class AreaKTests : PageTest
+    public class ReportTests : PageTest
     {
-        public AreaKTests(StandIn standIn) : base(standIn) { }
+        public ReportTests(StandIn standIn) : base(standIn) { }
 
         // The document the page last opened in a new tab.
         private string Opened() => Encoding.UTF8.GetString(Convert.FromBase64String((string)JSInterop.Invocations.Last(i => i.Identifier == "jsOpenIntoNewTab").Arguments[1]));

@@ -9,9 +9,9 @@ using Pages = NORDADEX.Client.Pages;
 
 namespace NORDADEX.Tests
 {
-    public class AreaJTests : PageTest
+    public class SettingsAndUtilitiesTests : PageTest
     {
-        public AreaJTests(StandIn standIn) : base(standIn) { }
+        public SettingsAndUtilitiesTests(StandIn standIn) : base(standIn) { }
 
         private SettingsViewModel StoredSettings() => StandIn.Store.List<SettingsViewModel>("Settings").Single();
 

@@ -11,10 +11,10 @@ using Pages = NORDADEX.Client.Pages;
 
 namespace NORDADEX.Tests
 {
-    public class AreaITests : PageTest
+    public class PurchaseTests : PageTest
     {
         // A wide window, so the payment drawers stay open as they do in a browser.
-        public AreaITests(StandIn standIn) : base(standIn) =>
+        public PurchaseTests(StandIn standIn) : base(standIn) =>
             JSInterop.Setup<MudBlazor.Services.BrowserWindowSize>("mudResizeListener.getBrowserWindowSize").SetResult(new MudBlazor.Services.BrowserWindowSize { Width = 1500, Height = 1100 });
 
         // An 18% tax, a cement bag at 350 before tax and a ton of sand at 1180 with the tax in it, and a vendor.

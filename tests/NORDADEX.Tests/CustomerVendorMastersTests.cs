@@ -9,9 +9,9 @@ using Masters = NORDADEX.Client.Pages.Masters;
 
 namespace NORDADEX.Tests
 {
-    public class AreaCTests : PageTest
+    public class CustomerVendorMastersTests : PageTest
     {
-        public AreaCTests(StandIn standIn) : base(standIn) { }
+        public CustomerVendorMastersTests(StandIn standIn) : base(standIn) { }
 
         [Fact]
         public void Customers_refuse_an_empty_name_then_add_open_the_bio_data_and_delete()

@@ -11,10 +11,10 @@ using Transactions = NORDADEX.Client.Pages.Transactions;
 
 namespace NORDADEX.Tests
 {
-    // Outwards and returns are stored as area E stores them (table OutwardTransaction, Type OU / IN).
-    public class AreaFTests : PageTest
+    // Outwards and returns are stored as the stock routes store them (table OutwardTransaction, Type OU / IN).
+    public class InvoiceTests : PageTest
     {
-        public AreaFTests(StandIn standIn) : base(standIn) { }
+        public InvoiceTests(StandIn standIn) : base(standIn) { }
 
         private static readonly DateTime Month = new(DateTime.Today.Year, DateTime.Today.Month, 1);
         private static readonly int Days = DateTime.DaysInMonth(Month.Year, Month.Month);

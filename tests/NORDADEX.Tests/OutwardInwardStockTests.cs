@@ -13,9 +13,9 @@ using Transactions = NORDADEX.Client.Pages.Transactions;
 
 namespace NORDADEX.Tests
 {
-    public class AreaETests : PageTest
+    public class OutwardInwardStockTests : PageTest
     {
-        public AreaETests(StandIn standIn) : base(standIn) { }
+        public OutwardInwardStockTests(StandIn standIn) : base(standIn) { }
 
         private const string Table = "OutwardTransaction";
 
@@ -208,7 +208,7 @@ namespace NORDADEX.Tests
             var (customer, site, material) = Masters("Ganesh Flats", "Perungudi", "Beam 2m", 50);
             (long Id, long Invoice, string Number) Outward(decimal qty)
             {
-                var stored = Post<System.Text.Json.Nodes.JsonObject>("AddAsync", AreaETests.Outward(customer, site, material, qty, 10m, DateTime.Now, null));
+                var stored = Post<System.Text.Json.Nodes.JsonObject>("AddAsync", OutwardInwardStockTests.Outward(customer, site, material, qty, 10m, DateTime.Now, null));
                 return (NORDADEX.Server.Store.IdOf(stored), NORDADEX.Server.Store.Id(stored, "CenteringInvoiceId"), NORDADEX.Server.Store.Str(stored, "DraftCode"));
             }
             string Number(long invoice) => Get<List<CenteringInvoiceDetails>>("api/CentringInvoice/GetListAsync").SingleOrDefault(i => i.Id == invoice)?.DraftCode;

@@ -10,9 +10,9 @@ using Pages = NORDADEX.Client.Pages;
 
 namespace NORDADEX.Tests
 {
-    public class AreaGTests : PageTest
+    public class PaymentExpenseLoanTests : PageTest
     {
-        public AreaGTests(StandIn standIn) : base(standIn) { }
+        public PaymentExpenseLoanTests(StandIn standIn) : base(standIn) { }
 
         private List<T> Stored<T>(string table) => StandIn.Store.List<T>(table);
 

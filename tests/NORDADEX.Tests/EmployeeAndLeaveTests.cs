@@ -12,9 +12,9 @@ using Masters = NORDADEX.Client.Pages.Masters;
 
 namespace NORDADEX.Tests
 {
-    public class AreaDTests : PageTest
+    public class EmployeeAndLeaveTests : PageTest
     {
-        public AreaDTests(StandIn standIn) : base(standIn) { }
+        public EmployeeAndLeaveTests(StandIn standIn) : base(standIn) { }
 
         private IRenderedComponent<MudDialogProvider> Provider;
 

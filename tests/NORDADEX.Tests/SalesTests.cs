@@ -12,10 +12,10 @@ using Pages = NORDADEX.Client.Pages;
 
 namespace NORDADEX.Tests
 {
-    public class AreaHTests : PageTest
+    public class SalesTests : PageTest
     {
         // A desktop-wide window, so the payment drawers stay open as in the browser (a narrow one closes them).
-        public AreaHTests(StandIn standIn) : base(standIn) =>
+        public SalesTests(StandIn standIn) : base(standIn) =>
             JSInterop.Setup<MudBlazor.Services.BrowserWindowSize>("mudResizeListener.getBrowserWindowSize").SetResult(new MudBlazor.Services.BrowserWindowSize { Width = 1500, Height = 1000 });
 
         // The masters the sales forms offer: a customer, two items (one priced with its 18% tax included), a bank, a note, a signature.
