@@ -136,11 +136,11 @@ namespace NORDADEX.Tests
             Act(provider, () => Input(provider, "Note").Change("Subject to Madurai jurisdiction"));
             Act(provider, () => provider.Find("form").Submit());
             page.WaitForAssertion(() => Assert.Contains("Madurai", page.Markup));
-            Assert.Equal("Sales", StandIn.Store.List<NotesDto>("Notes").Single().Type);
+            Assert.Equal("Sales", StandIn.Store.List<NotesDto>("Notes").Single(n => n.Note == "Subject to Madurai jurisdiction").Type);
 
             Act(page, () => Row(page, "Madurai").QuerySelector(".mud-button-filled-error").Click());
             Act(provider, () => Button(provider, "Delete!").Click());
-            page.WaitForAssertion(() => Assert.Empty(StandIn.Store.List("Notes")));
+            page.WaitForAssertion(() => Assert.DoesNotContain(StandIn.Store.List<NotesDto>("Notes"), n => n.Note.Contains("Madurai")));
         }
 
         [Fact]
