@@ -42,7 +42,7 @@ namespace NORDADEX.Client.Components
                                 __builder6.AddAttribute(18, "Label", "Select Date Range");
                                 __builder6.AddAttribute(19, "MaxDate", DateTime.Now);
                                 __builder6.AddAttribute(20, "DateRange", _dateRange);
-                                __builder6.AddAttribute(21, "DateRangeChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<MudBlazor.DateRange>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback((object)this, __value => _dateRange = __value, _dateRange)));
+                                __builder6.AddAttribute(21, "DateRangeChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<MudBlazor.DateRange>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _dateRange = __value, _dateRange)));
                                 __builder6.CloseComponent();
                                 __builder6.AddMarkupContent(22, "\r\n                    ");
                                 __builder6.OpenComponent<MudButton>(23);

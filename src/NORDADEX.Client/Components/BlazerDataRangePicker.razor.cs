@@ -14,7 +14,7 @@ namespace NORDADEX.Client.Components
             __builder.AddAttribute(1, "id", "reportrange");
             __builder.OpenComponent<MudDateRangePicker>(2);
             __builder.AddAttribute(3, "DateRange", DateRange);
-            __builder.AddAttribute(4, "DateRangeChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<MudBlazor.DateRange>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback((object)this, __value => DateRange = __value, DateRange)));
+            __builder.AddAttribute(4, "DateRangeChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<MudBlazor.DateRange>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => DateRange = __value, DateRange)));
             __builder.CloseComponent();
             __builder.CloseElement();
             __builder.AddMarkupContent(5, "\r\n");
@@ -22,14 +22,14 @@ namespace NORDADEX.Client.Components
             __builder.AddAttribute(7, "id", "fromDate");
             __builder.AddAttribute(8, "onchange", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.ChangeEventArgs>(this, DateRangeHasChanged));
             __builder.AddAttribute(9, "Value", FromDate);
-            __builder.AddAttribute(10, "ValueChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<System.DateTime?>((object)this, __value => FromDate = __value, FromDate));
+            __builder.AddAttribute(10, "ValueChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<System.DateTime?>(this, __value => FromDate = __value, FromDate));
             __builder.CloseComponent();
             __builder.AddMarkupContent(11, "\r\n");
             __builder.OpenComponent<MudDatePicker>(12);
             __builder.AddAttribute(13, "id", "toDate");
             __builder.AddAttribute(14, "onchange", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.ChangeEventArgs>(this, DateRangeHasChanged));
             __builder.AddAttribute(15, "Value", ToDate);
-            __builder.AddAttribute(16, "ValueChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<System.DateTime?>((object)this, __value => ToDate = __value, ToDate));
+            __builder.AddAttribute(16, "ValueChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<System.DateTime?>(this, __value => ToDate = __value, ToDate));
             __builder.CloseComponent();
             __builder.AddMarkupContent(17, "\r\n");
             __builder.OpenElement(18, "script");

@@ -27,7 +27,7 @@ namespace NORDADEX.Client.Pages
             builder.AddAttribute(1, "DialogContent", (RenderFragment)(dialog =>
             {
                 dialog.OpenComponent<EditForm>(2);
-                dialog.AddAttribute(3, "Model", (object)accountSetupRequest);
+                dialog.AddAttribute(3, "Model", accountSetupRequest);
                 dialog.AddAttribute(4, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, OnValidSubmit));
                 dialog.AddAttribute(5, "ChildContent", (RenderFragment<EditContext>)(context => form =>
                 {
@@ -50,7 +50,7 @@ namespace NORDADEX.Client.Pages
                             {
                                 stack.OpenComponent<MudHidden>(19);
                                 stack.AddAttribute(20, "T", "long");
-                                stack.AddAttribute(21, "Value", (object)accountSetupRequest.Id);
+                                stack.AddAttribute(21, "Value", accountSetupRequest.Id);
                                 stack.AddAttribute(22, "ValueChanged", EventCallback.Factory.Create<long>(this, (long value) => accountSetupRequest.Id = value));
                                 stack.CloseComponent();
 

@@ -42,7 +42,7 @@ namespace NORDADEX.Client.Pages.SalesReturn
             {
                 card.OpenComponent<MudForm>(3);
                 card.AddAttribute(4, "Model", model);
-                card.AddAttribute(5, "Validation", (object)orderValidator.ValidateValue);
+                card.AddAttribute(5, "Validation", orderValidator.ValidateValue);
                 card.AddAttribute(6, "ValidationDelay", 0);
                 card.AddAttribute(7, "Style", "font-size:12px;");
                 card.AddAttribute(8, "ChildContent", (RenderFragment)(formContent =>

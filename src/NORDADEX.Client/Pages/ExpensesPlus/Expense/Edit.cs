@@ -51,8 +51,8 @@ namespace NORDADEX.Client.Pages.ExpensesPlus.Expense
         private void RenderForm(RenderTreeBuilder builder)
         {
             builder.OpenComponent<MudForm>(0);
-            builder.AddAttribute(1, "Model", (object)model);
-            builder.AddAttribute(2, "Validation", (object)orderValidator.ValidateValue);
+            builder.AddAttribute(1, "Model", model);
+            builder.AddAttribute(2, "Validation", orderValidator.ValidateValue);
             builder.AddAttribute(3, "ValidationDelay", 0);
             builder.AddAttribute(4, "Style", "font-size:12px;");
             builder.AddAttribute(5, "ChildContent", (RenderFragment)(formContent =>
@@ -93,7 +93,7 @@ namespace NORDADEX.Client.Pages.ExpensesPlus.Expense
         {
             builder.OpenComponent<MudHidden>(0);
             builder.AddAttribute(1, "T", "long");
-            builder.AddAttribute(2, "Value", (object)model.ExpenseDetailId);
+            builder.AddAttribute(2, "Value", model.ExpenseDetailId);
             builder.AddAttribute(3, "ValueChanged", EventCallback.Factory.Create<long>(this, value => model.ExpenseDetailId = value));
             builder.CloseComponent();
 
@@ -146,12 +146,12 @@ namespace NORDADEX.Client.Pages.ExpensesPlus.Expense
             builder.AddAttribute(19, "Label", "Expenses Date");
             builder.AddAttribute(20, "Editable", true);
             builder.AddAttribute(21, "DateFormat", "dd-MM-yyyy");
-            builder.AddAttribute(22, "Date", (object)model.ExpenseDate);
+            builder.AddAttribute(22, "Date", model.ExpenseDate);
             builder.AddAttribute(23, "DateChanged", EventCallback.Factory.Create<DateTime?>(this, value => model.ExpenseDate = value));
             builder.CloseComponent();
 
             builder.OpenComponent<MudAutocomplete<ExpenseCategory>>(24);
-            builder.AddAttribute(25, "MaxItems", (object)(int?)null);
+            builder.AddAttribute(25, "MaxItems", (int?)null);
             builder.AddAttribute(26, "Margin", Margin.Dense);
             builder.AddAttribute(27, "Dense", true);
             builder.AddAttribute(28, "Class", "input-box-style");
@@ -160,14 +160,14 @@ namespace NORDADEX.Client.Pages.ExpensesPlus.Expense
             builder.AddAttribute(31, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<ExpenseCategory>>>(SearchUsers));
             builder.AddAttribute(32, "ToStringFunc", new Func<ExpenseCategory, string>(user => user.CategoryName));
             builder.AddAttribute(33, "ResetValueOnEmptyText", false);
-            builder.AddAttribute(34, "Value", (object)model.Category);
+            builder.AddAttribute(34, "Value", model.Category);
             builder.AddAttribute(35, "ValueChanged", EventCallback.Factory.Create<ExpenseCategory>(this, value => model.Category = value));
             builder.CloseComponent();
 
             if (settingsViewModel.ExpensesFormCustomerDropDownEligible)
             {
                 builder.OpenComponent<MudAutocomplete<CustomerDetail>>(36);
-                builder.AddAttribute(37, "MaxItems", (object)(int?)null);
+                builder.AddAttribute(37, "MaxItems", (int?)null);
                 builder.AddAttribute(38, "Margin", Margin.Dense);
                 builder.AddAttribute(39, "Dense", true);
                 builder.AddAttribute(40, "Class", "input-box-style");
@@ -177,7 +177,7 @@ namespace NORDADEX.Client.Pages.ExpensesPlus.Expense
                 builder.AddAttribute(44, "ToStringFunc", new Func<CustomerDetail, string>(e => e == null ? null : $"{e.CustomerName} ({e.ContactNumber})"));
                 builder.AddAttribute(45, "ResetValueOnEmptyText", false);
                 builder.AddAttribute(46, "Disabled", model.CustomerDisable);
-                builder.AddAttribute(47, "Value", (object)model.CustomerDetail);
+                builder.AddAttribute(47, "Value", model.CustomerDetail);
                 builder.AddAttribute(48, "ValueChanged", EventCallback.Factory.Create<CustomerDetail>(this, value => model.CustomerDetail = value));
                 builder.CloseComponent();
             }
@@ -185,7 +185,7 @@ namespace NORDADEX.Client.Pages.ExpensesPlus.Expense
             if (settingsViewModel.ExpensesFormVendorDropDownEligible)
             {
                 builder.OpenComponent<MudAutocomplete<Vendor>>(49);
-                builder.AddAttribute(50, "MaxItems", (object)(int?)null);
+                builder.AddAttribute(50, "MaxItems", (int?)null);
                 builder.AddAttribute(51, "Margin", Margin.Dense);
                 builder.AddAttribute(52, "Dense", true);
                 builder.AddAttribute(53, "Class", "input-box-style");
@@ -194,7 +194,7 @@ namespace NORDADEX.Client.Pages.ExpensesPlus.Expense
                 builder.AddAttribute(56, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<Vendor>>>(SearchVendors));
                 builder.AddAttribute(57, "ToStringFunc", new Func<Vendor, string>(e => e == null ? null : $"{e.Name} ({e.PhoneNumber})"));
                 builder.AddAttribute(58, "ResetValueOnEmptyText", false);
-                builder.AddAttribute(59, "Value", (object)model.Vendor);
+                builder.AddAttribute(59, "Value", model.Vendor);
                 builder.AddAttribute(60, "ValueChanged", EventCallback.Factory.Create<Vendor>(this, value => model.Vendor = value));
                 builder.CloseComponent();
             }
@@ -230,7 +230,7 @@ namespace NORDADEX.Client.Pages.ExpensesPlus.Expense
                 history.CloseComponent();
 
                 history.OpenComponent<MudTable<PaymentInOutDTO>>(3);
-                history.AddAttribute(4, "Items", (object)Elements.Take(4));
+                history.AddAttribute(4, "Items", Elements.Take(4));
                 history.AddAttribute(5, "Striped", true);
                 history.AddAttribute(6, "Breakpoint", Breakpoint.Sm);
                 history.AddAttribute(7, "Loading", _loading);

@@ -47,7 +47,7 @@ namespace NORDADEX.Client.Pages.LeaveManagement.LeaveSettings
             builder.AddAttribute(1, "DialogContent", (RenderFragment)(dialogBuilder =>
             {
                 dialogBuilder.OpenComponent<EditForm>(2);
-                dialogBuilder.AddAttribute(3, "Model", (object)leaveSettingsDto);
+                dialogBuilder.AddAttribute(3, "Model", leaveSettingsDto);
                 dialogBuilder.AddAttribute(4, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, new Action<EditContext>(OnValidSubmit)));
                 dialogBuilder.AddAttribute(5, "ChildContent", (RenderFragment<EditContext>)(context => formBuilder =>
                 {

@@ -40,7 +40,7 @@ namespace NORDADEX.Client.Pages.LeaveManagement.LeaveTypes
             builder.AddAttribute(1, "DialogContent", (RenderFragment)(dialogBuilder =>
             {
                 dialogBuilder.OpenComponent<EditForm>(2);
-                dialogBuilder.AddAttribute(3, "Model", (object)leaveTypesDto);
+                dialogBuilder.AddAttribute(3, "Model", leaveTypesDto);
                 dialogBuilder.AddAttribute(4, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, OnValidSubmit));
                 dialogBuilder.AddAttribute(5, "ChildContent", (RenderFragment<EditContext>)(context => formBuilder =>
                 {
@@ -64,13 +64,13 @@ namespace NORDADEX.Client.Pages.LeaveManagement.LeaveTypes
         private void BuildFieldsItem(RenderTreeBuilder gridBuilder)
         {
             gridBuilder.OpenComponent<MudItem>(10);
-            gridBuilder.AddAttribute(11, "xs", (object)12);
-            gridBuilder.AddAttribute(12, "sm", (object)12);
-            gridBuilder.AddAttribute(13, "md", (object)12);
+            gridBuilder.AddAttribute(11, "xs", 12);
+            gridBuilder.AddAttribute(12, "sm", 12);
+            gridBuilder.AddAttribute(13, "md", 12);
             gridBuilder.AddAttribute(14, "ChildContent", (RenderFragment)(itemBuilder =>
             {
                 itemBuilder.OpenComponent<MudStack>(15);
-                itemBuilder.AddAttribute(16, "Spacing", (object)0);
+                itemBuilder.AddAttribute(16, "Spacing", 0);
                 itemBuilder.AddAttribute(17, "Class", "flex gap-1 flex-col mb-4");
                 itemBuilder.AddAttribute(18, "ChildContent", (RenderFragment)(stackBuilder =>
                 {
@@ -79,10 +79,10 @@ namespace NORDADEX.Client.Pages.LeaveManagement.LeaveTypes
                     stackBuilder.AddMarkupContent(23, "\r\n                        ");
 
                     stackBuilder.OpenComponent<MudTextField<string>>(24);
-                    stackBuilder.AddAttribute(25, "Margin", (object)Margin.Dense);
+                    stackBuilder.AddAttribute(25, "Margin", Margin.Dense);
                     stackBuilder.AddAttribute(26, "Label", "LeaveType");
-                    stackBuilder.AddAttribute(27, "Variant", (object)Variant.Outlined);
-                    stackBuilder.AddAttribute(28, "Value", (object)leaveTypesDto.LeaveType);
+                    stackBuilder.AddAttribute(27, "Variant", Variant.Outlined);
+                    stackBuilder.AddAttribute(28, "Value", leaveTypesDto.LeaveType);
                     stackBuilder.AddAttribute(29, "ValueChanged", EventCallback.Factory.Create<string>(this, value => leaveTypesDto.LeaveType = value));
                     stackBuilder.CloseComponent();
                     stackBuilder.AddMarkupContent(30, "\r\n                        ");
@@ -95,9 +95,9 @@ namespace NORDADEX.Client.Pages.LeaveManagement.LeaveTypes
 
                     stackBuilder.OpenComponent<MudSwitch<bool>>(35);
                     stackBuilder.AddAttribute(36, "Label", "Active");
-                    stackBuilder.AddAttribute(37, "Color", (object)Color.Success);
-                    stackBuilder.AddAttribute(38, "UncheckedColor", (object)Color.Error);
-                    stackBuilder.AddAttribute(39, "Value", (object)leaveTypesDto.IsActive);
+                    stackBuilder.AddAttribute(37, "Color", Color.Success);
+                    stackBuilder.AddAttribute(38, "UncheckedColor", Color.Error);
+                    stackBuilder.AddAttribute(39, "Value", leaveTypesDto.IsActive);
                     stackBuilder.AddAttribute(40, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => leaveTypesDto.IsActive = value));
                     stackBuilder.CloseComponent();
                 }));
@@ -109,26 +109,26 @@ namespace NORDADEX.Client.Pages.LeaveManagement.LeaveTypes
         private void BuildButtonsItem(RenderTreeBuilder gridBuilder)
         {
             gridBuilder.OpenComponent<MudItem>(42);
-            gridBuilder.AddAttribute(43, "xs", (object)12);
-            gridBuilder.AddAttribute(44, "sm", (object)12);
-            gridBuilder.AddAttribute(45, "md", (object)12);
+            gridBuilder.AddAttribute(43, "xs", 12);
+            gridBuilder.AddAttribute(44, "sm", 12);
+            gridBuilder.AddAttribute(45, "md", 12);
             gridBuilder.AddAttribute(46, "Class", "d-flex justify-center mb-2");
             gridBuilder.AddAttribute(47, "ChildContent", (RenderFragment)(itemBuilder =>
             {
                 itemBuilder.OpenComponent<MudButton>(48);
-                itemBuilder.AddAttribute(49, "Size", (object)Size.Small);
-                itemBuilder.AddAttribute(50, "Variant", (object)Variant.Filled);
-                itemBuilder.AddAttribute(51, "Color", (object)Color.Secondary);
+                itemBuilder.AddAttribute(49, "Size", Size.Small);
+                itemBuilder.AddAttribute(50, "Variant", Variant.Filled);
+                itemBuilder.AddAttribute(51, "Color", Color.Secondary);
                 itemBuilder.AddAttribute(52, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, Cancel));
                 itemBuilder.AddAttribute(53, "ChildContent", (RenderFragment)(buttonBuilder => buttonBuilder.AddContent(54, "Cancel")));
                 itemBuilder.CloseComponent();
                 itemBuilder.AddMarkupContent(55, "\r\n                    ");
 
                 itemBuilder.OpenComponent<MudButton>(56);
-                itemBuilder.AddAttribute(57, "Size", (object)Size.Small);
-                itemBuilder.AddAttribute(58, "Variant", (object)Variant.Filled);
-                itemBuilder.AddAttribute(59, "Color", (object)Color.Primary);
-                itemBuilder.AddAttribute(60, "ButtonType", (object)ButtonType.Submit);
+                itemBuilder.AddAttribute(57, "Size", Size.Small);
+                itemBuilder.AddAttribute(58, "Variant", Variant.Filled);
+                itemBuilder.AddAttribute(59, "Color", Color.Primary);
+                itemBuilder.AddAttribute(60, "ButtonType", ButtonType.Submit);
                 itemBuilder.AddAttribute(61, "ChildContent", (RenderFragment)(buttonBuilder => buttonBuilder.AddContent(62, "Ok")));
                 itemBuilder.CloseComponent();
             }));

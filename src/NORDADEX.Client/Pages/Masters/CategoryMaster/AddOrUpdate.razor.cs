@@ -44,7 +44,7 @@ namespace NORDADEX.Client.Pages.Masters.CategoryMaster
             builder.AddAttribute(1, "DialogContent", (RenderFragment)(dialogBuilder =>
             {
                 dialogBuilder.OpenComponent<EditForm>(2);
-                dialogBuilder.AddAttribute(3, "Model", (object)categoryMasterDto);
+                dialogBuilder.AddAttribute(3, "Model", categoryMasterDto);
                 dialogBuilder.AddAttribute(4, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, OnValidSubmit));
                 dialogBuilder.AddAttribute(5, "ChildContent", (RenderFragment<EditContext>)(context => formBuilder => BuildForm(formBuilder)));
                 dialogBuilder.CloseComponent();
@@ -65,16 +65,16 @@ namespace NORDADEX.Client.Pages.Masters.CategoryMaster
         private void BuildGrid(RenderTreeBuilder builder)
         {
             builder.OpenComponent<MudItem>(10);
-            builder.AddAttribute(11, "xs", (object)12);
-            builder.AddAttribute(12, "sm", (object)12);
-            builder.AddAttribute(13, "md", (object)12);
+            builder.AddAttribute(11, "xs", 12);
+            builder.AddAttribute(12, "sm", 12);
+            builder.AddAttribute(13, "md", 12);
             builder.AddAttribute(14, "ChildContent", (RenderFragment)BuildFields);
             builder.CloseComponent();
 
             builder.OpenComponent<MudItem>(66);
-            builder.AddAttribute(67, "xs", (object)12);
-            builder.AddAttribute(68, "sm", (object)12);
-            builder.AddAttribute(69, "md", (object)12);
+            builder.AddAttribute(67, "xs", 12);
+            builder.AddAttribute(68, "sm", 12);
+            builder.AddAttribute(69, "md", 12);
             builder.AddAttribute(70, "Class", "d-flex justify-center mb-2");
             builder.AddAttribute(71, "ChildContent", (RenderFragment)BuildButtons);
             builder.CloseComponent();
@@ -83,13 +83,13 @@ namespace NORDADEX.Client.Pages.Masters.CategoryMaster
         private void BuildFields(RenderTreeBuilder builder)
         {
             builder.OpenComponent<MudStack>(15);
-            builder.AddAttribute(16, "Spacing", (object)0);
+            builder.AddAttribute(16, "Spacing", 0);
             builder.AddAttribute(17, "Class", "flex gap-1 flex-col mb-4");
             builder.AddAttribute(18, "ChildContent", (RenderFragment)(stackBuilder =>
             {
                 stackBuilder.OpenComponent<MudHidden>(19);
                 stackBuilder.AddAttribute(20, "T", "long");
-                stackBuilder.AddAttribute(21, "Value", (object)categoryMasterDto.Id);
+                stackBuilder.AddAttribute(21, "Value", categoryMasterDto.Id);
                 stackBuilder.AddAttribute(22, "ValueChanged", EventCallback.Factory.Create<long>(this, value => categoryMasterDto.Id = value));
                 stackBuilder.CloseComponent();
 
@@ -107,9 +107,9 @@ namespace NORDADEX.Client.Pages.Masters.CategoryMaster
         {
             builder.OpenRegion(sequence);
             builder.OpenComponent<MudTextField<string>>(0);
-            builder.AddAttribute(1, "Margin", (object)Margin.Dense);
+            builder.AddAttribute(1, "Margin", Margin.Dense);
             builder.AddAttribute(2, "Label", label);
-            builder.AddAttribute(3, "Variant", (object)Variant.Outlined);
+            builder.AddAttribute(3, "Variant", Variant.Outlined);
             builder.AddAttribute(4, "Value", value);
             builder.AddAttribute(5, "ValueChanged", EventCallback.Factory.Create<string>(this, setValue));
             builder.CloseComponent();
@@ -121,8 +121,8 @@ namespace NORDADEX.Client.Pages.Masters.CategoryMaster
             builder.OpenRegion(sequence);
             builder.OpenComponent<MudSwitch<bool>>(0);
             builder.AddAttribute(1, "Label", label);
-            builder.AddAttribute(2, "Color", (object)Color.Success);
-            builder.AddAttribute(3, "UncheckedColor", (object)Color.Error);
+            builder.AddAttribute(2, "Color", Color.Success);
+            builder.AddAttribute(3, "UncheckedColor", Color.Error);
             builder.AddAttribute(4, "Value", isChecked);
             builder.AddAttribute(5, "ValueChanged", EventCallback.Factory.Create<bool>(this, setChecked));
             builder.CloseComponent();
@@ -132,18 +132,18 @@ namespace NORDADEX.Client.Pages.Masters.CategoryMaster
         private void BuildButtons(RenderTreeBuilder builder)
         {
             builder.OpenComponent<MudButton>(72);
-            builder.AddAttribute(73, "Size", (object)Size.Small);
-            builder.AddAttribute(74, "Variant", (object)Variant.Filled);
-            builder.AddAttribute(75, "Color", (object)Color.Secondary);
+            builder.AddAttribute(73, "Size", Size.Small);
+            builder.AddAttribute(74, "Variant", Variant.Filled);
+            builder.AddAttribute(75, "Color", Color.Secondary);
             builder.AddAttribute(76, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, Cancel));
             builder.AddAttribute(77, "ChildContent", (RenderFragment)(contentBuilder => contentBuilder.AddContent(78, "Cancel")));
             builder.CloseComponent();
 
             builder.OpenComponent<MudButton>(80);
-            builder.AddAttribute(81, "Size", (object)Size.Small);
-            builder.AddAttribute(82, "Variant", (object)Variant.Filled);
-            builder.AddAttribute(83, "Color", (object)Color.Primary);
-            builder.AddAttribute(84, "ButtonType", (object)ButtonType.Submit);
+            builder.AddAttribute(81, "Size", Size.Small);
+            builder.AddAttribute(82, "Variant", Variant.Filled);
+            builder.AddAttribute(83, "Color", Color.Primary);
+            builder.AddAttribute(84, "ButtonType", ButtonType.Submit);
             builder.AddAttribute(85, "ChildContent", (RenderFragment)(contentBuilder => contentBuilder.AddContent(86, "Ok")));
             builder.CloseComponent();
         }

@@ -104,7 +104,7 @@ namespace NORDADEX.Client.Pages.Masters.Customers
                 builder.AddAttribute(34, "MultiSelection", false);
                 builder.AddAttribute(35, "Variant", Variant.Outlined);
                 builder.AddAttribute(36, "Adornment", Adornment.End);
-                builder.AddAttribute(37, "Validation", (object)new Func<string>(() => customerDetailsDto.CustomerType));
+                builder.AddAttribute(37, "Validation", new Func<string>(() => customerDetailsDto.CustomerType));
                 builder.AddAttribute(38, "Value", customerDetailsDto.CustomerType);
                 builder.AddAttribute(39, "ValueChanged", EventCallback.Factory.Create<string>(this, value => customerDetailsDto.CustomerType = value));
                 builder.AddAttribute(40, "ChildContent", (RenderFragment)BuildAccountTypeItems);
@@ -131,7 +131,7 @@ namespace NORDADEX.Client.Pages.Masters.Customers
                 builder.AddAttribute(74, "Variant", Variant.Outlined);
                 builder.AddAttribute(75, "Adornment", Adornment.End);
                 builder.AddAttribute(76, "AdornmentIcon", "<path d=\"M0 0h24v24H0V0z\" fill=\"none\"/><path d=\"M5 8h2v8H5zm7 0H9c-.55 0-1 .45-1 1v6c0 .55.45 1 1 1h3c.55 0 1-.45 1-1V9c0-.55-.45-1-1-1zm-1 6h-1v-4h1v4zm7-6h-3c-.55 0-1 .45-1 1v6c0 .55.45 1 1 1h3c.55 0 1-.45 1-1V9c0-.55-.45-1-1-1zm-1 6h-1v-4h1v4z\"/><path d=\"M4 6h16v12H4z\" fill=\"none\"/><path d=\"M2 4v16h20V4H2zm2 14V6h16v12H4z\"/>");
-                builder.AddAttribute(77, "Validation", (object)new Func<decimal>(() => customerDetailsDto.ProjectCost));
+                builder.AddAttribute(77, "Validation", new Func<decimal>(() => customerDetailsDto.ProjectCost));
                 builder.AddAttribute(78, "Disabled", _items.Any());
                 builder.AddAttribute(79, "Value", customerDetailsDto.ProjectCost);
                 builder.AddAttribute(80, "ValueChanged", EventCallback.Factory.Create<decimal>(this, value => customerDetailsDto.ProjectCost = value));

@@ -66,19 +66,19 @@ public class Index : ComponentBase
     {
         builder.OpenComponent<BlazePage>(0);
         builder.AddAttribute(1, "Title", "Deduction");
-        builder.AddAttribute(2, "Breadcrumbs", (object)_breadcrumbItems.ToArray());
+        builder.AddAttribute(2, "Breadcrumbs", _breadcrumbItems.ToArray());
         builder.AddAttribute(3, "ChildContent", (RenderFragment)(pageContent =>
         {
             pageContent.OpenComponent<MudGrid>(4);
             pageContent.AddAttribute(5, "ChildContent", (RenderFragment)(gridContent =>
             {
                 gridContent.OpenComponent<MudItem>(6);
-                gridContent.AddAttribute(7, "sm", (object)12);
+                gridContent.AddAttribute(7, "sm", 12);
                 gridContent.AddAttribute(8, "ChildContent", (RenderFragment)(itemContent =>
                 {
                     itemContent.OpenComponent<BlazePanel>(9);
                     itemContent.AddAttribute(10, "Title", $"Deduction ({Elements?.Count() ?? 0})");
-                    itemContent.AddAttribute(11, "PanelActionsSpacing", (object)4);
+                    itemContent.AddAttribute(11, "PanelActionsSpacing", 4);
                     itemContent.AddAttribute(12, "PanelActionsTemplate", (RenderFragment)RenderPanelActions);
                     itemContent.AddAttribute(27, "ChildContent", (RenderFragment)RenderPanelContent);
                     itemContent.CloseComponent();
@@ -93,17 +93,17 @@ public class Index : ComponentBase
     private void RenderPanelActions(RenderTreeBuilder builder)
     {
         builder.OpenComponent<MudInput<string>>(13);
-        builder.AddAttribute(14, "Immediate", (object)true);
-        builder.AddAttribute(15, "Variant", (object)Variant.Outlined);
+        builder.AddAttribute(14, "Immediate", true);
+        builder.AddAttribute(15, "Variant", Variant.Outlined);
         builder.AddAttribute(16, "Placeholder", "Type to search");
-        builder.AddAttribute(17, "Margin", (object)Margin.Dense);
+        builder.AddAttribute(17, "Margin", Margin.Dense);
         builder.AddAttribute(18, "AdornmentIcon", "<path d=\"M0 0h24v24H0V0z\" fill=\"none\"/><path d=\"M15.5 14h-.79l-.28-.27c1.2-1.4 1.82-3.31 1.48-5.34-.47-2.78-2.79-5-5.59-5.34-4.23-.52-7.79 3.04-7.27 7.27.34 2.8 2.56 5.12 5.34 5.59 2.03.34 3.94-.28 5.34-1.48l.27.28v.79l4.25 4.25c.41.41 1.08.41 1.49 0 .41-.41.41-1.08 0-1.49L15.5 14zm-6 0C7.01 14 5 11.99 5 9.5S7.01 5 9.5 5 14 7.01 14 9.5 11.99 14 9.5 14z\"/>");
         builder.AddAttribute(19, "Value", _searchString);
         builder.AddAttribute(20, "ValueChanged", EventCallback.Factory.Create<string>(this, value => _searchString = value));
         builder.CloseComponent();
 
         builder.OpenComponent<BlazeButton>(22);
-        builder.AddAttribute(23, "Color", (object)Color.Info);
+        builder.AddAttribute(23, "Color", Color.Info);
         builder.AddAttribute(24, "Icon", "<path d=\"M0 0h24v24H0V0z\" fill=\"none\"/><path d=\"M18 13h-5v5c0 .55-.45 1-1 1s-1-.45-1-1v-5H6c-.55 0-1-.45-1-1s.45-1 1-1h5V6c0-.55.45-1 1-1s1 .45 1 1v5h5c.55 0 1 .45 1 1s-.45 1-1 1z\"/>");
         builder.AddAttribute(25, "OnClick", EventCallback.Factory.Create(this, CreateAsync));
         builder.AddAttribute(26, "Text", "Add");
@@ -116,7 +116,7 @@ public class Index : ComponentBase
         {
             builder.OpenComponent<MudStack>(28);
             builder.AddAttribute(29, "Class", "flex mx-auto opacity-60");
-            builder.AddAttribute(30, "Row", (object)true);
+            builder.AddAttribute(30, "Row", true);
             builder.AddAttribute(31, "ChildContent", (RenderFragment)(stackContent =>
             {
                 stackContent.AddMarkupContent(32, "<div class=\"inline-block h-8 w-8 animate-spin rounded-full border-[.15rem] border-solid border-current border-r-transparent align-[-0.125em] motion-reduce:animate-[spin_1.5s_linear_infinite]\" role=\"status\"></div>");
@@ -133,13 +133,13 @@ public class Index : ComponentBase
         }
 
         builder.OpenComponent<MudDataGrid<NORDADEX.Shared.Models.DeductionMaster>>(37);
-        builder.AddAttribute(38, "Elevation", (object)0);
-        builder.AddAttribute(39, "Items", (object)Elements);
-        builder.AddAttribute(40, "Filterable", (object)false);
-        builder.AddAttribute(41, "QuickFilter", (object)_quickFilter);
-        builder.AddAttribute(42, "SortMode", (object)SortMode.Multiple);
-        builder.AddAttribute(43, "Groupable", (object)false);
-        builder.AddAttribute(44, "Hover", (object)true);
+        builder.AddAttribute(38, "Elevation", 0);
+        builder.AddAttribute(39, "Items", Elements);
+        builder.AddAttribute(40, "Filterable", false);
+        builder.AddAttribute(41, "QuickFilter", _quickFilter);
+        builder.AddAttribute(42, "SortMode", SortMode.Multiple);
+        builder.AddAttribute(43, "Groupable", false);
+        builder.AddAttribute(44, "Hover", true);
         builder.AddAttribute(45, "Columns", (RenderFragment)RenderColumns);
         builder.AddAttribute(111, "PagerContent", (RenderFragment)(pagerContent =>
         {
@@ -153,8 +153,8 @@ public class Index : ComponentBase
     {
         builder.OpenComponent<TemplateColumn<NORDADEX.Shared.Models.DeductionMaster>>(46);
         builder.AddAttribute(47, "Title", "DeductionList");
-        builder.AddAttribute(48, "Sortable", (object)(bool?)false);
-        builder.AddAttribute(49, "Filterable", (object)(bool?)false);
+        builder.AddAttribute(48, "Sortable", (bool?)false);
+        builder.AddAttribute(49, "Filterable", (bool?)false);
         builder.AddAttribute(50, "CellTemplate", (RenderFragment<CellContext<NORDADEX.Shared.Models.DeductionMaster>>)(context => cellContent =>
         {
             cellContent.OpenElement(51, "p");
@@ -168,14 +168,14 @@ public class Index : ComponentBase
 
         builder.OpenComponent<TemplateColumn<NORDADEX.Shared.Models.DeductionMaster>>(57);
         builder.AddAttribute(58, "Title", "Status");
-        builder.AddAttribute(59, "Sortable", (object)(bool?)false);
-        builder.AddAttribute(60, "Filterable", (object)(bool?)false);
+        builder.AddAttribute(59, "Sortable", (bool?)false);
+        builder.AddAttribute(60, "Filterable", (bool?)false);
         builder.AddAttribute(61, "CellTemplate", (RenderFragment<CellContext<NORDADEX.Shared.Models.DeductionMaster>>)(context => cellContent =>
         {
             cellContent.OpenComponent<MudSwitch<bool>>(62);
-            cellContent.AddAttribute(63, "Color", (object)Color.Success);
-            cellContent.AddAttribute(64, "UncheckedColor", (object)Color.Error);
-            cellContent.AddAttribute(65, "Value", (object)context.Item.IsActive);
+            cellContent.AddAttribute(63, "Color", Color.Success);
+            cellContent.AddAttribute(64, "UncheckedColor", Color.Error);
+            cellContent.AddAttribute(65, "Value", context.Item.IsActive);
             cellContent.AddAttribute(66, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => UpdateStatusAsync(context.Item, value)));
             cellContent.CloseComponent();
         }));
@@ -183,8 +183,8 @@ public class Index : ComponentBase
 
         builder.OpenComponent<TemplateColumn<NORDADEX.Shared.Models.DeductionMaster>>(68);
         builder.AddAttribute(69, "Title", "Notes");
-        builder.AddAttribute(70, "Sortable", (object)(bool?)false);
-        builder.AddAttribute(71, "Filterable", (object)(bool?)false);
+        builder.AddAttribute(70, "Sortable", (bool?)false);
+        builder.AddAttribute(71, "Filterable", (bool?)false);
         builder.AddAttribute(72, "CellTemplate", (RenderFragment<CellContext<NORDADEX.Shared.Models.DeductionMaster>>)(context => cellContent =>
         {
             cellContent.OpenElement(73, "p");
@@ -198,7 +198,7 @@ public class Index : ComponentBase
 
         builder.OpenComponent<TemplateColumn<NORDADEX.Shared.Models.DeductionMaster>>(79);
         builder.AddAttribute(80, "Title", "Actions");
-        builder.AddAttribute(81, "Sortable", (object)(bool?)false);
+        builder.AddAttribute(81, "Sortable", (bool?)false);
         builder.AddAttribute(82, "HeaderTemplate", (RenderFragment<HeaderContext<NORDADEX.Shared.Models.DeductionMaster>>)(context => headerContent =>
         {
             headerContent.OpenComponent<MudStack>(83);
@@ -216,26 +216,26 @@ public class Index : ComponentBase
             {
                 outerStack.OpenComponent<MudStack>(90);
                 outerStack.AddAttribute(91, "Class", "mx-auto");
-                outerStack.AddAttribute(92, "Row", (object)true);
+                outerStack.AddAttribute(92, "Row", true);
                 outerStack.AddAttribute(93, "ChildContent", (RenderFragment)(buttons =>
                 {
                     buttons.OpenComponent<MudIconButton>(94);
                     buttons.AddAttribute(95, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => UpdateAsync(context.Item)));
-                    buttons.AddAttribute(96, "Size", (object)Size.Small);
-                    buttons.AddAttribute(97, "Color", (object)Color.Success);
-                    buttons.AddAttribute(98, "Variant", (object)Variant.Filled);
+                    buttons.AddAttribute(96, "Size", Size.Small);
+                    buttons.AddAttribute(97, "Color", Color.Success);
+                    buttons.AddAttribute(98, "Variant", Variant.Filled);
                     buttons.AddAttribute(99, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M3 17.25V21h3.75L17.81 9.94l-3.75-3.75L3 17.25zM20.71 7.04c.39-.39.39-1.02 0-1.41l-2.34-2.34c-.39-.39-1.02-.39-1.41 0l-1.83 1.83 3.75 3.75 1.83-1.83z\"/>");
-                    buttons.AddAttribute(100, "DropShadow", (object)false);
+                    buttons.AddAttribute(100, "DropShadow", false);
                     buttons.AddAttribute(101, "Class", "my-auto");
                     buttons.CloseComponent();
 
                     buttons.OpenComponent<MudIconButton>(103);
                     buttons.AddAttribute(104, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => DeleteAsync(context.Item)));
-                    buttons.AddAttribute(105, "Size", (object)Size.Small);
-                    buttons.AddAttribute(106, "Color", (object)Color.Error);
-                    buttons.AddAttribute(107, "Variant", (object)Variant.Filled);
+                    buttons.AddAttribute(105, "Size", Size.Small);
+                    buttons.AddAttribute(106, "Color", Color.Error);
+                    buttons.AddAttribute(107, "Variant", Variant.Filled);
                     buttons.AddAttribute(108, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M6 19c0 1.1.9 2 2 2h8c1.1 0 2-.9 2-2V7H6v12zM19 4h-3.5l-1-1h-5l-1 1H5v2h14V4z\"/>");
-                    buttons.AddAttribute(109, "DropShadow", (object)false);
+                    buttons.AddAttribute(109, "DropShadow", false);
                     buttons.AddAttribute(110, "Class", "my-auto");
                     buttons.CloseComponent();
                 }));

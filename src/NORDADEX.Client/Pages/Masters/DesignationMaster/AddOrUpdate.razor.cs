@@ -68,7 +68,7 @@ namespace NORDADEX.Client.Pages.Masters.DesignationMaster
         private void RenderDialogContent(RenderTreeBuilder builder)
         {
             builder.OpenComponent<EditForm>(0);
-            builder.AddAttribute(1, "Model", (object)designationMasterDto);
+            builder.AddAttribute(1, "Model", designationMasterDto);
             builder.AddAttribute(2, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, OnValidSubmit));
             builder.AddAttribute(3, "ChildContent", (RenderFragment<EditContext>)(context => RenderFormContent));
             builder.CloseComponent();

@@ -33,7 +33,7 @@ namespace NORDADEX.Client.Pages.Masters.Items
         {
             #pragma warning disable CS8689
             __builder.OpenComponent<MudCard>(0);
-            __builder.AddAttribute(1, "Elevation", (int)0);
+            __builder.AddAttribute(1, "Elevation", 0);
             __builder.AddAttribute(2, "Class", "w-[50rem] min-w-[25rem] mx-[max(20vw,2)]");
             __builder.AddAttribute(3, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder4 =>
             {
@@ -63,7 +63,7 @@ namespace NORDADEX.Client.Pages.Masters.Items
                     __builder5.AddAttribute(18, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder6 =>
                     {
                         __builder6.OpenComponent<MudStack>(19);
-                        __builder6.AddAttribute(20, "Spacing", (int)0);
+                        __builder6.AddAttribute(20, "Spacing", 0);
                         __builder6.AddAttribute(21, "Class", "flex gap-1 flex-col mb-4");
                         __builder6.AddAttribute(22, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder7 =>
                         {

@@ -42,7 +42,7 @@ public class AddOrUpdate : ComponentBase
         builder.AddAttribute(1, "DialogContent", (RenderFragment)(dialog =>
         {
             dialog.OpenComponent<EditForm>(2);
-            dialog.AddAttribute(3, "Model", (object)ItemCategoryDto);
+            dialog.AddAttribute(3, "Model", ItemCategoryDto);
             dialog.AddAttribute(4, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, OnValidSubmit));
             dialog.AddAttribute(5, "ChildContent", (RenderFragment<EditContext>)(context => form =>
             {

@@ -39,8 +39,8 @@ public partial class PPartialViewItems
         {
             IsInclude = item.IsInclude,
             BaseAmount = item.BaseAmount, //SinglePrice
-            GST = (decimal)item.GST,//Tax 
-            Qty = (decimal)item.Quantity //Item Qty
+            GST = item.GST,//Tax 
+            Qty = item.Quantity //Item Qty
         });
 
         //Price without Tax
@@ -50,7 +50,7 @@ public partial class PPartialViewItems
         item.AmountWithTax = output.CGST + output.SGST;
 
         //Item Discount Amount 
-        item.DiscountTotalAmount = (decimal)(0);
+        item.DiscountTotalAmount = 0;
 
         //Total Amount With Tax
         item.Total = output.TotalAmount + output.TaxAmount;

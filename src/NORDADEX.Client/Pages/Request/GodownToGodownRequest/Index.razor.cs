@@ -44,14 +44,14 @@ namespace NORDADEX.Client.Pages.Request.GodownToGodownRequest
         {
             builder.OpenComponent<BlazePage>(0);
             builder.AddAttribute(1, "Title", "Godown To Godown");
-            builder.AddAttribute(2, "Breadcrumbs", (object)_breadcrumbItems.ToArray());
+            builder.AddAttribute(2, "Breadcrumbs", _breadcrumbItems.ToArray());
             builder.AddAttribute(3, "ChildContent", (RenderFragment)(gridBuilder =>
             {
                 gridBuilder.OpenComponent<MudGrid>(4);
                 gridBuilder.AddAttribute(5, "ChildContent", (RenderFragment)(itemBuilder =>
                 {
                     itemBuilder.OpenComponent<MudItem>(6);
-                    itemBuilder.AddAttribute(7, "sm", (object)12);
+                    itemBuilder.AddAttribute(7, "sm", 12);
                     itemBuilder.AddAttribute(8, "ChildContent", (RenderFragment)BuildPanel);
                     itemBuilder.CloseComponent();
                 }));
@@ -64,7 +64,7 @@ namespace NORDADEX.Client.Pages.Request.GodownToGodownRequest
         {
             builder.OpenComponent<BlazePanel>(9);
             builder.AddAttribute(10, "Title", $"Godown To Godown ({Elements?.Count() ?? 0})");
-            builder.AddAttribute(11, "PanelActionsSpacing", (object)4);
+            builder.AddAttribute(11, "PanelActionsSpacing", 4);
             builder.AddAttribute(12, "PanelActionsTemplate", (RenderFragment)BuildPanelActions);
             builder.AddAttribute(26, "ChildContent", (RenderFragment)BuildPanelContent);
             builder.CloseComponent();
@@ -74,9 +74,9 @@ namespace NORDADEX.Client.Pages.Request.GodownToGodownRequest
         {
             builder.OpenComponent<MudInput<string>>(13);
             builder.AddAttribute(14, "Immediate", true);
-            builder.AddAttribute(15, "Variant", (object)Variant.Outlined);
+            builder.AddAttribute(15, "Variant", Variant.Outlined);
             builder.AddAttribute(16, "Placeholder", "Type to search");
-            builder.AddAttribute(17, "Margin", (object)Margin.Dense);
+            builder.AddAttribute(17, "Margin", Margin.Dense);
             builder.AddAttribute(18, "AdornmentIcon", SearchIcon);
             builder.AddAttribute(19, "Value", _searchString);
             builder.AddAttribute(20, "ValueChanged", EventCallback.Factory.Create<string>(this, value => _searchString = value));
@@ -84,7 +84,7 @@ namespace NORDADEX.Client.Pages.Request.GodownToGodownRequest
             if (rolePermission.GodownToGownRequestAdd)
             {
                 builder.OpenComponent<BlazeButton>(21);
-                builder.AddAttribute(22, "Color", (object)Color.Info);
+                builder.AddAttribute(22, "Color", Color.Info);
                 builder.AddAttribute(23, "Icon", AddIcon);
                 builder.AddAttribute(24, "OnClick", EventCallback.Factory.Create(this, CreateAsync));
                 builder.AddAttribute(25, "Text", "Add");
@@ -112,11 +112,11 @@ namespace NORDADEX.Client.Pages.Request.GodownToGodownRequest
             }
 
             builder.OpenComponent<MudDataGrid<StockTransferRequestDTO>>(36);
-            builder.AddAttribute(37, "Elevation", (object)0);
-            builder.AddAttribute(38, "Items", (object)Elements);
+            builder.AddAttribute(37, "Elevation", 0);
+            builder.AddAttribute(38, "Items", Elements);
             builder.AddAttribute(39, "Filterable", false);
-            builder.AddAttribute(40, "QuickFilter", (object)_quickFilter);
-            builder.AddAttribute(41, "SortMode", (object)SortMode.Multiple);
+            builder.AddAttribute(40, "QuickFilter", _quickFilter);
+            builder.AddAttribute(41, "SortMode", SortMode.Multiple);
             builder.AddAttribute(42, "Groupable", false);
             builder.AddAttribute(43, "Hover", true);
             builder.AddAttribute(44, "Columns", (RenderFragment)BuildColumns);
@@ -145,13 +145,13 @@ namespace NORDADEX.Client.Pages.Request.GodownToGodownRequest
 
             builder.OpenComponent<TemplateColumn<StockTransferRequestDTO>>(100);
             builder.AddAttribute(101, "Title", "Status");
-            builder.AddAttribute(102, "Sortable", (object)(bool?)false);
-            builder.AddAttribute(103, "Filterable", (object)(bool?)false);
+            builder.AddAttribute(102, "Sortable", (bool?)false);
+            builder.AddAttribute(103, "Filterable", (bool?)false);
             builder.AddAttribute(104, "CellTemplate", (RenderFragment<CellContext<StockTransferRequestDTO>>)(context => cellBuilder =>
             {
                 cellBuilder.OpenComponent<MudSwitch<bool>>(105);
-                cellBuilder.AddAttribute(106, "Color", (object)Color.Success);
-                cellBuilder.AddAttribute(107, "UncheckedColor", (object)Color.Error);
+                cellBuilder.AddAttribute(106, "Color", Color.Success);
+                cellBuilder.AddAttribute(107, "UncheckedColor", Color.Error);
                 cellBuilder.AddAttribute(108, "Value", context.Item.IsActive);
                 cellBuilder.AddAttribute(109, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => context.Item.IsActive = value));
                 cellBuilder.CloseComponent();
@@ -160,7 +160,7 @@ namespace NORDADEX.Client.Pages.Request.GodownToGodownRequest
 
             builder.OpenComponent<TemplateColumn<StockTransferRequestDTO>>(111);
             builder.AddAttribute(112, "Title", "Actions");
-            builder.AddAttribute(113, "Sortable", (object)(bool?)false);
+            builder.AddAttribute(113, "Sortable", (bool?)false);
             builder.AddAttribute(114, "HeaderTemplate", (RenderFragment<HeaderContext<StockTransferRequestDTO>>)(context => headerBuilder =>
             {
                 headerBuilder.OpenComponent<MudStack>(115);
@@ -182,9 +182,9 @@ namespace NORDADEX.Client.Pages.Request.GodownToGodownRequest
                         {
                             buttonBuilder.OpenComponent<MudIconButton>(126);
                             buttonBuilder.AddAttribute(127, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => UpdateAsync(context.Item)));
-                            buttonBuilder.AddAttribute(128, "Size", (object)Size.Small);
-                            buttonBuilder.AddAttribute(129, "Color", (object)Color.Success);
-                            buttonBuilder.AddAttribute(130, "Variant", (object)Variant.Filled);
+                            buttonBuilder.AddAttribute(128, "Size", Size.Small);
+                            buttonBuilder.AddAttribute(129, "Color", Color.Success);
+                            buttonBuilder.AddAttribute(130, "Variant", Variant.Filled);
                             buttonBuilder.AddAttribute(131, "Icon", EditIcon);
                             buttonBuilder.AddAttribute(132, "DropShadow", false);
                             buttonBuilder.AddAttribute(133, "Class", "my-auto");
@@ -194,9 +194,9 @@ namespace NORDADEX.Client.Pages.Request.GodownToGodownRequest
                         {
                             buttonBuilder.OpenComponent<MudIconButton>(134);
                             buttonBuilder.AddAttribute(135, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => DeleteAsync(context.Item)));
-                            buttonBuilder.AddAttribute(136, "Size", (object)Size.Small);
-                            buttonBuilder.AddAttribute(137, "Color", (object)Color.Error);
-                            buttonBuilder.AddAttribute(138, "Variant", (object)Variant.Filled);
+                            buttonBuilder.AddAttribute(136, "Size", Size.Small);
+                            buttonBuilder.AddAttribute(137, "Color", Color.Error);
+                            buttonBuilder.AddAttribute(138, "Variant", Variant.Filled);
                             buttonBuilder.AddAttribute(139, "Icon", DeleteIcon);
                             buttonBuilder.AddAttribute(140, "DropShadow", false);
                             buttonBuilder.AddAttribute(141, "Class", "my-auto");
@@ -214,8 +214,8 @@ namespace NORDADEX.Client.Pages.Request.GodownToGodownRequest
         {
             builder.OpenComponent<TemplateColumn<StockTransferRequestDTO>>(sequence);
             builder.AddAttribute(sequence + 1, "Title", title);
-            builder.AddAttribute(sequence + 2, "Sortable", (object)(bool?)false);
-            builder.AddAttribute(sequence + 3, "Filterable", (object)(bool?)false);
+            builder.AddAttribute(sequence + 2, "Sortable", (bool?)false);
+            builder.AddAttribute(sequence + 3, "Filterable", (bool?)false);
             builder.AddAttribute(sequence + 4, "CellTemplate", (RenderFragment<CellContext<StockTransferRequestDTO>>)(context => cellBuilder =>
             {
                 cellBuilder.OpenElement(sequence + 5, "p");

@@ -53,7 +53,7 @@ namespace NORDADEX.Client.Pages.Request.SupplierInwardRequest
                 paper.CloseComponent();
 
                 paper.OpenComponent<EditForm>(5);
-                paper.AddAttribute(6, "Model", (object)purchaseEntryRequestDTO);
+                paper.AddAttribute(6, "Model", purchaseEntryRequestDTO);
                 paper.AddAttribute(7, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, OnValidSubmit));
                 paper.AddAttribute(8, "ChildContent", (RenderFragment<EditContext>)(context => form =>
                 {

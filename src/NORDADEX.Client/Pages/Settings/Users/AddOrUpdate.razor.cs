@@ -65,7 +65,7 @@ namespace NORDADEX.Client.Pages.Settings.Users
             builder.AddAttribute(1, "DialogContent", (RenderFragment)(dialogBuilder =>
             {
                 dialogBuilder.OpenComponent<EditForm>(0);
-                dialogBuilder.AddAttribute(1, "Model", (object)userDetailsDto);
+                dialogBuilder.AddAttribute(1, "Model", userDetailsDto);
                 dialogBuilder.AddAttribute(2, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, OnValidSubmit));
                 dialogBuilder.AddAttribute(3, "ChildContent", (RenderFragment<EditContext>)(context => formBuilder =>
                 {
@@ -89,7 +89,7 @@ namespace NORDADEX.Client.Pages.Settings.Users
         {
             builder.OpenComponent<MudHidden>(0);
             builder.AddAttribute(1, "T", "long");
-            builder.AddAttribute(2, "Value", (object)userDetailsDto.Id);
+            builder.AddAttribute(2, "Value", userDetailsDto.Id);
             builder.AddAttribute(3, "ValueChanged", EventCallback.Factory.Create<long>(this, value => { userDetailsDto.Id = value; }));
             builder.CloseComponent();
 
@@ -98,19 +98,19 @@ namespace NORDADEX.Client.Pages.Settings.Users
             builder.OpenComponent<MudSelect<long>>(5);
             builder.AddAttribute(6, "Margin", Margin.Dense);
             builder.AddAttribute(7, "Label", "Roles(s)");
-            builder.AddAttribute(8, "MultiSelection", (object)false);
+            builder.AddAttribute(8, "MultiSelection", false);
             builder.AddAttribute(9, "Variant", Variant.Outlined);
             builder.AddAttribute(10, "Adornment", Adornment.End);
             builder.AddAttribute(11, "AdornmentIcon", ContactsIcon);
-            builder.AddAttribute(12, "Validation", (object)new Func<long>(() => userDetailsDto.RoleId));
-            builder.AddAttribute(13, "Value", (object)userDetailsDto.RoleId);
+            builder.AddAttribute(12, "Validation", new Func<long>(() => userDetailsDto.RoleId));
+            builder.AddAttribute(13, "Value", userDetailsDto.RoleId);
             builder.AddAttribute(14, "ValueChanged", EventCallback.Factory.Create<long>(this, value => { userDetailsDto.RoleId = value; }));
             builder.AddAttribute(15, "ChildContent", (RenderFragment)(selectBuilder =>
             {
                 foreach (var role in RolesDtos)
                 {
                     selectBuilder.OpenComponent<MudSelectItem<long>>(0);
-                    selectBuilder.AddAttribute(1, "Value", (object)role.Id);
+                    selectBuilder.AddAttribute(1, "Value", role.Id);
                     selectBuilder.AddAttribute(2, "ChildContent", (RenderFragment)(itemBuilder => itemBuilder.AddContent(0, role.RoleName)));
                     selectBuilder.CloseComponent();
                 }
@@ -125,7 +125,7 @@ namespace NORDADEX.Client.Pages.Settings.Users
 
             builder.OpenComponent<MudCheckBox<bool>>(20);
             builder.AddAttribute(21, "Label", "Active");
-            builder.AddAttribute(22, "Value", (object)userDetailsDto.IsActive);
+            builder.AddAttribute(22, "Value", userDetailsDto.IsActive);
             builder.AddAttribute(23, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => { userDetailsDto.IsActive = value; }));
             builder.CloseComponent();
         }
@@ -164,9 +164,9 @@ namespace NORDADEX.Client.Pages.Settings.Users
         {
             builder.OpenRegion(sequence);
             builder.OpenComponent<MudItem>(0);
-            builder.AddAttribute(1, "xs", (object)12);
-            builder.AddAttribute(2, "sm", (object)width);
-            builder.AddAttribute(3, "md", (object)width);
+            builder.AddAttribute(1, "xs", 12);
+            builder.AddAttribute(2, "sm", width);
+            builder.AddAttribute(3, "md", width);
             if (cssClass != null)
             {
                 builder.AddAttribute(4, "Class", cssClass);
@@ -186,9 +186,9 @@ namespace NORDADEX.Client.Pages.Settings.Users
             builder.AddAttribute(4, "AdornmentIcon", icon);
             if (lines.HasValue)
             {
-                builder.AddAttribute(5, "Lines", (object)lines.Value);
+                builder.AddAttribute(5, "Lines", lines.Value);
             }
-            builder.AddAttribute(6, "Value", (object)value);
+            builder.AddAttribute(6, "Value", value);
             builder.AddAttribute(7, "ValueChanged", EventCallback.Factory.Create<T>(this, setValue));
             builder.CloseComponent();
             builder.CloseRegion();
@@ -203,7 +203,7 @@ namespace NORDADEX.Client.Pages.Settings.Users
             builder.AddAttribute(3, "Adornment", Adornment.End);
             builder.AddAttribute(4, "AdornmentIcon", icon);
             builder.AddAttribute(5, "InputType", InputType.Password);
-            builder.AddAttribute(6, "Value", (object)value);
+            builder.AddAttribute(6, "Value", value);
             builder.AddAttribute(7, "ValueChanged", EventCallback.Factory.Create<T>(this, setValue));
             builder.CloseComponent();
             builder.CloseRegion();

@@ -168,7 +168,7 @@ namespace NORDADEX.Client.Pages.Transactions.Advances
             isVisible = false;
             if (customerAdvanceDto.CenteringInvoiceDetailId > 0 && !customerAdvanceDto.IsMonthlyBill)
             {
-                await CenteringDetaildIdChanged((long)customerAdvanceDto.CenteringInvoiceDetailId);
+                await CenteringDetaildIdChanged(customerAdvanceDto.CenteringInvoiceDetailId);
             }
             StateHasChanged();
         }

@@ -198,7 +198,7 @@ namespace NORDADEX.Client.Pages.Transactions.CreditNote
             builder.AddAttribute(5, "Variant", Variant.Outlined);
             builder.AddAttribute(6, "Adornment", Adornment.End);
             builder.AddAttribute(7, "AdornmentIcon", CardIcon);
-            builder.AddAttribute(8, "Validation", (object)validation);
+            builder.AddAttribute(8, "Validation", validation);
             builder.AddAttribute(9, "Value", value);
             builder.AddAttribute(10, "ValueChanged", EventCallback.Factory.Create<string>(this, setValue));
             builder.AddAttribute(11, "ChildContent", (RenderFragment)(options =>

@@ -154,7 +154,7 @@ namespace NORDADEX.Client.Pages.Transactions.LoanPayment
             builder.AddAttribute(78, "MultiSelection", false);
             builder.AddAttribute(79, "Variant", Variant.Outlined);
             builder.AddAttribute(80, "Adornment", Adornment.End);
-            builder.AddAttribute(81, "Validation", (object)new Func<string>(() => loanPaymentDto.PaymentType));
+            builder.AddAttribute(81, "Validation", new Func<string>(() => loanPaymentDto.PaymentType));
             builder.AddAttribute(82, "Value", loanPaymentDto.PaymentType);
             builder.AddAttribute(83, "ValueChanged", EventCallback.Factory.Create<string>(this, value => loanPaymentDto.PaymentType = value));
             builder.AddAttribute(84, "ChildContent", (RenderFragment)(selectBuilder =>

@@ -145,7 +145,7 @@ namespace NORDADEX.Client.Pages.Transactions.MonthlyGSTInvoice
             builder.AddAttribute(37, "Variant", Variant.Outlined);
             builder.AddAttribute(38, "Adornment", Adornment.End);
             builder.AddAttribute(39, "AdornmentIcon", ContactIcon);
-            builder.AddAttribute(40, "Validation", (object)new Func<string>(() => VoucherDTO.DrCr));
+            builder.AddAttribute(40, "Validation", new Func<string>(() => VoucherDTO.DrCr));
             builder.AddAttribute(41, "Disabled", true);
             builder.AddAttribute(42, "Value", VoucherDTO.DrCr);
             builder.AddAttribute(43, "ValueChanged", EventCallback.Factory.Create<string>(this, value => VoucherDTO.DrCr = value));
@@ -162,7 +162,7 @@ namespace NORDADEX.Client.Pages.Transactions.MonthlyGSTInvoice
             builder.AddAttribute(49, "Variant", Variant.Outlined);
             builder.AddAttribute(50, "Adornment", Adornment.End);
             builder.AddAttribute(51, "AdornmentIcon", ContactIcon);
-            builder.AddAttribute(52, "Validation", (object)new Func<string>(() => VoucherDTO.Type));
+            builder.AddAttribute(52, "Validation", new Func<string>(() => VoucherDTO.Type));
             builder.AddAttribute(53, "Disabled", true);
             builder.AddAttribute(54, "Value", VoucherDTO.Type);
             builder.AddAttribute(55, "ValueChanged", EventCallback.Factory.Create<string>(this, value => VoucherDTO.Type = value));
@@ -184,7 +184,7 @@ namespace NORDADEX.Client.Pages.Transactions.MonthlyGSTInvoice
             builder.AddAttribute(64, "Variant", Variant.Outlined);
             builder.AddAttribute(65, "Adornment", Adornment.End);
             builder.AddAttribute(66, "AdornmentIcon", ContactIcon);
-            builder.AddAttribute(67, "Validation", (object)new Func<string>(() => VoucherDTO.Code));
+            builder.AddAttribute(67, "Validation", new Func<string>(() => VoucherDTO.Code));
             builder.AddAttribute(68, "Required", true);
             builder.AddAttribute(69, "Value", VoucherDTO.Code);
             builder.AddAttribute(70, "ValueChanged", EventCallback.Factory.Create<string>(this, value => VoucherDTO.Code = value));

@@ -74,7 +74,7 @@ namespace NORDADEX.Client.Pages.Transactions.MonthlyInvoice
             builder.AddAttribute(1, "DialogContent", (RenderFragment)(dialog =>
             {
                 dialog.OpenComponent<EditForm>(0);
-                dialog.AddAttribute(1, "Model", (object)VoucherDTO);
+                dialog.AddAttribute(1, "Model", VoucherDTO);
                 dialog.AddAttribute(2, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, OnValidSubmit));
                 dialog.AddAttribute(3, "ChildContent", (RenderFragment<EditContext>)(context => form =>
                 {
@@ -220,7 +220,7 @@ namespace NORDADEX.Client.Pages.Transactions.MonthlyInvoice
             builder.AddAttribute(4, "Variant", Variant.Outlined);
             builder.AddAttribute(5, "Adornment", Adornment.End);
             builder.AddAttribute(6, "AdornmentIcon", ContactIcon);
-            builder.AddAttribute(7, "Validation", (object)getValue);
+            builder.AddAttribute(7, "Validation", getValue);
             if (required)
             {
                 builder.AddAttribute(8, "Required", true);

@@ -132,7 +132,7 @@ namespace NORDADEX.Client.Pages.Transactions.MonthlyInvoice
             builder.AddAttribute(56, "Variant", Variant.Outlined);
             builder.AddAttribute(57, "Adornment", Adornment.End);
             builder.AddAttribute(58, "AdornmentIcon", ContactIcon);
-            builder.AddAttribute(59, "Validation", (object)new Func<string>(() => VoucherDTO.DrCr));
+            builder.AddAttribute(59, "Validation", new Func<string>(() => VoucherDTO.DrCr));
             builder.AddAttribute(60, "Disabled", true);
             builder.AddAttribute(61, "Value", VoucherDTO.DrCr);
             builder.AddAttribute(62, "ValueChanged", EventCallback.Factory.Create<string>(this, value => VoucherDTO.DrCr = value));
@@ -149,7 +149,7 @@ namespace NORDADEX.Client.Pages.Transactions.MonthlyInvoice
             builder.AddAttribute(73, "Variant", Variant.Outlined);
             builder.AddAttribute(74, "Adornment", Adornment.End);
             builder.AddAttribute(75, "AdornmentIcon", ContactIcon);
-            builder.AddAttribute(76, "Validation", (object)new Func<string>(() => VoucherDTO.Type));
+            builder.AddAttribute(76, "Validation", new Func<string>(() => VoucherDTO.Type));
             builder.AddAttribute(77, "Disabled", true);
             builder.AddAttribute(78, "Value", VoucherDTO.Type);
             builder.AddAttribute(79, "ValueChanged", EventCallback.Factory.Create<string>(this, value => VoucherDTO.Type = value));
@@ -171,7 +171,7 @@ namespace NORDADEX.Client.Pages.Transactions.MonthlyInvoice
             builder.AddAttribute(94, "Variant", Variant.Outlined);
             builder.AddAttribute(95, "Adornment", Adornment.End);
             builder.AddAttribute(96, "AdornmentIcon", ContactIcon);
-            builder.AddAttribute(97, "Validation", (object)new Func<string>(() => VoucherDTO.Code));
+            builder.AddAttribute(97, "Validation", new Func<string>(() => VoucherDTO.Code));
             builder.AddAttribute(98, "Required", true);
             builder.AddAttribute(99, "Value", VoucherDTO.Code);
             builder.AddAttribute(100, "ValueChanged", EventCallback.Factory.Create<string>(this, value => VoucherDTO.Code = value));

@@ -34,7 +34,7 @@ public partial class AddOrUpdate : ComponentBase
             builder2.CloseComponent();
 
             builder2.OpenComponent<EditForm>(5);
-            builder2.AddAttribute(6, "Model", (object)InOutwardDetailDTO);
+            builder2.AddAttribute(6, "Model", InOutwardDetailDTO);
             builder2.AddAttribute(7, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, OnValidSubmit));
             builder2.AddAttribute(8, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, FormClick));
             builder2.AddAttribute(9, "ChildContent", (RenderFragment<EditContext>)(context => builder3 =>
@@ -119,7 +119,7 @@ public partial class AddOrUpdate : ComponentBase
                             builder6.AddAttribute(64, "ChildContent", (RenderFragment)(builder7 =>
                             {
                                 builder7.OpenComponent<MudHidden>(65);
-                                builder7.AddAttribute(66, "Value", (object)InOutwardDetailDTO.OutwardDetailId);
+                                builder7.AddAttribute(66, "Value", InOutwardDetailDTO.OutwardDetailId);
                                 builder7.AddAttribute(67, "ValueChanged", EventCallback.Factory.Create<long>(this, value => InOutwardDetailDTO.OutwardDetailId = value));
                                 builder7.CloseComponent();
 
@@ -137,9 +137,9 @@ public partial class AddOrUpdate : ComponentBase
                                     builder7.AddAttribute(77, "Label", "Outward Date");
                                     builder7.AddAttribute(78, "Editable", true);
                                     builder7.AddAttribute(79, "DateFormat", "dd/MM/yyyy");
-                                    builder7.AddAttribute(80, "Date", (object)(DateTime?)InOutwardDetailDTO.OutwardDate);
+                                    builder7.AddAttribute(80, "Date", (DateTime?)InOutwardDetailDTO.OutwardDate);
                                     builder7.AddAttribute(81, "TextChanged", EventCallback.Factory.Create<string>(this, DateChanged));
-                                    builder7.AddAttribute(82, "MaxDate", (object)InOutwardDetailDTO.DueDate);
+                                    builder7.AddAttribute(82, "MaxDate", InOutwardDetailDTO.DueDate);
                                     builder7.AddAttribute(83, "Color", Color.Warning);
                                     builder7.CloseComponent();
                                     builder7.CloseElement();
@@ -158,9 +158,9 @@ public partial class AddOrUpdate : ComponentBase
                                     builder7.AddAttribute(93, "Label", "Outward Date");
                                     builder7.AddAttribute(94, "Editable", true);
                                     builder7.AddAttribute(95, "DateFormat", "dd/MM/yyyy hh:mm tt");
-                                    builder7.AddAttribute(96, "Date", (object)(DateTime?)InOutwardDetailDTO.OutwardDate);
+                                    builder7.AddAttribute(96, "Date", (DateTime?)InOutwardDetailDTO.OutwardDate);
                                     builder7.AddAttribute(97, "TextChanged", EventCallback.Factory.Create<string>(this, DateChanged));
-                                    builder7.AddAttribute(98, "MaxDate", (object)InOutwardDetailDTO.DueDate);
+                                    builder7.AddAttribute(98, "MaxDate", InOutwardDetailDTO.DueDate);
                                     builder7.AddAttribute(99, "Color", Color.Warning);
                                     builder7.AddAttribute(100, "PickerClosed", EventCallback.Factory.Create(this, OpenTimer));
                                     builder7.CloseComponent();
@@ -171,7 +171,7 @@ public partial class AddOrUpdate : ComponentBase
                                     builder7.AddAttribute(106, "Variant", Variant.Outlined);
                                     builder7.AddAttribute(107, "Adornment", Adornment.End);
                                     builder7.AddAttribute(108, "PickerClosed", EventCallback.Factory.Create(this, AddTimeToDatetime));
-                                    builder7.AddAttribute(109, "Time", (object)TimeS);
+                                    builder7.AddAttribute(109, "Time", TimeS);
                                     builder7.AddAttribute(110, "TimeChanged", EventCallback.Factory.Create<TimeSpan?>(this, value => TimeS = value));
                                     builder7.AddComponentReferenceCapture(111, value => TimePicket = (MudTimePicker)value);
                                     builder7.CloseComponent();
@@ -188,9 +188,9 @@ public partial class AddOrUpdate : ComponentBase
                                     builder7.AddAttribute(121, "Label", "Due Date");
                                     builder7.AddAttribute(122, "Editable", true);
                                     builder7.AddAttribute(123, "DateFormat", "dd/MM/yyyy hh:mm tt");
-                                    builder7.AddAttribute(124, "Date", (object)InOutwardDetailDTO.DueDate);
+                                    builder7.AddAttribute(124, "Date", InOutwardDetailDTO.DueDate);
                                     builder7.AddAttribute(125, "TextChanged", EventCallback.Factory.Create<string>(this, DueDateChanged));
-                                    builder7.AddAttribute(126, "MinDate", (object)(DateTime?)InOutwardDetailDTO.OutwardDate);
+                                    builder7.AddAttribute(126, "MinDate", (DateTime?)InOutwardDetailDTO.OutwardDate);
                                     builder7.AddAttribute(127, "Color", Color.Warning);
                                     builder7.AddAttribute(128, "PickerClosed", EventCallback.Factory.Create(this, OpenTimerDD));
                                     builder7.CloseComponent();
@@ -201,7 +201,7 @@ public partial class AddOrUpdate : ComponentBase
                                     builder7.AddAttribute(134, "Variant", Variant.Outlined);
                                     builder7.AddAttribute(135, "Adornment", Adornment.End);
                                     builder7.AddAttribute(136, "PickerClosed", EventCallback.Factory.Create(this, AddTimeToDatetimeDD));
-                                    builder7.AddAttribute(137, "Time", (object)TimeSDD);
+                                    builder7.AddAttribute(137, "Time", TimeSDD);
                                     builder7.AddAttribute(138, "TimeChanged", EventCallback.Factory.Create<TimeSpan?>(this, value => TimeSDD = value));
                                     builder7.AddComponentReferenceCapture(139, value => TimePicketDD = (MudTimePicker)value);
                                     builder7.CloseComponent();
@@ -231,14 +231,14 @@ public partial class AddOrUpdate : ComponentBase
                                 if (settingsViewModel.EveryInOutInsertIntoStockEntryInOut)
                                 {
                                     builder7.OpenComponent<MudAutocomplete<DropDownDTO>>(157);
-                                    builder7.AddAttribute(158, "MaxItems", (object)default(int?));
+                                    builder7.AddAttribute(158, "MaxItems", default(int?));
                                     builder7.AddAttribute(159, "Variant", Variant.Outlined);
                                     builder7.AddAttribute(160, "Adornment", Adornment.End);
                                     builder7.AddAttribute(161, "AnchorOrigin", Origin.BottomCenter);
                                     builder7.AddAttribute(162, "Margin", Margin.Dense);
                                     builder7.AddAttribute(163, "ReadOnly", !string.IsNullOrEmpty(type));
                                     builder7.AddAttribute(164, "Label", "Godown/Supplier");
-                                    builder7.AddAttribute(165, "Value", (object)SelectedOutSourceDetails);
+                                    builder7.AddAttribute(165, "Value", SelectedOutSourceDetails);
                                     builder7.AddAttribute(166, "ValueChanged", EventCallback.Factory.Create<DropDownDTO>(this, OutSourceIdHasChage));
                                     builder7.AddAttribute(167, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<DropDownDTO>>>(OutSourceDetailsSearch));
                                     builder7.AddAttribute(168, "Disabled", outSourceDetails.Count() == 1);
@@ -257,14 +257,14 @@ public partial class AddOrUpdate : ComponentBase
                             builder6.AddAttribute(177, "ChildContent", (RenderFragment)(builder7 =>
                             {
                                 builder7.OpenComponent<MudAutocomplete<DropDownDTO>>(178);
-                                builder7.AddAttribute(179, "MaxItems", (object)default(int?));
+                                builder7.AddAttribute(179, "MaxItems", default(int?));
                                 builder7.AddAttribute(180, "Variant", Variant.Outlined);
                                 builder7.AddAttribute(181, "Adornment", Adornment.End);
                                 builder7.AddAttribute(182, "AnchorOrigin", Origin.BottomCenter);
                                 builder7.AddAttribute(183, "Margin", Margin.Dense);
                                 builder7.AddAttribute(184, "ReadOnly", !string.IsNullOrEmpty(type));
                                 builder7.AddAttribute(185, "Label", "Customers(s)");
-                                builder7.AddAttribute(186, "Value", (object)SelectedCustomerDetail);
+                                builder7.AddAttribute(186, "Value", SelectedCustomerDetail);
                                 builder7.AddAttribute(187, "ValueChanged", EventCallback.Factory.Create<DropDownDTO>(this, CustomerHasChanged));
                                 builder7.AddAttribute(188, "Disabled", _items.Any() || !string.IsNullOrEmpty(type));
                                 builder7.AddAttribute(189, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<DropDownDTO>>>(CustomerSearch));
@@ -283,14 +283,14 @@ public partial class AddOrUpdate : ComponentBase
                                 builder7.CloseComponent();
 
                                 builder7.OpenComponent<MudAutocomplete<DropDownDTO>>(202);
-                                builder7.AddAttribute(203, "MaxItems", (object)default(int?));
+                                builder7.AddAttribute(203, "MaxItems", default(int?));
                                 builder7.AddAttribute(204, "Variant", Variant.Outlined);
                                 builder7.AddAttribute(205, "Adornment", Adornment.End);
                                 builder7.AddAttribute(206, "AnchorOrigin", Origin.BottomCenter);
                                 builder7.AddAttribute(207, "Margin", Margin.Dense);
                                 builder7.AddAttribute(208, "ReadOnly", !string.IsNullOrEmpty(type));
                                 builder7.AddAttribute(209, "Label", "Site(s)");
-                                builder7.AddAttribute(210, "Value", (object)SelectedSiteLocationDetail);
+                                builder7.AddAttribute(210, "Value", SelectedSiteLocationDetail);
                                 builder7.AddAttribute(211, "ValueChanged", EventCallback.Factory.Create<DropDownDTO>(this, SiteLocationHasChanged));
                                 builder7.AddAttribute(212, "Disabled", _items.Any() || !string.IsNullOrEmpty(type));
                                 builder7.AddAttribute(213, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<DropDownDTO>>>(SiteLocationSearch));
@@ -320,7 +320,7 @@ public partial class AddOrUpdate : ComponentBase
                                     builder7.AddAttribute(232, "AdornmentIcon", materialTypeIcon);
                                     builder7.AddAttribute(233, "Value", InOutwardDetailDTO.TypeOfMaterial);
                                     builder7.AddAttribute(234, "ValueChanged", EventCallback.Factory.Create<string>(this, TypeOfMaterialValueChanged));
-                                    builder7.AddAttribute(235, "Validation", (object)new Func<string>(() => InOutwardDetailDTO.TypeOfMaterial));
+                                    builder7.AddAttribute(235, "Validation", new Func<string>(() => InOutwardDetailDTO.TypeOfMaterial));
                                     builder7.AddAttribute(236, "Disabled", _items.Any() || !string.IsNullOrEmpty(type));
                                     builder7.AddAttribute(237, "ChildContent", (RenderFragment)(builder8 =>
                                     {
@@ -351,7 +351,7 @@ public partial class AddOrUpdate : ComponentBase
                                 if (SelectedOutSourceDetails != null && settingsViewModel.EveryInOutInsertIntoStockEntryInOut || !settingsViewModel.EveryInOutInsertIntoStockEntryInOut)
                                 {
                                     builder7.OpenComponent<MudAutocomplete<MaterialPriceDTO>>(255);
-                                    builder7.AddAttribute(256, "MaxItems", (object)default(int?));
+                                    builder7.AddAttribute(256, "MaxItems", default(int?));
                                     builder7.AddAttribute(257, "MultiSelection", "false");
                                     builder7.AddAttribute(258, "Variant", Variant.Outlined);
                                     builder7.AddAttribute(259, "Adornment", Adornment.End);
@@ -359,7 +359,7 @@ public partial class AddOrUpdate : ComponentBase
                                     builder7.AddAttribute(261, "Margin", Margin.Dense);
                                     builder7.AddAttribute(262, "ReadOnly", !string.IsNullOrEmpty(type));
                                     builder7.AddAttribute(263, "Label", "Material (s)");
-                                    builder7.AddAttribute(264, "Value", (object)SelectedMeterialMaster);
+                                    builder7.AddAttribute(264, "Value", SelectedMeterialMaster);
                                     builder7.AddAttribute(265, "ValueChanged", EventCallback.Factory.Create<MaterialPriceDTO>(this, MaterialHasChage));
                                     builder7.AddAttribute(266, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<MaterialPriceDTO>>>(MeterialSearch));
                                     builder7.AddAttribute(267, "ToStringFunc", new Func<MaterialPriceDTO, string>(e => e == null ? null : e.MaterialName ?? ""));
@@ -375,7 +375,7 @@ public partial class AddOrUpdate : ComponentBase
                                         builder7.AddAttribute(273, "AdornmentIcon", numberIcon);
                                         builder7.AddAttribute(274, "Label", "Available Stocks");
                                         builder7.AddAttribute(275, "Margin", Margin.Dense);
-                                        builder7.AddAttribute(276, "Value", (object)Stock);
+                                        builder7.AddAttribute(276, "Value", Stock);
                                         builder7.AddAttribute(277, "ValueChanged", EventCallback.Factory.Create<decimal>(this, value => Stock = value));
                                         builder7.CloseComponent();
 
@@ -386,7 +386,7 @@ public partial class AddOrUpdate : ComponentBase
                                         builder7.AddAttribute(283, "AdornmentIcon", numberIcon);
                                         builder7.AddAttribute(284, "Label", "Booking Stock");
                                         builder7.AddAttribute(285, "Margin", Margin.Dense);
-                                        builder7.AddAttribute(286, "Value", (object)BookingStock);
+                                        builder7.AddAttribute(286, "Value", BookingStock);
                                         builder7.AddAttribute(287, "ValueChanged", EventCallback.Factory.Create<decimal>(this, value => BookingStock = value));
                                         builder7.CloseComponent();
                                     }
@@ -405,7 +405,7 @@ public partial class AddOrUpdate : ComponentBase
                                             builder7.OpenElement(290, "li");
                                             builder7.AddContent(291, columnBoxDetail.Description);
                                             builder7.AddContent(292, " - ");
-                                            builder7.AddContent(293, (object)columnBoxDetail.Qty);
+                                            builder7.AddContent(293, columnBoxDetail.Qty);
                                             builder7.CloseElement();
                                         }
                                         builder7.CloseElement();
@@ -421,7 +421,7 @@ public partial class AddOrUpdate : ComponentBase
                                         builder7.AddAttribute(298, "AdornmentIcon", numberIcon);
                                         builder7.AddAttribute(299, "Label", "Feet");
                                         builder7.AddAttribute(300, "Margin", Margin.Dense);
-                                        builder7.AddAttribute(301, "Value", (object)Feet);
+                                        builder7.AddAttribute(301, "Value", Feet);
                                         builder7.AddAttribute(302, "ValueChanged", EventCallback.Factory.Create<decimal>(this, value => Feet = value));
                                         builder7.CloseComponent();
                                     }
@@ -435,7 +435,7 @@ public partial class AddOrUpdate : ComponentBase
                                         builder7.AddAttribute(307, "AdornmentIcon", numberIcon);
                                         builder7.AddAttribute(308, "Label", "Available Stocks");
                                         builder7.AddAttribute(309, "Margin", Margin.Dense);
-                                        builder7.AddAttribute(310, "Value", (object)Stock);
+                                        builder7.AddAttribute(310, "Value", Stock);
                                         builder7.AddAttribute(311, "ValueChanged", EventCallback.Factory.Create<decimal>(this, value => Stock = value));
                                         builder7.CloseComponent();
 
@@ -454,14 +454,14 @@ public partial class AddOrUpdate : ComponentBase
                                         if (!IncludeEligible)
                                         {
                                             builder7.OpenComponent<MudAutocomplete<DropDownDTO>>(321);
-                                            builder7.AddAttribute(322, "MaxItems", (object)default(int?));
+                                            builder7.AddAttribute(322, "MaxItems", default(int?));
                                             builder7.AddAttribute(323, "Variant", Variant.Outlined);
                                             builder7.AddAttribute(324, "Adornment", Adornment.End);
                                             builder7.AddAttribute(325, "AnchorOrigin", Origin.BottomCenter);
                                             builder7.AddAttribute(326, "Margin", Margin.Dense);
                                             builder7.AddAttribute(327, "ReadOnly", !string.IsNullOrEmpty(type));
                                             builder7.AddAttribute(328, "Label", "Godown/Supplier");
-                                            builder7.AddAttribute(329, "Value", (object)SelectedOutSourceDetails);
+                                            builder7.AddAttribute(329, "Value", SelectedOutSourceDetails);
                                             builder7.AddAttribute(330, "ValueChanged", EventCallback.Factory.Create<DropDownDTO>(this, OutSourceIdHasChage));
                                             builder7.AddAttribute(331, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<DropDownDTO>>>(OutSourceDetailsSearch));
                                             builder7.AddAttribute(332, "ToStringFunc", new Func<DropDownDTO, string>(e => e.Text));
@@ -475,7 +475,7 @@ public partial class AddOrUpdate : ComponentBase
                                         builder7.AddAttribute(337, "Adornment", Adornment.End);
                                         builder7.AddAttribute(338, "AdornmentIcon", numberIcon);
                                         builder7.AddAttribute(339, "Label", "Qty");
-                                        builder7.AddAttribute(340, "Value", (object)Qty);
+                                        builder7.AddAttribute(340, "Value", Qty);
                                         builder7.AddAttribute(341, "Margin", Margin.Dense);
                                         builder7.CloseComponent();
                                     }
@@ -493,7 +493,7 @@ public partial class AddOrUpdate : ComponentBase
                                         builder7.AddAttribute(346, "Label", "Qty");
                                         builder7.AddAttribute(347, "Error", Qty == decimal.Zero);
                                         builder7.AddAttribute(348, "Margin", Margin.Dense);
-                                        builder7.AddAttribute(349, "Value", (object)Qty);
+                                        builder7.AddAttribute(349, "Value", Qty);
                                         builder7.AddAttribute(350, "ValueChanged", EventCallback.Factory.Create<decimal>(this, QtyChange));
                                         builder7.CloseComponent();
                                     }
@@ -507,7 +507,7 @@ public partial class AddOrUpdate : ComponentBase
                                         builder7.AddAttribute(355, "AdornmentIcon", numberIcon);
                                         builder7.AddAttribute(356, "Label", "Include");
                                         builder7.AddAttribute(357, "Margin", "Margin.Dense");
-                                        builder7.AddAttribute(358, "Value", (object)Include);
+                                        builder7.AddAttribute(358, "Value", Include);
                                         builder7.AddAttribute(359, "ValueChanged", EventCallback.Factory.Create<decimal>(this, value => Include = value));
                                         builder7.CloseComponent();
                                     }
@@ -521,7 +521,7 @@ public partial class AddOrUpdate : ComponentBase
                                         builder7.AddAttribute(364, "AdornmentIcon", numberIcon);
                                         builder7.AddAttribute(365, "Label", "Exclude");
                                         builder7.AddAttribute(366, "Margin", "Margin.Dense");
-                                        builder7.AddAttribute(367, "Value", (object)Exclude);
+                                        builder7.AddAttribute(367, "Value", Exclude);
                                         builder7.AddAttribute(368, "ValueChanged", EventCallback.Factory.Create<decimal>(this, value => Exclude = value));
                                         builder7.CloseComponent();
                                     }
@@ -533,7 +533,7 @@ public partial class AddOrUpdate : ComponentBase
                                     builder7.AddAttribute(373, "ReadOnly", Qty == decimal.Zero);
                                     builder7.AddAttribute(374, "Label", "Rate");
                                     builder7.AddAttribute(375, "Margin", Margin.Dense);
-                                    builder7.AddAttribute(376, "Value", (object)Rate);
+                                    builder7.AddAttribute(376, "Value", Rate);
                                     builder7.AddAttribute(377, "ValueChanged", EventCallback.Factory.Create<decimal>(this, value => Rate = value));
                                     builder7.CloseComponent();
 
@@ -610,7 +610,7 @@ public partial class AddOrUpdate : ComponentBase
                                         builder8.AddAttribute(437, "Label", "Amount");
                                         builder8.AddAttribute(438, "Placeholder", "14400");
                                         builder8.AddAttribute(439, "Margin", Margin.Dense);
-                                        builder8.AddAttribute(440, "Value", (object)extraInfoJsonDTO.Amount);
+                                        builder8.AddAttribute(440, "Value", extraInfoJsonDTO.Amount);
                                         builder8.AddAttribute(441, "ValueChanged", EventCallback.Factory.Create<decimal>(this, value => extraInfoJsonDTO.Amount = value));
                                         builder8.CloseComponent();
 
@@ -676,9 +676,9 @@ public partial class AddOrUpdate : ComponentBase
                                     builder7.AddAttribute(479, "Variant", Variant.Outlined);
                                     builder7.AddAttribute(480, "Adornment", Adornment.End);
                                     builder7.AddAttribute(481, "AdornmentIcon", numberIcon);
-                                    builder7.AddAttribute(482, "Validation", (object)new Func<decimal>(() => InOutwardDetailDTO.FreightCharges));
+                                    builder7.AddAttribute(482, "Validation", new Func<decimal>(() => InOutwardDetailDTO.FreightCharges));
                                     builder7.AddAttribute(483, "Disabled", _items.Any() && settingsViewModel.DisableOutwardCharges);
-                                    builder7.AddAttribute(484, "Value", (object)InOutwardDetailDTO.FreightCharges);
+                                    builder7.AddAttribute(484, "Value", InOutwardDetailDTO.FreightCharges);
                                     builder7.AddAttribute(485, "ValueChanged", EventCallback.Factory.Create<decimal>(this, value => InOutwardDetailDTO.FreightCharges = value));
                                     builder7.CloseComponent();
                                 }
@@ -691,9 +691,9 @@ public partial class AddOrUpdate : ComponentBase
                                     builder7.AddAttribute(490, "Variant", Variant.Outlined);
                                     builder7.AddAttribute(491, "Adornment", Adornment.End);
                                     builder7.AddAttribute(492, "AdornmentIcon", numberIcon);
-                                    builder7.AddAttribute(493, "Validation", (object)new Func<decimal>(() => InOutwardDetailDTO.LoadingCharges));
+                                    builder7.AddAttribute(493, "Validation", new Func<decimal>(() => InOutwardDetailDTO.LoadingCharges));
                                     builder7.AddAttribute(494, "Disabled", _items.Any() && settingsViewModel.DisableOutwardCharges);
-                                    builder7.AddAttribute(495, "Value", (object)InOutwardDetailDTO.LoadingCharges);
+                                    builder7.AddAttribute(495, "Value", InOutwardDetailDTO.LoadingCharges);
                                     builder7.AddAttribute(496, "ValueChanged", EventCallback.Factory.Create<decimal>(this, value => InOutwardDetailDTO.LoadingCharges = value));
                                     builder7.CloseComponent();
 
@@ -722,7 +722,7 @@ public partial class AddOrUpdate : ComponentBase
                                 builder7.AddAttribute(516, "Label", "Additional Charge Key 1");
                                 builder7.AddAttribute(517, "Variant", Variant.Outlined);
                                 builder7.AddAttribute(518, "Adornment", Adornment.End);
-                                builder7.AddAttribute(519, "Validation", (object)new Func<string>(() => InOutwardDetailDTO.AdditionalChargeKey1));
+                                builder7.AddAttribute(519, "Validation", new Func<string>(() => InOutwardDetailDTO.AdditionalChargeKey1));
                                 builder7.AddAttribute(520, "Value", InOutwardDetailDTO.AdditionalChargeKey1);
                                 builder7.AddAttribute(521, "ValueChanged", EventCallback.Factory.Create<string>(this, value => InOutwardDetailDTO.AdditionalChargeKey1 = value));
                                 builder7.CloseComponent();
@@ -732,8 +732,8 @@ public partial class AddOrUpdate : ComponentBase
                                 builder7.AddAttribute(525, "Label", "Additional Charge 1");
                                 builder7.AddAttribute(526, "Variant", Variant.Outlined);
                                 builder7.AddAttribute(527, "Adornment", Adornment.End);
-                                builder7.AddAttribute(528, "Validation", (object)new Func<decimal>(() => InOutwardDetailDTO.AdditionalChargeValue1));
-                                builder7.AddAttribute(529, "Value", (object)InOutwardDetailDTO.AdditionalChargeValue1);
+                                builder7.AddAttribute(528, "Validation", new Func<decimal>(() => InOutwardDetailDTO.AdditionalChargeValue1));
+                                builder7.AddAttribute(529, "Value", InOutwardDetailDTO.AdditionalChargeValue1);
                                 builder7.AddAttribute(530, "ValueChanged", EventCallback.Factory.Create<decimal>(this, value => InOutwardDetailDTO.AdditionalChargeValue1 = value));
                                 builder7.CloseComponent();
 
@@ -742,7 +742,7 @@ public partial class AddOrUpdate : ComponentBase
                                 builder7.AddAttribute(534, "Label", "Additional Charge Key 2");
                                 builder7.AddAttribute(535, "Variant", Variant.Outlined);
                                 builder7.AddAttribute(536, "Adornment", Adornment.End);
-                                builder7.AddAttribute(537, "Validation", (object)new Func<string>(() => InOutwardDetailDTO.AdditionalChargeKey2));
+                                builder7.AddAttribute(537, "Validation", new Func<string>(() => InOutwardDetailDTO.AdditionalChargeKey2));
                                 builder7.AddAttribute(538, "Value", InOutwardDetailDTO.AdditionalChargeKey2);
                                 builder7.AddAttribute(539, "ValueChanged", EventCallback.Factory.Create<string>(this, value => InOutwardDetailDTO.AdditionalChargeKey2 = value));
                                 builder7.CloseComponent();
@@ -752,9 +752,9 @@ public partial class AddOrUpdate : ComponentBase
                                 builder7.AddAttribute(543, "Label", "Additional Charge 2");
                                 builder7.AddAttribute(544, "Variant", Variant.Outlined);
                                 builder7.AddAttribute(545, "Adornment", Adornment.End);
-                                builder7.AddAttribute(546, "Validation", (object)new Func<decimal>(() => InOutwardDetailDTO.AdditionalChargeValue2));
+                                builder7.AddAttribute(546, "Validation", new Func<decimal>(() => InOutwardDetailDTO.AdditionalChargeValue2));
                                 builder7.AddAttribute(547, "Disabled", _items.Any() && settingsViewModel.DisableOutwardCharges);
-                                builder7.AddAttribute(548, "Value", (object)InOutwardDetailDTO.AdditionalChargeValue2);
+                                builder7.AddAttribute(548, "Value", InOutwardDetailDTO.AdditionalChargeValue2);
                                 builder7.AddAttribute(549, "ValueChanged", EventCallback.Factory.Create<decimal>(this, value => InOutwardDetailDTO.AdditionalChargeValue2 = value));
                                 builder7.CloseComponent();
                             }));
@@ -777,9 +777,9 @@ public partial class AddOrUpdate : ComponentBase
                                     builder7.AddAttribute(562, "Variant", Variant.Outlined);
                                     builder7.AddAttribute(563, "Adornment", Adornment.End);
                                     builder7.AddAttribute(564, "AdornmentIcon", numberIcon);
-                                    builder7.AddAttribute(565, "Validation", (object)new Func<decimal>(() => InOutwardDetailDTO.EstimateValue));
+                                    builder7.AddAttribute(565, "Validation", new Func<decimal>(() => InOutwardDetailDTO.EstimateValue));
                                     builder7.AddAttribute(566, "Disabled", _items.Any() && settingsViewModel.DisableOutwardCharges);
-                                    builder7.AddAttribute(567, "Value", (object)InOutwardDetailDTO.EstimateValue);
+                                    builder7.AddAttribute(567, "Value", InOutwardDetailDTO.EstimateValue);
                                     builder7.AddAttribute(568, "ValueChanged", EventCallback.Factory.Create<decimal>(this, value => InOutwardDetailDTO.EstimateValue = value));
                                     builder7.CloseComponent();
                                 }
@@ -790,8 +790,8 @@ public partial class AddOrUpdate : ComponentBase
                                 builder7.AddAttribute(572, "Variant", Variant.Outlined);
                                 builder7.AddAttribute(573, "Adornment", Adornment.End);
                                 builder7.AddAttribute(574, "AdornmentIcon", numberIcon);
-                                builder7.AddAttribute(575, "Validation", (object)new Func<decimal>(() => InOutwardDetailDTO.SecurityDeposit));
-                                builder7.AddAttribute(576, "Value", (object)InOutwardDetailDTO.SecurityDeposit);
+                                builder7.AddAttribute(575, "Validation", new Func<decimal>(() => InOutwardDetailDTO.SecurityDeposit));
+                                builder7.AddAttribute(576, "Value", InOutwardDetailDTO.SecurityDeposit);
                                 builder7.AddAttribute(577, "ValueChanged", EventCallback.Factory.Create<decimal>(this, value => InOutwardDetailDTO.SecurityDeposit = value));
                                 builder7.CloseComponent();
 
@@ -805,14 +805,14 @@ public partial class AddOrUpdate : ComponentBase
                                 builder7.CloseComponent();
 
                                 builder7.OpenComponent<MudAutocomplete<DropDownDTO>>(588);
-                                builder7.AddAttribute(589, "MaxItems", (object)default(int?));
+                                builder7.AddAttribute(589, "MaxItems", default(int?));
                                 builder7.AddAttribute(590, "Variant", Variant.Outlined);
                                 builder7.AddAttribute(591, "Adornment", Adornment.End);
                                 builder7.AddAttribute(592, "AnchorOrigin", Origin.BottomCenter);
                                 builder7.AddAttribute(593, "Margin", Margin.Dense);
                                 builder7.AddAttribute(594, "ReadOnly", !string.IsNullOrEmpty(type));
                                 builder7.AddAttribute(595, "Label", "Assign To");
-                                builder7.AddAttribute(596, "Value", (object)SelectedUserDetails);
+                                builder7.AddAttribute(596, "Value", SelectedUserDetails);
                                 builder7.AddAttribute(597, "ValueChanged", EventCallback.Factory.Create<DropDownDTO>(this, UserHasChanged));
                                 builder7.AddAttribute(598, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<DropDownDTO>>>(UserSearch));
                                 builder7.AddAttribute(599, "ToStringFunc", new Func<DropDownDTO, string>(e => e == null ? null : e.Text ?? ""));
