@@ -129,7 +129,7 @@ namespace NORDADEX.Tests
             var list = Render<Pages.Purchase.PurchaseReturn.Index>();
             list.WaitForAssertion(() => Assert.Contains("Partial Paid", Row(list, "Ganga Traders").TextContent));
             Act(list, () => Row(list, "Ganga Traders").QuerySelector("button").Click());
-            var dialog = list.WaitForComponent<Pages.Purchase.PurchaseReturn.AddPRayment>();
+            var dialog = list.WaitForComponent<Pages.Purchase.PurchaseReturn.AddPRPayment>();
             Assert.Equal(739m, dialog.Instance.model.AmountPayable);
             Act(dialog, () => Button(dialog, "Submit").Click());
             list.WaitForAssertion(() => Assert.Equal(1239m, StandIn.Store.List("PurchaseReturnPayment").Where(p => Store.Number(p, "PurchaseReturnDetailId") == id).Sum(p => Store.Number(p, "AmountPayable"))));

@@ -53,7 +53,7 @@ namespace NORDADEX.Client.Pages.Purchase.PurchaseReturn
                 __builder.AddAttribute(7, "Open", openv3);
                 __builder.AddAttribute(8, "OpenChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => openv3 = __value, openv3)));
                 __builder.AddAttribute(9, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
-                    __builder2.OpenComponent<NORDADEX.Client.Pages.Purchase.PurchaseReturn.AddPRayment>(10);
+                    __builder2.OpenComponent<NORDADEX.Client.Pages.Purchase.PurchaseReturn.AddPRPayment>(10);
                     __builder2.AddAttribute(11, "settingsViewModel", settingsViewModel);
                     __builder2.AddAttribute(12, "model", MaterialDto);
                     __builder2.CloseComponent();

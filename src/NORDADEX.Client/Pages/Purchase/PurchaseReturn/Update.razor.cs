@@ -263,7 +263,7 @@ namespace NORDADEX.Client.Pages.Purchase.PurchaseReturn
                             item.AddAttribute(170, "md", 12);
                             item.AddAttribute(171, "ChildContent", (RenderFragment)(items =>
                             {
-                                items.OpenComponent<PRartialViewItems>(172);
+                                items.OpenComponent<PRPartialViewItems>(172);
                                 items.AddAttribute(173, "LoadDatas", SalesItemDTOs);
                                 items.AddAttribute(174, "OnChange", EventCallback.Factory.Create(this, EventCallBackFromPartialView));
                                 items.CloseComponent();

@@ -15,7 +15,7 @@ using Severity = MudBlazor.Severity;
 
 namespace NORDADEX.Client.Pages.Purchase.PurchaseReturn
 {
-    public partial class AddPRayment
+    public partial class AddPRPayment
     {
         [Inject] private ISnackbar Snackbar { get; set; }
         private MudForm form;

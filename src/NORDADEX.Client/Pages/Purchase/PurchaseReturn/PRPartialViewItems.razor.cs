@@ -15,7 +15,7 @@ using static MudBlazor.CategoryTypes;
 
 namespace NORDADEX.Client.Pages.Purchase.PurchaseReturn
 {
-    public class PRartialViewItems : Microsoft.AspNetCore.Components.ComponentBase
+    public class PRPartialViewItems : Microsoft.AspNetCore.Components.ComponentBase
     {
         private List<string> _events = new();
         private bool _isCellEditMode;
