@@ -147,7 +147,7 @@ namespace NORDADEX.Client.Pages.Transactions.OutwardsOrder
             if (dialog.Data != null)
             {
                 var response = await httpContext.PostItem<SiteLocations>(dialog.Data as SiteLocations, "api/SiteLocations/AddAsync");
-                customerSites = await httpContext.GetListItems<SiteLocations>($"api/SiteLocations/GetListAsync".Replace("{customerId}", InOutwardDetailDTO.CustomerId.ToString()));
+                await LoadData();
                 snackbar.Add("Created Successfully", Severity.Success);
             }
         }
