@@ -95,14 +95,14 @@ namespace NORDADEX.Client.Pages.Transactions.Inward
             isVisible = true;
             try
             {
-            var response = await httpContext.GetItem<HttpFileDTO>(
-                    apiEndpoint: $"api/OutwardTransaction/ReportAsync/{{id}}/type/{{type}}/reporttitle/{{title}}"
-                    .Replace("{id}", e.Id.ToString())
-                    .Replace("{type}", "IN")
-                    .Replace("{title}", "Inward"));
+                var response = await httpContext.GetItem<HttpFileDTO>(
+                        apiEndpoint: $"api/OutwardTransaction/ReportAsync/{{id}}/type/{{type}}/reporttitle/{{title}}"
+                        .Replace("{id}", e.Id.ToString())
+                        .Replace("{type}", "IN")
+                        .Replace("{title}", "Inward"));
 
 
-            await JS.InvokeVoidAsync("jsDownloadFile", $"{e.DraftCode}-{e.CustomerName}-{e.SiteName}.pdf", response.FileData);
+                await JS.InvokeVoidAsync("jsDownloadFile", $"{e.DraftCode}-{e.CustomerName}-{e.SiteName}.pdf", response.FileData);
             }
             catch (Exception)
             {
@@ -110,8 +110,8 @@ namespace NORDADEX.Client.Pages.Transactions.Inward
             }
             finally
             {
-            isVisible = false;
-            StateHasChanged();
+                isVisible = false;
+                StateHasChanged();
             }
         }
 
