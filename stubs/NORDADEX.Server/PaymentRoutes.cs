@@ -4,6 +4,7 @@
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using NORDADEX.Shared.DTO;
+using NORDADEX.Shared.Enum;
 using static NORDADEX.Server.Store;
 
 namespace NORDADEX.Server
@@ -37,6 +38,9 @@ namespace NORDADEX.Server
 
             app.MapGet("api/Payments/GetListAsync", (Store store) => Payments(store, null));
             app.MapGet("api/Payments/Customer/GetListAsync/{id:long}", (long id, Store store) => Payments(store, id));
+            // A stored payment is paid: none waits pending, and a cancelled one is deleted.
+            app.MapGet("api/Payments/GetListAsync/{type:int}", (int type, Store store) => Payments(store, null).Where(_ => type == (int)PaymentStatusEnum.Paid));
+            app.MapGet("api/Payments/Customer/GetListAsync/{id:long}/{type:int}", (long id, int type, Store store) => Payments(store, id).Where(_ => type == (int)PaymentStatusEnum.Paid));
 
             // An expense is numbered from the expenses prefix; marked as paid, it is paid in full by one payment.
             app.MapPost("api/ExpenseTransaction/AddAsync", async (HttpRequest request, Store store) =>

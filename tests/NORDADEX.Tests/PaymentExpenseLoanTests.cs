@@ -86,6 +86,14 @@ namespace NORDADEX.Tests
             Act(provider, () => provider.Find("form").Submit());
             page.WaitForAssertion(() => Assert.Equal(3, page.FindAll("tr").Count(r => r.TextContent.Contains("Ravi Traders"))));
             Assert.Contains(StandIn.Store.List("Payments"), p => Store.Number(p, "Amount") == 50m && Store.Number(p, "CustomerId") == ravi);
+
+            var status = page.FindComponent<MudSelect<string>>();
+            Act(page, () => status.Instance.ValueChanged.InvokeAsync("1"));
+            page.WaitForAssertion(() => Assert.Equal(3, page.FindAll("tr").Count(r => r.TextContent.Contains("Ravi Traders"))));
+            Assert.DoesNotContain("Asha", page.Markup);
+            Act(page, () => status.Instance.ValueChanged.InvokeAsync("0"));
+            page.WaitForAssertion(() => Assert.DoesNotContain(page.FindAll("tr"), r => r.TextContent.Contains("Ravi Traders")));
+            Assert.DoesNotContain(page.FindAll(".mud-card"), c => c.TextContent.Contains("₹850"));
         }
 
         [Fact]

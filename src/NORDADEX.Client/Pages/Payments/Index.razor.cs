@@ -552,8 +552,12 @@ namespace NORDADEX.Client.Pages.Payments
             {
                 ApiUrl = "api/Payments/Customer/GetListAsync/{id}";
             }
+            if (filterToggle != "10")
+            {
+                ApiUrl += "/{type}";
+            }
             var MasterDts = await httpContext
-               .GetListItems<PaymentsListDTO>(ApiUrl.Replace("{id}",id));
+               .GetListItems<PaymentsListDTO>(ApiUrl.Replace("{id}",id).Replace("{type}", filterToggle));
 
 		     String tableJson = JsonConvert.SerializeObject(MasterDts);
             Elements = JsonConvert.DeserializeObject<IEnumerable<PaymentsListDTO>>(tableJson);
@@ -581,9 +585,7 @@ namespace NORDADEX.Client.Pages.Payments
         public async void ValueChanged(string value)
         {
             filterToggle = value;
-            var dealerDTo = await httpContext.GetListItems<PaymentsListDTO>("api/Payments/GetListAsync".Replace("{type}", value));
-
-            Elements = JsonConvert.DeserializeObject<IEnumerable<PaymentsListDTO>>(JsonConvert.SerializeObject(dealerDTo));
+            await LoadData(id);
 
             StateHasChanged();
         }
