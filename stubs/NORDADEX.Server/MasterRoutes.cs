@@ -52,6 +52,10 @@ namespace NORDADEX.Server
                 return Results.Ok(new HttpFileDTO { FileName = $"biodata-{id}.html", FileData = Encoding.UTF8.GetBytes(html.ToString()) });
             });
 
+            // The sites of one customer.
+            app.MapGet("api/SiteLocations/GetListAsync/{customerId:long}", (long customerId, Store store) =>
+                store.List("SiteLocations").Where(s => Store.Number(s, "CustomerId") == customerId));
+
             // Every material with this customer's site rate: the stored price, else the material's own rate.
             app.MapGet("api/MaterialMasters/GetPriceListAsync/{customerId:long}/{siteLocationId:long}", (long customerId, long siteLocationId, Store store) =>
             {

@@ -269,6 +269,32 @@ namespace NORDADEX.Tests
         }
 
         [Fact]
+        public void A_customer_picked_for_an_advance_a_discount_a_quotation_or_customer_stock_takes_one_of_its_own_sites()
+        {
+            Site("Anbu Homes", "Ennore");
+            var s = Site("Chitra Homes", "Velachery");
+            var provider = RenderProviders();
+            void TakesItsSite(IRenderedComponent<Microsoft.AspNetCore.Components.IComponent> cut)
+            {
+                Pick(cut, "Customers(s)", s.Customer);
+                cut.WaitForAssertion(() => Assert.Equal(s.Site, cut.FindComponents<MudSelect<long>>().First(x => x.Instance.Label == "Sites (s)").Instance.Value));
+            }
+            foreach (var index in new IRenderedComponent<Microsoft.AspNetCore.Components.IComponent>[] { Render<Transactions.Advances.Index>(), Render<Transactions.Discounts.Index>() })
+            {
+                Act(index, () => Button(index, "Add").Click());
+                Ready(provider);
+                TakesItsSite(provider);
+                Act(provider, () => Button(provider, "Cancel").Click());
+            }
+            var quotation = Render<Transactions.Quotation.AddOrUpdate>();
+            Ready(quotation, "form");
+            TakesItsSite(quotation);
+            var stock = Render<Transactions.CustomerStock.AddOrUpdate>();
+            stock.WaitForAssertion(() => Assert.NotEqual(0L, stock.Instance.InOutwardDetailDTO.SiteLocationId));
+            TakesItsSite(stock);
+        }
+
+        [Fact]
         public void Quotation_offers_no_save_until_an_item_is_added_then_stores_its_items()
         {
             var s = Site("Devi Constructions", "Avadi");

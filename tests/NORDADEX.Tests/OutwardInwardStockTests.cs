@@ -156,6 +156,19 @@ namespace NORDADEX.Tests
         }
 
         [Fact]
+        public void A_customer_picked_for_an_old_outward_or_an_outward_order_takes_one_of_its_own_sites()
+        {
+            Masters("Anbu Traders", "Ennore", "Beam 2m", 5);
+            Masters("Chitra Traders", "Velachery", "Beam 4m", 5);
+            RenderProviders();
+            foreach (var page in new IRenderedComponent<IComponent>[] { Render<Transactions.OutwardOld.AddOrUpdate>(), Render<Transactions.OutwardsOrder.AddOrUpdate>() })
+            {
+                Choose<CustomerDetail>(page, "Customers(s)", "Chitra Traders");
+                page.WaitForAssertion(() => Assert.Equal("Velachery", page.FindComponents<MudAutocomplete<SiteLocations>>().First(a => a.Instance.Label == "Site(s)").Instance.Text));
+            }
+        }
+
+        [Fact]
         public void Inward_list_shows_a_stored_return_with_its_customer_and_downloads_its_report()
         {
             var (customer, site, material) = Masters("Kavin Constructions", "Tambaram", "Sheet 4ft", 30);

@@ -45,7 +45,7 @@ namespace NORDADEX.Client.Pages.Transactions.Advances
         private async Task CustomerHasChanged(long customerId)
         {
             customerAdvanceDto.CustomerId = customerId;
-            var res = await httpContext.GetListItems<SiteLocations>("api/SiteLocations/GetListAsync".Replace("{customerId}", customerId.ToString()));
+            var res = await httpContext.GetListItems<SiteLocations>("api/SiteLocations/GetListAsync/{customerId}".Replace("{customerId}", customerId.ToString()));
             if (res.Any())
             {
                 customerSites = res;
@@ -58,7 +58,7 @@ namespace NORDADEX.Client.Pages.Transactions.Advances
             {
                 customerSites = new List<SiteLocations>() { new SiteLocations { Id = 0, SiteName = "-SELECT-" } };
             }
-            if (customerAdvanceDto.CustomerSiteId == 0)
+            if (!customerSites.Any(s => s.Id == customerAdvanceDto.CustomerSiteId))
                 customerAdvanceDto.CustomerSiteId = customerSites.Any() ? customerSites.FirstOrDefault().Id : 0;
             await GetBalanceAmount();
             StateHasChanged();
@@ -149,7 +149,7 @@ namespace NORDADEX.Client.Pages.Transactions.Advances
             }
             if (customerAdvanceDto.CustomerId > 0)
             {
-                var customerSites = await httpContext.GetListItems<SiteLocations>("api/SiteLocations/GetListAsync".Replace("{customerId}", customerAdvanceDto.CustomerId.ToString()));
+                var customerSites = await httpContext.GetListItems<SiteLocations>("api/SiteLocations/GetListAsync/{customerId}".Replace("{customerId}", customerAdvanceDto.CustomerId.ToString()));
                 if (!customerSites.Any())
                 {
                     this.customerSites = new List<SiteLocations>() { new SiteLocations { Id = 0, SiteName = "-SELECT-" } };

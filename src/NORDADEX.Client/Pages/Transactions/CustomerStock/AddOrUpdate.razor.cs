@@ -498,7 +498,7 @@ namespace NORDADEX.Client.Pages.Transactions.CustomerStock
         private async Task CustomerHasChanged(long customerId)
         {
             InOutwardDetailDTO.CustomerId = customerId;
-            List<SiteLocations> data = await httpContext.GetListItems<SiteLocations>("api/SiteLocations/GetListAsync".Replace("{customerId}", customerId.ToString()));
+            List<SiteLocations> data = await httpContext.GetListItems<SiteLocations>("api/SiteLocations/GetListAsync/{customerId}".Replace("{customerId}", customerId.ToString()));
             if (data.Any())
             {
                 customerSites = data;
@@ -517,7 +517,7 @@ namespace NORDADEX.Client.Pages.Transactions.CustomerStock
                        },
                 };
             }
-            if (InOutwardDetailDTO.SiteLocationId == 0)
+            if (!customerSites.Any(s => s.Id == InOutwardDetailDTO.SiteLocationId))
             {
                 InOutwardDetailDTO.SiteLocationId = customerSites.Any() ? customerSites.FirstOrDefault()!.Id : 0;
             }
@@ -570,7 +570,7 @@ namespace NORDADEX.Client.Pages.Transactions.CustomerStock
             }
             if (InOutwardDetailDTO.CustomerId > 0)
             {
-                List<SiteLocations> data = await httpContext.GetListItems<SiteLocations>("api/SiteLocations/GetListAsync".Replace("{customerId}", InOutwardDetailDTO.CustomerId.ToString()));
+                List<SiteLocations> data = await httpContext.GetListItems<SiteLocations>("api/SiteLocations/GetListAsync/{customerId}".Replace("{customerId}", InOutwardDetailDTO.CustomerId.ToString()));
                 customerSites = data;
                 if (!customerSites.Any())
                 {

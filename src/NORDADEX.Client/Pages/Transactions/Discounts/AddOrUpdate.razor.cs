@@ -77,7 +77,7 @@ namespace NORDADEX.Client.Pages.Transactions.Discounts
         {
             customerAdvanceDto.CustomerId = customerId;
 
-            var customerSite = await httpContext.GetListItems<SiteLocations>("api/SiteLocations/GetListAsync".Replace("{customerId}", customerId.ToString()));
+            var customerSite = await httpContext.GetListItems<SiteLocations>("api/SiteLocations/GetListAsync/{customerId}".Replace("{customerId}", customerId.ToString()));
 
             if (customerSite.Any())
             {
@@ -99,7 +99,7 @@ namespace NORDADEX.Client.Pages.Transactions.Discounts
                 };
             }
 
-            if (customerAdvanceDto.CustomerSiteId == 0)
+            if (!customerSites.Any(s => s.Id == customerAdvanceDto.CustomerSiteId))
             {
                 customerAdvanceDto.CustomerSiteId = customerSites.Any() ? customerSites.FirstOrDefault().Id : 0;
             }
@@ -201,7 +201,7 @@ namespace NORDADEX.Client.Pages.Transactions.Discounts
 
             if (customerAdvanceDto.CustomerId > 0)
             {           
-                var customerSite = await httpContext.GetListItems<SiteLocations>("api/SiteLocations/GetListAsync".Replace("{customerId}", customerAdvanceDto.CustomerId.ToString()));
+                var customerSite = await httpContext.GetListItems<SiteLocations>("api/SiteLocations/GetListAsync/{customerId}".Replace("{customerId}", customerAdvanceDto.CustomerId.ToString()));
                 customerSites = customerSite;
                 if (!customerSites.Any())
                 {

@@ -520,7 +520,7 @@ namespace NORDADEX.Client.Pages.Transactions.OutwardOld
 
             InOutwardDetailDTO.CustomerId = customerDetail.Id;
             SelectedCustomerDetail = customerDetail;
-            var siteLocations = await httpContext.GetListItems<SiteLocations>("api/SiteLocations/GetListAsync".Replace("{customerId}", customerDetail.Id.ToString()));
+            var siteLocations = await httpContext.GetListItems<SiteLocations>("api/SiteLocations/GetListAsync/{customerId}".Replace("{customerId}", customerDetail.Id.ToString()));
             if (siteLocations.Any())
             {
                 customerSites = siteLocations;
@@ -533,9 +533,10 @@ namespace NORDADEX.Client.Pages.Transactions.OutwardOld
             {
                 customerSites = new() { new SiteLocations() { Id = 0, SiteName = "-SELECT-" } };
             }
-            if (InOutwardDetailDTO.SiteLocationId == 0)
+            if (!customerSites.Any(s => s.Id == InOutwardDetailDTO.SiteLocationId))
             {
                 InOutwardDetailDTO.SiteLocationId = customerSites.Any() ? customerSites.FirstOrDefault().Id : 0;
+                SelectedSiteLocationDetail = customerSites.FirstOrDefault();
             }
 
             isVisible = false;
@@ -722,7 +723,7 @@ namespace NORDADEX.Client.Pages.Transactions.OutwardOld
             }
             if (InOutwardDetailDTO.CustomerId > 0)
             {
-                var siteLocations = await httpContext.GetListItems<SiteLocations>("api/SiteLocations/GetListAsync".Replace("{customerId}", InOutwardDetailDTO.CustomerId.ToString()));
+                var siteLocations = await httpContext.GetListItems<SiteLocations>("api/SiteLocations/GetListAsync/{customerId}".Replace("{customerId}", InOutwardDetailDTO.CustomerId.ToString()));
 
                 customerSites = siteLocations;
                 if (customerSites.Any() == false)

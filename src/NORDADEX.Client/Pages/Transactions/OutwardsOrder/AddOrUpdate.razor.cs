@@ -496,7 +496,7 @@ namespace NORDADEX.Client.Pages.Transactions.OutwardsOrder
             StateHasChanged();
             InOutwardDetailDTO.CustomerId = customerDetail.Id;
             SelectedCustomerDetail = customerDetail;
-            var siteLocations = await httpContext.GetListItems<SiteLocations>($"api/SiteLocations/GetListAsync".Replace("{customerId}", customerDetail.Id.ToString()));
+            var siteLocations = await httpContext.GetListItems<SiteLocations>($"api/SiteLocations/GetListAsync/{{customerId}}".Replace("{customerId}", customerDetail.Id.ToString()));
 
             if (siteLocations.Any())
             {
@@ -518,9 +518,10 @@ namespace NORDADEX.Client.Pages.Transactions.OutwardsOrder
                 };
             }
 
-            if (InOutwardDetailDTO.SiteLocationId == default || InOutwardDetailDTO.SiteLocationId == 0)
+            if (!customerSites.Any(s => s.Id == InOutwardDetailDTO.SiteLocationId))
             {
                 InOutwardDetailDTO.SiteLocationId = customerSites.Any() ? customerSites.FirstOrDefault().Id : default;
+                SelectedSiteLocationDetail = customerSites.FirstOrDefault();
             }
 
             isVisible = false;
@@ -707,7 +708,7 @@ namespace NORDADEX.Client.Pages.Transactions.OutwardsOrder
             {
                 var siteLocations =
                     await httpContext.GetListItems<SiteLocations>(
-                        $"api/SiteLocations/GetListAsync".Replace("{customerId}", InOutwardDetailDTO.CustomerId.ToString()));
+                        $"api/SiteLocations/GetListAsync/{{customerId}}".Replace("{customerId}", InOutwardDetailDTO.CustomerId.ToString()));
                                 customerSites = siteLocations;
                 if (!customerSites.Any())
                 {

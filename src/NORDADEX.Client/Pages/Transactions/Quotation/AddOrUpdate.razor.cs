@@ -333,7 +333,7 @@ namespace NORDADEX.Client.Pages.Transactions.Quotation
             isVisible = true;
             StateHasChanged();
             InOutwardDetailDTO.CustomerId = customerId;
-            var sites = await httpContext.GetListItems<SiteLocations>("api/SiteLocations/GetListAsync".Replace("{customerId}", customerId.ToString()));
+            var sites = await httpContext.GetListItems<SiteLocations>("api/SiteLocations/GetListAsync/{customerId}".Replace("{customerId}", customerId.ToString()));
 
             if (sites.Any())
             {
@@ -348,7 +348,7 @@ namespace NORDADEX.Client.Pages.Transactions.Quotation
                 customerSites = new List<SiteLocations>() { new SiteLocations { Id = 0, SiteName = "-SELECT-" } };
             }
 
-            if (InOutwardDetailDTO.SiteLocationId == 0)
+            if (!customerSites.Any(s => s.Id == InOutwardDetailDTO.SiteLocationId))
             {
                 InOutwardDetailDTO.SiteLocationId = customerSites.Any() ? customerSites.FirstOrDefault().Id : 0;
 
@@ -423,7 +423,7 @@ namespace NORDADEX.Client.Pages.Transactions.Quotation
             }
             if (InOutwardDetailDTO.CustomerId > 0)
             {
-                customerSites = await httpContext.GetListItems<SiteLocations>("api/SiteLocations/GetListAsync".Replace("{customerId}", InOutwardDetailDTO.CustomerId.ToString()));
+                customerSites = await httpContext.GetListItems<SiteLocations>("api/SiteLocations/GetListAsync/{customerId}".Replace("{customerId}", InOutwardDetailDTO.CustomerId.ToString()));
 
                 if (!customerSites.Any())
                 {
