@@ -44,6 +44,17 @@ namespace NORDADEX.Tests
         private async Task<T> Post<T>(string url, object body) => await (await Client().PostAsJsonAsync(url, body)).Content.ReadFromJsonAsync<T>();
 
         [Fact]
+        public void A_range_picked_in_the_range_picker_reaches_its_parent()
+        {
+            DateRange picked = null;
+            var range = new DateRange(new DateTime(2026, 11, 1), new DateTime(2026, 11, 30));
+            RenderProviders();
+            var cut = Render<NORDADEX.Client.Components.BlazerDataRangePicker>(p => p.Add(x => x.DateRangeChanged, r => picked = r));
+            Act(cut, () => cut.FindComponent<MudDateRangePicker>().Instance.DateRangeChanged.InvokeAsync(range));
+            Assert.Equal(range, picked);
+        }
+
+        [Fact]
         public void Report_opens_the_chosen_report_of_the_customer_and_warns_when_the_dates_hold_nothing()
         {
             var (customer, _, material, outward) = Outward("Ravi Builders", "Anna Nagar", 40m);

@@ -14,7 +14,7 @@ namespace NORDADEX.Client.Components
             __builder.AddAttribute(1, "id", "reportrange");
             __builder.OpenComponent<MudDateRangePicker>(2);
             __builder.AddAttribute(3, "DateRange", DateRange);
-            __builder.AddAttribute(4, "DateRangeChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<MudBlazor.DateRange>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => DateRange = __value, DateRange)));
+            __builder.AddAttribute(4, "DateRangeChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<MudBlazor.DateRange>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => { DateRange = __value; return DateRangeChanged.InvokeAsync(__value); }, DateRange)));
             __builder.CloseComponent();
             __builder.CloseElement();
             __builder.AddMarkupContent(5, "\r\n");
@@ -41,13 +41,17 @@ namespace NORDADEX.Client.Components
         }
         #pragma warning restore 1998
 
-        public void DateRangeHasChanged()
+        public Task DateRangeHasChanged()
         {
             DateRange = new MudBlazor.DateRange(FromDate, ToDate);
+            return DateRangeChanged.InvokeAsync(DateRange);
         }
 
         [Parameter]
         public DateRange DateRange { get; set; } = new DateRange(FromDate, ToDate);
+
+        [Parameter]
+        public EventCallback<DateRange> DateRangeChanged { get; set; }
 
         static DateTime? FromDate { get; set; } = DateTime.Now;
         static DateTime? ToDate { get; set; } = DateTime.Now;
