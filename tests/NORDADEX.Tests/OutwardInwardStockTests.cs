@@ -163,6 +163,7 @@ namespace NORDADEX.Tests
             RenderProviders();
             foreach (var page in new IRenderedComponent<IComponent>[] { Render<Transactions.OutwardOld.AddOrUpdate>(), Render<Transactions.OutwardsOrder.AddOrUpdate>() })
             {
+                page.WaitForAssertion(() => Assert.Empty(page.FindAll(".mud-overlay"))); // the page has picked its first customer and site
                 Choose<CustomerDetail>(page, "Customers(s)", "Chitra Traders");
                 page.WaitForAssertion(() => Assert.Equal("Velachery", page.FindComponents<MudAutocomplete<SiteLocations>>().First(a => a.Instance.Label == "Site(s)").Instance.Text));
             }
