@@ -38,9 +38,8 @@ namespace NORDADEX.Server
 
             app.MapGet("api/Payments/GetListAsync", (Store store) => Payments(store, null));
             app.MapGet("api/Payments/Customer/GetListAsync/{id:long}", (long id, Store store) => Payments(store, id));
-            // A stored payment is paid: none waits pending, and a cancelled one is deleted.
-            app.MapGet("api/Payments/GetListAsync/{type:int}", (int type, Store store) => Payments(store, null).Where(_ => type == (int)PaymentStatusEnum.Paid));
-            app.MapGet("api/Payments/Customer/GetListAsync/{id:long}/{type:int}", (long id, int type, Store store) => Payments(store, id).Where(_ => type == (int)PaymentStatusEnum.Paid));
+            app.MapGet("api/Payments/GetListAsync/{type:int}", (int type, Store store) => Payments(store, null, type));
+            app.MapGet("api/Payments/Customer/GetListAsync/{id:long}/{type:int}", (long id, int type, Store store) => Payments(store, id, type));
 
             // An expense is numbered from the expenses prefix; marked as paid, it is paid in full by one payment.
             app.MapPost("api/ExpenseTransaction/AddAsync", async (HttpRequest request, Store store) =>
@@ -138,6 +137,10 @@ namespace NORDADEX.Server
             payment["Notes"] = form == expense ? form["PaymentMethodDTO"]?["Description"]?.DeepClone() : form["Notes"]?.DeepClone();
             return payment;
         }
+
+        // A stored payment is paid: none waits pending, and a cancelled one is deleted.
+        private static List<PaymentsListDTO> Payments(Store store, long? customerId, int status) =>
+            status == (int)PaymentStatusEnum.Paid ? Payments(store, customerId) : new List<PaymentsListDTO>();
 
         private static List<PaymentsListDTO> Payments(Store store, long? customerId)
         {
